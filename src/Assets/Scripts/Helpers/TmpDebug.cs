@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Helpers
+{
+    public static class TmpDebug
+    {
+        public static void SendDebugMessage(string message)
+        {
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using Newtonsoft.Json.Linq;
+using TMPro;
+using Assets.Scripts.UI.Views.Lobby.Collections;
+using Assets.Scripts.UI.Views.Table.Activity.SmaileActivity;
+using UnityEngine;
+using Assets.Multiplayer.Service;
+using Assets.Scripts.GameTableCore.Systems;
+
+namespace Assets.Scripts.MessageComponents
+{
+    /// <summary>
+    /// Text bubble for the local player, animated by an Animator trigger rather than a tween.
+    /// </summary>
+    public class MainPlayerTextMessageComponent : EmptyMessageBehaviourComponent
+    {
+
+        #region MonoBehaviour
+
+        [SerializeField] private TextMeshProUGUI _text;
+        [SerializeField] private Animator _animator;
+
+        #endregion
+        #region EmptyMessageBehaviourComponent
+
+        public override TypeMessage Type { get { return TypeMessage.TextSmilie; } }
+
+        #endregion
+
+        #region public methods
+
+        public override void Activate(IInternalMessageSystem messageSystem, JToken message, int round)
+        {
+            if (IsActive)
+            {
+                return;
+            }
+
+            base.Activate(messageSystem, message, round);
+                
+            var data = message.ToFastString();
+
+            var model = CollectionsFacade.GetItemByName<TextMessageModel>(data);
+            _text.text = model.Message;
+            _animator.SetTrigger("Show");
+        }
+
+        /// <summary>
+        /// Parameterless overload that hides through the base class with no message system.
+        /// </summary>
+        public void Hide()
+        {
+            Hide(null);
+        }
+
+        #endregion
+    }
+}

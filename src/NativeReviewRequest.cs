@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEditor;
+
+public class NativeReviewRequest
+{
+    /// <summary>
+    /// Empty body: calling this has no effect.
+    /// </summary>
+    public static void RequestReview()
+    {
+
+    }
+}
