@@ -13,6 +13,7 @@ namespace Zentenex.Architecture.MVVM.Attributes {
         public string ObjectName;
         public bool IsRequired;
         public string Description;
+        public bool Awake;
     }
 
     [AttributeUsage( AttributeTargets.Property )]
@@ -23,7 +24,8 @@ namespace Zentenex.Architecture.MVVM.Attributes {
         /// <summary>
         /// The overload without modelViewProp leaves UpdateModelViewPropName null.
         /// </summary>
-        public BindPropertyAttribute( Type type, string name, string field, string description = "", bool isRequired = true ) {
+        public BindPropertyAttribute( Type type, string name, string field = "text", string description = "", bool isRequired = true, bool awake = false ) {
+            Awake = awake;
             ScriptType = type;
             ObjectName = name;
             Field = field;
@@ -48,7 +50,10 @@ namespace Zentenex.Architecture.MVVM.Attributes {
 
         private readonly Type _delegateType;
 
-        public BindActionAttribute( Type scriptType, Type delegateType, string objectName, string methodName, string description = "", bool isRequired = true ) {
+        public BindActionAttribute( Type scriptType, string objectName, string methodName, string description = "", bool isRequired = true, bool awake = false ) : this( scriptType, typeof( UnityAction ), objectName, methodName, description, isRequired, awake ) { }
+
+        public BindActionAttribute( Type scriptType, Type delegateType, string objectName, string methodName, string description = "", bool isRequired = true, bool awake = false ) {
+            Awake = awake;
             ScriptType = scriptType;
             _delegateType = delegateType;
             ObjectName = objectName;

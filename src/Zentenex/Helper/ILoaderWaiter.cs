@@ -1,0 +1,10 @@
+namespace Zentenex.Helper
+{
+    /// <summary>
+    /// A loader the loading screen waits for before it opens the next scene.
+    /// </summary>
+    public interface ILoaderWaiter
+    {
+        bool IsDone();
+    }
+}
