@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.GameMode;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Scripts.GameTableCore.Systems;
 using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;

@@ -17,6 +17,7 @@ using NotificationServices.Helpers;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using logic;
+using EventArgs = System.EventArgs;
 using model;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 using System.Collections.Generic;
 using UnityEngine;

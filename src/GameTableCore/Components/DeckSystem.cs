@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.GameMode;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Scripts.GameTableCore.Systems;
 using gameLogic.durak;
 using GameTableCore.Systems;

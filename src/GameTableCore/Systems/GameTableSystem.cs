@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Multiplayer;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Scripts.GameTableCore.Systems;
 using Assets.Scripts.GameTableCore.TableDataStrategy;
 using Assets.Scripts.GameTableUI.Helpers;

@@ -4,7 +4,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.Interfaces;
 using Zentenex.Helper;
-using Zentenex.Server.AuthService;
+using static Zentenex.Server.AuthService;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;

@@ -11,7 +11,7 @@ namespace Assets.Multiplayer.EventArguments
     /// </summary>
     public class RoomUpdatedEventArgs : EventArgs
     {
-        public RoomUpdatedEventArgs(Room room, List<Player> readyPlayers, int roomIndex)
+        public RoomUpdatedEventArgs(Room room, System.Collections.Generic.List<Player> readyPlayers, int roomIndex)
         {
             Room = room;
             ReadyPlayers = readyPlayers;
@@ -19,7 +19,7 @@ namespace Assets.Multiplayer.EventArguments
         }
 
         public Room Room { get; private set; }
-        public List<Player> ReadyPlayers { get; private set; }
+        public System.Collections.Generic.List<Player> ReadyPlayers { get; private set; }
         public int RoomIndex { get; private set; }
     }
 }

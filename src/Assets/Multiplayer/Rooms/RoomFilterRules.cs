@@ -9,8 +9,8 @@ namespace Assets.Multiplayer.Rooms
 
     using Assets.Scripts;
 
-    using Zentenex.Architecture;
-    using Zentenex.Helper;
+    using global::Zentenex.Architecture;
+    using global::Zentenex.Helper;
 
     public static class RoomFilterRules
     {

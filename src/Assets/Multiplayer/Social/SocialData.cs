@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.EventArguments.Social;
 using Assets.Multiplayer.Models;
-using Assets.Multiplayer.Social.SocialTestData;
+using static Assets.Multiplayer.Social.SocialTestData;
 using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Social;

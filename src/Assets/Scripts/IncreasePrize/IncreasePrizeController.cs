@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using Assets.Multiplayer;
 using Assets.Multiplayer.Service;
 using Assets.ServerTimeService;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using logic;
+using EventArgs = System.EventArgs;
 using gameLogic.eventArgs;
 using UI.Views.Lobby.Ladder;
 
@@ -58,9 +59,9 @@ namespace Assets.Scripts.UI
     using global::Extensions.Tasks;
     using Facebook.Unity;
     using Leagues;
-    using Zentenex.Architecture.BaseClasses;
-    using Zentenex.Architecture.BaseClasses.Attributes;
-    using Zentenex.Helper;
+    using global::Zentenex.Architecture.BaseClasses;
+    using global::Zentenex.Architecture.BaseClasses.Attributes;
+    using global::Zentenex.Helper;
     using Scripts.Services;
     using Scripts.Timers;
     using global::Services.Ladder;

@@ -8,7 +8,7 @@ using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using Zentenex.Helper.PrefabsManager;
 using Zentenex.Server;
-using Zentenex.Server.ServerOptional;
+using static Zentenex.Server.ServerOptional;
 using Newtonsoft.Json.Linq;
 using ResourcesSystem;
 using UnityEngine;

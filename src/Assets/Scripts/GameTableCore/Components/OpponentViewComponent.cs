@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Scripts.GameTableCore.Systems;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.LobbyUI.Header;

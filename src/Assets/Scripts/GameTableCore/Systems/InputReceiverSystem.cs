@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.GameMode;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Scripts;
 using GameTableCore.Inputs;
 using Assets.Scripts.GameTableUI.Helpers;

@@ -1,4 +1,4 @@
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Multiplayer.Rooms;
 using System.Collections.Generic;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.DeckRules;
 using Assets.GameMode;
 using Assets.Multiplayer;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Multiplayer.Rooms;
 using Assets.Scripts.PlayerData;
 using GameTableCore.Inputs;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Assets.Multiplayer.MultiplayerModel;
+using static Assets.Multiplayer.MultiplayerModel;
 using Assets.Multiplayer.Rooms;
 using gameLogic.durak;
 using GameTableCore.Systems;

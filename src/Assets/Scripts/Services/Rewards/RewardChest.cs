@@ -22,8 +22,8 @@ namespace Assets.Scripts.Services.Rewards
             // Both keys are optional. Without "alias", the prefab's sprite stays as it is.
             if (chestsData["alias"] != null)
             {
-                _chestImage.sprite = (Sprite)Zentenex.Modules.ResourcesSystem.ResourcesSystem.GetObject(
-                    new Zentenex.Modules.ResourcesSystem.ElementCategory("shop_icons", chestsData["alias"].ToString()));
+                _chestImage.sprite = (Sprite)global::Zentenex.Modules.ResourcesSystem.ResourcesSystem.GetObject(
+                    new global::Zentenex.Modules.ResourcesSystem.ElementCategory("shop_icons", chestsData["alias"].ToString()));
             }
 
             if (chestsData["amount"] != null)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
-using Assets.GameMode.GameLogicSelector;
-using Assets.Scripts.GameTableCore.Systems.InputReceiverSystem;
+using static Assets.GameMode.GameLogicSelector;
+using static Assets.Scripts.GameTableCore.Systems.InputReceiverSystem;
 using Assets.Scripts.GameTableUI.Helpers;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services.Resources;

@@ -8,6 +8,7 @@ using Assets.Scripts.UI.Core;
 using Assets.Scripts.UI.Views.Lobby.Collections.Holders.Preview;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.PoolManger;
 using Zentenex.Modules.ResourcesSystem;
 using TMPro;

@@ -24,7 +24,7 @@ namespace Assets.Scripts.UI.Messages.SystemMessages
     /// - Глобальные оповещения (оповещения во весь экран)
     /// - Дествия пользователя на столе (анимированные эмоции пользователей)
     /// </summary>
-    public class SystemMessages : Zentenex.Architecture.MVVM.View<ModelView>
+    public class SystemMessages : global::Zentenex.Architecture.MVVM.View<ModelView>
     {
         /// <summary>
         /// Queues full-screen messages one at a time through Show, Wait, Hide and user-action

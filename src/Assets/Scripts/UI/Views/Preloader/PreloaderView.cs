@@ -59,8 +59,8 @@ namespace Assets.Scripts.UI.Views.Preloader
         {
             base.Start();
             
-            Zentenex.Helper.SyrinoLogger.AddLogger(Logger.Create());
-            Zentenex.Helper.ClientOnlySaver.OnLoadClientData += OnClientDataLoaded;
+            global::Zentenex.Helper.SyrinoLogger.AddLogger(Logger.Create());
+            global::Zentenex.Helper.ClientOnlySaver.OnLoadClientData += OnClientDataLoaded;
             ClientOnlySaver.Instance.Load();
             
             
@@ -69,7 +69,7 @@ namespace Assets.Scripts.UI.Views.Preloader
 
         private void OnClientDataLoaded(ISmartHashtable smartHashtable)
         {
-            Zentenex.Helper.ClientOnlySaver.OnLoadClientData -= OnClientDataLoaded;
+            global::Zentenex.Helper.ClientOnlySaver.OnLoadClientData -= OnClientDataLoaded;
             // The server is always Prod, whatever the loaded client data contains.
             _serverToConnect = ServerType.Prod;
             _isClientDataLoaded = true;

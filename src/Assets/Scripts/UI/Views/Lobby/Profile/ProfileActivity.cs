@@ -126,7 +126,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Profile
             // The adapter is made once; later loads swap its data and reload the scroll.
             if (_adapter == null)
             {
-                _adapter = new global::UI.Views.Lobby.Profile.ProfileAdapter(_scroll, Zentenex.Modules.ResourcesSystem.ResourcesSystem.GetPrefab, users, items);
+                _adapter = new global::UI.Views.Lobby.Profile.ProfileAdapter(_scroll, global::Zentenex.Modules.ResourcesSystem.ResourcesSystem.GetPrefab, users, items);
                 _scroll.SetAdapter(_adapter);
             }
             else

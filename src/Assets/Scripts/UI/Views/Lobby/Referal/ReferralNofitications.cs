@@ -36,7 +36,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Referal
         
         public override bool OnNotificationRecived(ServerNotification notification)
         {
-            Zentenex.Helper.SyrinoLogger.LogFormat("ReferralNofitications::OnNotificationRecived; scene is lobby: {0}; notificationType: {1}", 
+            global::Zentenex.Helper.SyrinoLogger.LogFormat("ReferralNofitications::OnNotificationRecived; scene is lobby: {0}; notificationType: {1}", 
                 SceneSwitcher.IsCurrentScene(SceneSwitcher.Scene.Lobby), notification.Type ?? "empty");
             
             // Referral dialogs are only raised in the lobby, and not while a game is waiting to be

@@ -1,4 +1,4 @@
-using Assets.GameMode.GameLogicSelector;
+using static Assets.GameMode.GameLogicSelector;
 using Assets.Multiplayer;
 using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.Rooms;

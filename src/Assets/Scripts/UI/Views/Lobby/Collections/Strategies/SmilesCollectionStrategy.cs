@@ -7,6 +7,7 @@ using Assets.Scripts.PlayerData;
 using Assets.Scripts.UI.Views.Lobby.Collections;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 using UI.CustomComponents;
 using UnityEngine;

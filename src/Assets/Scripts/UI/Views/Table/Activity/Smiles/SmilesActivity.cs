@@ -11,6 +11,7 @@ using JetBrains.Annotations;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Architecture.MVVM.Attributes;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 using UI.Views.Lobby.Collections.Holders.Preview;
 using UINavigator.Core;

@@ -1,6 +1,6 @@
 using Assets.Multiplayer;
 using Assets.Scripts.Social;
-using Assets.Scripts.UI.AvatarsCache;
+using static Assets.Scripts.UI.AvatarsCache;
 using Assets.VkApiForMobile.Scripts;
 using Assets.VkApiForMobile.Scripts.Models;
 using Zentenex.Architecture.BaseClasses;

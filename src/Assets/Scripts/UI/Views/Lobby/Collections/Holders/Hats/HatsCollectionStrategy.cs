@@ -6,6 +6,7 @@ using Assets.Scripts.UI.Extensions;
 using Assets.Scripts.UI.Views.Lobby.Collections.Holders.Hats;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 
 namespace Assets.Scripts.UI.Views.Lobby.Collections.Holders.Hats {

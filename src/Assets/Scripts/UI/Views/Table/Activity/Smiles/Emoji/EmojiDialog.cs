@@ -6,6 +6,7 @@ using Assets.Scripts.UI.Views.Table.Activity.Smailes;
 using Assets.Scripts.UI.Views.Table.Activity.Smiles;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.InfiniteScroll;
 using Zentenex.Modules.ResourcesSystem;
 using UI.Views.Lobby.Collections.Parts.GraphicItemView;
