@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zentenex.Modules.ResourcesSystem;
-using Zentenex.Modules.ResourcesSystem.Enums;
 using Zentenex.Modules.ResourcesUI;
 using UnityEngine;
 using UnityEngine.UI;

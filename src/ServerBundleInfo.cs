@@ -1,10 +1,5 @@
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Server;
-using Zentenex.Server.Cheats;
-using Zentenex.Server.Services;
-using Zentenex.Server.Services.ServerApi;
-using Zentenex.Server.Services.ServerApi.Simples;
-using Zentenex.TASKS.Data.DTO;
 using UnityEngine;
 
 public class ServerBundleInfo : ServerOptional

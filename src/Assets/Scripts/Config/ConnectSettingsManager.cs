@@ -8,12 +8,13 @@ namespace Assets.Scripts.Config
 {
     /// <summary>
     /// Applies the connection settings of a server to ConfigManager.LocalConfigs. The settings
-    /// ship with the app as the text asset ConnectSettings: one JSON object per ServerType name.
+    /// ship with the app as the text asset Config/ConnectSettings (src/Resources/Config/
+    /// ConnectSettings.json): one JSON object per ServerType name.
     /// The file is read again on each update, so a changed maintenance flag is seen.
     /// </summary>
     public class ConnectSettingsManager : InstanceBase<ConnectSettingsManager>
     {
-        private const string SettingsAsset = "ConnectSettings";
+        private const string SettingsAsset = "Config/ConnectSettings";
 
         /// <summary>
         /// Reads the settings, fills LocalConfigs and ends on the next frame.

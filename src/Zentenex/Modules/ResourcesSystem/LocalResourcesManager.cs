@@ -14,7 +14,7 @@ namespace Zentenex.Modules.ResourcesSystem
     /// editor, requests for objects not yet loaded wait as tasks until TasksNotifCompliteLoad
     /// reports their category.
     /// </summary>
-    public class LocalResourcesManager : Zentenex.Architecture.BaseClasses.InstanceBase<LocalResourcesManager>, IResourcesDectription
+    public class LocalResourcesManager : Zentenex.Architecture.BaseClasses.InstanceBase<LocalResourcesManager>, ResourcesSystem.IResourcesDectription
     {
         public interface ITaskLoadCategories : IDisposable
         {

@@ -10,7 +10,6 @@ using Zentenex.Helper.PrefabsManager;
 using Zentenex.Server;
 using static Zentenex.Server.ServerOptional;
 using Newtonsoft.Json.Linq;
-using ResourcesSystem;
 using UnityEngine;
 using UnityEngine.Serialization;
 
