@@ -88,6 +88,25 @@ namespace logic
 			return p;
 		}
 
+		/// <summary>
+		/// A listener that hands back the value it got, so the chained promise keeps this type.
+		/// </summary>
+		public Promise<T> then(Function action)
+		{
+			return then<T>(action);
+		}
+
+		public Promise<R> then<R>(Func<T, R> action)
+		{
+			Promise<R> p = new Promise<R>();
+			_thenCallback = () => p.resolvePromise(action(_value));
+
+			if (IsResolved)
+				_thenCallback();
+
+			return p;
+		}
+
 		public void resolvePromise(T value)
 		{
 			// A second resolve is ignored, so the first value wins.

@@ -80,14 +80,14 @@ namespace model {
         public  global::model.Model _gthis;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
-            global::gameLogic.GameDataState gameDataState = ((global::gameLogic.GameDataState) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
+            global::model.GameDataState gameDataState = ((global::model.GameDataState) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
             // Callbacks must be unsilenced before Callback is invoked here, otherwise
             // TableSetupFinished might not reach listeners.
             this._gthis._isCallbackSilence = false;
             // The false and 0L arguments are passed unchanged to the event args; the next step
             // chains on the callback's promise so State changes only after listeners have handled
             // the event.
-            this._gthis.Callback(global::logic.events.CallbackType.TableSetupFinished, new global::gameLogic.eventArgs.TableSetupFinishedEventArgs(gameDataState, false, 0L)).then<bool>(new global::model.Model_SetupGameAsync_163__Fun(this.deferred, this._gthis));
+            this._gthis.Callback(global::model.CallbackType.TableSetupFinished, new global::gameLogic.eventArgs.TableSetupFinishedEventArgs(gameDataState, false, 0L)).then<bool>(new global::model.Model_SetupGameAsync_163__Fun(this.deferred, this._gthis));
             return true;
         }
         
@@ -208,8 +208,8 @@ namespace model {
         public static global::model.Model_LoadGameDataAsync_199__Fun __hx_current;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
-            global::logic.models.data.Zone zone1 = ((global::logic.models.data.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
-            new global::logic.List<global::logic.models.data.Zone>().Add(zone1);
+            global::model.Zone zone1 = ((global::model.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
+            new global::logic.List<global::model.Zone>().Add(zone1);
             return zone1;
         }
         
@@ -232,8 +232,8 @@ namespace model {
         public static global::model.Model_LoadGameDataAsync_217__Fun __hx_current;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
-            global::logic.models.data.Zone zone = ((global::logic.models.data.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
-            new global::logic.List<global::logic.models.data.Zone>().Add(zone);
+            global::model.Zone zone = ((global::model.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
+            new global::logic.List<global::model.Zone>().Add(zone);
             return zone;
         }
         
@@ -288,43 +288,43 @@ namespace model {
         public  global::model.Model _gthis;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
-            global::logic.List<global::logic.models.data.Player> players = ((global::logic.List<global::logic.models.data.Player>) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
+            global::logic.List<global::model.Player> players = ((global::logic.List<global::model.Player>) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
             // All zone creations start at once and are gathered here; the load completes only when
             // all of them have finished.
-            global::logic.List<global::logic.Promise<global::logic.models.data.Zone>> zonePromises = new global::logic.List<global::logic.Promise<global::logic.models.data.Zone>>();
-            global::logic.DictionaryIterator<string, global::gameLogic.ZoneParameters> baseKeys = this._gthis._game.BaseZonesDescription.iterator();
+            global::logic.List<global::logic.Promise<global::model.Zone>> zonePromises = new global::logic.List<global::logic.Promise<global::model.Zone>>();
+            global::logic.DictionaryIterator<string, global::gameLogic.durak.ZoneParameters> baseKeys = this._gthis._game.BaseZonesDescription.iterator();
             while (baseKeys.hasNext()) {
                 string baseZoneName = baseKeys.next();
-                global::gameLogic.ZoneParameters zoneParameters = this._gthis._game.BaseZonesDescription.Get(baseZoneName);
-                zonePromises.Add(this._gthis.AddZoneAsync(baseZoneName, zoneParameters.ElementType, zoneParameters.ElementsVisibility, gameId).then<global::logic.models.data.Zone>(global::model.Model_LoadGameDataAsync_199__Fun.__hx_current = (global::model.Model_LoadGameDataAsync_199__Fun.__hx_current) ?? (new global::model.Model_LoadGameDataAsync_199__Fun())));
+                global::gameLogic.durak.ZoneParameters zoneParameters = this._gthis._game.BaseZonesDescription.Get(baseZoneName);
+                zonePromises.Add(this._gthis.AddZoneAsync(baseZoneName, zoneParameters.ElementType, zoneParameters.ElementsVisibility, gameId).then<global::model.Zone>(global::model.Model_LoadGameDataAsync_199__Fun.__hx_current = (global::model.Model_LoadGameDataAsync_199__Fun.__hx_current) ?? (new global::model.Model_LoadGameDataAsync_199__Fun())));
             }
             
-            global::logic.ListIterator<global::logic.models.data.Player> playerIterator = players.iterator();
+            global::logic.ListIterator<global::model.Player> playerIterator = players.iterator();
             while (playerIterator.hasNext()) {
-                global::logic.models.data.Player player = playerIterator.next();
-                global::logic.DictionaryIterator<string, global::gameLogic.ZoneParameters> playerKeys = this._gthis._game.PlayerZonesDescription.iterator();
+                global::model.Player player = playerIterator.next();
+                global::logic.DictionaryIterator<string, global::gameLogic.durak.ZoneParameters> playerKeys = this._gthis._game.PlayerZonesDescription.iterator();
                 while (playerKeys.hasNext()) {
                     string playerZoneName = playerKeys.next();
-                    global::gameLogic.ZoneParameters zoneParameters1 = this._gthis._game.PlayerZonesDescription.Get(playerZoneName);
+                    global::gameLogic.durak.ZoneParameters zoneParameters1 = this._gthis._game.PlayerZonesDescription.Get(playerZoneName);
                     // A player zone name is the player Id followed by the template name, so with
                     // Id "p1" and template "Hand" the name is "p1Hand". Templates must therefore
                     // differ enough that no two players' names collide.
                     string creatingPlayerZoneName = global::haxe.lang.Runtime.concat(player.Id, playerZoneName);
-                    zonePromises.Add(this._gthis.AddZoneAsync(creatingPlayerZoneName, zoneParameters1.ElementType, zoneParameters1.ElementsVisibility, gameId).then<global::logic.models.data.Zone>(global::model.Model_LoadGameDataAsync_217__Fun.__hx_current = (global::model.Model_LoadGameDataAsync_217__Fun.__hx_current) ?? (new global::model.Model_LoadGameDataAsync_217__Fun())));
+                    zonePromises.Add(this._gthis.AddZoneAsync(creatingPlayerZoneName, zoneParameters1.ElementType, zoneParameters1.ElementsVisibility, gameId).then<global::model.Zone>(global::model.Model_LoadGameDataAsync_217__Fun.__hx_current = (global::model.Model_LoadGameDataAsync_217__Fun.__hx_current) ?? (new global::model.Model_LoadGameDataAsync_217__Fun())));
                     // The player keeps a map from template name to concrete zone name, so later
                     // code can resolve "Hand" to "p1Hand".
                     player.Zones.Set(playerZoneName, creatingPlayerZoneName);
                     // The player is saved once per zone template, so with three templates each
                     // player is written three times. The saves are not awaited, so the load may
                     // finish before they complete.
-                    this._gthis._dataAccessLayer.UpdatePlayerAsync(((global::logic.models.data.Player) (player) ), gameId);
+                    this._gthis._dataAccessLayer.UpdatePlayerAsync(((global::model.Player) (player) ), gameId);
                 }
                 
             }
             
             // If there are no base zones and no players, the list is empty and the load resolves
             // as soon as all() completes on it.
-            global::logic.Promise<object>.all<global::logic.models.data.Zone>(zonePromises).then<bool>(new global::model.Model_LoadGameDataAsync_232__Fun(this.deferred));
+            global::logic.Promise<object>.all<global::model.Zone>(zonePromises).then<bool>(new global::model.Model_LoadGameDataAsync_232__Fun(this.deferred));
             return true;
         }
         
@@ -338,16 +338,16 @@ namespace model {
     /// </summary>
     public class Model_AddZoneAsync_255__Fun : global::haxe.lang.Function {
         
-        public Model_AddZoneAsync_255__Fun(global::logic.models.data.Zone zone, global::logic.Deferred<global::logic.models.data.Zone> deferred) : 
+        public Model_AddZoneAsync_255__Fun(global::model.Zone zone, global::logic.Deferred<global::model.Zone> deferred) : 
                 base(1, 0) {
             this.zone = zone;
             this.deferred = deferred;
         }
         
         
-        public  global::logic.models.data.Zone zone;
+        public  global::model.Zone zone;
         
-        public  global::logic.Deferred<global::logic.models.data.Zone> deferred;
+        public  global::logic.Deferred<global::model.Zone> deferred;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             bool a = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
@@ -390,7 +390,7 @@ namespace model {
     /// </summary>
     public class Model_SetPlayerRoleAsync_289__Fun : global::haxe.lang.Function {
         
-        public Model_SetPlayerRoleAsync_289__Fun(global::logic.models.data.Player player, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
+        public Model_SetPlayerRoleAsync_289__Fun(global::model.Player player, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
                 base(1, 0) {
             this.player = player;
             this.deferred = deferred;
@@ -398,7 +398,7 @@ namespace model {
         }
         
         
-        public  global::logic.models.data.Player player;
+        public  global::model.Player player;
         
         public  global::logic.Deferred<bool> deferred;
         
@@ -409,7 +409,7 @@ namespace model {
             if (a) {
                 // The event name has the player Id appended, so only listeners subscribed for this
                 // specific player receive it.
-                this._gthis.Callback(global::haxe.lang.Runtime.concat(global::logic.events.CallbackType.PlayerRoleChanged, this.player.Id), new global::gameLogic.eventArgs.PlayerRoleChangedEventArgs(((global::logic.models.data.Player) (this.player) ))).then<object>(new global::model.Model_SetPlayerRoleAsync_293__Fun(this.deferred));
+                this._gthis.Callback(global::haxe.lang.Runtime.concat(global::model.CallbackType.PlayerRoleChanged, this.player.Id), new global::gameLogic.eventArgs.PlayerRoleChangedEventArgs(((global::model.Player) (this.player) ))).then<object>(new global::model.Model_SetPlayerRoleAsync_293__Fun(this.deferred));
             }
              else {
                 // On failure the deferred still resolves true, so callers cannot tell from the
@@ -430,16 +430,16 @@ namespace model {
     /// </summary>
     public class Model_AddSubzoneAsync_429__Fun : global::haxe.lang.Function {
         
-        public Model_AddSubzoneAsync_429__Fun(global::logic.models.data.Zone subzone, global::logic.Deferred<global::logic.models.data.Zone> deferred) : 
+        public Model_AddSubzoneAsync_429__Fun(global::model.Zone subzone, global::logic.Deferred<global::model.Zone> deferred) : 
                 base(1, 0) {
             this.subzone = subzone;
             this.deferred = deferred;
         }
         
         
-        public  global::logic.models.data.Zone subzone;
+        public  global::model.Zone subzone;
         
-        public  global::logic.Deferred<global::logic.models.data.Zone> deferred;
+        public  global::logic.Deferred<global::model.Zone> deferred;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             bool a = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
@@ -458,7 +458,7 @@ namespace model {
     /// </summary>
     public class Model_AddSubzoneAsync_427__Fun : global::haxe.lang.Function {
         
-        public Model_AddSubzoneAsync_427__Fun(global::logic.models.data.Zone zoneTo, global::logic.models.data.Zone subzone, string gameId, global::logic.Deferred<global::logic.models.data.Zone> deferred, global::model.Model _gthis) : 
+        public Model_AddSubzoneAsync_427__Fun(global::model.Zone zoneTo, global::model.Zone subzone, string gameId, global::logic.Deferred<global::model.Zone> deferred, global::model.Model _gthis) : 
                 base(1, 0) {
             this.zoneTo = zoneTo;
             this.subzone = subzone;
@@ -468,19 +468,19 @@ namespace model {
         }
         
         
-        public  global::logic.models.data.Zone zoneTo;
+        public  global::model.Zone zoneTo;
         
-        public  global::logic.models.data.Zone subzone;
+        public  global::model.Zone subzone;
         
         public  string gameId;
         
-        public  global::logic.Deferred<global::logic.models.data.Zone> deferred;
+        public  global::logic.Deferred<global::model.Zone> deferred;
         
         public  global::model.Model _gthis;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             bool a = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
-            this._gthis._dataAccessLayer.UpdateZoneAsync(((global::logic.models.data.Zone) (this.zoneTo) ), this.gameId).then<object>(new global::model.Model_AddSubzoneAsync_429__Fun(this.subzone, this.deferred));
+            this._gthis._dataAccessLayer.UpdateZoneAsync(((global::model.Zone) (this.zoneTo) ), this.gameId).then<object>(new global::model.Model_AddSubzoneAsync_429__Fun(this.subzone, this.deferred));
             return default(object);
         }
         
@@ -495,7 +495,7 @@ namespace model {
     /// </summary>
     public class Model_AddSubzoneAsync_419__Fun : global::haxe.lang.Function {
         
-        public Model_AddSubzoneAsync_419__Fun(global::logic.models.data.Zone zoneTo, string gameId, global::logic.Deferred<global::logic.models.data.Zone> deferred, global::model.Model _gthis) : 
+        public Model_AddSubzoneAsync_419__Fun(global::model.Zone zoneTo, string gameId, global::logic.Deferred<global::model.Zone> deferred, global::model.Model _gthis) : 
                 base(1, 0) {
             this.zoneTo = zoneTo;
             this.gameId = gameId;
@@ -504,22 +504,22 @@ namespace model {
         }
         
         
-        public  global::logic.models.data.Zone zoneTo;
+        public  global::model.Zone zoneTo;
         
         public  string gameId;
         
-        public  global::logic.Deferred<global::logic.models.data.Zone> deferred;
+        public  global::logic.Deferred<global::model.Zone> deferred;
         
         public  global::model.Model _gthis;
         
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
-            global::logic.models.data.Zone subzone = ((global::logic.models.data.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
+            global::model.Zone subzone = ((global::model.Zone) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1)) );
             this.zoneTo.Subzones.Add(subzone);
-            global::logic.List<global::logic.models.data.Zone> subzonesAdded = new global::logic.List<global::logic.models.data.Zone>();
+            global::logic.List<global::model.Zone> subzonesAdded = new global::logic.List<global::model.Zone>();
             subzonesAdded.Add(subzone);
             // The added list holds just this subzone, and the removed list is null rather than
             // empty; listeners must handle the null.
-            this._gthis.Callback(global::logic.events.CallbackType.SubzonesChanged, new global::gameLogic.eventArgs.SubzonesChangedEventArgs(((global::logic.List<global::logic.models.data.Zone>) (subzonesAdded) ), default(global::logic.List<global::logic.models.data.Zone>), this.zoneTo.Name)).then<object>(new global::model.Model_AddSubzoneAsync_427__Fun(this.zoneTo, subzone, this.gameId, this.deferred, this._gthis));
+            this._gthis.Callback(global::model.CallbackType.SubzonesChanged, new global::gameLogic.eventArgs.SubzonesChangedEventArgs(((global::logic.List<global::model.Zone>) (subzonesAdded) ), default(global::logic.List<global::model.Zone>), this.zoneTo.Name)).then<object>(new global::model.Model_AddSubzoneAsync_427__Fun(this.zoneTo, subzone, this.gameId, this.deferred, this._gthis));
             return default(object);
         }
         
@@ -558,7 +558,7 @@ namespace model {
     /// </summary>
     public class Model_ClearZoneSubzones_455__Fun : global::haxe.lang.Function {
         
-        public Model_ClearZoneSubzones_455__Fun(global::logic.models.data.Zone zone, string gameId, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
+        public Model_ClearZoneSubzones_455__Fun(global::model.Zone zone, string gameId, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
                 base(1, 0) {
             this.zone = zone;
             this.gameId = gameId;
@@ -567,7 +567,7 @@ namespace model {
         }
         
         
-        public  global::logic.models.data.Zone zone;
+        public  global::model.Zone zone;
         
         public  string gameId;
         
@@ -580,7 +580,7 @@ namespace model {
             // being cleared and the deferred resolving true.
             global::haxe.root.Array<bool> results = ((global::haxe.root.Array<bool>) (((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? (global::haxe.root.Array<object>.__hx_cast<bool>(((global::haxe.root.Array) ((object) (__fn_float1) )))) : (global::haxe.root.Array<object>.__hx_cast<bool>(((global::haxe.root.Array) (__fn_dyn1)))))) );
             this.zone.Subzones.Clear();
-            this._gthis._dataAccessLayer.UpdateZoneAsync(((global::logic.models.data.Zone) (this.zone) ), this.gameId).then<object>(new global::model.Model_ClearZoneSubzones_459__Fun(this.deferred));
+            this._gthis._dataAccessLayer.UpdateZoneAsync(((global::model.Zone) (this.zone) ), this.gameId).then<object>(new global::model.Model_ClearZoneSubzones_459__Fun(this.deferred));
             return default(object);
         }
         
@@ -595,7 +595,7 @@ namespace model {
     /// </summary>
     public class Model_ClearZoneSubzones_448__Fun : global::haxe.lang.Function {
         
-        public Model_ClearZoneSubzones_448__Fun(global::logic.models.data.Zone zone, string gameId, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
+        public Model_ClearZoneSubzones_448__Fun(global::model.Zone zone, string gameId, global::logic.Deferred<bool> deferred, global::model.Model _gthis) : 
                 base(1, 0) {
             this.zone = zone;
             this.gameId = gameId;
@@ -604,7 +604,7 @@ namespace model {
         }
         
         
-        public  global::logic.models.data.Zone zone;
+        public  global::model.Zone zone;
         
         public  string gameId;
         
@@ -615,9 +615,9 @@ namespace model {
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             bool a = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
             global::logic.List<global::logic.Promise<bool>> promises = new global::logic.List<global::logic.Promise<bool>>();
-            global::logic.ListIterator<global::logic.models.data.Zone> subzones = this.zone.Subzones.iterator();
+            global::logic.ListIterator<global::model.Zone> subzones = this.zone.Subzones.iterator();
             while (subzones.hasNext()) {
-                global::logic.models.data.Zone subzone = subzones.next();
+                global::model.Zone subzone = subzones.next();
                 promises.Add(this._gthis._dataAccessLayer.DeleteZoneAsync(subzone.Name, this.gameId));
             }
             
@@ -680,7 +680,7 @@ namespace model {
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             bool a = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
             if (a) {
-                this._gthis.Callback(global::logic.events.CallbackType.ActionCompleted, global::logic.EventArgs.Empty).then<object>(new global::model.Model_CompleteActionAsync_489__Fun(a, this.deferred));
+                this._gthis.Callback(global::model.CallbackType.ActionCompleted, global::logic.EventArgs.Empty).then<object>(new global::model.Model_CompleteActionAsync_489__Fun(a, this.deferred));
             }
              else {
                 this.deferred.resolve(a);
@@ -737,7 +737,7 @@ namespace model {
         public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
             // hasErrors does not stop the event or change the result.
             bool hasErrors = global::haxe.lang.Runtime.toBool(((__fn_dyn1 == global::haxe.lang.Runtime.undefined) ? ((object) (__fn_float1) ) : __fn_dyn1));
-            this._gthis.Callback(global::logic.events.CallbackType.RoundEndingFinished, global::logic.EventArgs.Empty).then<object>(new global::model.Model_EndRoundAsync_556__Fun(this.deferred));
+            this._gthis.Callback(global::model.CallbackType.RoundEndingFinished, global::logic.EventArgs.Empty).then<object>(new global::model.Model_EndRoundAsync_556__Fun(this.deferred));
             return default(object);
         }
         
@@ -770,11 +770,11 @@ namespace model {
         
         public string GameId;
         
-        public global::logic.models.data.Element Element;
+        public global::model.Element Element;
         
-        public global::logic.models.data.Zone ZoneTo;
+        public global::model.Zone ZoneTo;
         
-        public global::logic.models.data.Zone ZoneFrom;
+        public global::model.Zone ZoneFrom;
         
         public string Author;
         
@@ -855,21 +855,21 @@ namespace model {
                 
                 case 1960883670:
                 {
-                    this.ZoneFrom = ((global::logic.models.data.Zone) (value) );
+                    this.ZoneFrom = ((global::model.Zone) (value) );
                     return value;
                 }
                 
                 
                 case 781927143:
                 {
-                    this.ZoneTo = ((global::logic.models.data.Zone) (value) );
+                    this.ZoneTo = ((global::model.Zone) (value) );
                     return value;
                 }
                 
                 
                 case 1403377308:
                 {
-                    this.Element = ((global::logic.models.data.Element) (value) );
+                    this.Element = ((global::model.Element) (value) );
                     return value;
                 }
                 

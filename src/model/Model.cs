@@ -1,6 +1,5 @@
 using gameLogic;
 using gameLogic.eventArgs;
-using gameLogic.factories;
 using haxe.lang;
 using haxe.root;
 using logic;
@@ -487,6 +486,22 @@ namespace model
 		public Promise<bool> MoveAllElementsFromZoneAsync(Zone zoneFrom, Zone zoneTo, string author, string gameId)
 		{
 			return this._moveElementHandler.MoveAllElementsFromZoneAsync(zoneFrom, zoneTo, author, gameId);
+		}
+
+		/// <summary>
+		/// Moves count elements, each taken from the top of zoneFrom, as separate queued moves, and
+		/// resolves once all of them have run. A count of 0 or less moves nothing.
+		/// </summary>
+		public Promise<bool> MoveElementsCountFromZoneAsync(Zone zoneFrom, int count, Zone zoneTo, string author, string gameId)
+		{
+			List<Promise<bool>> moves = new List<Promise<bool>>();
+			int i = 0;
+			while (i < count)
+			{
+				i++;
+				moves.Add(this.MoveElementByIndexAsync(zoneFrom, zoneTo, "up", 0, author, gameId));
+			}
+			return Promise<object>.all<bool>(moves).then<bool>(new Model_MoveElementsCountFromZoneAsync_402__Fun());
 		}
 
 		public Promise<bool> ReturnElementAsync(ActionDescription actionDescription)

@@ -6,6 +6,7 @@ namespace Assets.GameMode
         /// Singleplayer is 0, so it is the default for an unset field.
         /// </summary>
         Singleplayer = 0,
-        Multiplayer = 1
+        Multiplayer = 1,
+        Offline = Singleplayer
     }
 }

@@ -111,7 +111,7 @@ namespace gameLogic.durak {
 			}
 			{
 				int index = 0;
-				global::logic.List<global::model.Zone> subzones = tableZone.Subzones;
+				global::logic.ObservableCollection<global::model.Zone> subzones = tableZone.Subzones;
 				while (( index < subzones.Count )) {
 					global::model.Zone zone = subzones.Get(index);
 					++ index;
@@ -161,7 +161,7 @@ namespace gameLogic.durak {
 			}
 			{
 				int index = 0;
-				global::logic.List<global::model.Zone> subzones = tableZone.Subzones;
+				global::logic.ObservableCollection<global::model.Zone> subzones = tableZone.Subzones;
 				while (( index < subzones.Count )) {
 					global::model.Zone zone = subzones.Get(index);
 					++ index;
@@ -269,7 +269,7 @@ namespace gameLogic.durak {
 							else {
 								{
 									int zoneIndex = 0;
-									global::logic.List<global::model.Zone> subzones = tableZone.Subzones;
+									global::logic.ObservableCollection<global::model.Zone> subzones = tableZone.Subzones;
 									while (( zoneIndex < subzones.Count )) {
 										global::model.Zone zone = subzones.Get(zoneIndex);
 										++ zoneIndex;

@@ -309,7 +309,7 @@ namespace gameLogic.durak
 
             _model.GetZoneByNameAsync("Trump", _main.GameId).then<object>(trumpZone =>
             {
-                _model.GetZoneByNameAsync(ZoneNameType.Deck, _main.GameId).then<object>(deckZone =>
+                _model.GetZoneByNameAsync(DurakZoneName.Deck, _main.GameId).then<object>(deckZone =>
                 {
                     var playerIndex = 0;
                     MoveCardsToPlayerHand(deferred, players, playerIndex, deckZone, trumpZone);
@@ -350,12 +350,12 @@ namespace gameLogic.durak
 
             _model.GetZoneByNameAsync(player.Zones.Get("Hand"), _main.GameId).then<object>(handZone =>
             {
-                _model.GetElementsFromZoneAsync(handZone.Id, _main.GameId).then<object>(cardElements =>
+                Promise<object>.resolve<List<Element>>(handZone.Elements).then<object>(cardElements =>
                 {
                     // Example: a hand holding 4 of 6 cards has 2 empty spaces. A full hand gives
                     // 0, and an overfull hand gives a negative number that is not 0, so it moves
                     // on to the deck.
-                    var emptySpaces = Constants.MAX_NUMBER_OF_CARDS_IN_HAND - cardElements.Count;
+                    var emptySpaces = _main.PlayerCardsCount - cardElements.Count;
 
                     if (emptySpaces == 0)
                     {
@@ -365,9 +365,9 @@ namespace gameLogic.durak
 
                     // Draws from the deck first and takes from the trump zone only when the deck
                     // cannot fill the hand.
-                    var fromDeck = (int)Math.Min(emptySpaces, deckZone.ElementsCount);
+                    var fromDeck = (int)Math.Min(emptySpaces, deckZone.Elements.Count);
 
-                    _model.MoveElementsCountFromZoneAsync(deckZone, fromDeck, handZone, TransitionType.Game, _main.GameId).then<object>(movedFromDeck =>
+                    _model.MoveElementsCountFromZoneAsync(deckZone, fromDeck, handZone, "Game", _main.GameId).then<object>(movedFromDeck =>
                     {
                         emptySpaces -= fromDeck;
 
@@ -377,11 +377,11 @@ namespace gameLogic.durak
                             return null;
                         }
 
-                        // Reads ElementsCount from the zone object fetched at the start, so the
+                        // Reads Elements.Count from the zone object fetched at the start, so the
                         // count does not include earlier moves in this fill.
-                        var fromTrump = (int)Math.Min(emptySpaces, trumpZone.ElementsCount);
+                        var fromTrump = (int)Math.Min(emptySpaces, trumpZone.Elements.Count);
 
-                        _model.MoveElementsCountFromZoneAsync(trumpZone, fromTrump, handZone, TransitionType.Game, _main.GameId).then<object>(movedFromTrump =>
+                        _model.MoveElementsCountFromZoneAsync(trumpZone, fromTrump, handZone, "Game", _main.GameId).then<object>(movedFromTrump =>
                         {
                             playerIterationDeferred.resolve(true);
                             return null;

@@ -170,7 +170,7 @@ namespace gameLogic.durak{
 			// The LosesInRow > 0 guard stops a MaxLosesInRow of 0 from firing for a player with no
 			// losses. Example: with MaxLosesInRow 3, a player who has lost 3 in a row qualifies,
 			// and one who has lost 2 does not.
-			if (((player.LosesInRow > 0) && (player.LosesInRow >= player.MaxLosesInRow)) || (((!player.WasTrumpInLastDeal && gameLogic.Configs.GetAddTrumpIfThereWasNoTrumpInTheLastDeal()))))
+			if (((player.LosesInRow > 0) && (player.LosesInRow >= player.MaxLosesInRow)) || (((!player.WasTrumpInLastDeal && gameLogic.durak.Configs.GetAddTrumpIfThereWasNoTrumpInTheLastDeal()))))
 			{
 				logic.Logger.WriteLine(haxe.lang.Runtime.concat(haxe.lang.Runtime.concat(haxe.lang.Runtime.concat(haxe.lang.Runtime.concat(haxe.lang.Runtime.concat("Add a trump; LosesInRow: ", haxe.lang.Runtime.toString(((object) (player.LosesInRow) ))), "; player.MaxLosesInRow: "), haxe.lang.Runtime.toString(((object) (player.MaxLosesInRow) ))), "; player.WasTrumpInLastDeal: "), haxe.root.Std.@string(((object) (player.WasTrumpInLastDeal) ))));
 				this._model.GetGameDataAsync("Trump", this._main.GameId).then<object>(((haxe.lang.Function) (new gameLogic.durak.SetupTableHelper_CheatTrumpCardForUltraLoser_391__Fun(player, deferred, _gthis)) ));
