@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using gameLogic.durak;
-using SGUtilities;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using Assets.Multiplayer.Rooms;
@@ -10,7 +9,6 @@ using Assets.Multiplayer;
 using Assets.Scripts;
 using Assets.Scripts.PlayerData;
 using Assets.AI.Durak;
-using Zentenex.Extensions;
 using UnityEngine;
 
 namespace Assets.GameMode

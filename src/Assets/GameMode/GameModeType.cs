@@ -7,6 +7,7 @@ namespace Assets.GameMode
         /// </summary>
         Singleplayer = 0,
         Multiplayer = 1,
-        Offline = Singleplayer
+        Offline = Singleplayer,
+        Normal = Multiplayer
     }
 }

@@ -1,6 +1,5 @@
 using gameLogic.durak;
 using model;
-using pb;
 using Zentenex.Architecture.BaseClasses;
 using System;
 using System.Collections.Concurrent;
@@ -10,7 +9,6 @@ using System.Threading;
 using zone = model.Zone;
 using player = model.Player;
 using System.Timers;
-using Zentenex.Extensions;
 using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.Rooms;
 using Assets.Scripts.PlayerData;
