@@ -4,23 +4,18 @@ using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.Rooms;
 using Assets.Multiplayer.Social;
 using Assets.Scripts;
-using Assets.Scripts.ABTesting;
 using Assets.Scripts.Leagues;
 using Assets.Scripts.Logs;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Models;
 using Assets.Scripts.UI.Views.Lobby.ManualTableSetup;
 using Assets.Multiplayer.Service;
-using NotificationServices;
-using NotificationServices.Helpers;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using logic;
 using model;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Zentenex.Architecture.Repository;
 
 namespace Assets.Multiplayer
 {
@@ -80,7 +75,7 @@ namespace Assets.Multiplayer
         {
         }
         
-        private void OnClientConnected(object sender, EventArgs eventArgs)
+        private void OnClientConnected(object sender, System.EventArgs eventArgs)
         {
             IsConnected = true;
             Connected?.Invoke(this, eventArgs);             

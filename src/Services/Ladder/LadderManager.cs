@@ -13,7 +13,7 @@ using Zentenex.Helper;
 using Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 using Services.ServerNotifications;
-using UI.Extensions.MultiCollorImage;
+using static UI.Extensions.MultiCollorImage;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,7 +41,7 @@ namespace Services.Ladder
         {
             MultiplayerModel.Execute(() =>
             {
-                MultiplayerModel.Instance.AddCallback("GetLadderLeaderboard", UpdateLadderState, inOneTime: true);
+                MultiplayerModel.Instance.AddCallback("GetLadderLeaderboard", UpdateLadderState, isSingle: true);
             });
             ServerNotificationsManager.Execute(() =>
             {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Multiplayer.Rooms;
-using logic;
+using EventArgs = logic.EventArgs;
 using model;
 
 namespace Assets.Multiplayer.EventArguments

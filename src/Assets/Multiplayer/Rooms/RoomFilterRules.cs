@@ -9,8 +9,7 @@ namespace Assets.Multiplayer.Rooms
 
     using Assets.Scripts;
 
-    using Zentenex.Architecture;
-    using Zentenex.Helper;
+    using global::Zentenex.Helper;
 
     public static class RoomFilterRules
     {

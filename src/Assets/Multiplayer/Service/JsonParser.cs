@@ -6,7 +6,7 @@ using Assets.Multiplayer.Rooms;
 using Assets.Multiplayer.Social;
 using Assets.Scripts.Authentication;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Leagues.LeagueModel;
+using static Assets.Scripts.Leagues.LeagueModel;
 using Assets.Scripts.Logs;
 using Assets.Scripts.Models.Profile;
 using Assets.Scripts.Offers;

@@ -3,9 +3,7 @@ using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using System.Collections.Generic;
 using UnityEngine;
-using Zentenex.Info;
 using Extensions.Tasks;
-using Assets.Multiplayer.EventArguments.Other;
 
 namespace Assets.Multiplayer.Social
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using Assets.Scripts.Services.Resources;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
-using Services.Localization;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,7 +1,5 @@
 using System;
 using Assets.Scripts.Services.Resources;
-using Services.Localization;
-using Services.ServerTime;
 using UnityEngine;
 
 namespace Services.LocalNotifications.DefaultNotifications
