@@ -18,7 +18,6 @@ using Assets.Scripts.UI.Dialogs;
 using Assets.Scripts.Helpers;
 using Assets.GameMode;
 using Assets.Scripts.UI.Views.BadNicknameTiket;
-using SimpleJSON;
 using System;
 using Assets.Scripts.Extensions;
 using UINavigator.Core;
