@@ -13,6 +13,7 @@ using Assets.Multiplayer.Service;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using logic;
+using EventArgs = System.EventArgs;
 using model;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -75,7 +76,7 @@ namespace Assets.Multiplayer
         {
         }
         
-        private void OnClientConnected(object sender, System.EventArgs eventArgs)
+        private void OnClientConnected(object sender, EventArgs eventArgs)
         {
             IsConnected = true;
             Connected?.Invoke(this, eventArgs);             

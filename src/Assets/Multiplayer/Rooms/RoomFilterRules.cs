@@ -9,6 +9,7 @@ namespace Assets.Multiplayer.Rooms
 
     using Assets.Scripts;
 
+    using global::Zentenex.Architecture;
     using global::Zentenex.Helper;
 
     public static class RoomFilterRules
