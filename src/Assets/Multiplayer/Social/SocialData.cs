@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.EventArguments.Social;
-using Assets.Multiplayer.Models;
 using static Assets.Multiplayer.Social.SocialTestData;
 using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;
