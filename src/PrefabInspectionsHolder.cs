@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEditor;
 
 /// <summary>
 /// Static editor state shared by every user. prefabs and foldoutValues are keyed by the same guid

@@ -70,6 +70,8 @@ namespace UnityEngine
         public readonly bool showAlpha = true, hdr;
         public ColorUsageAttribute(bool showAlpha) { this.showAlpha = showAlpha; }
         public ColorUsageAttribute(bool showAlpha, bool hdr) { this.showAlpha = showAlpha; this.hdr = hdr; }
+        public readonly float minBrightness, maxBrightness = 8f, minExposureValue = 0.125f, maxExposureValue = 3f;
+        [Obsolete] public ColorUsageAttribute(bool showAlpha, bool hdr, float minBrightness, float maxBrightness, float minExposureValue, float maxExposureValue) : this(showAlpha, hdr) { this.minBrightness = minBrightness; this.maxBrightness = maxBrightness; this.minExposureValue = minExposureValue; this.maxExposureValue = maxExposureValue; }
     }
     public sealed class GradientUsageAttribute : PropertyAttribute { public readonly bool hdr; public GradientUsageAttribute(bool hdr) { this.hdr = hdr; } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class InspectorNameAttribute : PropertyAttribute { public readonly string displayName; public InspectorNameAttribute(string displayName) { this.displayName = displayName; } }

@@ -93,7 +93,7 @@ namespace UnityEngine
             var c = m_Completed; m_Completed = null;
             if (c == null) return;
             if (Engine.IsMainThread) { try { c(this); } catch (Exception e) { Debug.LogException(e); } }
-            else System.Threading.SynchronizationContext.Current?.Post(_ => c(this), null);
+            else Engine.PostToMain(() => c(this));
         }
     }
 

@@ -83,6 +83,9 @@ namespace UnityEngine
             Debug.FlushThreaded();
         }
 
+        /// <summary>Runs an action on the engine's thread at the start of the next frame's Update.</summary>
+        internal static void PostToMain(Action action) { s_Context.Post(_ => action(), null); }
+
         // ---- registry ----
         internal static void RegisterGameObject(GameObject go) { s_GameObjects.Add(go); }
         internal static void RegisterLoose(Object o) { s_Loose.Add(o); }
