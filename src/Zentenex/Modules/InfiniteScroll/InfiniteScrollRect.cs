@@ -1269,12 +1269,12 @@ namespace Zentenex.Modules.InfiniteScroll
 
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !CanMove)
 			{
-				ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnDragHandlerUp);
+				ExecuteEvents.ExecuteHierarchy<IDragHandler>(_parantGo, eventData, OnDragHandlerUp);
 			}
 			else
 			{
 				if(IsExecuteEventHandlerHierarchyUp)
-					ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnDragHandlerUp);
+					ExecuteEvents.ExecuteHierarchy<IDragHandler>(_parantGo, eventData, OnDragHandlerUp);
 				
 				NormalMove(eventData);
 			}
@@ -1311,12 +1311,12 @@ namespace Zentenex.Modules.InfiniteScroll
 
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !CanMove)
 			{
-				ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnBeingDrugHandlerUp);
+				ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(_parantGo, eventData, OnBeingDrugHandlerUp);
 			}
 			else
 			{
 				if(IsExecuteEventHandlerHierarchyUp)
-					ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnBeingDrugHandlerUp);
+					ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(_parantGo, eventData, OnBeingDrugHandlerUp);
 				
 				_pointerStartLocalCursor = Vector2.zero;
 				RectTransformUtility.ScreenPointToLocalPointInRectangle(ViewRectTransform, eventData.position, eventData.pressEventCamera, out _pointerStartLocalCursor);
@@ -1339,12 +1339,12 @@ namespace Zentenex.Modules.InfiniteScroll
 
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !CanMove)
 			{
-				ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnEndDrugHundlerUp);
+				ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(_parantGo, eventData, OnEndDrugHundlerUp);
 			}
 			else
 			{
 				if(IsExecuteEventHandlerHierarchyUp)
-					ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnEndDrugHundlerUp);
+					ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(_parantGo, eventData, OnEndDrugHundlerUp);
 
 				CurrentState = States.None;
 
@@ -1374,7 +1374,7 @@ namespace Zentenex.Modules.InfiniteScroll
 				return;
 
 			if(IsExecuteEventHandlerHierarchyUp)
-				ExecuteEvents.ExecuteHierarchy(_parantGo, eventData, OnInitiazizePotentialDrugHandleUp);
+				ExecuteEvents.ExecuteHierarchy<IInitializePotentialDragHandler>(_parantGo, eventData, OnInitiazizePotentialDrugHandleUp);
 			
 			if (!IsActive())
 				return;

@@ -19,14 +19,14 @@ namespace Zentenex.Modules.ResourcesSystem
 
         public override void GetObjByTypeAsync<T>(Zentenex.Modules.ResourcesSystem.ElementCategory id, [JetBrains.Annotations.NotNullAttribute] System.Action<T> getPrefabAction, object contex = null)
         {
-            ResourcesSystem.ResourcesSystemInspector.GetNecessaryCategory(id.Category)[id.ObjectName] = true;
+            ResourcesSystemInspector.GetNecessaryCategory(id.Category)[id.ObjectName] = true;
 
             base.GetObjByTypeAsync(id, getPrefabAction, contex);
         }
 
         public override object GetObject(Zentenex.Modules.ResourcesSystem.ElementCategory element)
         {
-            ResourcesSystem.ResourcesSystemInspector.GetNecessaryCategory(element.Category)[element.ObjectName] = true;
+            ResourcesSystemInspector.GetNecessaryCategory(element.Category)[element.ObjectName] = true;
 
             return base.GetObject(element);
         }
@@ -51,7 +51,7 @@ namespace Zentenex.Modules.ResourcesSystem
 
         public override void GetPrefabAsync(Zentenex.Modules.ResourcesSystem.ElementCategory elementCategory, [JetBrains.Annotations.NotNullAttribute] System.Action<object> getPrefabAction, object errorObject)
         {
-            ResourcesSystem.ResourcesSystemInspector.GetNecessaryCategory(elementCategory.Category)[elementCategory.ObjectName] = true;
+            ResourcesSystemInspector.GetNecessaryCategory(elementCategory.Category)[elementCategory.ObjectName] = true;
 
             base.GetPrefabAsync(elementCategory, getPrefabAction, errorObject);
         }
@@ -65,7 +65,7 @@ namespace Zentenex.Modules.ResourcesSystem
             var parts = id.Split('.');
             var elementCategory = new ElementCategory(parts[0], parts[1]);
 
-            ResourcesSystem.ResourcesSystemInspector.GetNecessaryCategory(elementCategory.Category)[elementCategory.ObjectName] = true;
+            ResourcesSystemInspector.GetNecessaryCategory(elementCategory.Category)[elementCategory.ObjectName] = true;
 
             base.GetPrefabAsync(id, getPrefabAction, contex);
         }

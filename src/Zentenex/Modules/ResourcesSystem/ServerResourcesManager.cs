@@ -470,7 +470,7 @@ namespace Zentenex.Modules.ResourcesSystem
                     BundleInfo.VersionCompireState cState = obI.CompireVersion(neccessaryBundles[obI.Name]);
                     switch (cState)
                     {
-                        case BundleInfo.VersionCompireState.NeedRefreshApp:
+                        case BundleInfo.VersionCompireState.RefreshApp:
                             InstanceBase<ResourcesSystem>.Instance.RefreshApp();
                             NeedUpVersion = true;
                             break;
