@@ -1,4 +1,3 @@
-using Assets.Scripts.CheatControl.Managers;
 using Assets.Scripts.Leagues;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;

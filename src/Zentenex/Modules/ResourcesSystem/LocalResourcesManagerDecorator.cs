@@ -35,15 +35,15 @@ namespace Zentenex.Modules.ResourcesSystem
         {
             // Adds the entry by hand here, where the other overrides go through
             // GetNecessaryCategory.
-            if (!ResourcesSystem.ResourcesSystemInspector.necessaryCategories.ContainsKey(element.Category))
+            if (!ResourcesSystemInspector.necessaryCategories.ContainsKey(element.Category))
             {
                 var d = new Dictionary<object, bool>();
                 d.Add(element.ObjectName, true);
-                ResourcesSystem.ResourcesSystemInspector.necessaryCategories.Add(element.Category, d);
+                ResourcesSystemInspector.necessaryCategories.Add(element.Category, d);
             }
             else
             {
-                ResourcesSystem.ResourcesSystemInspector.necessaryCategories[element.Category][element.ObjectName] = true;
+                ResourcesSystemInspector.necessaryCategories[element.Category][element.ObjectName] = true;
             }
 
             return base.GetPrefab(element);
