@@ -282,7 +282,7 @@ namespace Extensions.Tasks.Manager
 			return Thread.CurrentThread == _mainThread;
 		}
 
-		public static int StartTask(IEnumerator corutine, bool tryExecuteNow)
+		public static int StartTask(IEnumerator corutine, bool tryExecuteNow = true)
 		{
 			if (IsInitialized == false)
 			{
