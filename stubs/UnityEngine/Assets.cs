@@ -333,6 +333,10 @@ namespace UnityEngine
         public void SetFloatArray(string name, float[] values) { m_Props[name] = (float[])values.Clone(); }
         public void SetColorArray(string name, Color[] values) { m_Props[name] = (Color[])values.Clone(); }
         public void SetVectorArray(string name, Vector4[] values) { m_Props[name] = (Vector4[])values.Clone(); }
+        public void SetVectorArray(string name, List<Vector4> values) { m_Props[name] = values.ToArray(); }
+        public void SetVectorArray(int id, List<Vector4> values) { SetVectorArray(Shader.NameOf(id), values); }
+        public void SetFloatArray(string name, List<float> values) { m_Props[name] = values.ToArray(); }
+        public void SetColorArray(string name, List<Color> values) { m_Props[name] = values.ToArray(); }
         public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }

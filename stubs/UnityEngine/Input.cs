@@ -69,6 +69,8 @@ namespace UnityEngine
         /// <summary>Stand-in only: sets the touches seen in the next frame.</summary>
         public static void SimulateTouches(params Touch[] touches) { Roll(); s_StateFrame = Time.frameCount; s_Touches.Clear(); s_Touches.AddRange(touches); }
 
+        public static LocationService location { get; } = new LocationService();
+        public static Compass compass { get; } = new Compass();
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static Vector2 mouseScrollDelta { get; set; }
         public static bool mousePresent { get { return true; } }
@@ -126,5 +128,36 @@ namespace UnityEngine
             }
         }
         public static void ResetInputAxes() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
+    }
+
+    public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
+    public struct LocationInfo
+    {
+        public float latitude { get; internal set; }
+        public float longitude { get; internal set; }
+        public float altitude { get; internal set; }
+        public float horizontalAccuracy { get; internal set; }
+        public float verticalAccuracy { get; internal set; }
+        public double timestamp { get; internal set; }
+    }
+    /// <summary>This machine has no location sensor: the service is never enabled by the user and a start fails.</summary>
+    public class LocationService
+    {
+        public bool isEnabledByUser { get { return false; } }
+        public LocationServiceStatus status { get; private set; }
+        public LocationInfo lastData { get { if (status != LocationServiceStatus.Running) Debug.Log("Location service updates are not enabled. Check LocationService.status before querying last location."); return new LocationInfo(); } }
+        public void Start() { Start(10f, 10f); }
+        public void Start(float desiredAccuracyInMeters) { Start(desiredAccuracyInMeters, 10f); }
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
+        public void Stop() { status = LocationServiceStatus.Stopped; }
+    }
+    public class Compass
+    {
+        public bool enabled { get; set; }
+        public float magneticHeading { get { return 0f; } }
+        public float trueHeading { get { return 0f; } }
+        public float headingAccuracy { get { return -1f; } }
+        public Vector3 rawVector { get { return Vector3.zero; } }
+        public double timestamp { get { return 0; } }
     }
 }

@@ -428,3 +428,71 @@ namespace UnityEngine
     public class AssetBundleRequest : ResourceRequest { public Object[] allAssets { get { return new Object[0]; } } }
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get { return null; } } }
 }
+
+namespace UnityEngine
+{
+    public enum AudioClipLoadType { DecompressOnLoad = 0, CompressedInMemory = 1, Streaming = 2 }
+    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
+
+    /// <summary>A sound: samples kept in memory (AudioClip.Create/SetData); nothing plays them.</summary>
+    public sealed class AudioClip : Object
+    {
+        float[] m_Data = new float[0];
+        AudioClip() { }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            if (channels <= 0 || frequency <= 0 || lengthSamples < 0) throw new ArgumentException("Invalid AudioClip parameters");
+            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, m_Data = new float[lengthSamples * channels] };
+        }
+        public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public AudioClipLoadType loadType { get { return AudioClipLoadType.DecompressOnLoad; } }
+        public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
+        public bool LoadAudioData() { return true; }
+        public bool UnloadAudioData() { return true; }
+        public bool GetData(float[] data, int offsetSamples) { int start = offsetSamples * channels; Array.Copy(m_Data, start, data, 0, Math.Min(data.Length, m_Data.Length - start)); return true; }
+        public bool SetData(float[] data, int offsetSamples) { int start = offsetSamples * channels; Array.Copy(data, 0, m_Data, start, Math.Min(data.Length, m_Data.Length - start)); return true; }
+    }
+
+    /// <summary>No audio device here: a source keeps its clip and play state, and a non-looping clip finishes after its length of simulated time.</summary>
+    public sealed class AudioSource : Behaviour
+    {
+        float m_StartedAt = -1f, m_PausedAt = -1f;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float spatialBlend { get; set; }
+        public int priority { get; set; } = 128;
+        public bool ignoreListenerPause { get; set; }
+        public bool isPlaying
+        {
+            get
+            {
+                if (m_StartedAt < 0f || m_PausedAt >= 0f || clip == null) return false;
+                if (loop) return true;
+                return (Time.time - m_StartedAt) * Math.Abs(pitch) < clip.length;
+            }
+        }
+        public float time { get { if (m_StartedAt < 0f || clip == null || clip.length <= 0f) return 0f; float t = ((m_PausedAt >= 0f ? m_PausedAt : Time.time) - m_StartedAt) * Math.Abs(pitch); return loop ? t % clip.length : Math.Min(t, clip.length); } set { m_StartedAt = Time.time - value / Math.Max(0.0001f, Math.Abs(pitch)); } }
+        public void Play() { m_StartedAt = Time.time; m_PausedAt = -1f; }
+        public void Play(ulong delay) { Play(); }
+        public void PlayDelayed(float delay) { m_StartedAt = Time.time + delay; m_PausedAt = -1f; }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void Stop() { m_StartedAt = -1f; m_PausedAt = -1f; }
+        public void Pause() { if (m_StartedAt >= 0f && m_PausedAt < 0f) m_PausedAt = Time.time; }
+        public void UnPause() { if (m_PausedAt >= 0f) { m_StartedAt += Time.time - m_PausedAt; m_PausedAt = -1f; } }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+    }
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}

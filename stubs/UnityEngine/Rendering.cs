@@ -340,10 +340,14 @@ namespace UnityEngine.Rendering
         public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor) { m_Count++; }
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material) { m_Count++; }
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass) { m_Count++; }
+        public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass, MaterialPropertyBlock properties) { m_Count++; }
         public void DrawRenderer(Renderer renderer, Material material) { m_Count++; }
         public void SetGlobalTexture(string name, RenderTargetIdentifier value) { m_Count++; }
         public void SetGlobalTexture(int nameID, RenderTargetIdentifier value) { m_Count++; }
         public void SetGlobalFloat(string name, float value) { m_Count++; }
+        public void SetGlobalFloat(int nameID, float value) { m_Count++; }
+        public void SetGlobalInt(int nameID, int value) { m_Count++; }
+        public void SetGlobalColor(int nameID, Color value) { m_Count++; }
         public void SetGlobalVector(string name, Vector4 value) { m_Count++; }
     }
 }
