@@ -4,23 +4,19 @@ using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.Rooms;
 using Assets.Multiplayer.Social;
 using Assets.Scripts;
-using Assets.Scripts.ABTesting;
 using Assets.Scripts.Leagues;
 using Assets.Scripts.Logs;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Models;
 using Assets.Scripts.UI.Views.Lobby.ManualTableSetup;
 using Assets.Multiplayer.Service;
-using NotificationServices;
-using NotificationServices.Helpers;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using logic;
+using EventArgs = System.EventArgs;
 using model;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Zentenex.Architecture.Repository;
 
 namespace Assets.Multiplayer
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using Zentenex.Helper;
+using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.ResourcesSystem;
 using UnityEngine;
 
@@ -13,7 +14,7 @@ namespace Zentenex.Modules.ResourcesSystem
     /// editor, requests for objects not yet loaded wait as tasks until TasksNotifCompliteLoad
     /// reports their category.
     /// </summary>
-    public class LocalResourcesManager : Zentenex.Architecture.BaseClasses.InstanceBase<LocalResourcesManager>, IResourcesDectription
+    public class LocalResourcesManager : Zentenex.Architecture.BaseClasses.InstanceBase<LocalResourcesManager>, ResourcesSystem.IResourcesDectription
     {
         public interface ITaskLoadCategories : IDisposable
         {
