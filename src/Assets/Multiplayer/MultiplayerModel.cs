@@ -1700,7 +1700,7 @@ namespace Assets.Multiplayer
             if (sender != null)
             {
                 Callback(CallbackType.MessageSended,
-                         new SendMessageEventArgs(sender, data["ActionMessage"].ToString().ToUpper()));
+                         new SendMessageEventArgs(sender, data["ActionMessage"].ToString().ToUpper(), Round));
             }
         }
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace Assets.Multiplayer.Service
 {
-    using logic;
-
     /// <summary>
     /// Информация о игроке в результате авторизации
     /// </summary>

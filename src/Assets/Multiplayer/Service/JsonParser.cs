@@ -1001,7 +1001,7 @@ namespace Assets.Multiplayer.Service {
             if (message == null)
                 return string.Empty;
             var copy = message.DeepClone();
-            foreach (var property in copy.Descendants().OfType<JProperty>().ToList()) {
+            foreach (var property in (copy as JContainer)?.Descendants().OfType<JProperty>().ToList() ?? new List<JProperty>()) {
                 if (string.Equals(property.Name, "access", StringComparison.OrdinalIgnoreCase)
                     || string.Equals(property.Name, "refresh", StringComparison.OrdinalIgnoreCase))
                     property.Value = "***";
@@ -1453,8 +1453,8 @@ namespace Assets.Multiplayer.Service {
             return null;
         }
 
-        private static List<Player> ParsePlayers(JArray playersJson) {
-            var result = new List<Player>();
+        private static logic.List<Player> ParsePlayers(JArray playersJson) {
+            var result = new logic.List<Player>();
             foreach (var playerJson in playersJson) {
                 var player = ParsePlayer(playerJson.CastTo<JObject>());
                 if (player != null) {
@@ -1543,8 +1543,8 @@ namespace Assets.Multiplayer.Service {
             }
         }
 
-        private static List<Zone> ParseZones(JArray zonesJson) {
-            var result = new List<Zone>();
+        private static logic.List<Zone> ParseZones(JArray zonesJson) {
+            var result = new logic.List<Zone>();
             foreach (var zoneJToken in zonesJson) {
                 result.Add(ParseZone(zoneJToken.CastTo<JObject>()));
             }
@@ -1569,7 +1569,7 @@ namespace Assets.Multiplayer.Service {
         }
 
         private static Element ParseElement(JObject elementJson) {
-            var parameters = new Dictionary<string, string>();
+            var parameters = new logic.Dictionary<string, string>();
             if (elementJson != null) {
                 foreach (var value in elementJson) {
                     parameters.Add(value.Key, value.Value.ToFastString());
@@ -1578,8 +1578,8 @@ namespace Assets.Multiplayer.Service {
             return new Element(parameters);
         }
 
-        private static List<ActionDescription> ParseActions(JArray actionsJArray) {
-            var result = new List<ActionDescription>();
+        private static logic.List<ActionDescription> ParseActions(JArray actionsJArray) {
+            var result = new logic.List<ActionDescription>();
             foreach (var actionJToken in actionsJArray) {
                 var element = ParseElement(actionJToken["ElementToMove"].CastTo<JObject>());
                 var round = 0;
@@ -1606,8 +1606,8 @@ namespace Assets.Multiplayer.Service {
             return result;
         }
 
-        private static List<FinishedPlayerInfo> ParseFinishedPlayersInfo(JArray playersInfoJArray) {
-            var result = new List<FinishedPlayerInfo>();
+        private static logic.List<FinishedPlayerInfo> ParseFinishedPlayersInfo(JArray playersInfoJArray) {
+            var result = new logic.List<FinishedPlayerInfo>();
             foreach (var playerJToken in playersInfoJArray) {
                 result.Add(ParseFinishedPlayerInfo(playerJToken.CastTo<JObject>()));
             }
@@ -1615,7 +1615,7 @@ namespace Assets.Multiplayer.Service {
         }
 
         private static FinishedPlayerInfo ParseFinishedPlayerInfo(JObject playerJObject) {
-            var avatars = new Dictionary<string, string>();
+            var avatars = new logic.Dictionary<string, string>();
             var avatarsJson = playerJObject["Avatars"].CastTo<JObject>();
             if (avatarsJson != null) {
                 var avatarsList = ParseStringsDictionary(avatarsJson);
@@ -1671,8 +1671,8 @@ namespace Assets.Multiplayer.Service {
                 TurnTimerTimeLeft = stateJson["TimeLeft"].ToInt(),
                 TurnTimeout = stateJson["TurnTimeout"].ToInt(),
                 TableSubzones = ParseZones(stateJson["TableSubzones"].CastTo<JArray>()),
-                NeedToStartTimeout = new Dictionary<string, bool>(),
-                LastPlayersAction = new Dictionary<string, string>(),
+                NeedToStartTimeout = new logic.Dictionary<string, bool>(),
+                LastPlayersAction = new logic.Dictionary<string, string>(),
                 CardsCount = stateJson["CardsCount"].ToInt(),
                 PlayersCount = stateJson["PlayersCount"].ToInt()
             };

@@ -42,20 +42,20 @@ namespace Assets.Multiplayer.Social
                 var userId = Guid.NewGuid().ToString();
                 
                 // Int Range(-1, 1) yields -1 or 0, so each flag is true about half the time.
-                // Scores run 0 to 100 and leagues league_1 to league_9.
+                // Message counts run 0 to 100 and leagues league_1 to league_9.
                 result.Add(userId, new SocialPlayerInfo(
-                    userId: userId,
-                    lastGameActivity: epochTime,
-                    scoreTotal: Random.Range(0, 101),
-                    isFriend: Random.Range(-1, 1) < 0,
-                    isInvitable: Random.Range(-1, 1) < 0,
-                    isMuted: Random.Range(-1, 1) < 0,
+                    playerId: userId,
+                    time: epochTime,
+                    messagesCount: Random.Range(0, 101),
+                    isOnline: Random.Range(-1, 1) < 0,
+                    isInGame: Random.Range(-1, 1) < 0,
+                    isVip: Random.Range(-1, 1) < 0,
                     name: "Name " + i,
-                    avatarLinks: new Dictionary<string, string>()
+                    avatars: new Dictionary<string, string>()
                     {
                         { "256x256", "http://avatars.example/foto/uploaded/test-avatar.jpg" }
                     },
-                    avatar: new Dictionary<string, string>()
+                    selectedItems: new Dictionary<string, string>()
                     {
                         {"hat", "hat_bejsbolka"}
                     },
@@ -82,18 +82,18 @@ namespace Assets.Multiplayer.Social
                     .TotalSeconds;
                 var userId = Guid.NewGuid().ToString();
                 result.Add(new SocialPlayerInfo(
-                    userId: userId,
-                    lastGameActivity: epochTime,
-                    scoreTotal: Random.Range(0, 101),
-                    isFriend: Random.Range(-1, 1) < 0,
-                    isInvitable: Random.Range(-1, 1) < 0,
-                    isMuted: Random.Range(-1, 1) < 0,
+                    playerId: userId,
+                    time: epochTime,
+                    messagesCount: Random.Range(0, 101),
+                    isOnline: Random.Range(-1, 1) < 0,
+                    isInGame: Random.Range(-1, 1) < 0,
+                    isVip: Random.Range(-1, 1) < 0,
                     name: "Name " + i,
-                    avatarLinks: new Dictionary<string, string>()
+                    avatars: new Dictionary<string, string>()
                     {
                         { "256x256", "http://avatars.example/foto/uploaded/test-avatar.jpg" }
                     },
-                    avatar: new Dictionary<string, string>()
+                    selectedItems: new Dictionary<string, string>()
                     {
                         {"hat", "hat_bejsbolka"}
                     },
@@ -158,15 +158,15 @@ namespace Assets.Multiplayer.Social
                 var lastMessage = new ChatMessage(Guid.NewGuid().ToString(), friendKey, epochTime,
                     (ChatMessage.Status)(statuses.GetValue(Random.Range(0, statuses.Length - 1))), body);
 
-                // readMessagesCount stays below totalMessagesCount, except when the total is 0,
+                // unreadCount stays below messagesCount, except when the total is 0,
                 // where both are 0.
                 var chat = new ChatBaseInfo(id: Guid.NewGuid().ToString(),
-                    totalMessagesCount: unreadMessagesCount,
-                    readMessagesCount: Random.Range(0, unreadMessagesCount),
-                    removed: false,
-                    isNewMessageArrived: false,
+                    messagesCount: unreadMessagesCount,
+                    unreadCount: Random.Range(0, unreadMessagesCount),
+                    isBlocked: false,
+                    isHidden: false,
                     lastMessage: lastMessage,
-                    chatWithPlayer: friendKey
+                    playerId: friendKey
                 );
 
                 chats.Add(friendKey, chat);

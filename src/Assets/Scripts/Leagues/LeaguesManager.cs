@@ -271,7 +271,7 @@ namespace Assets.Scripts.Leagues
 
 			var save = ClientOnlySaver.Instance.SmartHashtable;
 			ClientOnlySaver.OnSaveClientData += Save;
-			LastMaxLeague = (int) save.GetInt("LastMaxLeague");
+			LastMaxLeague = (int) save.GetInt("LastMaxLeague", 0);
 			PreviousLeague = GetLeagueByName(save.GetString("PrevLeague", "league_0"));
 			_currentLeague = GetLeagueByName(save.GetString("CurrentLeague", "league_0"));
 

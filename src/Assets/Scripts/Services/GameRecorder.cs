@@ -327,7 +327,7 @@ namespace Assets.Scripts.Services
         /// Each call sets _haveExceptionLog while recording, even when the reason is empty and no
         /// entry is written. StopRecord then sends the log.
         /// </summary>
-        public static void CriticalError(string reason, LogType type)
+        public static void CriticalError(string reason, LogType type = LogType.Error)
         {
             if (!_isRecord)
             {
