@@ -286,7 +286,7 @@ namespace Assets.Scripts.UI.Notifications
             {
                 var chatBlock = navController.CurrentView.GetComponentInChildren<ChatBlock>();
 
-                if (chatBlock != null && chatBlock.CurrentState == SlidePanel.State.Opened && chatBlock.Interlocutor != null && chatBlock.Interlocutor.PlayerId == castedEventArgs.PlayerId)
+                if (chatBlock != null && chatBlock.CurrentState == HideableView.State.Shown && chatBlock.Interlocutor != null && chatBlock.Interlocutor.PlayerId == castedEventArgs.PlayerId)
                 {
                     return;
                 }
