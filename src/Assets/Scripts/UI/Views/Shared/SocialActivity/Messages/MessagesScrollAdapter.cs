@@ -81,7 +81,7 @@ namespace Assets.Scripts.UI.Views.Shared.SocialActivity.Messages
 
         public override Type GetHolderType(int position)
         {
-            return typeof(ChatsListItem);
+            return typeof(MessagesListItem);
         }
 
         public override void OnBindViewHolder(ViewHolder viewHolder, int position)
