@@ -1591,7 +1591,7 @@ namespace Assets.Scripts.UI
             //Пытаемся грузить аватар с ВК, если это необходимо
             if (!SocialManager.IsCompleteItilialize)
                 return;
-            IPlatform platform = SocialManager.Instance.GetPlatform(typeof(VkSocialPlatform).Name);
+            var platform = SocialManager.Instance.GetPlatform(typeof(VkSocialPlatform).Name);
             if (!(platform is VkSocialPlatform) || !((VkSocialPlatform)platform).IsAuthenticated)
             {
                 return;

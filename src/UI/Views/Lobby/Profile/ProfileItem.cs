@@ -5,7 +5,7 @@ using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Core;
-using Assets.Scripts.UI.Views.Lobby.Collections.Holders.Preview;
+using UI.Views.Lobby.Collections.Holders.Preview;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using Zentenex.Modules.PoolManger;
