@@ -145,8 +145,8 @@ namespace Assets.Scripts.UI.Tutorial
 		public void SetPagesTransform(Transform value, SceneSwitcher.Scene scene)
 		{
 			_pagesTransform = value;
-			_infoView = _pagesTransform.GetComponentInChildren<InfoView>(true);
-			_instructionView = _pagesTransform.GetComponentInChildren<InstructionView>(true);
+			_infoView = _pagesTransform.GetComponentInChildren<InfoView>();
+			_instructionView = _pagesTransform.GetComponentInChildren<InstructionView>();
 			SetTutorialActive(false);
 			PagesTransformScene = scene;
 		}

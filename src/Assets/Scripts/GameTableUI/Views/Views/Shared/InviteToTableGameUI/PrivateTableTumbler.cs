@@ -31,7 +31,7 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.InviteToTableGameUI
         private void Awake()
         {
             if (_toggle == null)
-                _toggle = GetComponentInChildren<Toggle>(true);
+                _toggle = GetComponentInChildren<Toggle>();
             if (_toggle != null)
                 _toggle.onValueChanged.AddListener(OnToggleValueChanged);
         }

@@ -20,14 +20,14 @@ public class HatComponent : MonoBehaviour
     private void Awake()
     {
         if (_image == null)
-            _image = GetComponentInChildren<Image>(true);
+            _image = GetComponentInChildren<Image>();
     }
 
     public void SetHat(string hatId)
     {
         HatId = hatId;
         if (_image == null)
-            _image = GetComponentInChildren<Image>(true);
+            _image = GetComponentInChildren<Image>();
         if (_image == null)
             return;
 
