@@ -1039,7 +1039,7 @@ namespace Zentenex.Server
                request.RequestData.error != null && 
                request.ErrorCount < 7 && 
                _templaytesOfflineErrorArray.Contains(request.RequestData.error) &&
-               SceneManager.GetActiveScene().name != "Loader"
+               UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Loader"
             )
             {
                 // Reset without autoReCall drops RequestData to null. FixedUpdate then skips this

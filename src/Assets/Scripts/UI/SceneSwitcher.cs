@@ -84,14 +84,14 @@ namespace Assets.Scripts.UI
                     // Both branches set the same flag; it stands for whichever shared UI scene is
                     // being loaded.
                     uiScene = SharedUISceneHelper.WaitLoadingComplete("SharedLobbyUI", () => { completeTableUI = true;});
-                    task = SceneManager.LoadSceneAsync("Lobby");
+                    task = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Lobby");
                     break;
 
                 case Scene.Table:
                     uiScene = SharedUISceneHelper.WaitLoadingComplete("GameTableUI", () => { completeTableUI = true;});
-                    task = SceneManager.LoadSceneAsync("GameTable");
+                    task = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("GameTable");
                     // The table scene also loads an additive scene; its completion is not awaited.
-                    SceneManager.LoadSceneAsync("ServerInput", LoadSceneMode.Additive);
+                    UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ServerInput", LoadSceneMode.Additive);
                     break;
 
                 default:

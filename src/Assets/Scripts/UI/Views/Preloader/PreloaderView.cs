@@ -208,7 +208,7 @@ namespace Assets.Scripts.UI.Views.Preloader
                 yield return null;
             }
             // Lobby loading only starts after the shared lobby UI is fully loaded.
-            AsyncOperation task = SceneManager.LoadSceneAsync("Lobby");
+            AsyncOperation task = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Lobby");
             while (!task.isDone)
             {
                 yield return null;
