@@ -207,7 +207,11 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static float brightness { get; set; } = 1f;
-        public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; fullScreen = fullscreen; orientation = height > width ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft; }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            s_Width = width; s_Height = height; fullScreen = fullscreen; orientation = height > width ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
+            foreach (Canvas c in Engine.FindObjects(typeof(Canvas), true)) c.FitScreen();
+        }
         public static void SetResolution(int width, int height, FullScreenMode mode) { SetResolution(width, height, mode != FullScreenMode.Windowed); fullScreenMode = mode; }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }

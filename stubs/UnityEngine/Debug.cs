@@ -64,10 +64,16 @@ namespace UnityEngine
             string msg = args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
             Debug.Emit(msg, logType, null);
         }
+        static string Trace(Exception e)
+        {
+            var s = e.StackTrace ?? "";
+            for (var inner = e.InnerException; inner != null; inner = inner.InnerException) s += "\nRethrow as " + inner.GetType().FullName + ": " + inner.Message + "\n" + inner.StackTrace;
+            return s;
+        }
         public void LogException(Exception exception, Object context)
         {
             if (exception == null) exception = new ArgumentNullException("exception");
-            Debug.Emit(exception.GetType().FullName + ": " + exception.Message, LogType.Exception, exception.ToString());
+            Debug.Emit(exception.GetType().FullName + ": " + exception.Message, LogType.Exception, Trace(exception));
         }
     }
 

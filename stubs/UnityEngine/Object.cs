@@ -70,8 +70,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if ((object)go == null) return;
-            SceneManagement.SceneManager.MoveToDontDestroy(go.transform.root.gameObject);
+            if ((object)go == null || go.m_Destroyed) return;
+            if ((object)go.transform.m_Parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            SceneManagement.SceneManager.MoveToDontDestroy(go);
         }
 
         // ---- Find ----
