@@ -20,14 +20,21 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly EngineSynchronizationContext s_Context = new EngineSynchronizationContext();
         static readonly object s_Lock = new object();
-        static int s_MainThread = -1;
+        static int s_MainThread;
         static bool s_InFrame;
         static float s_FixedAccumulator;
+
+        // The thread that first uses the engine is its main thread until a frame runs elsewhere; async continuations posted there wait for a frame.
+        static Engine()
+        {
+            s_MainThread = Thread.CurrentThread.ManagedThreadId;
+            if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(s_Context);
+        }
 
         /// <summary>Raised once per frame, after LateUpdate and the coroutines of the frame.</summary>
         public static event Action FrameUpdated;
 
-        public static bool IsMainThread { get { return s_MainThread == -1 || s_MainThread == Thread.CurrentThread.ManagedThreadId; } }
+        internal static bool IsMainThread { get { return s_MainThread == Thread.CurrentThread.ManagedThreadId; } }
 
         /// <summary>Runs <paramref name="count"/> frames of <paramref name="deltaTime"/> seconds each.</summary>
         public static void RunFrames(int count, float deltaTime = 1f / 60f) { for (int i = 0; i < count; i++) Step(deltaTime); }
@@ -165,7 +172,7 @@ namespace UnityEngine
             {
                 if (s_Methods.TryGetValue((type, name), out var m)) return m;
                 for (var t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition);
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition && x.GetParameters().Length == (name == "OnApplicationPause" || name == "OnApplicationFocus" ? 1 : 0));
                 s_Methods[(type, name)] = m;
                 return m;
             }
@@ -186,11 +193,27 @@ namespace UnityEngine
             catch (ArgumentException e) { Debug.LogException(e, target); }
         }
 
-        internal static void ParentChanged(Transform t)
+        // Sends a message to the awake scripts of an active object (and of its active children when recursive), as Unity's transform and UI messages go.
+        internal static void Notify(GameObject go, string message, bool recursive)
         {
-            foreach (var c in t.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Call(mb, "OnTransformParentChanged");
-            var p = t.m_Parent;
-            if ((object)p != null) foreach (var c in p.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Call(mb, "OnTransformChildrenChanged");
+            if ((object)go == null || go.m_Destroyed) return;
+            foreach (var g in recursive ? go.Walk(false).ToList() : go.activeInHierarchy ? new List<GameObject> { go } : new List<GameObject>())
+                foreach (var c in g.m_Components.ToArray())
+                    if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed && Find(mb.GetType(), message) != null) Call(mb, message);
+        }
+        internal static void ParentChanged(Transform t, Transform oldParent)
+        {
+            Notify(t.m_GameObject, "OnTransformParentChanged", true);
+            Notify(t.m_GameObject, "OnCanvasHierarchyChanged", true);
+            if ((object)oldParent != null && !oldParent.m_Destroyed) Notify(oldParent.m_GameObject, "OnTransformChildrenChanged", false);
+            if ((object)t.m_Parent != null) Notify(t.m_Parent.m_GameObject, "OnTransformChildrenChanged", false);
+        }
+        // A rect changed size: its scripts hear OnRectTransformDimensionsChange, and so do the children stretched with it.
+        internal static void DimensionsChanged(RectTransform rt)
+        {
+            Notify(rt.m_GameObject, "OnRectTransformDimensionsChange", false);
+            foreach (var c in rt.m_Children.ToArray())
+                if (c is RectTransform cr && !cr.m_Destroyed && (cr.anchorMin != cr.anchorMax)) DimensionsChanged(cr);
         }
 
         // ---- destruction ----

@@ -61,10 +61,13 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
     {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
+        float m_Alpha = 1f; bool m_Interactable = true, m_BlocksRaycasts = true, m_IgnoreParentGroups;
+        // A change tells the scripts below (OnCanvasGroupChanged), as in Unity.
+        void Changed() { Engine.Notify(gameObject, "OnCanvasGroupChanged", true); }
+        public float alpha { get { return m_Alpha; } set { if (m_Alpha == value) return; m_Alpha = value; Changed(); } }
+        public bool interactable { get { return m_Interactable; } set { if (m_Interactable == value) return; m_Interactable = value; Changed(); } }
+        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { if (m_BlocksRaycasts == value) return; m_BlocksRaycasts = value; Changed(); } }
+        public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { if (m_IgnoreParentGroups == value) return; m_IgnoreParentGroups = value; Changed(); } }
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
     }
 

@@ -88,6 +88,8 @@ namespace UnityEngine
             if ((object)p != null && p.IsChildOf(this)) { Debug.LogError("Cannot set the parent of " + name + " to one of its own children."); return; }
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
             bool wasActive = m_GameObject.activeInHierarchy;
+            var oldParent = m_Parent;
+            Engine.Notify(m_GameObject, "OnBeforeTransformParentChanged", true);
             if ((object)m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
             if ((object)p != null) p.m_Children.Add(this);
@@ -100,7 +102,7 @@ namespace UnityEngine
             }
             hasChanged = true;
             if (wasActive != m_GameObject.activeInHierarchy) Engine.RefreshHierarchy(m_GameObject);
-            Engine.ParentChanged(this);
+            Engine.ParentChanged(this, oldParent);
         }
         public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
         public bool IsChildOf(Transform parent) { for (var t = this; (object)t != null; t = t.m_Parent) if (ReferenceEquals(t, parent)) return true; return false; }
@@ -124,9 +126,10 @@ namespace UnityEngine
         {
             if ((object)m_Parent == null) { Engine.SetRootIndex(this, index); return; }
             var list = m_Parent.m_Children;
+            int old = list.IndexOf(this);
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-            Engine.ParentChanged(this);
+            if (list.IndexOf(this) != old) Engine.Notify(m_Parent.m_GameObject, "OnTransformChildrenChanged", false);
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
@@ -159,21 +162,21 @@ namespace UnityEngine
         internal override Vector3 GetLocalPosition() { var p = AnchorReference + m_AnchoredPosition; return new Vector3(p.x, p.y, m_Z); }
         internal override void SetLocalPosition(Vector3 v) { m_AnchoredPosition = (Vector2)v - AnchorReference; m_Z = v.z; }
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; Changed(); } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; Changed(); } }
-        public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; Changed(); } }
-        public Vector3 anchoredPosition3D { get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_Z); } set { m_AnchoredPosition = value; m_Z = value.z; Changed(); } }
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; Changed(); } }
-        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; Changed(); } }
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { var r = rect; m_AnchorMin = value; Changed(r); } }
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { var r = rect; m_AnchorMax = value; Changed(r); } }
+        public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; hasChanged = true; } }
+        public Vector3 anchoredPosition3D { get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_Z); } set { m_AnchoredPosition = value; m_Z = value.z; hasChanged = true; } }
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { var r = rect; m_SizeDelta = value; Changed(r); } }
+        public Vector2 pivot { get { return m_Pivot; } set { var r = rect; m_Pivot = value; Changed(r); } }
         public Vector2 offsetMin
         {
             get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set { var d = value - offsetMin; m_SizeDelta -= d; m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot); Changed(); }
+            set { var r = rect; var d = value - offsetMin; m_SizeDelta -= d; m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot); Changed(r); }
         }
         public Vector2 offsetMax
         {
             get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set { var d = value - offsetMax; m_SizeDelta += d; m_AnchoredPosition += Vector2.Scale(d, m_Pivot); Changed(); }
+            set { var r = rect; var d = value - offsetMax; m_SizeDelta += d; m_AnchoredPosition += Vector2.Scale(d, m_Pivot); Changed(r); }
         }
         public Rect rect
         {
@@ -195,6 +198,7 @@ namespace UnityEngine
         }
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
+            var before = rect;
             int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
             bool end = edge == Edge.Top || edge == Edge.Right;
             float a = end ? 1 : 0;
@@ -202,7 +206,7 @@ namespace UnityEngine
             var amax = m_AnchorMax; amax[axis] = a; m_AnchorMax = amax;
             var sd = m_SizeDelta; sd[axis] = size; m_SizeDelta = sd;
             var ap = m_AnchoredPosition; ap[axis] = end ? -inset - size * (1 - m_Pivot[axis]) : inset + size * m_Pivot[axis]; m_AnchoredPosition = ap;
-            Changed();
+            Changed(before);
         }
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
@@ -213,7 +217,7 @@ namespace UnityEngine
         public void GetWorldCorners(Vector3[] fourCornersArray) { GetLocalCorners(fourCornersArray); for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]); }
         public void ForceUpdateRectTransforms() { }
 
-        void Changed() { hasChanged = true; }
+        void Changed(Rect before) { hasChanged = true; if (rect != before && (object)m_GameObject != null) Engine.DimensionsChanged(this); }
         internal static void Reapply(RectTransform r) { reapplyDrivenProperties?.Invoke(r); }
     }
 
