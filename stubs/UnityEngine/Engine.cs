@@ -65,7 +65,6 @@ namespace UnityEngine
                 ForEachRunning("Update");
                 Coroutines.Run(CoroutinePhase.Update);
                 Invokes.Run();
-                RunStarts();
                 ForEachRunning("LateUpdate");
                 try { FrameUpdated?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Debug.FlushThreaded();
