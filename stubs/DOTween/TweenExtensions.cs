@@ -228,9 +228,15 @@ namespace DG.Tweening
         }
 
         // Coroutine waits: each ends when the tween reaches that state or dies.
-        public static IEnumerator WaitForCompletion(this Tween t, bool returnCustomYieldInstruction) { while (t.active && !t.isComplete) yield return null; }
-        public static IEnumerator WaitForKill(this Tween t, bool returnCustomYieldInstruction) { while (t.active) yield return null; }
-        public static IEnumerator WaitForRewind(this Tween t, bool returnCustomYieldInstruction) { while (t.active && (!t.playedOnce || t.fullPosition > 0)) yield return null; }
-        public static IEnumerator WaitForStart(this Tween t, bool returnCustomYieldInstruction) { while (t.active && !t.playedOnce) yield return null; }
+        private sealed class WaitForTween : CustomYieldInstruction
+        {
+            private readonly Func<bool> m_KeepWaiting;
+            public WaitForTween(Func<bool> keepWaiting) { m_KeepWaiting = keepWaiting; }
+            public override bool keepWaiting { get { return m_KeepWaiting(); } }
+        }
+        public static CustomYieldInstruction WaitForCompletion(this Tween t, bool returnCustomYieldInstruction) { return new WaitForTween(() => t.active && !t.isComplete); }
+        public static CustomYieldInstruction WaitForKill(this Tween t, bool returnCustomYieldInstruction) { return new WaitForTween(() => t.active); }
+        public static CustomYieldInstruction WaitForRewind(this Tween t, bool returnCustomYieldInstruction) { return new WaitForTween(() => t.active && (!t.playedOnce || t.fullPosition > 0)); }
+        public static CustomYieldInstruction WaitForStart(this Tween t, bool returnCustomYieldInstruction) { return new WaitForTween(() => t.active && !t.playedOnce); }
     }
 }

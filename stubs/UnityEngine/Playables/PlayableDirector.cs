@@ -137,7 +137,7 @@ namespace UnityEngine.Playables
             {
                 case DirectorWrapMode.Loop: m_Time = length > 0 ? m_Time % length : 0; break;
                 case DirectorWrapMode.Hold: m_Time = length; break;
-                default: Stop(); break;
+                default: try { Stop(); } catch (Exception e) { Debug.LogException(e); } break;
             }
         }
 

@@ -30,7 +30,8 @@ namespace UnityEngine.UI
         private readonly List<ICanvasElement> m_GraphicRebuildQueue = new List<ICanvasElement>();
         private bool m_PerformingLayoutUpdate, m_PerformingGraphicUpdate;
 
-        protected CanvasUpdateRegistry() { Engine.FrameUpdated += PerformUpdate; }
+        // Runs every frame, and whenever Canvas.ForceUpdateCanvases raises willRenderCanvases.
+        protected CanvasUpdateRegistry() { Engine.FrameUpdated += PerformUpdate; Canvas.willRenderCanvases += PerformUpdate; }
         public static CanvasUpdateRegistry instance { get { return s_Instance ?? (s_Instance = new CanvasUpdateRegistry()); } }
 
         private static bool ObjectValidForUpdate(ICanvasElement element)
@@ -42,6 +43,7 @@ namespace UnityEngine.UI
 
         private void PerformUpdate()
         {
+            if (m_PerformingLayoutUpdate || m_PerformingGraphicUpdate) return;
             m_PerformingLayoutUpdate = true;
             try
             {
@@ -101,6 +103,7 @@ namespace UnityEngine.UI
 
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(CanvasRenderer))]
     [ExecuteInEditMode]
     public abstract class Graphic : UIBehaviour, ICanvasElement
     {
