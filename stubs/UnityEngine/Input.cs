@@ -54,8 +54,8 @@ namespace UnityEngine
         static Vector3 s_MousePosition;
 
         // Key and button presses last for the frame that follows them (the one in which Update sees them).
-        static void Roll() { if (s_StateFrame != Time.frameCount && s_StateFrame >= 0 && Time.frameCount > s_StateFrame + 1) { s_Down.Clear(); s_Up.Clear(); s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled); } }
-        internal static void ResetState() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Touches.Clear(); s_StateFrame = -1; s_MousePosition = Vector3.zero; inputString = ""; }
+        static void Roll() { if (s_StateFrame != Time.frameCount && s_StateFrame >= 0 && Time.frameCount > s_StateFrame + 1) { s_Down.Clear(); s_Up.Clear(); s_Typed = ""; s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled); } }
+        internal static void ResetState() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Touches.Clear(); s_StateFrame = -1; s_MousePosition = Vector3.zero; s_Typed = ""; }
 
         /// <summary>Stand-in only: presses or releases a key (or mouse button as KeyCode.Mouse0..) for the next frame.</summary>
         public static void SimulateKey(KeyCode key, bool down)
@@ -64,6 +64,8 @@ namespace UnityEngine
             if (down) { if (s_Held.Add(key)) s_Down.Add(key); }
             else if (s_Held.Remove(key)) s_Up.Add(key);
         }
+        /// <summary>Stand-in only: text typed on the keyboard, seen in inputString during the next frame.</summary>
+        public static void SimulateText(string text) { Roll(); s_StateFrame = Time.frameCount; s_Typed += text ?? ""; }
         /// <summary>Stand-in only: moves the mouse pointer.</summary>
         public static void SimulateMouse(Vector3 position) { s_MousePosition = position; }
         /// <summary>Stand-in only: sets the touches seen in the next frame.</summary>
@@ -76,7 +78,8 @@ namespace UnityEngine
         public static bool mousePresent { get { return true; } }
         public static bool anyKey { get { Roll(); return s_Held.Count > 0; } }
         public static bool anyKeyDown { get { Roll(); return s_Down.Count > 0; } }
-        public static string inputString { get; private set; } = "";
+        static string s_Typed = "";
+        public static string inputString { get { Roll(); return s_Typed; } }
         public static bool touchSupported { get { return true; } }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
