@@ -78,7 +78,6 @@ namespace UnityEngine
                 return n == null ? "0.0.0" : n.Major + "." + n.Minor + "." + Math.Max(0, n.Build);
             }
         }
-        public static string unityVersion { get { return "2019.4.0f1"; } }
         public static string buildGUID { get { return ""; } }
         public static string installerName { get { return ""; } }
         public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.Unknown; } }
