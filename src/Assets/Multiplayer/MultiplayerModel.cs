@@ -11,7 +11,6 @@ using Assets.GameMode;
 using Assets.Multiplayer.EventArguments;
 using Assets.Multiplayer.EventArguments.LobbyRoomChanges;
 using Assets.Multiplayer.EventArguments.Offers;
-using Assets.Multiplayer.Map;
 using Assets.Multiplayer.Rooms;
 using Assets.Multiplayer.Service;
 using Assets.Scripts;
@@ -23,12 +22,10 @@ using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Chests;
 using Assets.Scripts.UI.Views.Lobby.Profile;
 using Assets.ServerTimeService;
-using DeckRules;
 using gameLogic;
 using gameLogic.card;
 using gameLogic.eventArgs;
 using model;
-using Multiplayer;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
@@ -1703,7 +1700,7 @@ namespace Assets.Multiplayer
             if (sender != null)
             {
                 Callback(CallbackType.MessageSended,
-                         new SendMessageEventArgs(sender, data["ActionMessage"].ToString().ToUpper()));
+                         new SendMessageEventArgs(sender, data["ActionMessage"].ToString().ToUpper(), Round));
             }
         }
 
