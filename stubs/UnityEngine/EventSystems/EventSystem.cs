@@ -325,7 +325,29 @@ namespace UnityEngine.EventSystems
             if (eventSystem == null) return;
             if (eventSystem.currentSelectedGameObject != null)
                 ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, GetBaseEventData(), ExecuteEvents.updateSelectedHandler);
-            ProcessMouseEvent();
+            if (!ProcessTouchEvents() && Input.mousePresent) ProcessMouseEvent();
+        }
+
+        // Each touch is a pointer of its own (id = fingerId); a lifted touch leaves what it hovered and is forgotten.
+        private bool ProcessTouchEvents()
+        {
+            for (int i = 0; i < Input.touchCount; ++i)
+            {
+                Touch touch = Input.GetTouch(i);
+                if (touch.type == TouchType.Indirect) continue;
+                PointerEventData data;
+                bool created = GetPointerData(touch.fingerId, out data, true);
+                data.Reset();
+                data.delta = created ? Vector2.zero : touch.position - data.position;
+                data.position = touch.position;
+                data.button = PointerEventData.InputButton.Left;
+                bool pressed = created || touch.phase == TouchPhase.Began;
+                bool released = touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended;
+                if (pressed) data.delta = Vector2.zero;
+                ProcessPointer(data, pressed, released, !released);
+                if (released) { HandlePointerExitAndEnter(data, null); RemovePointerData(data); }
+            }
+            return Input.touchCount > 0;
         }
 
         // Reads the left mouse button from Input, raycasts at the pointer and sends press, release, click and drag events.
@@ -339,11 +361,16 @@ namespace UnityEngine.EventSystems
             data.position = pos;
             data.scrollDelta = Input.mouseScrollDelta;
             data.button = PointerEventData.InputButton.Left;
+            ProcessPointer(data, Input.GetMouseButtonDown(0), Input.GetMouseButtonUp(0), Input.GetMouseButton(0));
+            if (!Mathf.Approximately(data.scrollDelta.sqrMagnitude, 0.0f))
+                ExecuteEvents.ExecuteHierarchy(ExecuteEvents.GetEventHandler<IScrollHandler>(data.pointerCurrentRaycast.gameObject), data, ExecuteEvents.scrollHandler);
+        }
+
+        private void ProcessPointer(PointerEventData data, bool pressed, bool released, bool held)
+        {
             eventSystem.RaycastAll(data, m_RaycastResultCache);
             data.pointerCurrentRaycast = FindFirstRaycast(m_RaycastResultCache);
             m_RaycastResultCache.Clear();
-
-            bool pressed = Input.GetMouseButtonDown(0), released = Input.GetMouseButtonUp(0);
             var currentOverGo = data.pointerCurrentRaycast.gameObject;
             if (pressed)
             {
@@ -354,6 +381,7 @@ namespace UnityEngine.EventSystems
                 data.pressPosition = data.position;
                 data.pointerPressRaycast = data.pointerCurrentRaycast;
                 DeselectIfSelectionChanged(currentOverGo, data);
+                if (data.pointerEnter != currentOverGo) { HandlePointerExitAndEnter(data, currentOverGo); data.pointerEnter = currentOverGo; }
                 var newPressed = ExecuteEvents.ExecuteHierarchy(currentOverGo, data, ExecuteEvents.pointerDownHandler);
                 if (newPressed == null) newPressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(currentOverGo);
                 float time = Time.unscaledTime;
@@ -381,9 +409,7 @@ namespace UnityEngine.EventSystems
                 if (currentOverGo != data.pointerEnter) { HandlePointerExitAndEnter(data, null); HandlePointerExitAndEnter(data, currentOverGo); }
             }
             ProcessMove(data);
-            if (Input.GetMouseButton(0) && !pressed) ProcessDrag(data);
-            if (!Mathf.Approximately(data.scrollDelta.sqrMagnitude, 0.0f))
-                ExecuteEvents.ExecuteHierarchy(ExecuteEvents.GetEventHandler<IScrollHandler>(currentOverGo), data, ExecuteEvents.scrollHandler);
+            if (held && !pressed) ProcessDrag(data);
         }
     }
 }
