@@ -54,8 +54,8 @@ namespace UnityEngine
         static Vector3 s_MousePosition;
 
         // Key and button presses last for the frame that follows them (the one in which Update sees them).
-        static void Roll() { if (s_StateFrame != Time.frameCount && s_StateFrame >= 0 && Time.frameCount > s_StateFrame + 1) { s_Down.Clear(); s_Up.Clear(); s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled); } }
-        internal static void ResetState() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Touches.Clear(); s_StateFrame = -1; s_MousePosition = Vector3.zero; inputString = ""; }
+        static void Roll() { if (s_StateFrame != Time.frameCount && s_StateFrame >= 0 && Time.frameCount > s_StateFrame + 1) { s_Down.Clear(); s_Up.Clear(); s_Typed = ""; s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled); } }
+        internal static void ResetState() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Touches.Clear(); s_StateFrame = -1; s_MousePosition = Vector3.zero; s_Typed = ""; }
 
         /// <summary>Stand-in only: presses or releases a key (or mouse button as KeyCode.Mouse0..) for the next frame.</summary>
         public static void SimulateKey(KeyCode key, bool down)
@@ -64,17 +64,22 @@ namespace UnityEngine
             if (down) { if (s_Held.Add(key)) s_Down.Add(key); }
             else if (s_Held.Remove(key)) s_Up.Add(key);
         }
+        /// <summary>Stand-in only: text typed on the keyboard, seen in inputString during the next frame.</summary>
+        public static void SimulateText(string text) { Roll(); s_StateFrame = Time.frameCount; s_Typed += text ?? ""; }
         /// <summary>Stand-in only: moves the mouse pointer.</summary>
         public static void SimulateMouse(Vector3 position) { s_MousePosition = position; }
         /// <summary>Stand-in only: sets the touches seen in the next frame.</summary>
         public static void SimulateTouches(params Touch[] touches) { Roll(); s_StateFrame = Time.frameCount; s_Touches.Clear(); s_Touches.AddRange(touches); }
 
+        public static LocationService location { get; } = new LocationService();
+        public static Compass compass { get; } = new Compass();
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static Vector2 mouseScrollDelta { get; set; }
         public static bool mousePresent { get { return true; } }
         public static bool anyKey { get { Roll(); return s_Held.Count > 0; } }
         public static bool anyKeyDown { get { Roll(); return s_Down.Count > 0; } }
-        public static string inputString { get; private set; } = "";
+        static string s_Typed = "";
+        public static string inputString { get { Roll(); return s_Typed; } }
         public static bool touchSupported { get { return true; } }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
@@ -126,5 +131,36 @@ namespace UnityEngine
             }
         }
         public static void ResetInputAxes() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
+    }
+
+    public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
+    public struct LocationInfo
+    {
+        public float latitude { get; internal set; }
+        public float longitude { get; internal set; }
+        public float altitude { get; internal set; }
+        public float horizontalAccuracy { get; internal set; }
+        public float verticalAccuracy { get; internal set; }
+        public double timestamp { get; internal set; }
+    }
+    /// <summary>This machine has no location sensor: the service is never enabled by the user and a start fails.</summary>
+    public class LocationService
+    {
+        public bool isEnabledByUser { get { return false; } }
+        public LocationServiceStatus status { get; private set; }
+        public LocationInfo lastData { get { if (status != LocationServiceStatus.Running) Debug.Log("Location service updates are not enabled. Check LocationService.status before querying last location."); return new LocationInfo(); } }
+        public void Start() { Start(10f, 10f); }
+        public void Start(float desiredAccuracyInMeters) { Start(desiredAccuracyInMeters, 10f); }
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
+        public void Stop() { status = LocationServiceStatus.Stopped; }
+    }
+    public class Compass
+    {
+        public bool enabled { get; set; }
+        public float magneticHeading { get { return 0f; } }
+        public float trueHeading { get { return 0f; } }
+        public float headingAccuracy { get { return -1f; } }
+        public Vector3 rawVector { get { return Vector3.zero; } }
+        public double timestamp { get { return 0; } }
     }
 }
