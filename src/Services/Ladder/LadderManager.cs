@@ -97,7 +97,7 @@ namespace Services.Ladder
             TimersManager.Instance.StopTimer(TimerType.LadderFinish);
             if (ievents.State.TimeEndLadder > 0)
             {
-                TimersManager.Instance.LaunchTimer(TimerType.LadderFinish, (long) ievents.State.TimeEndLadder);
+                TimersManager.Instance.LaunchTimer(TimerType.LadderFinish, (long) ievents.State.TimeEndLadder, 0);
             }
             // On failure the state is cleared and listeners still get LadderStateUpdated, with
             // null.
