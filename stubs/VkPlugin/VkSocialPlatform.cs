@@ -1,0 +1,186 @@
+// Stand-in for the VK plugin (Assets.VkApiForMobile): VkSocialPlatform, VK as a social platform, with sign-in replaced by the local user.
+using System;
+using System.Linq;
+using Assets.VkApiForMobile.Scripts.Handlers;
+using Assets.VkApiForMobile.Scripts.PlatformAdapters;
+using Assets.VkApiForMobile.Scripts.Requests;
+using Assets.VkApiForMobile.Scripts.Requests.Api;
+using StandIns;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using VoxelBusters.NativePlugins;
+
+namespace Assets.VkApiForMobile.Scripts
+{
+    /// <summary>
+    /// Sign-in goes to LocalVkPlatformAdapter (the local user of StandIns.LocalSignIn) instead of the
+    /// VK app or OAuth page. VK API requests are run by the plugin's request handler (an
+    /// IVkRequestHandler of the build, found at run time since it is source that may be left out),
+    /// pumped every frame, and sent to the address that each request names. The local user has no
+    /// VK friends, and has no achievements or leaderboards.
+    /// </summary>
+    public class VkSocialPlatform : Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
+    {
+        private const string WebViewName = "VkWebView";
+
+        private readonly VkLocalUser _localUser;
+        private readonly IVkRequestHandler _requestHandler;
+        private VkRequestPump _pump;
+        private bool _isActive = true;
+
+        public VkSocialPlatform() : this(new VkSettings()) { }
+
+        public VkSocialPlatform(VkSettings settings)
+        {
+            Settings = settings;
+            _localUser = new VkLocalUser(this);
+            PlatformAdapter = new LocalVkPlatformAdapter(this);
+            _requestHandler = CreateRequestHandler();
+            if (_requestHandler != null) _requestHandler.SetLocalUser(_localUser, settings);
+        }
+
+        public VkSettings Settings { get; private set; }
+        public IVkPlatformAdapter PlatformAdapter { get; private set; }
+        public VkLocalUser LocalUser { get { return _localUser; } }
+        public ILocalUser localUser { get { return _localUser; } }
+
+        public string Id { get { return typeof(VkSocialPlatform).Name; } }
+        public string Name { get { return "VK"; } }
+        public string LogoId { get { return "vk"; } }
+        public bool IsSupport { get { return true; } }
+        public bool IsAuthenticated { get { return _localUser.authenticated; } }
+        public bool IsActive { get { return _isActive; } }
+
+        public void SetActive(bool active) { _isActive = active; }
+
+        public void SingOut(Action onComplete)
+        {
+            if (_localUser.authenticated) PlatformAdapter.SingOut();
+            if (onComplete != null) onComplete();
+        }
+
+        /// <summary>The shared web view of VK pages, on a kept object named "VkWebView".</summary>
+        public static WebView GetWebView()
+        {
+            GameObject holder = GameObject.Find(WebViewName);
+            if (holder == null)
+            {
+                holder = new GameObject(WebViewName);
+                UnityEngine.Object.DontDestroyOnLoad(holder);
+            }
+            return holder.GetComponent<WebView>() ?? holder.AddComponent<WebView>();
+        }
+
+        /// <summary>Queues a VK API request; OnCompleteRequest of the model reports the end.</summary>
+        public void BeginExecuteRequest(VkRequestModel model)
+        {
+            if (_requestHandler == null)
+            {
+                model.InvalidRequest();
+                return;
+            }
+            _requestHandler.Push(model);
+            if (_pump == null)
+            {
+                var holder = new GameObject("VkRequestPump");
+                UnityEngine.Object.DontDestroyOnLoad(holder);
+                _pump = holder.AddComponent<VkRequestPump>();
+                _pump.Handler = _requestHandler;
+            }
+        }
+
+        /// <summary>Invites a friend to the game (apps.sendRequest of type invite).</summary>
+        public void InviteFriend(string userId, Action<bool> callback)
+        {
+            VkRequestModel request = Apps.SendRequest(userId, string.Empty, string.Empty, Apps.RequestType.invite);
+            request.OnCompleteRequest += r => { if (callback != null) callback(r.IsSuccess); };
+            BeginExecuteRequest(request);
+        }
+
+        /// <summary>The profile comes with the sign-in, so it is loaded once the user is signed in.</summary>
+        public void LoadProfile(ILocalUser user, Action<bool> callback)
+        {
+            if (callback != null) callback(user != null && user.authenticated);
+        }
+
+        public void Authenticate(ILocalUser user, Action<bool> callback) { ((VkLocalUser)user).Authenticate(callback); }
+        public void Authenticate(ILocalUser user, Action<bool, string> callback) { ((VkLocalUser)user).Authenticate(callback); }
+
+        /// <summary>The local user has no VK friends: signed in, the list loads empty.</summary>
+        public void LoadFriends(ILocalUser user, Action<bool> callback)
+        {
+            var vkUser = (VkLocalUser)user;
+            if (vkUser.authenticated) vkUser.friends = new IUserProfile[0];
+            if (callback != null) callback(vkUser.authenticated);
+        }
+
+        public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
+        {
+            IUserProfile[] found = userIDs.Contains(_localUser.id) && _localUser.authenticated ? new IUserProfile[] { _localUser } : new IUserProfile[0];
+            if (callback != null) callback(found);
+        }
+
+        // VK has no achievements or leaderboards: nothing is reported or listed.
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+        public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) { if (callback != null) callback(new IAchievementDescription[0]); }
+        public void LoadAchievements(Action<IAchievement[]> callback) { if (callback != null) callback(new IAchievement[0]); }
+        public IAchievement CreateAchievement() { throw new NotSupportedException("VK has no achievements"); }
+        public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
+        public void LoadScores(ILeaderboard board, Action<bool> callback) { if (callback != null) callback(false); }
+        public ILeaderboard CreateLeaderboard() { throw new NotSupportedException("VK has no leaderboards"); }
+        public bool GetLoading(ILeaderboard board) { return false; }
+        public void ShowAchievementsUI() { throw new NotSupportedException("VK has no achievements"); }
+        public void ShowLeaderboardUI() { throw new NotSupportedException("VK has no leaderboards"); }
+
+        private static IVkRequestHandler CreateRequestHandler()
+        {
+            Type type = typeof(IVkRequestHandler).Assembly.GetTypes()
+                .FirstOrDefault(t => typeof(IVkRequestHandler).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
+            return type == null ? null : (IVkRequestHandler)Activator.CreateInstance(type);
+        }
+    }
+
+    /// <summary>Runs the request handler once a frame, as the plugin's handler expects.</summary>
+    public class VkRequestPump : MonoBehaviour
+    {
+        internal IVkRequestHandler Handler;
+
+        private void Update() { if (Handler != null) Handler.Update(); }
+    }
+
+    /// <summary>
+    /// Signs in the local user of StandIns.LocalSignIn (or refuses, as set there) in place of the VK
+    /// app or OAuth page, and answers through the same callbacks as the plugin's adapters.
+    /// </summary>
+    public class LocalVkPlatformAdapter : IInternalVkPlatformAdapter
+    {
+        private readonly VkSocialPlatform _platform;
+
+        public LocalVkPlatformAdapter(VkSocialPlatform platform) { _platform = platform; }
+
+        public void Authentication()
+        {
+            if (LocalSignIn.Refuse) OnFailedAuthenticated("access_denied", LocalSignIn.RefusalError);
+            else OnSuccessAuthenticated(LocalSignIn.Token, 0, LocalSignIn.Id);
+        }
+
+        public void SingOut()
+        {
+            VkToken.Clear();
+            ((IInternalVkLocalUser)_platform.LocalUser).OnSignOuted();
+        }
+
+        public void OnSuccessAuthenticated(string token, int expiresIn, string id)
+        {
+            VkToken.UpdateToken(token, expiresIn, id);
+            ((IInternalVkLocalUser)_platform.LocalUser).OnSuccessAuthenticated(id);
+        }
+
+        public void OnFailedAuthenticated(string error, string errorDescription)
+        {
+            VkToken.Clear();
+            ((IInternalVkLocalUser)_platform.LocalUser).OnFailedAuthenticated(error);
+        }
+    }
+}
