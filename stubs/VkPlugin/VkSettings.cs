@@ -5,9 +5,10 @@ using System.Collections.Generic;
 namespace Assets.VkApiForMobile.Scripts
 {
     /// <summary>
-    /// The VK app's settings. The app id and API version come from DURAK_VK_APP_ID and
+    /// The VK app's settings, kept on the VkSocialPlatform component. The app id and API version come from DURAK_VK_APP_ID and
     /// DURAK_VK_API_VERSION when set.
     /// </summary>
+    [Serializable]
     public class VkSettings
     {
         public int VkAppId = ReadInt("DURAK_VK_APP_ID", 0);

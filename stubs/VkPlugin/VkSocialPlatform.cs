@@ -13,49 +13,39 @@ using VoxelBusters.NativePlugins;
 namespace Assets.VkApiForMobile.Scripts
 {
     /// <summary>
-    /// Sign-in goes to LocalVkPlatformAdapter (the local user of StandIns.LocalSignIn) instead of the
-    /// VK app or OAuth page. VK API requests are run by the plugin's request handler (an
-    /// IVkRequestHandler of the build, found at run time since it is source that may be left out),
-    /// pumped every frame, and sent to the address that each request names. The local user has no
-    /// VK friends, and has no achievements or leaderboards.
+    /// A component placed under the SocialManager. Sign-in goes to LocalVkPlatformAdapter (the
+    /// local user of StandIns.LocalSignIn) instead of the VK app or OAuth page. VK API requests are
+    /// run by the plugin's request handler (the IVkRequestHandler of the build, found at run time
+    /// since it is source that may be left out), pumped from Update, and sent to the address that
+    /// each request names. The local user has no VK friends, achievements or leaderboards.
     /// </summary>
-    public class VkSocialPlatform : Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
+    public class VkSocialPlatform : MonoBehaviour, Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
     {
         private const string WebViewName = "VkWebView";
 
-        private readonly VkLocalUser _localUser;
-        private readonly IVkRequestHandler _requestHandler;
-        private VkRequestPump _pump;
+        [SerializeField] private VkSettings _settings = new VkSettings();
+        private VkLocalUser _localUser;
+        private IVkPlatformAdapter _adapter;
+        private IVkRequestHandler _requestHandler;
         private bool _isActive = true;
 
-        public VkSocialPlatform() : this(new VkSettings()) { }
-
-        public VkSocialPlatform(VkSettings settings)
-        {
-            Settings = settings;
-            _localUser = new VkLocalUser(this);
-            PlatformAdapter = new LocalVkPlatformAdapter(this);
-            _requestHandler = CreateRequestHandler();
-            if (_requestHandler != null) _requestHandler.SetLocalUser(_localUser, settings);
-        }
-
-        public VkSettings Settings { get; private set; }
-        public IVkPlatformAdapter PlatformAdapter { get; private set; }
-        public VkLocalUser LocalUser { get { return _localUser; } }
-        public ILocalUser localUser { get { return _localUser; } }
+        public VkSettings Settings { get { return _settings; } }
+        public IVkPlatformAdapter PlatformAdapter { get { Init(); return _adapter; } }
+        public VkLocalUser LocalUser { get { Init(); return _localUser; } }
+        public ILocalUser localUser { get { return LocalUser; } }
 
         public string Id { get { return typeof(VkSocialPlatform).Name; } }
         public string Name { get { return "VK"; } }
         public string LogoId { get { return "vk"; } }
         public bool IsSupport { get { return true; } }
-        public bool IsAuthenticated { get { return _localUser.authenticated; } }
+        public bool IsAuthenticated { get { return LocalUser.authenticated; } }
         public bool IsActive { get { return _isActive; } }
 
         public void SetActive(bool active) { _isActive = active; }
 
         public void SingOut(Action onComplete)
         {
-            if (_localUser.authenticated) PlatformAdapter.SingOut();
+            if (LocalUser.authenticated) PlatformAdapter.SingOut();
             if (onComplete != null) onComplete();
         }
 
@@ -74,19 +64,9 @@ namespace Assets.VkApiForMobile.Scripts
         /// <summary>Queues a VK API request; OnCompleteRequest of the model reports the end.</summary>
         public void BeginExecuteRequest(VkRequestModel model)
         {
-            if (_requestHandler == null)
-            {
-                model.InvalidRequest();
-                return;
-            }
-            _requestHandler.Push(model);
-            if (_pump == null)
-            {
-                var holder = new GameObject("VkRequestPump");
-                UnityEngine.Object.DontDestroyOnLoad(holder);
-                _pump = holder.AddComponent<VkRequestPump>();
-                _pump.Handler = _requestHandler;
-            }
+            Init();
+            if (_requestHandler == null) model.InvalidRequest();
+            else _requestHandler.Push(model);
         }
 
         /// <summary>Invites a friend to the game (apps.sendRequest of type invite).</summary>
@@ -116,7 +96,7 @@ namespace Assets.VkApiForMobile.Scripts
 
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
         {
-            IUserProfile[] found = userIDs.Contains(_localUser.id) && _localUser.authenticated ? new IUserProfile[] { _localUser } : new IUserProfile[0];
+            IUserProfile[] found = LocalUser.authenticated && userIDs.Contains(LocalUser.id) ? new IUserProfile[] { LocalUser } : new IUserProfile[0];
             if (callback != null) callback(found);
         }
 
@@ -133,20 +113,21 @@ namespace Assets.VkApiForMobile.Scripts
         public void ShowAchievementsUI() { throw new NotSupportedException("VK has no achievements"); }
         public void ShowLeaderboardUI() { throw new NotSupportedException("VK has no leaderboards"); }
 
-        private static IVkRequestHandler CreateRequestHandler()
+        private void Awake() { Init(); }
+
+        /// <summary>Runs the request handler once a frame, as the plugin's handler expects.</summary>
+        private void Update() { if (_requestHandler != null) _requestHandler.Update(); }
+
+        private void Init()
         {
+            if (_localUser != null) return;
+            _localUser = new VkLocalUser(this);
+            _adapter = new LocalVkPlatformAdapter(this);
             Type type = typeof(IVkRequestHandler).Assembly.GetTypes()
                 .FirstOrDefault(t => typeof(IVkRequestHandler).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
-            return type == null ? null : (IVkRequestHandler)Activator.CreateInstance(type);
+            _requestHandler = type == null ? null : (IVkRequestHandler)Activator.CreateInstance(type);
+            if (_requestHandler != null) _requestHandler.SetLocalUser(_localUser, _settings);
         }
-    }
-
-    /// <summary>Runs the request handler once a frame, as the plugin's handler expects.</summary>
-    public class VkRequestPump : MonoBehaviour
-    {
-        internal IVkRequestHandler Handler;
-
-        private void Update() { if (Handler != null) Handler.Update(); }
     }
 
     /// <summary>
