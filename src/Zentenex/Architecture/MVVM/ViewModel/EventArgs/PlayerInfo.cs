@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using Assets.Scripts.UI.Views;
+using Assets.Scripts.UI.Views.Lobby.ManualTableSetup;
 
 namespace Zentenex.Architecture.MVVM.ViewModel.EventArgs
 {
     /// <summary>
     /// One player's zone of the manual table setup: its name, role letter and cards.
     /// </summary>
-    public class PlayerInfo
+    internal class PlayerInfo
     {
         public PlayerInfo(string name, string role, List<CardView> cards)
         {
