@@ -3,19 +3,20 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>The plugin's entry point, in the global namespace as in the plugin.</summary>
+public static class NPBinding
+{
+    private static readonly VoxelBusters.NativePlugins.UI _ui = new VoxelBusters.NativePlugins.UI();
+    private static readonly VoxelBusters.NativePlugins.Sharing _sharing = new VoxelBusters.NativePlugins.Sharing();
+    private static readonly VoxelBusters.NativePlugins.GameServices _gameServices = new VoxelBusters.NativePlugins.GameServices();
+
+    public static VoxelBusters.NativePlugins.UI UI { get { return _ui; } }
+    public static VoxelBusters.NativePlugins.Sharing Sharing { get { return _sharing; } }
+    public static VoxelBusters.NativePlugins.GameServices GameServices { get { return _gameServices; } }
+}
+
 namespace VoxelBusters.NativePlugins
 {
-    public static class NPBinding
-    {
-        private static readonly UI _ui = new UI();
-        private static readonly Sharing _sharing = new Sharing();
-        private static readonly GameServices _gameServices = new GameServices();
-
-        public static UI UI { get { return _ui; } }
-        public static Sharing Sharing { get { return _sharing; } }
-        public static GameServices GameServices { get { return _gameServices; } }
-    }
-
     public enum eToastMessageLength { SHORT, LONG }
 
     /// <summary>Native UI: toasts are written to the log and kept; no screen shows them.</summary>

@@ -65,7 +65,7 @@ namespace Assets.VkApiForMobile.Scripts.Helpers
 		/// <param name="url">Response url</param>
 		/// <param name="startIndex">Start search char.</param>
 		/// <returns>Dictionary of [Param keys] and [Param values].</returns>
-		public static Dictionary<string, string> ParseResponseUrl(string url, int startIndex)
+		public static Dictionary<string, string> ParseResponseUrl(this string url, int startIndex)
 		{
 			// A start index at or past the end means there is nothing to parse, and an empty map
 			// is returned.
