@@ -123,8 +123,10 @@ namespace Assets.VkApiForMobile.Scripts
             if (_localUser != null) return;
             _localUser = new VkLocalUser(this);
             _adapter = new LocalVkPlatformAdapter(this);
-            Type type = typeof(IVkRequestHandler).Assembly.GetTypes()
-                .FirstOrDefault(t => typeof(IVkRequestHandler).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
+            Type[] types;
+            try { types = typeof(IVkRequestHandler).Assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            Type type = types.FirstOrDefault(t => typeof(IVkRequestHandler).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
             _requestHandler = type == null ? null : (IVkRequestHandler)Activator.CreateInstance(type);
             if (_requestHandler != null) _requestHandler.SetLocalUser(_localUser, _settings);
         }
