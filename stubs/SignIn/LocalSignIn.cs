@@ -1,4 +1,4 @@
-// Stand-in for the outside sign-in services (VK, Google Play Games through VoxelBusters, Facebook): one local user from settings.
+// Stand-in for the outside sign-in services (VK, Google Play Games through VoxelBusters; the code makes no Facebook sign-in): one local user from settings.
 using System;
 
 namespace StandIns
