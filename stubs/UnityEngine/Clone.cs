@@ -122,6 +122,30 @@ namespace UnityEngine
                 return s_Fields[type] = list.ToArray();
             }
         }
+        /// <summary>
+        /// What Unity's serializer gives a new script: a serialized field left null gets an empty string, array or list,
+        /// or a new instance of its [Serializable] class (a UnityEvent, say); references to objects stay null.
+        /// </summary>
+        internal static void InitSerialized(object o, int depth)
+        {
+            if (depth > 5) return;
+            foreach (var f in Fields(o.GetType()))
+            {
+                if (IsEngineType(f.DeclaringType) || f.GetValue(o) != null) continue;
+                var t = f.FieldType;
+                object v = null;
+                if (t == typeof(string)) v = string.Empty;
+                else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System")
+                    && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    v = Activator.CreateInstance(t, true);
+                    InitSerialized(v, depth + 1);
+                }
+                if (v != null) f.SetValue(o, v);
+            }
+        }
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             foreach (var f in Fields(src.GetType()))

@@ -72,6 +72,7 @@ namespace UnityEngine
         {
             c.m_GameObject = this;
             m_Components.Add(c);
+            Cloner.InitSerialized(c, 0);
             c.OnAttached();
             Engine.ComponentAdded(c);
             return c;
