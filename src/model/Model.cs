@@ -559,7 +559,7 @@ namespace model
 
 		public Promise<bool> CompleteActionsSetupForPlayerAsync(Player player, List<ActionDescription> actions)
 		{
-			Logger.WriteLine(Runtime.concat("CompleteActionsSetupForPlayer: ", player.Id));
+			logic.Logger.WriteLine(Runtime.concat("CompleteActionsSetupForPlayer: ", player.Id));
 			// The event key is built per player as the player id followed by "ActionDescription".
 			// Subscribers must register with exactly that concatenation to receive their action
 			// list.

@@ -22,7 +22,7 @@ namespace gameLogic.durak {
 			if ((neighbor != defender && !neighbor.Roles.Contains(RoleType.Attacker)) && !neighbor.Roles.Contains(RoleType.ThrowUp)) {
 				this._gthis._model.SetPlayerRoleAsync(neighbor, RoleType.ThrowUp, this._gthis._gameId).then<object>(new DurakFacade_ActivateThrowUpPlayerAsync_1217__Fun(neighbor, this.deferred, this._gthis));
 			} else {
-				Logger.WriteLine("ActivateThrowUpPlayer; No neighbor");
+				logic.Logger.WriteLine("ActivateThrowUpPlayer; No neighbor");
 				this.deferred.resolve(false);
 			}
 

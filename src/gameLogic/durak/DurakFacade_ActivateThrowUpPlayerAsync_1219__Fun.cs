@@ -16,7 +16,7 @@ namespace gameLogic.durak {
 		public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1) {
 			// The state-change result is ignored; activation counts as done once the state is set.
 			bool _ = __fn_dyn1 == Runtime.undefined ? Runtime.toBool(((object) (__fn_float1))) : Runtime.toBool(__fn_dyn1);
-			Logger.WriteLine(Runtime.concat("ActivateThrowUpPlayer; player: ", this.neighbor.Id));
+			logic.Logger.WriteLine(Runtime.concat("ActivateThrowUpPlayer; player: ", this.neighbor.Id));
 			this.deferred.resolve(true);
 			return null;
 		}

@@ -48,7 +48,7 @@ namespace gameLogic.durak {
 				// already resolved true.
 				Promise<bool> promise = Promise<object>.resolve<bool>(true);
 				if (!this.action.ElementToMove.IsEmpty) {
-					Logger.WriteLine(Runtime.concat("Can`t move card: ", this.action.ElementToMove.ToString()));
+					logic.Logger.WriteLine(Runtime.concat("Can`t move card: ", this.action.ElementToMove.ToString()));
 					// Marks the action as rejected before the model returns the card.
 					this.action.ZoneTo = "InvalidZoneTo";
 					promise = this._gthis._model.ReturnElementAsync(this.action);

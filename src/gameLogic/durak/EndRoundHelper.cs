@@ -31,11 +31,11 @@ namespace gameLogic.durak
 
             if (reason == null)
             {
-                Logger.WriteLine("No end round reason!");
+                logic.Logger.WriteLine("No end round reason!");
                 return null;
             }
 
-            Logger.WriteLine("_main.IsAttackerPassed = false");
+            logic.Logger.WriteLine("_main.IsAttackerPassed = false");
 
             // Cleared before any async work so the pass flag from the finished round cannot carry
             // into the next one.
@@ -76,7 +76,7 @@ namespace gameLogic.durak
                                     {
                                         _model.MoveAllElementsFromZoneAndSubzonesAsync(tableZone, handZone, "Game", _main.GameId).then<object>(moved =>
                                         {
-                                            SetupTableForNewRound(players, reason, tableZone, isDefenderTakesAll, deferred);
+                                            new EndRoundHelper_SetupTableForNewRound_136__Fun(tableZone, players, isDefenderTakesAll, deferred, this).__hx_invoke1_o(0, moved);
                                             return null;
                                         });
                                         return null;
@@ -94,7 +94,7 @@ namespace gameLogic.durak
                                 _model.MoveAllElementsFromZoneAndSubzonesAsync(tableZone, trashZone, "Game", _main.GameId)
                                       .then<bool>(moved =>
                                       {
-                                          SetupTableForNewRound(players, reason, tableZone, isDefenderTakesAll, deferred);
+                                          new EndRoundHelper_SetupTableForNewRound_136__Fun(tableZone, players, isDefenderTakesAll, deferred, this).__hx_invoke1_o(0, moved);
                                           return moved;
                                       });
                                 return null;
@@ -110,7 +110,7 @@ namespace gameLogic.durak
                         {
                             // An unknown reason leaves the deferred unresolved, so the returned
                             // promise never completes.
-                            Logger.WriteLine("Error! Unknown end round reason: " + reason);
+                            logic.Logger.WriteLine("Error! Unknown end round reason: " + reason);
                         }
                         return null;
                     });
@@ -383,7 +383,7 @@ namespace gameLogic.durak
 
                         _model.MoveElementsCountFromZoneAsync(trumpZone, fromTrump, handZone, "Game", _main.GameId).then<object>(movedFromTrump =>
                         {
-                            playerIterationDeferred.resolve(true);
+                            _main.GetZoneAsync(player.Zones.Get("Hand")).then<object>(new EndRoundHelper_MoveCardsToPlayerHand_377__Fun(player, playerIterationDeferred, this));
                             return null;
                         });
                         return null;
