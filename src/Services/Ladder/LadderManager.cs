@@ -41,7 +41,7 @@ namespace Services.Ladder
         {
             MultiplayerModel.Execute(() =>
             {
-                MultiplayerModel.Instance.AddCallback("GetLadderLeaderboard", UpdateLadderState, inOneTime: true);
+                MultiplayerModel.Instance.AddCallback("GetLadderLeaderboard", UpdateLadderState, isSingle: true);
             });
             ServerNotificationsManager.Execute(() =>
             {
