@@ -19,7 +19,7 @@ namespace haxe.lang
         /// <summary>The value boxed, or null when there is none.</summary>
         public object toDynamic() { return hasValue ? (object)value : null; }
 
-        public static explicit operator Null<T>(T v) { return new Null<T>(v, true); }
+        public static implicit operator Null<T>(T v) { return new Null<T>(v, true); }
 
         public override string ToString() { return hasValue ? Runtime.toString(value) : "null"; }
     }
