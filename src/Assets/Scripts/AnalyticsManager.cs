@@ -11,7 +11,6 @@ using Assets.Scripts.Leagues;
 using Zentenex.Helper;
 using Assets.Scripts.Config;
 using Assets.Multiplayer.Service;
-using Zentenex.Architecture.MessageSystem;
 using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.UI.Tutorial;

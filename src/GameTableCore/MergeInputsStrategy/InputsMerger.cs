@@ -9,7 +9,6 @@ using Assets.Multiplayer;
 using GameTableCore.Inputs;
 using Assets.Multiplayer.Service;
 using Assets.Scripts.GameTableCore.Systems;
-using Assets.Scripts.GameTableCore.Views;
 using Assets.Scripts.GameTableUI.Views;
 using Assets.Scripts.GameTableUI.Systems;
 using Assets.Scripts.Logs;

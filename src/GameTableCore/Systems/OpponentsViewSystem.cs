@@ -1,6 +1,5 @@
 namespace GameTableCore.Systems
 {
-    using Assets.Framework.Extensions;
     using Assets.GameMode;
     using Assets.Multiplayer;
     using Assets.Multiplayer.Social;
@@ -9,7 +8,6 @@ namespace GameTableCore.Systems
     using Assets.Scripts.PlayerData;
     using Assets.Scripts.Services;
     using GameTableCore.Inputs;
-    using gameLogic.areaComponents;
     using gameLogic.durak;
     using gameLogic.eventArgs;
     using model;

@@ -1,6 +1,5 @@
 namespace GameTableCore.Systems
 {
-    using Assets.Scripts.GameTableUI.Inputs;
     using GameTableCore.Components;
     using model;
     using System.Collections.Generic;

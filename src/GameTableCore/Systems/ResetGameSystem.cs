@@ -2,7 +2,6 @@ using System;
 using Assets.Multiplayer.Social;
 using Assets.GameMode;
 using Assets.Multiplayer;
-using Assets.Scripts.GameTableCore.Actions;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using UnityEngine;

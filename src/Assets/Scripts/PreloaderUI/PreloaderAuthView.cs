@@ -9,7 +9,6 @@ using Assets.Scripts.UI;
 using Assets.Scripts.UI.CustomComponents;
 using Assets.Scripts.UI.Dialogs;
 using Assets.Scripts.UI.Views.Lobby.Messages;
-using Assets.Scripts.UI.Views.PlayerStatisticsView;
 using Assets.Scripts.UI.Views.Shared;
 using Extensions.Tasks;
 using Extensions.Tasks.Manager;

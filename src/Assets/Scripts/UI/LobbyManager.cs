@@ -15,9 +15,7 @@ namespace Assets.Scripts.UI
     using Assets.Multiplayer.EventArguments;
     using Assets.Multiplayer.Rooms;
     using Assets.Multiplayer.Service;
-    using Assets.Scripts.Commom;
     using Assets.Scripts.Config;
-    using Assets.Scripts.DailyBonus;
     using Assets.Scripts.Extensions;
     using Assets.Scripts.GameTableUI.Views.Views.Shared;
     using Assets.Scripts.Helpers;
@@ -28,7 +26,6 @@ namespace Assets.Scripts.UI
     using Assets.Scripts.PlayerData;
     using Assets.Scripts.Services.Ladder;
     using Assets.Scripts.Services.Resources;
-    using Assets.Scripts.Services.Util;
     using Assets.Scripts.Social;
     using Assets.Scripts.UI.Dialogs;
     using Assets.Scripts.UI.Tutorial;
@@ -55,7 +52,6 @@ namespace Assets.Scripts.UI
     using UnityEngine.Networking;
     using Newtonsoft.Json.Linq;
     using Firebase.Messaging;
-    using Assets.Multiplayer.Service.Onboarding;
     using global::Extensions.Tasks;
     using Facebook.Unity;
     using Leagues;

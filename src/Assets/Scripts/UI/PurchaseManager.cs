@@ -4,7 +4,6 @@ using UnityEngine;
 using Assets.Scripts;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Views.UIPool;
-using Assets.Scripts.Analytics.Tools;
 using Assets.Scripts.LobbyUI.PurchaseResult;
 using Assets.Scripts.Logs;
 using Assets.Multiplayer;

@@ -1,23 +1,17 @@
-using Assets.Scripts.Analytics;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.Leagues;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Dialogs;
-using Assets.Scripts.UI.Popups.StreakTable;
 using Assets.Scripts.UI.Views.Lobby.NextLeague;
-using Assets.Scripts.UI.Views.Popups;
 using Assets.Scripts.UI.Views.UIPool;
-using Core;
 using Extensions.Tasks;
 using Zentenex.Architecture.BaseClasses;
-using Zentenex.GameCore.Monetization;
 using Zentenex.Modules.ResourcesUI;
 
 using System;
 using System.Collections;
-using Analytics;
 using TMPro;
 using UINavigator.Core;
 using UnityEngine;

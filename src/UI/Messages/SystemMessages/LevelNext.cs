@@ -9,10 +9,8 @@ using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Config;
 using Assets.Scripts.Services;
 using GameTableCore.Systems;
-using GameTableUI.Data;
 using model;
 using Zentenex.Architecture.BaseClasses;
-using Zentenex.Modules.Logger;
 using Assets.Scripts.PlayerData;
 
 namespace UI.Messages.SystemMessages

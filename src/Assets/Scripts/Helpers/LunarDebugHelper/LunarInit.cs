@@ -2,8 +2,6 @@ using Helpers.LunarDebugHelper.Elements;
 using JetBrains.Annotations;
 using LunarConsolePlugin;
 using Zentenex.Architecture.BaseClasses;
-using Zentenex.CommunicationProtocol.Sessions.GameSession;
-using Zentenex.Domain.Connection.Connector;
 using UnityEngine;
 
 namespace Assets.Scripts.Helpers.LunarDebugHelper

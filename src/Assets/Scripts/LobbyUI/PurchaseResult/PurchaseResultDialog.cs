@@ -1,6 +1,5 @@
 using System.Collections;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.Dialogs;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Core;
 using Assets.Scripts.UI.Views.Lobby.Shop;
@@ -10,7 +9,6 @@ using Zentenex.Helper;
 using Zentenex.Modules.ResourcesSystem;
 using Zentenex.Modules.ResourcesUI;
 using UI.Extensions;
-using UI.Views.Lobby.Common;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

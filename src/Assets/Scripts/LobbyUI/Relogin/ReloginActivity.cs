@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Assets.Multiplayer;
-using Assets.Multiplayer.Authentication;
 using Assets.Multiplayer.EventArguments;
 using Assets.Scripts.Authentication;
 using Assets.Scripts.LobbyUI.Authentication;
@@ -9,9 +8,7 @@ using Assets.Scripts.LobbyUI.Relogin;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Views.Lobby.DayChips;
 using Assets.Scripts.UI.Views.Lobby.Messages;
-using Assets.Scripts.UI.Views.Lobby.ReferalInput;
 using Assets.Scripts.UI.Views.Shared;
 using JetBrains.Annotations;
 using Zentenex.Architecture.BaseClasses;

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
-using UI.Views.Tutorial;
 using UINavigator.Core.UIViewComponents;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,8 @@
 using System.Collections;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.UI.Core;
-using Assets.Scripts.UI.Services.UI;
 using Assets.Scripts.UI.Views.Shared;
-using DataConfigs;
 using TMPro;
-using UI.Views.Shared;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Assets.Scripts.UI.Views.Shared;
 using Extensions.Tasks;
-using UI.Views.Shared;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;

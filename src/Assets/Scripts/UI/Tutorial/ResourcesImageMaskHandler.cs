@@ -8,9 +8,6 @@ using Zentenex.Modules.ResourcesUI;
 using UINavigator.Core;
 using Assets.Scripts.UI.Views;
 using Zentenex.Helper;
-using Assets.Scripts.Settings;
-using Assets.Scripts.Services.View;
-using Assets.Scripts.ScenesSwitching;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Assets.Scripts.UI.Views.Lobby.CreateGame;
 using Assets.Scripts.UI.Views.Lobby.Shop;
@@ -18,9 +15,7 @@ using Assets.Scripts.UI.Views.Lobby.Profile;
 
 using GameTableCore.Systems;
 using GameTableUI.Activities.GameActivity;
-using GameTableUI.Core;
 using LunarConsolePlugin;
-using Zentenex.MonoNavigator;
 
 namespace Assets.Scripts.UI.Tutorial
 {

@@ -8,7 +8,6 @@ using UI.Extensions.UIAnimateEffects.Effects;
 using UI.Helper;
 using UINavigator.Core;
 using UnityEngine;
-using UnityEngine.Advertisements.Android;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 

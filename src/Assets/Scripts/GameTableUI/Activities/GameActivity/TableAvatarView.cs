@@ -1,12 +1,9 @@
 using Assets.Scripts.LobbyUI.Header;
-using Assets.Scripts.UI.Activities.GameActivity;
 using Assets.Scripts.UI.Views.Lobby.Header;
 using Assets.Scripts.UI.Views.Shared;
 using model;
 using Zentenex.Architecture.BaseClasses;
 using Services.Ladder;
-using UI.GameTable.Animations;
-using UI.Views.Table.Animations;
 using UnityEngine;
 using UnityEngine.UI;
 

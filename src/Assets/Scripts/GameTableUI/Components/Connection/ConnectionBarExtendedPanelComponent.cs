@@ -1,4 +1,3 @@
-using Assets.Scripts.Models.Game;
 using Assets.Scripts.Services.Resources;
 using Zentenex.Helper.PrefabsManager;
 using UnityEngine;

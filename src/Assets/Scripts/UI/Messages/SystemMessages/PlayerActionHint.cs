@@ -5,7 +5,6 @@ using Assets.Scripts.UI.GameTable;
 using DG.Tweening;
 using Extensions.Tasks;
 using GameTableCore.Systems;
-using GameTableUI.Data.EventArgs;
 using GameTableUI.Systems;
 using model;
 using System.Collections.Generic;

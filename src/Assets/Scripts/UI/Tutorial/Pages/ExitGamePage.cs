@@ -3,7 +3,6 @@ using Assets.Scripts.GameTableUI.Systems;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Lobby.Body;
-using Assets.Scripts.UI.Views.Tutorial;
 using GameTableUI.Activities.GameActivity;
 using Zentenex;
 using Zentenex.Architecture.BaseClasses;

@@ -1,6 +1,5 @@
 using Assets.Multiplayer;
 using Assets.Scripts.Services.Resources;
-using Assets.Scripts.UI.Views.Tutorial;
 using Zentenex;
 using Zentenex.Architecture.BaseClasses;
 using System;

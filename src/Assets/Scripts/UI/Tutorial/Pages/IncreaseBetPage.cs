@@ -1,6 +1,5 @@
 using System.Collections;
 using Assets.Scripts.PlayerData;
-using Assets.Scripts.Services.PrizeGame;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Zentenex.Architecture.BaseClasses;

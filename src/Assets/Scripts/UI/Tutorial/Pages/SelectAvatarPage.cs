@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.PlayerData;
-using Assets.Scripts.Services.PrizeGame;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Lobby.Profile;
 using Assets.Scripts.UI.Views.Shared.SocialActivity;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Services.PrizeGame;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Zentenex.Architecture.BaseClasses;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Zentenex.Architecture.BaseClasses;
-using Zentenex.BreadcrumbsSystem;
 using Zentenex.Modules.ResourcesSystem;
 using UINavigator.Core;
 

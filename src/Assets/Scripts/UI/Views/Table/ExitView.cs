@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UINavigator.Core;
 using Assets.Scripts.UI.Core;
 using Assets.Scripts.UI.Views.Shared;
-using Assets.Sounds;
 using UI.Views.UI_Near;
 using UINavigator.Core.UIViewComponents;
 

@@ -8,7 +8,6 @@ using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Sound;
 using TMPro;
-using UI.GameTable.Animations;
 using UnityEngine;
 using UnityEngine.UI;
 using model;

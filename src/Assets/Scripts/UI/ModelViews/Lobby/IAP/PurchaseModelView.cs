@@ -1,5 +1,4 @@
 using Assets.Scripts.Attributes;
-using Assets.Scripts.Core.Settings.Game;
 using Assets.Scripts.PlayerData;
 using Zentenex.Architecture.BaseClasses;
 using System.Numerics;
@@ -9,7 +8,6 @@ using Zentenex.Modules.ResourcesSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using Zentenex.Modules.Logger;
 using Assets.Scripts.Helpers;
 
 namespace Assets.Scripts.UI.ModelViews.Lobby.IAP

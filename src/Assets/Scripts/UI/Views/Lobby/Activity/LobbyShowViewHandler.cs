@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.ApiPlatform;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Social;

@@ -6,8 +6,6 @@ using Zentenex.Architecture.Interfaces;
 using Zentenex.Helper;
 using Zentenex.Modules.ResourcesSystem;
 using UI.Extensions.UIAnimateEffects.Effects;
-using UI.Views.Lobby.Chat;
-using UI.Views.Lobby.Header;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -13,8 +13,6 @@ using Zentenex.Architecture.MVVM;
 using Zentenex.Architecture.MVVM.Attributes;
 using TMPro;
 using UI.Extensions.UIAnimateEffects.Effects;
-using UI.Views.Lobby.Activity;
-using UI.Views.Lobby.Cashier;
 using UI.Views.Lobby.Shop;
 using UINavigator.Core;
 using UnityEngine;

@@ -1,13 +1,10 @@
 using System.Collections;
-using Coroutines;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Core;
-using Assets.Scripts.UI.Services.Localization;
 using Assets.Scripts.UI.Views.Shared;
-using Assets.Scripts.Utils;
 using Newtonsoft.Json;
 using UnityEngine.Networking;
 

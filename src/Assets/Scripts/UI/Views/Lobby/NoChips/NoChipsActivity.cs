@@ -7,7 +7,6 @@ using Assets.Multiplayer.Service;
 using Assets.Scripts.Advertisements;
 using Assets.Scripts.Config;
 using Assets.Scripts.Leagues;
-using Assets.Scripts.Multiplayer.Service;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.UI.Core;
 using Assets.Scripts.UI.Views.Lobby.Activity;

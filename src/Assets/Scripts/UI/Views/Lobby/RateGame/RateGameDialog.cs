@@ -1,7 +1,5 @@
 using System;
-using Assets.Scripts.LobbyUI.Achievements;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.Dialogs;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.Shared;
 using Zentenex.Architecture.BaseClasses;

@@ -10,7 +10,6 @@ using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Timers;
 using Extensions;
 using Extensions.Tasks.Manager;
-using Extensions.Tasks.Tasks;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Modules.InfiniteScroll;

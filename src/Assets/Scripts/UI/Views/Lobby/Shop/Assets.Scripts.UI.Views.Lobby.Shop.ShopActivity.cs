@@ -13,7 +13,6 @@ using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using Zentenex.Modules.InfiniteScroll;
 using Zentenex.Modules.ResourcesSystem;
-using Zentenex.Modules.Services;
 using UI.Views.Lobby.Shop;
 using UI.Views.Lobby.Shop.ScrollModels;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Assets.Multiplayer.Service;
 using Assets.Scripts.Logs;
-using Assets.Scripts.Network.HTTP;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Social;
 using Assets.Scripts.UI.Dialogs;

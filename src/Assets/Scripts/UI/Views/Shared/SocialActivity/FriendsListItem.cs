@@ -1,7 +1,6 @@
 using System;
 using Assets.Multiplayer.Social;
 using Assets.Scripts.UI.Views.Shared.SocialActivity.Messages;
-using Zentenex.Modules.InfiniteScroll.InnerClasses;
 using UnityEngine;
 using UnityEngine.UI;
 

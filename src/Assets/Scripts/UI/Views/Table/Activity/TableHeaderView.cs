@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq.Expressions;
-using Assets.Scripts.Main;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
@@ -10,10 +9,7 @@ using model;
 using Zentenex.Architecture.MVVM;
 using Zentenex.Architecture.MVVM.Attributes;
 using Zentenex.Helper;
-using Zentenex.Modules.LocalizedSystem;
 using TMPro;
-using UI.ViewModels.MainWindow;
-using UI.Views.Lobby.Header;
 using UnityEngine;
 using UnityEngine.UI;
 

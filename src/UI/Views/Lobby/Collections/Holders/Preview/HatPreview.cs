@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.UI.Extensions;
 using Zentenex.Helper;
 using UI.CustomComponents;
-using UI.Helpers;
 using UI.Views.Lobby.Collections.Holders.Preview;
 using UnityEngine;
 

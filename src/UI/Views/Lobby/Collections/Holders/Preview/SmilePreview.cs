@@ -5,7 +5,6 @@ using Collections;
 using Zentenex.Helper;
 using Zentenex.Modules.ResourcesUI;
 using UI.CustomComponents;
-using UI.Helpers;
 using UI.Views.Lobby.Collections.Holders.Preview;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,7 +4,6 @@ using Assets.Multiplayer.Social;
 using Zentenex.Architecture.BaseClasses;
 using System.Collections;
 using UINavigator.Core.UIViewComponents;
-using UINavigator.Poolable_and_Managable_UI;
 using UnityEngine;
 using UnityEngine.UI;
 

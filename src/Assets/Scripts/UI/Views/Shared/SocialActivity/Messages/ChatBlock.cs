@@ -3,7 +3,6 @@ using AdvancedInputFieldPlugin;
 using Assets.Multiplayer;
 using Assets.Multiplayer.EventArguments.Social;
 using Assets.Multiplayer.Social;
-using Assets.Scripts.UI.Services.ShowView;
 using Assets.Scripts.UI.Views.Shared.SocialActivity;
 using Zentenex.Architecture.BaseClasses;
 using UnityEngine;

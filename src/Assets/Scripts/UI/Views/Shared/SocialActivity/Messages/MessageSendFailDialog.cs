@@ -1,6 +1,5 @@
 using System.Collections;
 using Assets.Scripts.UI.Core;
-using Assets.Types;
 using UnityEngine;
 using UnityEngine.UI;
 

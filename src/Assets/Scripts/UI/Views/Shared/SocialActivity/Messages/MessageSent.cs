@@ -1,7 +1,6 @@
 using System;
 using Assets.Multiplayer.EventArguments.Social;
 using Assets.Multiplayer.Social;
-using Assets.Scripts.UI.Services.ShowView;
 using Zentenex.Architecture.BaseClasses;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services.Resources;
-using Assets.Scripts.UI.Views.GameTable.PlayerProfile;
 using Assets.Scripts.UI.Views.Lobby.Collections;
 using UnityEngine;
 

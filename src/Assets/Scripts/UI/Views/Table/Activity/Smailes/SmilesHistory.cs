@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Assets.Multiplayer.Service;
-using Assets.Scripts.Lobby.Views.Table.Activity.SmaileActivity;
 using Assets.Scripts.UI.Views.Lobby.Collections;
 using Assets.Scripts.UI.Views.Table.Activity.SmaileActivity;
 using JetBrains.Annotations;

@@ -9,8 +9,6 @@ using Zentenex.Helper;
 using PrefabsManager = Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.InfiniteScroll;
 using Zentenex.Modules.ResourcesSystem;
-using UI.Views.Lobby.Collections.Parts.GraphicItemView;
-using UI.Views.Lobby.Collections.Parts.GraphicItemView.Base;
 using UINavigator.Core;
 using UnityEngine;
 using UnityEngine.UI;
