@@ -3,6 +3,7 @@ namespace GameTableCore.Systems
     using Assets.GameMode;
     using Assets.Multiplayer;
     using Assets.Multiplayer.Social;
+    using Assets.Scripts.GameTableCore.Components;
     using Assets.Scripts.GameTableUI.Helpers;
     using Assets.Scripts.Logs;
     using Assets.Scripts.PlayerData;

@@ -29,7 +29,6 @@ using Zentenex.Architecture;
 using Zentenex.Helper;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.LocalUser;
 using VoxelBusters.Utility;
 using TutorialPageType = Assets.Scripts.UI.Tutorial.TutorialController.TutorialPageType;
 

@@ -10,7 +10,7 @@ using GameTableCore.Inputs;
 using model;
 using gameLogic.durak;
 using Zentenex.Architecture.BaseClasses;
-using PlayerInputSystem = Assets.Scripts.PlayerData.PlayerInputSystem;
+using PlayerInputSystem = GameTableCore.Systems.PlayerInputSystem;
 using Room=Assets.Multiplayer.Rooms.Room;
 
 

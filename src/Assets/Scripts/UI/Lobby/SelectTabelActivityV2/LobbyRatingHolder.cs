@@ -4,6 +4,7 @@ using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Timers;
+using Assets.Scripts.UI.CustomComponents;
 using Assets.Scripts.UI.Dialogs;
 using Assets.Scripts.UI.Views.Lobby.Header;
 using Assets.Scripts.UI.Views.Lobby.Ladder;

@@ -11,7 +11,6 @@ using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using RectTransform = UnityEngine.RectTransform;
-using Role = Assets.Multiplayer.Core.Role;
 using Assets.Scripts.Leagues;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;

@@ -15,7 +15,6 @@ using UINavigator.Core.UIViewComponents;
 using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.Sharing;
 
 namespace Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab
 {
