@@ -109,7 +109,7 @@ namespace GameTableUI.Components
 
       // Visible only between initialization and the game itself; this relies on the enum order of
       // UIGameState.
-      var isVisible = gameState > UIGameState.Initialization && gameState < UIGameState.Game;
+      var isVisible = gameState > UIGameState.Reset && gameState < UIGameState.Game;
       SetVisible(isVisible);
     }
 

@@ -83,7 +83,7 @@ namespace GameTableUI.Systems {
             Instance = this;
             
             BankState = new ObserverProperty<UIBankState>(
-                PlayerDataStorage.CurrentRoom != null ? UIBankState.Active : UIBankState.Empty);
+                PlayerDataStorage.CurrentRoom != null ? UIBankState.Bet : UIBankState.Empty);
             // Chip amount is read from PlayerDataStorage through the getter; UpdateValue re-reads
             // it after storage changes.
             GameChips = new ObserverProperty<long>(() => PlayerDataStorage.Chips);
@@ -313,7 +313,7 @@ namespace GameTableUI.Systems {
         }
 
         private void UpdateDefaultState() {
-            BankState.Set(PlayerDataStorage.CurrentRoom != null ? UIBankState.Active : UIBankState.Empty);
+            BankState.Set(PlayerDataStorage.CurrentRoom != null ? UIBankState.Bet : UIBankState.Empty);
             GameChips.UpdateValue();
             ShowRoleStateHint.Set(false);
             // Only multiplayer reads the state from the table; other modes start waiting for ready

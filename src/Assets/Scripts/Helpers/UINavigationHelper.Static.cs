@@ -78,7 +78,7 @@ namespace Assets.Scripts.Helpers
             if (haveCommand && commandType == typeof(ShowCommand))
                 return false;
 
-            view = UIPool.UINavigatorData.GetViewByName(viewName);
+            view = UI.Views.UIPool.UINavigatorData.GetViewByName(viewName);
             return view != null;
         }
     }

@@ -28,7 +28,7 @@ namespace Assets.Scripts.Timers
 				_timersSubscribers.Clear();
 		}
 
-		public void LaunchTimer(TimerType timerKey, long activationTime, long period)
+		public void LaunchTimer(TimerType timerKey, long activationTime, long period = 0)
         {
 			if (_timers.ContainsKey(timerKey))
 				return;

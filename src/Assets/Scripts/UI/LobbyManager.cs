@@ -360,7 +360,7 @@ namespace Assets.Scripts.UI
                             AttachTutorialTransform();
                         }
 
-                        VictoriousSeries.VictoriousSeries.CheckFromRateVictoriousSeries();
+                        VictoriousSeries.CheckFromRateVictoriousSeries();
                     },
                         () => uiScene.Instance.IsActive && _isTableActivityShowed
                     ).StartDeferred();

@@ -6,6 +6,7 @@ using Zentenex.Architecture.BaseClasses;
 using Zentenex.Helper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Assets.Scripts.UI
 {

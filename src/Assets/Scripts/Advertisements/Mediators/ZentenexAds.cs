@@ -102,7 +102,7 @@ namespace Assets.Scripts.Advertisements.Mediators
             // Registered before the dialog opens, so OnCloseAds finds it.
             RegisterCallback(type, resultCallback);
 
-            var dialog = UIPool.UINavigatorData.GetViewByType<UI.Dialogs.ZentenexAdsDialog>();
+            var dialog = UI.Views.UIPool.UINavigatorData.GetViewByType<UI.Dialogs.ZentenexAdsDialog>();
 
             dialog.SetResultAction(OnCloseAds);
             NavigationController.Instance.Show(dialog, view => dialog.ShowingComplete(), false);

@@ -13,7 +13,7 @@ using GameTableUI.Systems;
 namespace Assets.Scripts.GameTableUI.Components.EndGame
 {
 	/// <summary>
-	/// Banner for why the game ended; it fades out when the table state becomes Ended after the
+	/// Banner for why the game ended; it fades out when the table state becomes Result after the
 	/// appearance animation has started.
 	/// </summary>
 	class EndGameReasonComponent : MonoBehaviour
@@ -58,7 +58,7 @@ namespace Assets.Scripts.GameTableUI.Components.EndGame
 		private void ValidateState(UIGameState state)
 		{
 			// Fades only after StartAppearanceAnimation has run and no fade is running yet.
-			if ((state == UIGameState.Ended) && _isActive)
+			if ((state == UIGameState.Result) && _isActive)
 			{
 				StartCoroutine(StartFadeAnimation());
 			}

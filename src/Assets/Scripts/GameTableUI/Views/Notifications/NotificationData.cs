@@ -10,7 +10,7 @@ namespace Assets.Scripts.GameTableUI.Views.Notifications
     /// </summary>
     public class NotificationData
     {
-        public NotificationData(string type, SocialPlayerInfo playerInfo, float showTimeSec, Room roomInfo)
+        public NotificationData(string type, SocialPlayerInfo playerInfo, float showTimeSec, Room roomInfo = null)
         {
             Type = type;
             PlayerInfo = playerInfo;

@@ -19,6 +19,7 @@ using Assets.Scripts.UI.UIScenes;
 using UINavigator.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using TMPro;
 using Zentenex.Modules.ResourcesSystem;
 using Services.Ladder;

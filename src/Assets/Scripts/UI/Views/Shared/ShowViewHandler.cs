@@ -5,6 +5,7 @@ using System;
 using UINavigator.Core;
 using UINavigator.Core.UIViewComponents;
 using Assets.Scripts.Helpers;
+using Assets.Scripts.Logs;
 using Assets.Scripts.Services.Resources;
 
 namespace Assets.Scripts.UI.Views.Shared
@@ -23,10 +24,15 @@ namespace Assets.Scripts.UI.Views.Shared
 		public static void ShowContentDialog<T>(
 			string mapName,
 			string titleLocalizationKey,
-			Action<ContentDialog, UnityEngine.GameObject> initializeCallback,
+			Action<ContentDialog, UnityEngine.GameObject> initializeCallback = null,
 			bool isCloseVisible = true,
-			Action showCompletedCallback = null) where T : UIView
+			Action showCompletedCallback = null,
+			bool logScreen = false) where T : UIView
 		{
+			// Screens shown before the lobby are reported to the remote log, so a stuck sign-in can be traced.
+			if (logScreen && RemoteLogger.IsInitialized)
+				RemoteLogger.Instance.LogMessage("screen_shown", mapName);
+
 			var contentDialog = UINavigatorData.GetViewByType<ContentDialog>();
 			contentDialog.Initialize<T>(mapName, ResourcesService.Translate(titleLocalizationKey), initializeCallback);
 			contentDialog.ChangeCloseButtonVisibility(isCloseVisible);

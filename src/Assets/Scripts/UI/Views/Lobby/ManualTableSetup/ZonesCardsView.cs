@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.MVVM;
+using Zentenex.Architecture.MVVM.ViewModel.EventArgs;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -80,7 +80,7 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.InviteToTableGameUI
                     SocialModel.Instance.RemoveCallback(message, OnSocialDataChanged);
             }
 
-            if (InstanceBase<TableUISystem>.IsInitialized)
+            if (TableUISystem.Instance != null)
                 TableUISystem.Instance.GameState.DetachAction(OnGameStateChanged);
 
             SetPanelVisible(false);

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-namespace Assets.Scripts.UI.Views.Lobby.ManualTableSetup
+namespace Assets.Scripts.UI.Views
 {
     /// <summary>
     /// One card of the manual table setup. It knows its suit and where it currently lies: in its
     /// suit panel, in a zone (deck or a player's hand) or in the trump slot.
     /// </summary>
-    internal class CardView : MonoBehaviour
+    public class CardView : MonoBehaviour
     {
         public enum Place
         {

@@ -3,7 +3,7 @@ using Zentenex.Architecture.MVVM;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Assets.Scripts.UI.Views.Lobby.ManualTableSetup
+namespace Assets.Scripts.UI.Views
 {
     /// <summary>
     /// A panel that lays cards out in a grid and grows to fit them; Resized tells the parent
