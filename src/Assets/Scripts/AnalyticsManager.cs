@@ -93,9 +93,9 @@ namespace Assets.Scripts
 		/// </summary>
 		public void Start()
 		{
-			_successGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyticsSuccessGames");
-			_throughGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyticsThroughGames");
-			_analyzedGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyzedGames");
+			_successGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyticsSuccessGames", 0);
+			_throughGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyticsThroughGames", 0);
+			_analyzedGames = (int)InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetInt("AnalyzedGames", 0);
 			_successGamesToAnalyze = new List<int> { 1, 2, 5 };
 			GameAnalytics.Initialize();
 			// Must be filled before any purchase is reported, or the per-product repeat events are

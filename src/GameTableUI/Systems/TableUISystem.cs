@@ -166,7 +166,7 @@ namespace GameTableUI.Systems {
             );
 
             if (GameLogicSelector.GameMode == GameModeType.Offline && !ScenesSharedData.IsDemonstrationGame) {
-                ControllerAdapter.Instance.AttachToRoom();
+                ControllerAdapter.Instance.AttachToRoom(PlayerDataStorage.CurrentRoom);
             }
 
             SetupCallbacks();
@@ -339,7 +339,7 @@ namespace GameTableUI.Systems {
             // The state is set to Idle before leaving and before the reset, so the reset does not
             // see the Ended state and repeat the game.
             MultiplayerModel.Instance.State = MultiplayerModel.MultiplayerGameState.Idle;
-            GameLogicSelector.Controller.ExitFromGame();
+            GameLogicSelector.Controller.ExitFromGame(false);
             ResetGameSystem.Reset(ResetGameSystem.ResetType.DataAndTable);
 
             OverlayWaitingView changeLevelView = OverlayWaitingView.Get("ChangeLevelView");

@@ -42,6 +42,18 @@ namespace Assets.Scripts.Permissions {
             InitIfNeeded();
             return _permissionHelper.Call<bool>("CheckForPermission", permission);
         }
+#else
+        // Other platforms ask for no permissions at run time: each one counts as granted.
+        public static void RequestPermission(string permission) {
+        }
+
+        public static bool ShouldShowRequestPermissionRationale(string permission) {
+            return false;
+        }
+
+        public static bool IsPermissionGranted(string permission) {
+            return true;
+        }
 #endif
     }
 }

@@ -532,10 +532,10 @@ namespace Assets.Scripts.UI
 
         private void ShowTutorial()
         {
-            // The page is changed to Greeting only when it equals None. A missing key yields empty
+            // The page is changed to Greeting only when it equals Reset. A missing key yields empty
             // and is left unchanged, but the greeting flag is still raised.
             string tutorialPage = InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetString("TutorialPage", string.Empty);
-            if (tutorialPage == TutorialPageType.None.ToString())
+            if (tutorialPage == TutorialPageType.Reset.ToString())
             {
                 InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.SetString("TutorialPage", TutorialPageType.Greeting.ToString());
             }
@@ -703,7 +703,7 @@ namespace Assets.Scripts.UI
 
             if (vkSocialPlatform != null && vkSocialPlatform.IsAuthenticated)
             {
-                vkSocialPlatform.SingOut();
+                vkSocialPlatform.SingOut(null);
             }
         }
         private VkSocialPlatform _vkSocialPlatform;

@@ -284,7 +284,7 @@ namespace GameTableUI.Activities.GameActivity
 			// surrendering, in single player, or when the multiplayer game has not started.
 			if (GameRecorder.IsPlayingRecordedGame
 			    || _userSurrender 
-			    || GameLogicSelector.GameMode == GameModeType.SinglePlayer 
+			    || GameLogicSelector.GameMode == GameModeType.Singleplayer 
 			    || InstanceBase<MultiplayerModel>.Instance.State != MultiplayerModel.MultiplayerGameState.GameStarted)
 			{
 				TableUISystem.Instance.GoToLobby();

@@ -75,10 +75,10 @@ namespace Assets.Scripts.UI.Dialogs
         public void OnSecondChoiceButtonClicked()
         {
             if (SelectionResultCallback == null) return;
-            // In transfer mode the second button, labelled as cancel, reports TryYourLuck; in move
+            // In transfer mode the second button, labelled as cancel, reports Move; in move
             // mode it reports Transfer.
             SelectionResultCallback.Invoke(PlayerMoveCardAction == PlayerMoveCardAction.TrumpTransfer
-                ? AskTrumpTransferResult.TryYourLuck
+                ? AskTrumpTransferResult.Move
                 : AskTrumpTransferResult.Transfer);
             SelectionResultCallback = null;
             Close();

@@ -326,7 +326,7 @@ namespace UI.Views.Lobby.Profile
 
         private void OnGetDialogCallback()
         {
-            NotifyByElement(BaseScrollNotify.ChangeElement);
+            NotifyByElement(BaseScrollNotify.ChangeElement, 0);
 
             if (OnReportCallback != null)
             {

@@ -230,7 +230,7 @@ namespace Assets.Scripts.GameTableUI.Components.EndGame
                             }
                             
                         }
-                    }, _centerContent.position, to, pauseTime: _pauseBeetwenMovement);
+                    }, _centerContent.position, to, waitMoveTime: _pauseBeetwenMovement);
                 move.Run();
                 // Returns only after the move callback clears the flag, so the caller's queue
                 // stays sequential.
@@ -323,7 +323,7 @@ namespace Assets.Scripts.GameTableUI.Components.EndGame
 
                 var isMoving = true;
                 move
-                    .Init(BetMovementSpeed, () => { isMoving = false; }, moveBlock.transform.position, to, pauseTime: _pauseBeetwenMovement);
+                    .Init(BetMovementSpeed, () => { isMoving = false; }, moveBlock.transform.position, to, waitMoveTime: _pauseBeetwenMovement);
                 move.Run();
                 while (isMoving)
                     yield return null;

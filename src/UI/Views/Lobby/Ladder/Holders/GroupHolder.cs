@@ -62,7 +62,7 @@ namespace UI.Views.Lobby.Ladder.Holders
             }
             else
             {
-                return (value as UsersGroup).Rewards.Elements.Length > 0
+                return ((UsersGroup)value).Rewards.Elements.Length > 0
                     ? _size
                     : _size - _layoutElementRewards.preferredHeight + 20f;
             }

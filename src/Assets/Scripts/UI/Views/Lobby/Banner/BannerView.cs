@@ -203,7 +203,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Banner
 				yield return null;
 			}
 			LobbyManager.Instance.ActivateFreeAdvChips();
-			LocalNotificationsManager.Execute(delegate
+			LocalNotificationsManager.Execute(delegate()
 			{
 				LocalNotificationsManager.Instance.UnregisterNotification("BannerFreeChipsNotification");
 				// The old reminder is removed first so only one is ever pending; the new one fires

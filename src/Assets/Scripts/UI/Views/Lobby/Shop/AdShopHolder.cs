@@ -235,7 +235,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 		{
 			if (_tipsVisible == null)
 			{
-				_tipsVisible = VisibleController.Create(_tipsBlock);
+				_tipsVisible = VisibleController.Create(_tipsBlock, 0.3f, true, null);
 			}
 
 			_tipsVisible.Toogle();
