@@ -411,7 +411,7 @@ namespace GameTableCore.Inputs
 
                     if (PlayerDataStorage.ContinueGameData == null)
                     {
-                        InstanceBase<MultiplayerModel>.Instance.ChangeDataReceivingState(receivingStop: false);
+                        InstanceBase<MultiplayerModel>.Instance.ChangeDataReceivingState(isPaused: false);
                     }
                     else
                     {
@@ -468,18 +468,18 @@ namespace GameTableCore.Inputs
 
         private void SetupCallbacks()
         {
-            GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupCompleted, reassignEquealCallbackName: false);
-            // Only ElementReturned reassigns an equal callback. Its removal passes null rather
-            // than the handler.
-            GameLogicSelector.Model.AddCallback(CallbackType.ElementReturned, OnElementReturning, reassignEquealCallbackName: true);
-            GameLogicSelector.Model.AddCallback(CallbackType.ElementMoved, OnElementMoved, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback(CallbackType.RoundEnded, OnRoundEnded, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback("PlayerReady", OnPlayerIsReady, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback("NewPlayerAddedToRoom", OnPlayerAddedToRoom, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback("ExitRoom", OnPlayerExitFromRoom, reassignEquealCallbackName: false);
-            GameLogicSelector.Model.AddCallback("RoomUpdated", OnRoomUpdated, reassignEquealCallbackName: false);
+            GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupCompleted, isSingle: false);
+            // Only ElementReturned is added as the single listener of its key. Its removal passes
+            // null rather than the handler.
+            GameLogicSelector.Model.AddCallback(CallbackType.ElementReturned, OnElementReturning, isSingle: true);
+            GameLogicSelector.Model.AddCallback(CallbackType.ElementMoved, OnElementMoved, isSingle: false);
+            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated, isSingle: false);
+            GameLogicSelector.Model.AddCallback(CallbackType.RoundEnded, OnRoundEnded, isSingle: false);
+            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded, isSingle: false);
+            GameLogicSelector.Model.AddCallback("PlayerReady", OnPlayerIsReady, isSingle: false);
+            GameLogicSelector.Model.AddCallback("NewPlayerAddedToRoom", OnPlayerAddedToRoom, isSingle: false);
+            GameLogicSelector.Model.AddCallback("ExitRoom", OnPlayerExitFromRoom, isSingle: false);
+            GameLogicSelector.Model.AddCallback("RoomUpdated", OnRoomUpdated, isSingle: false);
         }
 
         private void RemoveCallbacks()

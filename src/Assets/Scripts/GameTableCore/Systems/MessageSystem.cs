@@ -236,7 +236,7 @@ namespace Assets.Scripts.GameTableCore.Systems
             GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded);
             GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated);
             GameLogicSelector.Model.AddCallback(CallbackType.ElementMoved, OnElementMoved);
-            GameLogicSelector.Model.AddCallback(nameof(CallbackType.PlayerTimerStarted), OnPlayerTimerStarted);
+            GameLogicSelector.Model.AddCallback("PlayerTimerStarted", OnPlayerTimerStarted);
         }
 
         private void RemoveCallbacks()
@@ -249,7 +249,7 @@ namespace Assets.Scripts.GameTableCore.Systems
             GameLogicSelector.Model.RemoveCallback(CallbackType.GameEnded, OnGameEnded);
             GameLogicSelector.Model.RemoveCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated);
             GameLogicSelector.Model.RemoveCallback(CallbackType.ElementMoved, OnElementMoved);
-            GameLogicSelector.Model.RemoveCallback(nameof(CallbackType.PlayerTimerStarted), OnPlayerTimerStarted);                
+            GameLogicSelector.Model.RemoveCallback("PlayerTimerStarted", OnPlayerTimerStarted);                
         }
 
         private void OnActionsUpdated(EventArgs args)
