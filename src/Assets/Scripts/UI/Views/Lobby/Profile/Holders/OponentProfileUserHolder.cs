@@ -51,7 +51,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Profile.Holders
 				_avatar.SetAvatar(null);
 			}
 
-			_referalIdField.SetData(oponent.ReferalCode, messageIfCopy);
+			_referalIdField.SetData(oponent.ReferralCode, messageIfCopy);
 
 			var playerName = abused.GetName(oponent.PlayerName);
 			_userName.text = playerName;
