@@ -4,6 +4,7 @@ using Assets.Scripts.UI.Core;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Assets.Scripts.UI.Views.Shared;
 using Zentenex.Architecture.BaseClasses;
+using Zentenex.Helper;
 using System.Collections;
 using System.Collections.Generic;
 using UINavigator.Core;

@@ -41,6 +41,7 @@ namespace Assets.Scripts.UI
     using Assets.Scripts.UI.Views.Lobby.NextLeague;
     using Assets.Scripts.UI.Views.Lobby.NoChips;
     using Assets.Scripts.UI.Views.Lobby.Profile;
+    using Assets.Scripts.UI.Views.MultipleConnect;
     using Assets.Scripts.UI.Views.Shared;
     using Assets.Scripts.UI.Views.Table.Chest;
     using Assets.Scripts.UI.Views.UIPool;

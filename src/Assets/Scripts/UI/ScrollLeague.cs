@@ -14,6 +14,7 @@ using System;
 using System.Collections;
 using TMPro;
 using UINavigator.Core;
+using UINavigator.Core.UIViewComponents;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

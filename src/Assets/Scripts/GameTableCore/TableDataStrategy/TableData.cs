@@ -91,7 +91,7 @@ namespace Assets.Scripts.GameTableCore.TableDataStrategy
             {
                 // Offline play never asks the multiplayer model; a demonstration game shows as
                 // still filling the room.
-                if (GameLogicSelector.GameMode == GameMode.Offline)
+                if (GameLogicSelector.GameMode == GameModeType.Offline)
                 {
                     if (ScenesSharedData.IsDemonstrationGame)
                         return MultiplayerGameState.FillingRoom;

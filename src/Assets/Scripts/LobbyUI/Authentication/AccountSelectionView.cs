@@ -8,6 +8,7 @@ using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Views.BadNicknameTiket;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Assets.Scripts.UI.Views.Lobby.Header;
+using Assets.Scripts.UI.Views.Shared;
 using Zentenex.Architecture.BaseClasses;
 using UINavigator.Core;
 using UINavigator.Core.UIViewComponents;

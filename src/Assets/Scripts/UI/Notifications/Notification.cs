@@ -3,6 +3,7 @@ using UnityEngine;
 using TMPro;
 using Assets.Multiplayer.Social;
 using Assets.Scripts.UI.CustomComponents;
+using Assets.Scripts.UI.CustomComponents.ComponentStateAdapters;
 using Assets.Multiplayer;
 using Assets.Multiplayer.Rooms;
 using Assets.Scripts.GameTableUI.Views.Notifications;

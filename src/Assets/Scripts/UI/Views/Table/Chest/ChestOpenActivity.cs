@@ -872,7 +872,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             var point = GetPostion(etalonItem, part.Index);
             // Marks the landed piece as owned in the cached stencil before the grid and shader are
             // redrawn.
-            MatrixExtensions.MatrixUtil.SetMatrixValue(matrix, point, 1);
+            System.MatrixExtensions.MatrixUtil.SetMatrixValue(matrix, point, 1);
 
             GenerateGrid(matrix);
 

@@ -382,7 +382,7 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.AnswerInviteToRoom
             {
                 if(InstanceBase<SceneSwitcher>.Instance.CurrentScene != Scene.Lobby)
                 {
-                    GameTableCore.Systems.ResetGameSystem.Reset(GameTableCore.Systems.ResetGameSystem.ResetType.DataAndTable);
+                    global::GameTableCore.Systems.ResetGameSystem.Reset(global::GameTableCore.Systems.ResetGameSystem.ResetType.DataAndTable);
                     
                     InstanceBase<SceneSwitcher>.Instance.Switch(Scene.Lobby);
                     Controller.ExitFromGame(false);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Assets.Scripts.GameTableCore.Systems;
 using Assets.Scripts.UI.CustomComponents;
+using Assets.Scripts.UI.Views.Lobby.Collections;
 using Assets.Scripts.UI.Views.Shared;
 using Assets.Scripts.UI.Views.Table.Activity.Smailes;
 using Assets.Scripts.UI.Views.Table.Activity.SmaileActivity;
