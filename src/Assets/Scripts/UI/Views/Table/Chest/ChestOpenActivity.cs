@@ -409,7 +409,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             
             if (_previewCategory == null)
             {
-                _previewCategory = ResourcesSystem.GetCategory("collections_item_preview");
+                _previewCategory = (GameObjectCategory)ResourcesSystem.GetCategory("collections_item_preview");
             }
             
             if (_previewPool.Get(type) is GameObject preview)
@@ -677,7 +677,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             }
             new TimerTask(0.35f / SpeedAnimations, () =>
             {
-                var tween = MaskOfItem.DOAnchoredPositionPath(path, 0.8f / SpeedAnimations, PathType.Linear, PathMode.Ignore);
+                var tween = MaskOfItem.DOAnchoredPositionPath(path, 0.8f / SpeedAnimations, PathType.Linear);
                 tween.onComplete = () =>
                 {
                     // The next step must wait until the item animator rests in WaitNextCommand;
