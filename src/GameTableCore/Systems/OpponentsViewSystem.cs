@@ -1,15 +1,14 @@
 namespace GameTableCore.Systems
 {
-    using Assets.Framework.Extensions;
     using Assets.GameMode;
     using Assets.Multiplayer;
     using Assets.Multiplayer.Social;
+    using Assets.Scripts.GameTableCore.Components;
     using Assets.Scripts.GameTableUI.Helpers;
     using Assets.Scripts.Logs;
     using Assets.Scripts.PlayerData;
     using Assets.Scripts.Services;
     using GameTableCore.Inputs;
-    using gameLogic.areaComponents;
     using gameLogic.durak;
     using gameLogic.eventArgs;
     using model;

@@ -83,7 +83,7 @@ namespace GameTableUI.Systems {
             Instance = this;
             
             BankState = new ObserverProperty<UIBankState>(
-                PlayerDataStorage.CurrentRoom != null ? UIBankState.Active : UIBankState.Empty);
+                PlayerDataStorage.CurrentRoom != null ? UIBankState.Bet : UIBankState.Empty);
             // Chip amount is read from PlayerDataStorage through the getter; UpdateValue re-reads
             // it after storage changes.
             GameChips = new ObserverProperty<long>(() => PlayerDataStorage.Chips);
@@ -166,7 +166,7 @@ namespace GameTableUI.Systems {
             );
 
             if (GameLogicSelector.GameMode == GameModeType.Offline && !ScenesSharedData.IsDemonstrationGame) {
-                ControllerAdapter.Instance.AttachToRoom();
+                ControllerAdapter.Instance.AttachToRoom(PlayerDataStorage.CurrentRoom);
             }
 
             SetupCallbacks();
@@ -313,7 +313,7 @@ namespace GameTableUI.Systems {
         }
 
         private void UpdateDefaultState() {
-            BankState.Set(PlayerDataStorage.CurrentRoom != null ? UIBankState.Active : UIBankState.Empty);
+            BankState.Set(PlayerDataStorage.CurrentRoom != null ? UIBankState.Bet : UIBankState.Empty);
             GameChips.UpdateValue();
             ShowRoleStateHint.Set(false);
             // Only multiplayer reads the state from the table; other modes start waiting for ready
@@ -339,7 +339,7 @@ namespace GameTableUI.Systems {
             // The state is set to Idle before leaving and before the reset, so the reset does not
             // see the Ended state and repeat the game.
             MultiplayerModel.Instance.State = MultiplayerModel.MultiplayerGameState.Idle;
-            GameLogicSelector.Controller.ExitFromGame();
+            GameLogicSelector.Controller.ExitFromGame(false);
             ResetGameSystem.Reset(ResetGameSystem.ResetType.DataAndTable);
 
             OverlayWaitingView changeLevelView = OverlayWaitingView.Get("ChangeLevelView");

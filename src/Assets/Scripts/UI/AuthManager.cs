@@ -7,7 +7,6 @@ using Assets.Multiplayer.Service;
 using Assets.Scripts.Authentication;
 using Assets.Scripts.Config;
 using Assets.Scripts.DataAggregator;
-using Assets.Scripts.Game;
 using Assets.Scripts.LobbyUI;
 using Assets.Scripts.LobbyUI.Authentication;
 using Assets.Scripts.Logs;
@@ -18,7 +17,6 @@ using Assets.Scripts.Social.SocialPlatforms;
 using Assets.Scripts.Timers;
 using Assets.Scripts.UI.Tutorial;
 using Assets.Scripts.UI.Views;
-using Assets.Scripts.UI.Views.Common.DailyBonus;
 using Assets.Scripts.UI.Views.Lobby.Body;
 using Assets.Scripts.UI.Views.UIPool;
 using Assets.ServerTimeService;
@@ -31,7 +29,6 @@ using Zentenex.Architecture;
 using Zentenex.Helper;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.LocalUser;
 using VoxelBusters.Utility;
 using TutorialPageType = Assets.Scripts.UI.Tutorial.TutorialController.TutorialPageType;
 
@@ -535,10 +532,10 @@ namespace Assets.Scripts.UI
 
         private void ShowTutorial()
         {
-            // The page is changed to Greeting only when it equals None. A missing key yields empty
+            // The page is changed to Greeting only when it equals Reset. A missing key yields empty
             // and is left unchanged, but the greeting flag is still raised.
             string tutorialPage = InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.GetString("TutorialPage", string.Empty);
-            if (tutorialPage == TutorialPageType.None.ToString())
+            if (tutorialPage == TutorialPageType.Reset.ToString())
             {
                 InstanceBase<ClientOnlySaver>.Instance.SmartHashtable.SetString("TutorialPage", TutorialPageType.Greeting.ToString());
             }
@@ -706,7 +703,7 @@ namespace Assets.Scripts.UI
 
             if (vkSocialPlatform != null && vkSocialPlatform.IsAuthenticated)
             {
-                vkSocialPlatform.SingOut();
+                vkSocialPlatform.SingOut(null);
             }
         }
         private VkSocialPlatform _vkSocialPlatform;

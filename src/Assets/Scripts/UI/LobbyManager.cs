@@ -15,9 +15,7 @@ namespace Assets.Scripts.UI
     using Assets.Multiplayer.EventArguments;
     using Assets.Multiplayer.Rooms;
     using Assets.Multiplayer.Service;
-    using Assets.Scripts.Commom;
     using Assets.Scripts.Config;
-    using Assets.Scripts.DailyBonus;
     using Assets.Scripts.Extensions;
     using Assets.Scripts.GameTableUI.Views.Views.Shared;
     using Assets.Scripts.Helpers;
@@ -28,7 +26,6 @@ namespace Assets.Scripts.UI
     using Assets.Scripts.PlayerData;
     using Assets.Scripts.Services.Ladder;
     using Assets.Scripts.Services.Resources;
-    using Assets.Scripts.Services.Util;
     using Assets.Scripts.Social;
     using Assets.Scripts.UI.Dialogs;
     using Assets.Scripts.UI.Tutorial;
@@ -44,6 +41,7 @@ namespace Assets.Scripts.UI
     using Assets.Scripts.UI.Views.Lobby.NextLeague;
     using Assets.Scripts.UI.Views.Lobby.NoChips;
     using Assets.Scripts.UI.Views.Lobby.Profile;
+    using Assets.Scripts.UI.Views.MultipleConnect;
     using Assets.Scripts.UI.Views.Shared;
     using Assets.Scripts.UI.Views.Table.Chest;
     using Assets.Scripts.UI.Views.UIPool;
@@ -55,7 +53,6 @@ namespace Assets.Scripts.UI
     using UnityEngine.Networking;
     using Newtonsoft.Json.Linq;
     using Firebase.Messaging;
-    using Assets.Multiplayer.Service.Onboarding;
     using global::Extensions.Tasks;
     using Facebook.Unity;
     using Leagues;
@@ -364,7 +361,7 @@ namespace Assets.Scripts.UI
                             AttachTutorialTransform();
                         }
 
-                        VictoriousSeries.VictoriousSeries.CheckFromRateVictoriousSeries();
+                        VictoriousSeries.CheckFromRateVictoriousSeries();
                     },
                         () => uiScene.Instance.IsActive && _isTableActivityShowed
                     ).StartDeferred();

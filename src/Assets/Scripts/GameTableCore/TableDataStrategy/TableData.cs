@@ -10,7 +10,7 @@ using GameTableCore.Inputs;
 using model;
 using gameLogic.durak;
 using Zentenex.Architecture.BaseClasses;
-using PlayerInputSystem = Assets.Scripts.PlayerData.PlayerInputSystem;
+using PlayerInputSystem = GameTableCore.Systems.PlayerInputSystem;
 using Room=Assets.Multiplayer.Rooms.Room;
 
 
@@ -91,7 +91,7 @@ namespace Assets.Scripts.GameTableCore.TableDataStrategy
             {
                 // Offline play never asks the multiplayer model; a demonstration game shows as
                 // still filling the room.
-                if (GameLogicSelector.GameMode == GameMode.Offline)
+                if (GameLogicSelector.GameMode == GameModeType.Offline)
                 {
                     if (ScenesSharedData.IsDemonstrationGame)
                         return MultiplayerGameState.FillingRoom;

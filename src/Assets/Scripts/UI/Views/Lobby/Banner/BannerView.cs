@@ -8,23 +8,17 @@ using Assets.Scripts.Timers;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.MVVM;
 using Zentenex.Architecture.MVVM.Attributes;
-using Zentenex.Common.UI;
 using Assets.Scripts.Config;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Core;
-using Assets.Scripts.UI.Views.Profile;
 using Services.Ladder;
 using Services.LocalNotifications;
 using Services.LocalNotifications.Notifications;
 using UI.Extensions.UIAnimateEffects.Effects;
-using UI.Views.Profile;
-using UI.Views.UnifiedUI;
-using UI.Views.UnifiedUI.Lobby.Views;
 using UINavigator.Core;
-using UINavigator.Core.NavigationTypes;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Events;
@@ -209,7 +203,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Banner
 				yield return null;
 			}
 			LobbyManager.Instance.ActivateFreeAdvChips();
-			LocalNotificationsManager.Execute(delegate
+			LocalNotificationsManager.Execute(delegate()
 			{
 				LocalNotificationsManager.Instance.UnregisterNotification("BannerFreeChipsNotification");
 				// The old reminder is removed first so only one is ever pending; the new one fires

@@ -10,7 +10,6 @@ using Assets.Scripts.Services.Resources;
 using Assets.Scripts.Timers;
 using Extensions;
 using Extensions.Tasks.Manager;
-using Extensions.Tasks.Tasks;
 using Newtonsoft.Json.Linq;
 using Zentenex.Architecture.BaseClasses;
 using Zentenex.Modules.InfiniteScroll;
@@ -236,7 +235,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 		{
 			if (_tipsVisible == null)
 			{
-				_tipsVisible = VisibleController.Create(_tipsBlock);
+				_tipsVisible = VisibleController.Create(_tipsBlock, 0.3f, true, null);
 			}
 
 			_tipsVisible.Toogle();

@@ -6,12 +6,9 @@ using Assets.Multiplayer;
 using Assets.Multiplayer.EventArguments;
 using Assets.Scripts.Attributes;
 using Assets.Scripts.Collections;
-using Assets.Scripts.Controllers;
-using Assets.Scripts.Extensions.Animator;
 using Assets.Scripts.Logs;
 using Assets.Scripts.PlayerData;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.LocalSave;
 using Assets.Scripts.Services.Resources;
 using Assets.Scripts.UI.Dialogs;
 using Assets.Scripts.UI.GrayscaleImageComponents;
@@ -24,7 +21,6 @@ using DG.Tweening;
 using Extensions.Tasks;
 using Newtonsoft.Json;
 using Zentenex.Architecture.BaseClasses;
-using Zentenex.GlobalVariables;
 using Zentenex.Helper;
 using Zentenex.Helper.PrefabsManager;
 using Zentenex.Modules.LocalSave.SaveModel;
@@ -413,7 +409,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             
             if (_previewCategory == null)
             {
-                _previewCategory = ResourcesSystem.GetCategory("collections_item_preview");
+                _previewCategory = (GameObjectCategory)ResourcesSystem.GetCategory("collections_item_preview");
             }
             
             if (_previewPool.Get(type) is GameObject preview)
@@ -681,7 +677,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             }
             new TimerTask(0.35f / SpeedAnimations, () =>
             {
-                var tween = MaskOfItem.DOAnchoredPositionPath(path, 0.8f / SpeedAnimations, PathType.Linear, PathMode.Ignore);
+                var tween = MaskOfItem.DOAnchoredPositionPath(path, 0.8f / SpeedAnimations, PathType.Linear);
                 tween.onComplete = () =>
                 {
                     // The next step must wait until the item animator rests in WaitNextCommand;
@@ -876,7 +872,7 @@ namespace Assets.Scripts.UI.Views.Table.Chest
             var point = GetPostion(etalonItem, part.Index);
             // Marks the landed piece as owned in the cached stencil before the grid and shader are
             // redrawn.
-            MatrixExtensions.MatrixUtil.SetMatrixValue(matrix, point, 1);
+            System.MatrixExtensions.MatrixUtil.SetMatrixValue(matrix, point, 1);
 
             GenerateGrid(matrix);
 
