@@ -24,6 +24,8 @@ namespace StandIns
         /// <summary>The deal asked for by a manual table setup (the client's ManualSetupData), or null.</summary>
         public JObject ManualSetup { get; set; }
         public List<ServerSeat> Seats { get; } = new List<ServerSeat>();
+        /// <summary>Invitations to this room by invited player id: the answer so far (InviteStatusServerValue's names) and when sent.</summary>
+        public Dictionary<string, Tuple<string, long>> Invites { get; } = new Dictionary<string, Tuple<string, long>>();
         /// <summary>The game being played, or null while the room fills.</summary>
         public ServerTable Table { get; set; }
 

@@ -31,6 +31,8 @@ namespace StandIns
 
         public Dictionary<string, ServerAccount> Accounts { get; } = new Dictionary<string, ServerAccount>();
         public List<ServerRoom> Rooms { get; } = new List<ServerRoom>();
+        /// <summary>Chats between two players, by chat id.</summary>
+        public Dictionary<string, ServerChat> Chats { get; } = new Dictionary<string, ServerChat>();
 
         /// <summary>Server time as the client reads it: Unix milliseconds.</summary>
         public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
@@ -154,11 +156,15 @@ namespace StandIns
         /// <summary>Purchases already credited, by store transaction id.</summary>
         public HashSet<string> Purchases { get; } = new HashSet<string>();
 
+        /// <summary>The social mutation id: changes whenever the player's friends, invites or chats change.</summary>
+        public int Mid { get; set; }
         public List<string> Friends { get; } = new List<string>();
         public List<string> InvitesIn { get; } = new List<string>();
         public List<string> InvitesOut { get; } = new List<string>();
         public List<string> Blacklist { get; } = new List<string>();
-        public HashSet<string> AbusedBy { get; } = new HashSet<string>();
+        /// <summary>Reports this player made, by reported player id: name and/or avatar.</summary>
+        public Dictionary<string, Tuple<bool, bool>> Reports { get; } = new Dictionary<string, Tuple<bool, bool>>();
+        public List<Tuple<string, string>> InvitedProviderIds { get; } = new List<Tuple<string, string>>();
         public List<ServerNotification> Notifications { get; } = new List<ServerNotification>();
         public List<ServerChest> Chests { get; } = new List<ServerChest>();
 
@@ -177,6 +183,25 @@ namespace StandIns
         public string Type { get; set; }
         public long Created { get; set; }
         public JToken Data { get; set; }
+    }
+
+    public sealed class ServerChat
+    {
+        public string Id { get; set; }
+        public string[] Users { get; set; }
+        public List<ServerChatMessage> Messages { get; } = new List<ServerChatMessage>();
+        /// <summary>Players who cleared the chat for themselves.</summary>
+        public HashSet<string> HiddenFor { get; } = new HashSet<string>();
+    }
+
+    public sealed class ServerChatMessage
+    {
+        public string Id { get; set; }
+        public string From { get; set; }
+        public long Time { get; set; }
+        public string Text { get; set; }
+        /// <summary>True once the other player has marked it read.</summary>
+        public bool IsRead { get; set; }
     }
 
     public sealed class ServerChest
