@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>What to run: how many frames at most, and which data folder (PlayerPrefs, saved client data).</summary>
+    public sealed class BootOptions
+    {
+        /// <summary>The start stops after this many frames if the lobby is not reached first.</summary>
+        public int Frames = 3600;
+
+        /// <summary>Null: a fresh temporary folder, deleted at the end, so a new local user signs in. Set: this folder is used and kept.</summary>
+        public string DataDir;
+
+        /// <summary>Where the host writes what it sees; the program's own log goes to the console.</summary>
+        public Action<string> Report = line => Console.WriteLine("[host] " + line);
+    }
+
+    /// <summary>What the start reached.</summary>
+    public sealed class BootResult
+    {
+        public int Frames;
+        public string Scene;
+        public string Screen;
+        public bool LobbyReached;
+        public string PlayerId;
+        public readonly List<string> Rooms = new List<string>();
+        /// <summary>The exceptions the program logged.</summary>
+        public readonly List<string> Exceptions = new List<string>();
+    }
+
+    /// <summary>
+    /// Plays the engine's part: starts the game server stand-in on loopback, builds the boot scene's objects and those of
+    /// each scene the code loads (<see cref="Scenes"/>), and runs frames at 60 per second until the lobby is reached or
+    /// the frame limit passes.
+    /// </summary>
+    public static class Program
+    {
+        private const float FrameTime = 1f / 60f;
+
+        public static int Main(string[] args)
+        {
+            var options = new BootOptions();
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--frames" when i + 1 < args.Length && int.TryParse(args[i + 1], out var n) && n > 0:
+                        options.Frames = n; i++;
+                        break;
+                    case "--data" when i + 1 < args.Length:
+                        options.DataDir = Path.GetFullPath(args[++i]);
+                        break;
+                    default:
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR]");
+                        return 2;
+                }
+            }
+
+            var result = Boot(options);
+            options.Report($"stopped after {result.Frames} frames: scene {result.Scene ?? "none"}, screen {result.Screen ?? "none"}, " +
+                           (result.LobbyReached ? $"lobby reached as player {result.PlayerId} with {result.Rooms.Count} rooms" : "lobby not reached") +
+                           $", {result.Exceptions.Count} exceptions logged");
+            return result.LobbyReached && result.Exceptions.Count == 0 ? 0 : 1;
+        }
+
+        /// <summary>Runs the start once, in this process, and tells what it reached.</summary>
+        public static BootResult Boot(BootOptions options)
+        {
+            var report = options.Report;
+            var result = new BootResult();
+            bool tempData = options.DataDir == null;
+            string dataDir = options.DataDir ?? Path.Combine(Path.GetTempPath(), "durak-host-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("DURAK_DATA_DIR", dataDir);
+            report("data folder " + dataDir + (tempData ? " (fresh, deleted at the end)" : " (kept)"));
+
+            Application.LogCallback onLog = (message, stack, type) =>
+            {
+                if (type == LogType.Exception) result.Exceptions.Add(message);
+            };
+            Action<string> onSceneLoading = name => Scenes.Build(name, report);
+            UnityEngine.Events.UnityAction<Scene, Scene> onActiveScene = (from, to) => report("active scene: " + to.name);
+            string lastScreen = null;
+
+            Application.logMessageReceived += onLog;
+            SceneManager.SceneLoading += onSceneLoading;
+            SceneManager.activeSceneChanged += onActiveScene;
+            StandIns.GameServer.Log = line => report("server: " + line);
+            StandIns.GameServer.Start();
+            try
+            {
+                SceneManager.LoadScene(Scenes.Boot);
+                var clock = Stopwatch.StartNew();
+                for (int frame = 1; frame <= options.Frames; frame++)
+                {
+                    Engine.Step(FrameTime);
+                    result.Frames = frame;
+
+                    string screen = Screens.Current();
+                    if (screen != lastScreen)
+                    {
+                        report("screen: " + (screen ?? "none"));
+                        lastScreen = screen;
+                    }
+
+                    if (Screens.LobbyShown(result))
+                        break;
+
+                    // Frames keep the real pace, so the simulated clock and the network agree.
+                    var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;
+                    if (ahead > TimeSpan.Zero)
+                        Thread.Sleep(ahead);
+                }
+
+                result.Scene = SceneManager.GetActiveScene().name;
+                result.Screen = lastScreen;
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+                SceneManager.SceneLoading -= onSceneLoading;
+                SceneManager.activeSceneChanged -= onActiveScene;
+                StandIns.GameServer.Stop();
+                StandIns.GameServer.Log = null;
+                Engine.Reset();
+                if (tempData)
+                {
+                    try { Directory.Delete(dataDir, true); } catch (IOException) { }
+                }
+            }
+
+            return result;
+        }
+    }
+}
