@@ -67,7 +67,7 @@ namespace Assets.Scripts.Leagues
 			// Requests a new rating only when a league is bound, something was shown or the
 			// separator is hidden, and the holder is visible.
 			if (_leagueModel != null && (_usersInRaiting > 0 || !_separator.activeSelf) &&
-			    _holder.VisibleObject.GetVisible())
+			    _holder.VisibleObject.GetVisible(TransformHelper.Direction.Bottom))
 			{
 				_leagueModel.CallUpdateRaiting();
 			}
