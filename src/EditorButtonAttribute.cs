@@ -3,9 +3,9 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Marks a field for an editor button drawer.
+/// Marks a field or method for an editor button drawer.
 /// </summary>
-[AttributeUsage(AttributeTargets.Field)]
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Method)]
 public class EditorButtonAttribute : PropertyAttribute
 {
 }
