@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using Assets.GameMode;
 using Assets.Multiplayer;
 using Assets.Scripts.GameTableUI.Activities.GameActivity;
 using Assets.Scripts.GameTableUI.Helpers;
