@@ -8,6 +8,12 @@ namespace Assets.GameMode
         Singleplayer = 0,
         Multiplayer = 1,
         Offline = Singleplayer,
-        Normal = Multiplayer
+        Normal = Multiplayer,
+        /// <summary>
+        /// Read by the table's components; the lobby starts the demonstration game as Singleplayer
+        /// with ScenesSharedData.IsDemonstrationGame set, so nothing selects these two.
+        /// </summary>
+        Demo = 2,
+        SingleplayerReview = 3
     }
 }
