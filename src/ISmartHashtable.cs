@@ -12,4 +12,5 @@ public interface ISmartHashtable {
 	void SetInt(string id, long v);
 	void SetDouble(string id, double v);
 	void Save();
+	Newtonsoft.Json.Linq.JObject ToJson();
 }

@@ -689,7 +689,7 @@ namespace Assets.Multiplayer
 			}
 		}
 
-        public void NewAccount(string fingerprint, string idfa, bool isForce)
+        public void NewAccount(string fingerprint, string idfa, bool isForce = false)
         {
             serverService.CreateNewAccount(fingerprint, idfa, isForce);
         }

@@ -38,6 +38,11 @@ namespace Assets.Multiplayer
 {
     public class MultiplayerModel : InstanceBase<MultiplayerModel>, IModel
     {
+        public static class EventTypes
+        {
+            public const string TableSetupFinished = "TableSetupFinished";
+        }
+
         public const string FakePauseResponseMessageType = "Pause";
 
         [Flags]

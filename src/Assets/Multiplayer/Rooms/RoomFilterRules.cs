@@ -59,7 +59,7 @@ namespace Assets.Multiplayer.Rooms
         /// nothing ends up selected the constructor defaults are restored. The change event fires
         /// only when the state hash differs from before.
         /// </summary>
-        public static void ResetValues(TypeFilter type, string[] activeValues)
+        public static void ResetValues(TypeFilter type, params string[] activeValues)
         {
             DataFilter filter = _filters[type];
             int hashCode = filter.GetStateHash();

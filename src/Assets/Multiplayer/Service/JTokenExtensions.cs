@@ -40,6 +40,17 @@ namespace Assets.Multiplayer.Service
                 : Convert.ToString(value.Value, CultureInfo.InvariantCulture);
         }
 
+        public static JToken TryGetByPath(this JToken token, params string[] path)
+        {
+            foreach (var key in path)
+            {
+                var obj = token as JObject;
+                token = obj == null ? null : obj[key];
+            }
+
+            return token;
+        }
+
         public static string SelfToString(this JToken token)
         {
             return token.ToFastString();

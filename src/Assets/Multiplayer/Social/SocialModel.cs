@@ -26,6 +26,18 @@ namespace Assets.Multiplayer.Social
 	/// </summary>
 	public class SocialModel: InstanceBase<SocialModel>
 	{
+		public static class EventTypes
+		{
+			public const string EvtMessage = "EvtMessage";
+			public const string AcceptInvite = "AcceptInvite";
+			public const string EvtAcceptInvite = "EvtAcceptInvite";
+			public const string EvtDeclineInvite = "EvtDeclineInvite";
+			public const string EvtInvite = "EvtInvite";
+			public const string RoomInvite = "RoomInvite";
+			public const string RoomInviteExpired = "RoomInviteExpired";
+			public const string SocialFriendAdded = "SocialFriendAdded";
+		}
+
 		public const string PLVID = "PLVID";
 		
 		public const int MessagesOnPageCount = 100;

@@ -9,7 +9,7 @@ namespace Assets.Scripts.Services
         private static string[] _splitGetMoneyStringE = new string[] { "E+", "E-" };
         private static char[] _splitGetMoneyStringChar = new char[] { '.', ',' };
 
-        public static string GetCompleteFormattedString(string template)
+        public static string GetCompleteFormattedString(this string template)
         {
             // A leading sign is stripped before formatting and prepended to the result afterward.
             bool hasSign = template.Length > 0 && (template[0] == '-' || template[0] == '+');

@@ -16,11 +16,11 @@ namespace Zentenex.Modules.ResourcesSystem
         [SerializeField]
         string _objectName;
 
-        public ElementCategory(string category, string objectName)
+        public ElementCategory(string categoryTable, string elementKey)
         {
             // A null category throws here.
-            _category = category.ToLower();
-            _objectName = objectName;
+            _category = categoryTable.ToLower();
+            _objectName = elementKey;
         }
 
         public string Category { get { return _category; } }

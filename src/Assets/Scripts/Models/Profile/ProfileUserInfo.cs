@@ -64,6 +64,11 @@ namespace Assets.Scripts.Models.Profile
             Avatar = avatar;
         }
 
+        public void SetStatistics(Statistics statistics)
+        {
+            Statistics = statistics;
+        }
+
         /// <summary>
         /// Asks the server for this player's profile; IsUserInfoReady turns true when it arrives.
         /// </summary>
