@@ -26,6 +26,8 @@ namespace StandIns
         public List<ServerSeat> Seats { get; } = new List<ServerSeat>();
         /// <summary>Invitations to this room by invited player id: the answer so far (InviteStatusServerValue's names) and when sent.</summary>
         public Dictionary<string, Tuple<string, long>> Invites { get; } = new Dictionary<string, Tuple<string, long>>();
+        /// <summary>The loser of the room's last game, who leads off the next one (as the rules' setup takes it).</summary>
+        public string LastFoolId { get; set; }
         /// <summary>The game being played, or null while the room fills.</summary>
         public ServerTable Table { get; set; }
 
