@@ -460,13 +460,12 @@ namespace StandIns
 
         // Leaderboards, profiles, reports.
 
-        /// <summary>Players of one bet's league ranked by chips won, with the asking player's rank.</summary>
+        /// <summary>All players ranked by chips won, with the asking player's rank (the bet asked for is echoed).</summary>
         private void GetLeaderboard(Session session, JObject message)
         {
             int bet;
             int.TryParse((string)message["Bet"], out bet);
-            int league = Array.IndexOf(_state.LeagueBets, bet);
-            var ranked = _state.Accounts.Values.Where(a => league < 0 || _state.LeagueIndex(a.Chips) == league).OrderByDescending(a => a.MoneyWin).ThenBy(a => a.Id).ToList();
+            var ranked = _state.Accounts.Values.OrderByDescending(a => a.MoneyWin).ThenBy(a => a.Id).ToList();
             var list = new JArray(ranked.Select((a, i) =>
             {
                 var entry = new JObject { { "Id", a.Id }, { "Rank", i + 1 }, { "Score", a.MoneyWin.ToString() } };
