@@ -561,7 +561,11 @@ namespace StandIns
         private void OnAccountOffline(ServerAccount account)
         {
             TellKnown(account, MessageType.PlayerOffline);
-            if (account.Room != null && account.Room.Table == null) LeaveRoom(account, false);
+            var room = account.Room;
+            if (room != null && room.Table == null) LeaveRoom(account, false);
+            else if (room != null)
+                foreach (var seat in room.Humans.Where(s => s.Account != account))
+                    seat.Account.Session?.Send(MessageType.PlayerDisconnected, new JObject { { "PlayerId", account.Id } });
         }
 
         private void TellKnown(ServerAccount account, string messageType)

@@ -40,7 +40,9 @@ namespace StandIns
             bool wasFull = room.IsFull;
             while (!room.IsFull)
             {
-                var bot = new ServerSeat { PlayerId = "bot" + _state.NextId(), Index = room.FreeIndex(), IsReady = true };
+                var index = room.FreeIndex();
+                // A bot goes by "Bot" and its seat, as the offline table names its bots.
+                var bot = new ServerSeat { PlayerId = "bot" + _state.NextId(), Name = "Bot" + index, Index = index, IsReady = true };
                 room.Seats.Add(bot);
                 var roomJson = RoomJson(room);
                 foreach (var human in room.Humans)
