@@ -460,13 +460,12 @@ namespace StandIns
 
         // Leaderboards, profiles, reports.
 
-        /// <summary>Players of one bet's league ranked by chips won, with the asking player's rank.</summary>
+        /// <summary>All players ranked by chips won, with the asking player's rank (the bet asked for is echoed).</summary>
         private void GetLeaderboard(Session session, JObject message)
         {
             int bet;
             int.TryParse((string)message["Bet"], out bet);
-            int league = Array.IndexOf(_state.LeagueBets, bet);
-            var ranked = _state.Accounts.Values.Where(a => league < 0 || _state.LeagueIndex(a.Chips) == league).OrderByDescending(a => a.MoneyWin).ThenBy(a => a.Id).ToList();
+            var ranked = _state.Accounts.Values.OrderByDescending(a => a.MoneyWin).ThenBy(a => a.Id).ToList();
             var list = new JArray(ranked.Select((a, i) =>
             {
                 var entry = new JObject { { "Id", a.Id }, { "Rank", i + 1 }, { "Score", a.MoneyWin.ToString() } };
@@ -562,7 +561,11 @@ namespace StandIns
         private void OnAccountOffline(ServerAccount account)
         {
             TellKnown(account, MessageType.PlayerOffline);
-            if (account.Room != null && account.Room.Table == null) LeaveRoom(account, false);
+            var room = account.Room;
+            if (room != null && room.Table == null) LeaveRoom(account, false);
+            else if (room != null)
+                foreach (var seat in room.Humans.Where(s => s.Account != account))
+                    seat.Account.Session?.Send(MessageType.PlayerDisconnected, new JObject { { "PlayerId", account.Id } });
         }
 
         private void TellKnown(ServerAccount account, string messageType)
