@@ -17,6 +17,9 @@ namespace Host
         /// <summary>Null: a fresh temporary folder, deleted at the end, so a new local user signs in. Set: this folder is used and kept.</summary>
         public string DataDir;
 
+        /// <summary>The server stand-in's state to start from; null: a fresh one.</summary>
+        public StandIns.GameServerState ServerState;
+
         /// <summary>Where the host writes what it sees; the program's own log goes to the console.</summary>
         public Action<string> Report = line => Console.WriteLine("[host] " + line);
     }
@@ -42,6 +45,7 @@ namespace Host
     public static class Program
     {
         private const float FrameTime = 1f / 60f;
+        private const int SettleFrames = 60;
 
         public static int Main(string[] args)
         {
@@ -82,7 +86,9 @@ namespace Host
 
             Application.LogCallback onLog = (message, stack, type) =>
             {
-                if (type == LogType.Exception) result.Exceptions.Add(message);
+                // An exception logged, or caught and logged as an error with its text.
+                if (type == LogType.Exception || type == LogType.Error && message != null && message.Contains("Exception:"))
+                    result.Exceptions.Add(message);
             };
             Action<string> onSceneLoading = name => Scenes.Build(name, report);
             UnityEngine.Events.UnityAction<Scene, Scene> onActiveScene = (from, to) => report("active scene: " + to.name);
@@ -91,16 +97,21 @@ namespace Host
             Application.logMessageReceived += onLog;
             SceneManager.SceneLoading += onSceneLoading;
             SceneManager.activeSceneChanged += onActiveScene;
+            Engine.Reset();
             StandIns.GameServer.Log = line => report("server: " + line);
-            StandIns.GameServer.Start();
+            StandIns.GameServer.Start(StandIns.GameServer.DefaultPort, options.ServerState);
             try
             {
+                var user = new User(report);
+                var screens = new Screens(result, report);
                 SceneManager.LoadScene(Scenes.Boot);
                 var clock = Stopwatch.StartNew();
-                for (int frame = 1; frame <= options.Frames; frame++)
+                int limit = options.Frames;
+                for (int frame = 1; frame <= limit; frame++)
                 {
                     Engine.Step(FrameTime);
                     result.Frames = frame;
+                    user.Act();
 
                     string screen = Screens.Current();
                     if (screen != lastScreen)
@@ -109,8 +120,12 @@ namespace Host
                         lastScreen = screen;
                     }
 
-                    if (Screens.LobbyShown(result))
-                        break;
+                    // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
+                    if (!result.LobbyReached && screens.LobbyShown())
+                    {
+                        result.LobbyReached = true;
+                        limit = Math.Min(limit, frame + SettleFrames);
+                    }
 
                     // Frames keep the real pace, so the simulated clock and the network agree.
                     var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;

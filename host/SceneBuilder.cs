@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -24,17 +25,22 @@ namespace Host
         /// <summary>A root object named after the component's class, holding that component.</summary>
         public Root Add(string typeName)
         {
-            var type = Game.GetType(typeName);
+            var type = Find(typeName);
             if (type == null)
-            {
-                _report("missing class " + typeName + " (not built yet): its object is left out");
-                return new Root(null, null);
-            }
+                return new Root(this, null, null);
 
             var go = new GameObject(type.Name);
             go.SetActive(false);
             _roots.Add(go);
-            return new Root(go, go.AddComponent(type));
+            return new Root(this, go, go.AddComponent(type));
+        }
+
+        private Type Find(string typeName)
+        {
+            var type = Game.GetType(typeName);
+            if (type == null)
+                _report("missing class " + typeName + " (not built yet): its object is left out");
+            return type;
         }
 
         /// <summary>Activates the roots in the order they were added: their Awake and OnEnable run now, Start on the next frame.</summary>
@@ -49,9 +55,11 @@ namespace Host
         {
             public readonly GameObject GameObject;
             public readonly Component Component;
+            private readonly SceneBuilder _builder;
 
-            public Root(GameObject gameObject, Component component)
+            public Root(SceneBuilder builder, GameObject gameObject, Component component)
             {
+                _builder = builder;
                 GameObject = gameObject;
                 Component = component;
             }
@@ -72,11 +80,59 @@ namespace Host
                 return this;
             }
 
+            /// <summary>The field at the path refers to the object at another path (one scene object referenced twice).</summary>
+            public Root Share(string fieldPath, string sourcePath)
+            {
+                if (Component != null)
+                    Placeholders.Share(Component, fieldPath, sourcePath);
+                return this;
+            }
+
+            /// <summary>
+            /// A plain value the scene must set for the code to go on at all (no other value lets it run); every other
+            /// plain value stays at its default.
+            /// </summary>
+            public Root Set(string field, object value)
+            {
+                if (Component != null)
+                    Component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(Component, value);
+                return this;
+            }
+
+            /// <summary>The field refers to another root's component, as a scene wires two of its objects.</summary>
+            public Root Link(string field, Root other)
+            {
+                if (Component != null && other.Component != null)
+                    Component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(Component, other.Component);
+                return this;
+            }
+
+            /// <summary>A blank prefab of the named class appended to the list at the path (a template the code asks for by type).</summary>
+            public Root Template(string listPath, string typeName)
+            {
+                var type = _builder.Find(typeName);
+                if (Component == null || type == null)
+                    return new Root(_builder, null, null);
+                var prefab = Placeholders.AddPrefab(Component, listPath, type);
+                return new Root(_builder, prefab.gameObject, prefab);
+            }
+
+            /// <summary>A child object holding the named component (part of a prefab's or object's hierarchy).</summary>
+            public Root Child(string typeName)
+            {
+                var type = _builder.Find(typeName);
+                if (GameObject == null || type == null)
+                    return new Root(_builder, null, null);
+                var child = new GameObject(type.Name, typeof(RectTransform));
+                child.transform.SetParent(GameObject.transform, false);
+                return new Root(_builder, child, child.AddComponent(type));
+            }
+
             /// <summary>Another component of the scene's on the same object.</summary>
             public Root With(string typeName)
             {
-                var type = Game.GetType(typeName);
-                return GameObject == null || type == null ? new Root(null, null) : new Root(GameObject, GameObject.AddComponent(type));
+                var type = _builder.Find(typeName);
+                return GameObject == null || type == null ? new Root(_builder, null, null) : new Root(_builder, GameObject, GameObject.AddComponent(type));
             }
         }
     }

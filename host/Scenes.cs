@@ -20,6 +20,13 @@ namespace Host
                 case Boot:
                     Preloader(s);
                     break;
+                case "SharedLobbyUI":
+                    Layers(s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("Assets.Scripts.UI.Lobby.LobbyUISystem"));
+                    break;
+                case "Lobby":
+                    s.Add("Assets.Scripts.UI.LobbyManager");
+                    s.Add("Assets.Scripts.Leagues.LeaguesManager");
+                    break;
                 default:
                     report(scene + ": no root objects known for this scene");
                     break;
@@ -27,33 +34,58 @@ namespace Host
             s.Activate();
         }
 
+        /// <summary>The navigator's layers, by the names its commands ask for; they register while their scene is active.</summary>
+        private static void Layers(SceneBuilder.Root uiRoot)
+        {
+            foreach (var name in new[] { "Pool", "ActiveWindow", "NextActiveWindow", "Dialogs" })
+                uiRoot.Child("UINavigator.Core.Helpers.Registrars.LayerRegistrar").Set("_customNameLayer", true).Set("_name", name);
+        }
+
         private static void Preloader(SceneBuilder s)
         {
-            s.Add("Assets.Scripts.Dispatcher");
+            // Kept across scene loads by the project's DontDestroy component, as the singletons keep themselves.
+            s.Add("Assets.Scripts.Dispatcher").With("DontDestroy");
             s.Add("Extensions.Tasks.Manager.TaskManager");
             s.Add("Zentenex.Helper.ClientOnlySaver");
             s.Add("Assets.Scripts.Config.ConfigManager");
             s.Add("Assets.Scripts.Config.ConnectSettingsManager");
             s.Add("Assets.Scripts.Logs.RemoteLogger");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
-            s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem");
-            s.Add("Assets.Multiplayer.MultiplayerModel");
+            // Nothing but StartInAwake starts the resource load that the preloader waits for.
+            s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
+            s.Add("Assets.Multiplayer.MultiplayerModel")
+                .Fill("_moveCardController");
+            var social = s.Add("Assets.Multiplayer.Social.SocialModel").Fill("_dataValidator");
             s.Add("Assets.Multiplayer.MultiplayerController")
-                .Fill("serverService", "_socialModel")
+                .Link("_socialModel", social)
+                .Fill("serverService")
                 .Prefab("serverService._tcpSocketClientBase");
             s.Add("Assets.Multiplayer.Notices.NoticeManager");
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
+            s.Add("Assets.Scripts.Timers.TimersManager");
+            s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory");
             s.Add("Assets.GameMode.ControllerAdapter");
             s.Add("Assets.GameMode.ModelAdapter");
-            s.Add("Assets.Scripts.UI.Views.Preloader.PreloaderView")
-                .Fill("_progress", "_viewsPool", "_viewsHolder",
+            var preloader = s.Add("Assets.Scripts.UI.Views.Preloader.PreloaderView");
+            preloader
+                .Fill("_progress._progress", "_viewsPool", "_viewsHolder",
                       "_authView._newGameButton", "_authView._playableDirector", "_authView._playableDirectorStateListener",
-                      "_authView._authAppearTimelineAsset", "_authView._authDisappearTimelineAsset", "_authView._loadingObj", "_authView._states");
+                      "_authView._authAppearTimelineAsset", "_authView._authDisappearTimelineAsset", "_authView._loadingObj", "_authView._states")
+                .Share("_authView._playableDirectorStateListener._playableDirector", "_authView._playableDirector");
+
+            // The view templates the code asks the navigator data for by type.
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
+                .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
+                      "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
+                .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
         }
     }
 }

@@ -29,7 +29,19 @@ namespace UnityEngine
         /// </summary>
         public static void FillPrefab(Object target, string fieldPath) { Walk(target, fieldPath, true); }
 
-        static void Walk(object owner, string path, bool prefab)
+        /// <summary>Sets the field at <paramref name="fieldPath"/> to the object already at <paramref name="sourcePath"/> (filled if still null): one scene object referenced from two places.</summary>
+        public static void Share(Object target, string fieldPath, string sourcePath)
+        {
+            var source = Walk(target, sourcePath, false);
+            int dot = fieldPath.LastIndexOf('.');
+            var owner = dot < 0 ? target : Walk(target, fieldPath.Substring(0, dot), false);
+            var name = fieldPath.Substring(dot + 1);
+            var field = FindField(owner.GetType(), name);
+            if (field == null) throw new ArgumentException("Placeholders: " + owner.GetType().FullName + " has no serialized field " + name);
+            field.SetValue(owner, source);
+        }
+
+        static object Walk(object owner, string path, bool prefab)
         {
             var names = path.Split('.');
             for (int i = 0; i < names.Length; i++)
@@ -44,6 +56,36 @@ namespace UnityEngine
                 }
                 owner = value;
             }
+            return owner;
+        }
+
+        /// <summary>
+        /// Appends a blank prefab of <paramref name="type"/> to the list or array at <paramref name="listPath"/> (an entry
+        /// of a scene's list that the code asks for by type) and returns its component.
+        /// </summary>
+        public static Component AddPrefab(Object target, string listPath, Type type)
+        {
+            int dot = listPath.LastIndexOf('.');
+            var owner = dot < 0 ? target : Walk(target, listPath.Substring(0, dot), false);
+            var name = listPath.Substring(dot + 1);
+            var field = FindField(owner.GetType(), name);
+            if (field == null) throw new ArgumentException("Placeholders: " + owner.GetType().FullName + " has no serialized field " + name);
+            var prefab = (Component)Make(type, type.Name, PrefabHolder);
+            var list = field.GetValue(owner);
+            if (field.FieldType.IsArray)
+            {
+                var old = (Array)list ?? Array.CreateInstance(field.FieldType.GetElementType(), 0);
+                var grown = Array.CreateInstance(field.FieldType.GetElementType(), old.Length + 1);
+                old.CopyTo(grown, 0);
+                grown.SetValue(prefab, old.Length);
+                field.SetValue(owner, grown);
+            }
+            else
+            {
+                if (list == null) field.SetValue(owner, list = Activator.CreateInstance(field.FieldType));
+                ((IList)list).Add(prefab);
+            }
+            return prefab;
         }
 
         static Transform PrefabHolder

@@ -719,7 +719,7 @@ namespace Assets.Multiplayer.Service
         {
             try
             {   
-                var response = JsonParser.ParseResponse(e.JMessage);
+                var response = JsonParser.ParseResponse(e.JMessage ?? JToken.Parse(e.Message));
                 if (response != null)
                 {
                     MessageReceived?.Invoke(this, new ResponseEventArgs(response));

@@ -122,10 +122,10 @@ namespace Assets.Scripts.PreloaderUI
             // before the model exists.
             MultiplayerModel.Execute(() =>
             {
-                MultiplayerModel.Instance.AddCallback("AuthError", OnAuthErrorReceived);
-                MultiplayerModel.Instance.AddCallback("Authorize", OnAuthorized);
-                MultiplayerModel.Instance.AddCallback("UserNotExists", OnUserNotExist);
-                MultiplayerModel.Instance.AddCallback("SwitchAccount", OnAccountSwitched);
+                MultiplayerModel.Instance.AddCallback("AuthError", OnAuthErrorReceived, false);
+                MultiplayerModel.Instance.AddCallback("Authorize", OnAuthorized, false);
+                MultiplayerModel.Instance.AddCallback("UserNotExists", OnUserNotExist, false);
+                MultiplayerModel.Instance.AddCallback("SwitchAccount", OnAccountSwitched, false);
             });
 
             AuthManager.Execute(() =>

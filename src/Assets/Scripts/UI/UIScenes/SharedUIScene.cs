@@ -5,6 +5,7 @@ namespace Assets.Scripts.UI.UIScenes
     /// <summary>
     /// Root object of a shared UI scene, such as SharedLobbyUI or GameTableUI. It registers with
     /// SharedUISceneHelper under its scene's name, and only the scene switched to stays active.
+    /// Loaded once, it outlives the Lobby and GameTable scenes that replace each other.
     /// </summary>
     public class SharedUIScene : MonoBehaviour
     {
@@ -20,6 +21,7 @@ namespace Assets.Scripts.UI.UIScenes
         private void Awake()
         {
             SharedUISceneHelper.Register(gameObject.scene.name, this);
+            DontDestroyOnLoad(gameObject);
         }
 
         private void OnDestroy()
