@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using StandIns;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>The start runs alone: the engine stand-in, the singletons and the server stand-in's port are shared by the whole process.</summary>
+    [CollectionDefinition("Start", DisableParallelization = true)]
+    public class StartCollection
+    {
+    }
+
+    /// <summary>
+    /// The program's start (host/) as `dotnet run --project host` runs it, for a bounded number of frames: a new local
+    /// user signs in, the configs load and the lobby is reached, listing the rooms the server stand-in holds.
+    /// </summary>
+    [Collection("Start")]
+    public class StartTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public StartTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        [Fact]
+        public void StartSignsInANewLocalUserAndReachesTheLobby()
+        {
+            // Another player's open table, so that the lobby has a room to list.
+            var state = new GameServerState();
+            var owner = state.CreateAccount("Owner");
+            var room = new ServerRoom("room-of-" + owner.Id) { PlayersExpected = 2, CardsCount = 36, GameKind = "Transfer", Bet = (int)state.LeagueBets[0] };
+            room.Seats.Add(new ServerSeat { PlayerId = owner.Id, Name = owner.Name, Account = owner });
+            owner.Room = room;
+            state.Rooms.Add(room);
+
+            var lines = new List<string>();
+            BootResult result = Program.Boot(new BootOptions { Frames = 1800, ServerState = state, Report = lines.Add });
+            foreach (var line in lines)
+                _output.WriteLine(line);
+
+            Assert.True(result.LobbyReached, "lobby not reached; scene " + result.Scene + ", screen " + result.Screen);
+            Assert.Empty(result.Exceptions);
+            var signedUp = state.Accounts.Values.Where(a => a.Id != owner.Id).ToList();
+            Assert.Single(signedUp);
+            Assert.Equal(signedUp[0].Id, result.PlayerId);
+            Assert.Contains(room.Id, result.Rooms);
+        }
+    }
+}
