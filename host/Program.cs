@@ -22,6 +22,9 @@ namespace Host
 
         /// <summary>Where the host writes what it sees; the program's own log goes to the console.</summary>
         public Action<string> Report = line => Console.WriteLine("[host] " + line);
+
+        /// <summary>The player's part once the lobby is reached, called each frame; the start goes on (up to Frames) while it returns true.</summary>
+        public Func<BootResult, bool> AfterLobby;
     }
 
     /// <summary>What the start reached.</summary>
@@ -98,6 +101,7 @@ namespace Host
             SceneManager.SceneLoading += onSceneLoading;
             SceneManager.activeSceneChanged += onActiveScene;
             Engine.Reset();
+            Domain.Reload();
             StandIns.GameServer.Log = line => report("server: " + line);
             StandIns.GameServer.Start(StandIns.GameServer.DefaultPort, options.ServerState);
             try
@@ -126,6 +130,8 @@ namespace Host
                         result.LobbyReached = true;
                         limit = Math.Min(limit, frame + SettleFrames);
                     }
+                    else if (result.LobbyReached && options.AfterLobby != null)
+                        limit = options.AfterLobby(result) ? options.Frames : frame;
 
                     // Frames keep the real pace, so the simulated clock and the network agree.
                     var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;

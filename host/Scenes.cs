@@ -50,6 +50,7 @@ namespace Host
             s.Add("Assets.Scripts.Config.ConfigManager");
             s.Add("Assets.Scripts.Config.ConnectSettingsManager");
             s.Add("Assets.Scripts.Logs.RemoteLogger");
+            s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
