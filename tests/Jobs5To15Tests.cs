@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.Multiplayer;
 using Assets.Multiplayer.Rooms;
+using Social = Assets.Multiplayer.Social;
 using Assets.Scripts.UI.Views.Lobby.ManualTableSetup;
 using Host;
 using StandIns;
@@ -126,7 +127,81 @@ namespace Durak.Tests
             Assert.Null(result.Room);
         }
 
+        /// <summary>
+        /// Job 11: from the lobby, through the controller's calls the social views are wired to: find a player by his
+        /// referral code (FindFriendDialog), send him a friend request, accept one request and decline another, remove a friend.
+        /// </summary>
+        [Fact]
+        public void FriendsFoundByCodeRequestedAcceptedDeclinedAndRemoved()
+        {
+            var state = new GameServerState();
+            var found = state.CreateAccount("Found");
+            var asker = state.CreateAccount("Asker");
+            var other = state.CreateAccount("Other");
+            List<string> foundIds = null;
+            ServerAccount me = null;
+            var mc = (Func<MultiplayerController>)(() => MultiplayerController.Instance);
+            var steps = Steps(
+                (r => { me = state.Accounts[r.PlayerId]; Social.SocialModel.Instance.AddCallback("FindByReferralCode", e => foundIds = ((Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs)e).Ids, false); mc().FindByReferralCode(found.ReferralCode); },
+                 () => foundIds != null),
+                (r => mc().SendInvite(foundIds[0]),
+                 () => found.InvitesIn.Contains(me.Id) && me.InvitesOut.Contains(found.Id)),
+                // Two players ask him to be friends, as their own SendInvite would leave it.
+                (r => { foreach (var a in new[] { asker, other }) { a.InvitesOut.Add(me.Id); me.InvitesIn.Add(a.Id); } mc().AcceptInvite(asker.Id); },
+                 () => me.Friends.Contains(asker.Id) && asker.Friends.Contains(me.Id)),
+                (r => mc().DeclineInvite(other.Id),
+                 () => !me.InvitesIn.Contains(other.Id) && !other.InvitesOut.Contains(me.Id)),
+                (r => mc().RemoveFriend(asker.Id),
+                 () => !me.Friends.Contains(asker.Id) && !asker.Friends.Contains(me.Id)));
+
+            var result = Run(state, steps);
+
+            Assert.Equal(5, result.StepsDone);
+            Assert.Equal(new[] { found.Id }, foundIds);
+            Assert.DoesNotContain(other.Id, me.Friends);
+        }
+
+        /// <summary>An unknown referral code finds nobody (FindFriendDialog then shows "no results").</summary>
+        [Fact]
+        public void AnUnknownFriendCodeFindsNobody()
+        {
+            var state = new GameServerState();
+            state.CreateAccount("Someone");
+            Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs answer = null;
+            var steps = Steps(
+                (r => { Social.SocialModel.Instance.AddCallback("FindByReferralCode", e => answer = (Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs)e, false); MultiplayerController.Instance.FindByReferralCode("NO-SUCH-CODE"); },
+                 () => answer != null));
+
+            var result = Run(state, steps);
+
+            Assert.Equal(1, result.StepsDone);
+            Assert.Empty(answer.Ids);
+        }
+
         // ---- the player's part in the lobby ----
+
+        /// <summary>Acts, then waits (checking the server's state under its lock) until the step's condition holds, in turn.</summary>
+        private static Script Steps(params (Action<BootResult> act, Func<bool> done)[] steps)
+        {
+            var script = new Script();
+            int index = 0;
+            bool acted = false;
+            script.Step = r =>
+            {
+                if (index >= steps.Length) return false;
+                if (!acted)
+                {
+                    lock (GameServer.Sync) steps[index].act(r);
+                    acted = true;
+                    return true;
+                }
+                bool done;
+                lock (GameServer.Sync) done = steps[index].done();
+                if (done) { index++; acted = false; script.Outcome.StepsDone = index; }
+                return true;
+            };
+            return script;
+        }
 
         private sealed class Outcome
         {
@@ -135,6 +210,7 @@ namespace Durak.Tests
             /// <summary>The room the player sat in when the job ended, and its seat count then (the stop closes rooms).</summary>
             public ServerRoom Room;
             public int Seats;
+            public int StepsDone;
         }
 
         private sealed class Script
