@@ -22,6 +22,9 @@ namespace Host
 
         /// <summary>Where the host writes what it sees; the program's own log goes to the console.</summary>
         public Action<string> Report = line => Console.WriteLine("[host] " + line);
+
+        /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
+        public Func<bool> Job;
     }
 
     /// <summary>What the start reached.</summary>
@@ -57,11 +60,14 @@ namespace Host
                     case "--frames" when i + 1 < args.Length && int.TryParse(args[i + 1], out var n) && n > 0:
                         options.Frames = n; i++;
                         break;
+                    case "--job" when i + 1 < args.Length:
+                        options.Job = Jobs.Named(args[++i], options);
+                        break;
                     case "--data" when i + 1 < args.Length:
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google]");
                         return 2;
                 }
             }
@@ -122,10 +128,9 @@ namespace Host
 
                     // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
                     if (!result.LobbyReached && screens.LobbyShown())
-                    {
                         result.LobbyReached = true;
+                    if (result.LobbyReached && limit == options.Frames && (options.Job == null || options.Job()))
                         limit = Math.Min(limit, frame + SettleFrames);
-                    }
 
                     // Frames keep the real pace, so the simulated clock and the network agree.
                     var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;

@@ -28,6 +28,8 @@ namespace Host
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     break;
                 default:
+                    if (TableScenes.Build(scene, s))
+                        break;
                     report(scene + ": no root objects known for this scene");
                     break;
             }
@@ -69,6 +71,10 @@ namespace Host
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory");
+            // The sign-in platforms are the social manager's components.
+            s.Add("Assets.Scripts.Social.SocialManager").With("Assets.VkApiForMobile.Scripts.VkSocialPlatform");
+            // The overlay shown while the table loads, found by its object's name.
+            s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";
             s.Add("Assets.GameMode.ControllerAdapter");
             s.Add("Assets.GameMode.ModelAdapter");
             var preloader = s.Add("Assets.Scripts.UI.Views.Preloader.PreloaderView");
