@@ -78,5 +78,27 @@ namespace Durak.Tests
             Assert.DoesNotContain("<- AuthByProvider", output);
             Assert.DoesNotContain("-> BindProvider", output);
         }
+    
+        [Fact]
+        public void AStoredTokenTheServerRefusesLeadsToASignInAgain()
+        {
+            // The first start keeps its token in the data folder; the second start's server stand-in never issued it.
+            string data = Path.Combine(Path.GetTempPath(), "durak-jobs-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Assert.Equal(0, Start("--data \"" + data + "\"").Code);
+                var (code, output) = Start("--data \"" + data + "\"");
+
+                Assert.Equal(0, code);
+                Assert.Contains("<- Authorization", output);
+                Assert.Contains("-> ServerError", output);
+                Assert.DoesNotContain("presses \"new game\"", output);
+                Assert.Contains("lobby reached", output);
+            }
+            finally
+            {
+                try { Directory.Delete(data, true); } catch (IOException) { }
+            }
+        }
     }
 }
