@@ -11,8 +11,8 @@ namespace Host
 {
     /// <summary>
     /// The jobs the host runs from the lobby (`--job NAME`): "bots" presses the offline game against bots
-    /// (LobbyManager.BeginGameWithBots), "demo" the tutorial's demonstration game (BeginDemonstrationGame); the game is
-    /// played to its end, the local seat by <see cref="TablePlayer"/>, the others by the program's bots.
+    /// (LobbyManager.BeginGameWithBots), "demo" the tutorial's demonstration game (BeginDemonstrationGame); the host reports
+    /// the rounds and the game's end as the model tells them (the local seat's play is not driven yet).
     /// </summary>
     public sealed class Jobs
     {
@@ -21,7 +21,6 @@ namespace Host
         private readonly string _name;
         private readonly Action<string> _report;
         private bool _started;
-        private TablePlayer _player;
 
         /// <summary>The game's end as the model told it: the reason and the finished players (the fool last).</summary>
         public GameEndedEventArgs Ended { get; private set; }
@@ -69,7 +68,7 @@ namespace Host
             };
         }
 
-        /// <summary>Called each frame from the lobby on: starts the game once, then plays the local seat; true once the game ended.</summary>
+        /// <summary>Called each frame from the lobby on: starts the game once; true once the game ended.</summary>
         public bool Step()
         {
             if (Ended != null)
@@ -85,10 +84,8 @@ namespace Host
                 LobbyManager.GetMethod(_name == "demo" ? "BeginDemonstrationGame" : "BeginGameWithBots", Members, null, Type.EmptyTypes, null).Invoke(lobby, null);
                 GameLogicSelector.Model.AddCallback(model.CallbackType.RoundEnded, OnRoundEnded, false);
                 GameLogicSelector.Model.AddCallback(model.CallbackType.GameEnded, OnGameEnded, false);
-                _player = new TablePlayer(_report);
                 return false;
             }
-            _player.Act();
             return false;
         }
 
