@@ -25,6 +25,9 @@ namespace Host
 
         /// <summary>The player's part once the lobby is reached, called each frame; the start goes on (up to Frames) while it returns true.</summary>
         public Func<BootResult, bool> AfterLobby;
+
+        /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
+        public Func<bool> Job;
     }
 
     /// <summary>What the start reached.</summary>
@@ -60,11 +63,14 @@ namespace Host
                     case "--frames" when i + 1 < args.Length && int.TryParse(args[i + 1], out var n) && n > 0:
                         options.Frames = n; i++;
                         break;
+                    case "--job" when i + 1 < args.Length:
+                        options.Job = Jobs.Named(args[++i], options);
+                        break;
                     case "--data" when i + 1 < args.Length:
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google]");
                         return 2;
                 }
             }
@@ -126,12 +132,11 @@ namespace Host
 
                     // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
                     if (!result.LobbyReached && screens.LobbyShown())
-                    {
                         result.LobbyReached = true;
-                        limit = Math.Min(limit, frame + SettleFrames);
-                    }
-                    else if (result.LobbyReached && options.AfterLobby != null)
+                    if (result.LobbyReached && options.AfterLobby != null)
                         limit = options.AfterLobby(result) ? options.Frames : frame;
+                    else if (result.LobbyReached && limit == options.Frames && (options.Job == null || options.Job()))
+                        limit = Math.Min(limit, frame + SettleFrames);
 
                     // Frames keep the real pace, so the simulated clock and the network agree.
                     var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;
