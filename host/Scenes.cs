@@ -28,8 +28,6 @@ namespace Host
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     break;
                 default:
-                    if (TableScenes.Build(scene, s))
-                        break;
                     report(scene + ": no root objects known for this scene");
                     break;
             }
