@@ -22,6 +22,9 @@ namespace Host
 
         /// <summary>Where the host writes what it sees; the program's own log goes to the console.</summary>
         public Action<string> Report = line => Console.WriteLine("[host] " + line);
+
+        /// <summary>Once the lobby is reached, called each frame with the frames since; the start goes on (up to Frames) while it returns true.</summary>
+        public Func<int, bool> InLobby;
     }
 
     /// <summary>What the start reached.</summary>
@@ -60,8 +63,11 @@ namespace Host
                     case "--data" when i + 1 < args.Length:
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
+                    case "--job" when i + 1 < args.Length && Jobs.Select(args[i + 1], options):
+                        i++;
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job daily-bonus]");
                         return 2;
                 }
             }
@@ -106,7 +112,7 @@ namespace Host
                 var screens = new Screens(result, report);
                 SceneManager.LoadScene(Scenes.Boot);
                 var clock = Stopwatch.StartNew();
-                int limit = options.Frames;
+                int limit = options.Frames, lobbyFrame = 0;
                 for (int frame = 1; frame <= limit; frame++)
                 {
                     Engine.Step(FrameTime);
@@ -124,8 +130,11 @@ namespace Host
                     if (!result.LobbyReached && screens.LobbyShown())
                     {
                         result.LobbyReached = true;
-                        limit = Math.Min(limit, frame + SettleFrames);
+                        lobbyFrame = frame;
+                        if (options.InLobby == null) limit = Math.Min(limit, frame + SettleFrames);
                     }
+                    else if (result.LobbyReached && options.InLobby != null && !options.InLobby(frame - lobbyFrame))
+                        limit = frame;
 
                     // Frames keep the real pace, so the simulated clock and the network agree.
                     var ahead = TimeSpan.FromSeconds(frame * FrameTime) - clock.Elapsed;

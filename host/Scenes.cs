@@ -7,7 +7,7 @@ namespace Host
     /// in order to go on (blank placeholders, see UnityEngine.Placeholders). No scene file exists: this is all a scene
     /// gives the code here.
     /// </summary>
-    static class Scenes
+    static partial class Scenes
     {
         /// <summary>The first scene: it holds the program's first objects, which live on across scene loads.</summary>
         public const string Boot = "Preloader";
@@ -26,6 +26,7 @@ namespace Host
                 case "Lobby":
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
+                    Header(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -61,6 +62,7 @@ namespace Host
                 .Fill("serverService")
                 .Prefab("serverService._tcpSocketClientBase");
             s.Add("Assets.Multiplayer.Notices.NoticeManager");
+            Social(s);
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
@@ -80,7 +82,7 @@ namespace Host
 
             // The view templates the code asks the navigator data for by type.
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
-            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",

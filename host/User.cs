@@ -37,7 +37,7 @@ namespace Host
             _signedUp = true;
         }
 
-        private static void Tap(GameObject target)
+        internal static void Tap(GameObject target)
         {
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = target };
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);

@@ -1,0 +1,67 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    /// <summary>The player's taps after the start, for a caller driving a job (a test, say): on the objects the program shows.</summary>
+    public static class Hands
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>Taps the named child control of the first live object of the named class; false if it is not there.</summary>
+        public static bool TapChild(string typeName, string childName)
+        {
+            var owner = Find(typeName);
+            var child = owner == null ? null : FindDeep(owner.transform, childName);
+            if (child == null || !child.gameObject.activeInHierarchy)
+                return false;
+            User.Tap(child.gameObject);
+            return true;
+        }
+
+        /// <summary>
+        /// Taps the button in the view's field; the view's prefab calls <paramref name="method"/> on click (a call set in
+        /// the prefab, which no asset here holds), so the host adds that call once to the shown copy first.
+        /// </summary>
+        public static bool TapButton(string typeName, string buttonField, string method)
+        {
+            var view = Find(typeName);
+            if (view == null || !view.gameObject.activeInHierarchy)
+                return false;
+            var button = view.GetType().GetField(buttonField, Members).GetValue(view) as Button;
+            if (button == null || !button.interactable)
+                return false;
+            if (!Wired.TryGetValue(button, out _))
+            {
+                var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, method);
+                button.onClick.AddListener(call);
+                Wired.Add(button, view);
+            }
+            User.Tap(button.gameObject);
+            return true;
+        }
+
+        /// <summary>The first live object of the named class in the program, or null.</summary>
+        public static Component Find(string typeName)
+        {
+            var type = typeof(Object).Assembly.GetType(typeName) ?? throw new ArgumentException("no class " + typeName);
+            return Object.FindObjectOfType(type) as Component;
+        }
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Button, Component> Wired = new System.Runtime.CompilerServices.ConditionalWeakTable<Button, Component>();
+
+        private static Transform FindDeep(Transform parent, string name)
+        {
+            foreach (Transform child in parent)
+            {
+                if (child.name == name) return child;
+                var found = FindDeep(child, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+    }
+}

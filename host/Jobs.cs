@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UINavigator.Core.UIViewComponents;
+
+namespace Host
+{
+    /// <summary>
+    /// Jobs the start runs once the lobby is reached (`--job NAME`): the player's taps, frame by frame, and a last line
+    /// telling what the server stand-in and the client hold ("job NAME done: ..." or "job NAME failed: ...").
+    /// </summary>
+    public static class Jobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
+        private const string HeaderView = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
+
+        /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+            switch (name)
+            {
+                case "daily-bonus":
+                    options.InLobby = DailyBonus(options.ServerState, options.Report);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>A value the client keeps for the signed-in player (PlayerDataStorage).</summary>
+        public static object Stored(string name)
+        {
+            return typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.PlayerData.PlayerDataStorage").GetProperty(name).GetValue(null);
+        }
+
+        private static bool Shown(Component view)
+        {
+            return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>
+        /// Job 18: the lobby opens the daily bonus on entry while today's waits; the player presses its take button, which
+        /// claims it (ActivateDaily) and closes it; the chips come back; then the header's button opens the bonus again,
+        /// which shows the player's day.
+        /// </summary>
+        private static Func<int, bool> DailyBonus(StandIns.GameServerState state, Action<string> report)
+        {
+            bool taken = false, closed = false, headerTapped = false;
+            long before = 0;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var view = Hands.Find(DailyBonusView);
+                bool more = frame < 900;
+                if (!taken)
+                {
+                    bool waiting = Shown(view) && (bool)view.GetType().GetProperty("NeedToShowDailyReward").GetValue(view);
+                    before = account.Chips;
+                    taken = waiting && Hands.TapButton(DailyBonusView, "_takeButton", "OnTakeButtonClicked");
+                    if (taken) report("user: presses the daily bonus's take button");
+                }
+                else if (!(closed |= !Shown(view)) || (long)Stored("Chips") != before + state.DailyBonusChips) { }
+                else if (!headerTapped)
+                {
+                    headerTapped = Hands.TapChild(HeaderView, "DailyBonusButton");
+                    if (headerTapped) report("user: presses the header's daily bonus button");
+                }
+                else if (Shown(view))
+                {
+                    var day = ((TMPro.TMP_Text)view.GetType().GetField("_dayLabel", Members).GetValue(view)).text;
+                    report($"job daily-bonus done: server chips {before} -> {account.Chips}, bonus date {account.LastBonusDate:yyyy-MM-dd}; " +
+                           $"client chips {Stored("Chips")}; the header's bonus shows day {day} of {Stored("CurrentDailyBonusDay")}");
+                    return false;
+                }
+                if (!more)
+                    report($"job daily-bonus failed: taken {taken}, closed {closed}, header tapped {headerTapped}, server chips {account.Chips}, client chips {Stored("Chips")}");
+                return more;
+            };
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    static partial class Scenes
+    {
+        /// <summary>
+        /// The lobby's header: its controls are children found by the names its bindings ask for (View binds them in Awake).
+        /// </summary>
+        private static void Header(SceneBuilder s)
+        {
+            var header = s.Add("Assets.Scripts.UI.Views.Lobby.Header.HeaderView");
+            if (header.GameObject == null)
+                return;
+            // The panel of extra buttons, a UI object (with a RectTransform) holding its fade and its arrow's animation.
+            var more = Control<CanvasGroup>(header.GameObject, "MoreButtonsContent");
+            header.Set("_moreButtonContent", more).Set("_moreButtonAnimator", more.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
+            Control<TMPro.TextMeshProUGUI>(header.GameObject, "SoftCurrencyText");
+            foreach (var name in new[] { "SoftCurrencyButton", "VkLoginButton", "ReferalButton", "DailyBonusButton", "FreeChips", "MoreButtons" })
+                Control<Button>(header.GameObject, name);
+        }
+
+        /// <summary>The social platforms (VK) under their manager, kept from the start: the sign-in and the header ask them.</summary>
+        private static void Social(SceneBuilder s)
+        {
+            // A singleton: it keeps itself across scene loads.
+            s.Add("Assets.Scripts.Social.SocialManager").Child("Assets.VkApiForMobile.Scripts.VkSocialPlatform");
+        }
+
+        private static T Control<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+    }
+}

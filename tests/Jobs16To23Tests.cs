@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 16 to 23 (economy and profile) run from the program's start: the host (`--job NAME`) boots to the lobby
+    /// against the server stand-in, taps as the player would and prints what the server stand-in and the client hold.
+    /// Each runs in its own process: a second start in one process does not reach the lobby (the game keeps statics).
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class Jobs16To23Tests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public Jobs16To23Tests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
+        private string RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        [Fact]
+        public void Job18_DailyBonusIsClaimedAndTheHeaderButtonShowsIt()
+        {
+            var line = RunJob("daily-bonus");
+            var m = Regex.Match(line, @"^job daily-bonus done: server chips (\d+) -> (\d+), bonus date ([\d-]+); client chips (\d+); the header's bonus shows day (\d+) of (\d+)$");
+            Assert.True(m.Success, line);
+            Assert.Equal(long.Parse(m.Groups[1].Value) + new StandIns.GameServerState().DailyBonusChips, long.Parse(m.Groups[2].Value));
+            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), m.Groups[3].Value);
+            Assert.Equal(m.Groups[2].Value, m.Groups[4].Value);
+            Assert.Equal(m.Groups[6].Value, m.Groups[5].Value);
+        }
+    }
+}
