@@ -25,6 +25,9 @@ namespace Host
                 case "daily-bonus":
                     options.InLobby = DailyBonus(options.ServerState, options.Report);
                     return true;
+                case "bankrupt":
+                    options.InLobby = Bankrupt(options.ServerState, options.Report);
+                    return true;
                 default:
                     return false;
             }
@@ -39,6 +42,46 @@ namespace Host
         private static bool Shown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>
+        /// Job 17, bankrupt top-up: what NoChipsActivity calls once its ad has been watched (LobbyManager.ActivateBankruptChips).
+        /// While the player still holds the lowest bet the server refuses it; once the chips are lost (set on the server
+        /// stand-in, as a lost game leaves them) it gives the bankrupt chips and the client counts the activation.
+        /// </summary>
+        private static Func<int, bool> Bankrupt(StandIns.GameServerState state, Action<string> report)
+        {
+            var lobby = typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+            int asked = -1, step = 0;
+            string refused = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var instance = lobby.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+                if (step == 0 && frame > 30)
+                {
+                    report($"user: asks for bankrupt chips holding {account.Chips}");
+                    lobby.GetMethod("ActivateBankruptChips").Invoke(instance, null);
+                    asked = frame; step = 1;
+                }
+                else if (step == 1 && frame - asked > 60)
+                {
+                    refused = $"refused at {account.Chips} chips, showing {Screens.Current()?.Split(' ')[0]}: server activations {account.BankruptActivations}, client activations {Stored("BunkruptChipsActivations")}";
+                    account.Chips = state.LeagueBets[0] / 2;
+                    report($"user: asks for bankrupt chips holding {account.Chips}");
+                    lobby.GetMethod("ActivateBankruptChips").Invoke(instance, null);
+                    asked = frame; step = 2;
+                }
+                else if (step == 2 && (long)Stored("BunkruptChipsActivations") == 1 && (long)Stored("Chips") == account.Chips)
+                {
+                    report($"job bankrupt done: {refused}; given at {state.LeagueBets[0] / 2} chips: server chips {account.Chips}, activations {account.BankruptActivations}, client chips {Stored("Chips")}, client activations {Stored("BunkruptChipsActivations")}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job bankrupt failed at step {step}: server chips {account.Chips}, client chips {Stored("Chips")}, client activations {Stored("BunkruptChipsActivations")}");
+                return false;
+            };
         }
 
         /// <summary>

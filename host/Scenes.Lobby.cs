@@ -28,6 +28,23 @@ namespace Host
             s.Add("Assets.Scripts.Social.SocialManager").Child("Assets.VkApiForMobile.Scripts.VkSocialPlatform");
         }
 
+        /// <summary>The field refers to a UI child (a RectTransform) that holds the view's content, as a dialog's body does.</summary>
+        private static SceneBuilder.Root UIBody(SceneBuilder.Root view, string field)
+        {
+            if (view.GameObject == null)
+                return view;
+            var body = new GameObject(field.TrimStart('_'), typeof(RectTransform));
+            body.transform.SetParent(view.GameObject.transform, false);
+            return view.Set(field, body.transform);
+        }
+
+        /// <summary>A UI prefab: its transform is a RectTransform, as every UI object's is.</summary>
+        private static SceneBuilder.Root UIObject(SceneBuilder.Root view)
+        {
+            view.GameObject?.AddComponent<RectTransform>();
+            return view;
+        }
+
         private static T Control<T>(GameObject parent, string name) where T : Component
         {
             var child = new GameObject(name, typeof(RectTransform));

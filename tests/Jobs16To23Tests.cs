@@ -53,5 +53,27 @@ namespace Durak.Tests
             Assert.Equal(m.Groups[2].Value, m.Groups[4].Value);
             Assert.Equal(m.Groups[6].Value, m.Groups[5].Value);
         }
+
+        /// <summary>
+        /// Job 17's bankrupt top-up and its error path: refused while the player still holds the lowest bet (the error
+        /// dialog shows, nothing is given), then given once the chips are below it.
+        /// </summary>
+        [Fact]
+        public void Job17_BankruptChipsAreRefusedWhileChipsRemainAndGivenWhenTooFew()
+        {
+            var line = RunJob("bankrupt");
+            var m = Regex.Match(line, @"^job bankrupt done: refused at (\d+) chips, showing (\w+): server activations (\d+), client activations (\d+); " +
+                                      @"given at (\d+) chips: server chips (\d+), activations (\d+), client chips (\d+), client activations (\d+)$");
+            Assert.True(m.Success, line);
+            var rules = new StandIns.GameServerState();
+            Assert.Equal(rules.StartChips.ToString(), m.Groups[1].Value);
+            Assert.Equal("AdErrorDialog", m.Groups[2].Value);
+            Assert.Equal("0", m.Groups[3].Value);
+            Assert.Equal("0", m.Groups[4].Value);
+            Assert.Equal(long.Parse(m.Groups[5].Value) + rules.BankruptChips, long.Parse(m.Groups[6].Value));
+            Assert.Equal("1", m.Groups[7].Value);
+            Assert.Equal(m.Groups[6].Value, m.Groups[8].Value);
+            Assert.Equal("1", m.Groups[9].Value);
+        }
     }
 }
