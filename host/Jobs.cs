@@ -28,6 +28,10 @@ namespace Host
                 case "bankrupt":
                     options.InLobby = Bankrupt(options.ServerState, options.Report);
                     return true;
+                case "purchase":
+                    options.ServerState.StoreProducts.Add("chips_pack");
+                    options.InLobby = Purchase(options.ServerState, options.Report);
+                    return true;
                 default:
                     return false;
             }
@@ -42,6 +46,46 @@ namespace Host
         private static bool Shown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>
+        /// Job 16, a purchase as the shop's buy button makes it (IAPHelper.StartPurchase with a store product): the billing
+        /// stand-in answers it unpaid, so the purchase fails, no receipt reaches the server and no chips are given.
+        /// </summary>
+        private static Func<int, bool> Purchase(StandIns.GameServerState state, Action<string> report)
+        {
+            var helperType = typeof(UnityEngine.Object).Assembly.GetType("IAPHelper");
+            object product = null;
+            long before = 0;
+            int asked = -1;
+            bool started = false;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var helper = helperType.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+                if (product == null)
+                {
+                    var products = (Array)helperType.GetMethod("GetProducts", Members).Invoke(helper, null);
+                    if (products.Length > 0)
+                    {
+                        product = products.GetValue(0);
+                        before = account.Chips;
+                        report($"user: buys {((UnityEngine.Purchasing.Product)product).definition.id} of {products.Length} products");
+                        helperType.GetMethod("StartPurchase").Invoke(helper, new[] { product });
+                        asked = frame;
+                        started = (bool)helperType.GetField("_isPurchaseInProgress", Members).GetValue(helper);
+                    }
+                }
+                else if (frame - asked > 60 && !(bool)helperType.GetField("_isPurchaseInProgress", Members).GetValue(helper))
+                {
+                    report($"job purchase done: {(started ? "started, then failed unpaid" : "never started")}; server chips {before} -> {account.Chips}, purchases {account.Purchases.Count}; client chips {Stored("Chips")}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job purchase failed: product {(product == null ? "none" : "asked")}, server chips {account.Chips}");
+                return false;
+            };
         }
 
         /// <summary>

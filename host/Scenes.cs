@@ -64,6 +64,9 @@ namespace Host
             s.Add("Assets.Multiplayer.Notices.NoticeManager");
             Social(s);
             s.Add("Assets.Scripts.UI.AuthManager");
+            s.Add("Assets.Scripts.AnalyticsManager");
+            s.Add("Assets.Scripts.UI.PurchaseManager");
+            s.Add("IAPHelper");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");

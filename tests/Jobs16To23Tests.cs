@@ -55,6 +55,20 @@ namespace Durak.Tests
         }
 
         /// <summary>
+        /// Job 16's error path: a purchase the billing stand-in answers unpaid fails, and no chips are given.
+        /// </summary>
+        [Fact]
+        public void Job16_AnUnpaidPurchaseFailsAndGivesNoChips()
+        {
+            var line = RunJob("purchase");
+            var m = Regex.Match(line, @"^job purchase done: started, then failed unpaid; server chips (\d+) -> (\d+), purchases (\d+); client chips (\d+)$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+            Assert.Equal("0", m.Groups[3].Value);
+            Assert.Equal(m.Groups[1].Value, m.Groups[4].Value);
+        }
+
+        /// <summary>
         /// Job 17's bankrupt top-up and its error path: refused while the player still holds the lowest bet (the error
         /// dialog shows, nothing is given), then given once the chips are below it.
         /// </summary>

@@ -43,7 +43,8 @@ namespace StandIns
                 { "FreeAdvChips", new JArray(new JObject { { "amount", _state.FreeAdvChips }, { "time", _state.FreeAdvChipsCooldown } }) },
                 { "AdvChipsValues", advChips },
                 { "BankruptChips", new JArray(new JObject { { "amount", _state.BankruptChips }, { "activations", _state.BankruptActivations } }) },
-                { "AnalyzeGames", new JArray(0) }
+                { "AnalyzeGames", new JArray(0) },
+                { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) }
             };
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }

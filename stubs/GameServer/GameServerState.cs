@@ -23,6 +23,8 @@ namespace StandIns
         public int BankruptActivations { get; set; } = 3;
         /// <summary>The leagues' bets, lowest first: the client's own leagues when the server sends none.</summary>
         public int[] LeagueBets { get; set; } = { 50, 100, 300 };
+        /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>
+        public List<string> StoreProducts { get; } = new List<string>();
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
 
         private int _lastId = 100000;
