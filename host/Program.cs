@@ -63,7 +63,7 @@ namespace Host
                     case "--data" when i + 1 < args.Length:
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
-                    case "--job" when i + 1 < args.Length && Jobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && EconomyJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     default:

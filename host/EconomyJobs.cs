@@ -10,7 +10,7 @@ namespace Host
     /// Jobs the start runs once the lobby is reached (`--job NAME`): the player's taps, frame by frame, and a last line
     /// telling what the server stand-in and the client hold ("job NAME done: ..." or "job NAME failed: ...").
     /// </summary>
-    public static class Jobs
+    public static class EconomyJobs
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
