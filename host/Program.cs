@@ -28,6 +28,9 @@ namespace Host
 
         /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
         public Func<bool> Job;
+
+        /// <summary>Once the lobby is reached, called each frame with the frames since; the start goes on (up to Frames) while it returns true.</summary>
+        public Func<int, bool> InLobby;
     }
 
     /// <summary>What the start reached.</summary>
@@ -63,6 +66,9 @@ namespace Host
                     case "--frames" when i + 1 < args.Length && int.TryParse(args[i + 1], out var n) && n > 0:
                         options.Frames = n; i++;
                         break;
+                    case "--job" when i + 1 < args.Length && EconomyJobs.Select(args[i + 1], options):
+                        i++;
+                        break;
                     case "--job" when i + 1 < args.Length:
                         options.Job = Jobs.Named(args[++i], options);
                         break;
@@ -70,7 +76,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase]");
                         return 2;
                 }
             }
@@ -116,7 +122,7 @@ namespace Host
                 var screens = new Screens(result, report);
                 SceneManager.LoadScene(Scenes.Boot);
                 var clock = Stopwatch.StartNew();
-                int limit = options.Frames;
+                int limit = options.Frames, lobbyFrame = 0;
                 for (int frame = 1; frame <= limit; frame++)
                 {
                     Engine.Step(FrameTime);
@@ -132,9 +138,14 @@ namespace Host
 
                     // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
                     if (!result.LobbyReached && screens.LobbyShown())
+                    {
                         result.LobbyReached = true;
+                        lobbyFrame = frame;
+                    }
                     if (result.LobbyReached && options.AfterLobby != null)
                         limit = options.AfterLobby(result) ? options.Frames : frame;
+                    else if (result.LobbyReached && options.InLobby != null)
+                        limit = options.InLobby(frame - lobbyFrame) ? options.Frames : frame;
                     else if (result.LobbyReached && limit == options.Frames && (options.Job == null || options.Job()))
                         limit = Math.Min(limit, frame + SettleFrames);
 

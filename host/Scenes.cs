@@ -7,7 +7,7 @@ namespace Host
     /// in order to go on (blank placeholders, see UnityEngine.Placeholders). No scene file exists: this is all a scene
     /// gives the code here.
     /// </summary>
-    static class Scenes
+    static partial class Scenes
     {
         /// <summary>The first scene: it holds the program's first objects, which live on across scene loads.</summary>
         public const string Boot = "Preloader";
@@ -26,6 +26,7 @@ namespace Host
                 case "Lobby":
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
+                    Header(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -62,7 +63,11 @@ namespace Host
                 .Fill("serverService")
                 .Prefab("serverService._tcpSocketClientBase");
             s.Add("Assets.Multiplayer.Notices.NoticeManager");
+            Social(s);
             s.Add("Assets.Scripts.UI.AuthManager");
+            s.Add("Assets.Scripts.AnalyticsManager");
+            s.Add("Assets.Scripts.UI.PurchaseManager");
+            s.Add("IAPHelper");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
@@ -70,8 +75,6 @@ namespace Host
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory");
-            // The sign-in platforms are the social manager's components.
-            s.Add("Assets.Scripts.Social.SocialManager").With("Assets.VkApiForMobile.Scripts.VkSocialPlatform");
             // The overlay shown while the table loads, found by its object's name.
             s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";
             s.Add("Assets.GameMode.ControllerAdapter");
@@ -85,8 +88,10 @@ namespace Host
 
             // The view templates the code asks the navigator data for by type.
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
-            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
+            UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
