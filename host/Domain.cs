@@ -24,6 +24,12 @@ namespace Host
             Game.GetType("Assets.Scripts.UI.UIScenes.SharedUISceneHelper")?.GetField("_activeId", Statics)?.SetValue(null, null);
             (Game.GetType("UINavigator.Core.LayersController")?.GetField("_layers", Statics)?.GetValue(null) as IDictionary)?.Clear();
             Game.GetType("Assets.Scripts.UI.Lobby.LobbyUISystem")?.GetProperty("WasActivated", Statics)?.SetValue(null, false);
+            // Each singleton's "initialised" flag: a new instance must complete its own initialisation.
+            var singleton = Game.GetType("Zentenex.Architecture.BaseClasses.InstanceBase`1");
+            foreach (var type in Game.GetTypes())
+                for (var t = type.BaseType; t != null; t = t.BaseType)
+                    if (t.IsGenericType && !t.ContainsGenericParameters && t.GetGenericTypeDefinition() == singleton)
+                        t.GetProperty("IsCompleteItilialize", Statics)?.SetValue(null, false);
         }
     }
 }
