@@ -23,18 +23,25 @@ namespace Host
             switch (name)
             {
                 case "daily-bonus":
-                    options.InLobby = DailyBonus(options.ServerState, options.Report);
+                    options.AfterLobby = FramesInLobby(DailyBonus(options.ServerState, options.Report));
                     return true;
                 case "bankrupt":
-                    options.InLobby = Bankrupt(options.ServerState, options.Report);
+                    options.AfterLobby = FramesInLobby(Bankrupt(options.ServerState, options.Report));
                     return true;
                 case "purchase":
                     options.ServerState.StoreProducts.Add("chips_pack");
-                    options.InLobby = Purchase(options.ServerState, options.Report);
+                    options.AfterLobby = FramesInLobby(Purchase(options.ServerState, options.Report));
                     return true;
                 default:
                     return false;
             }
+        }
+
+        /// <summary>A job's step called with the frames since the lobby was reached (AfterLobby is called once a frame from then on).</summary>
+        private static Func<BootResult, bool> FramesInLobby(Func<int, bool> step)
+        {
+            int frames = 0;
+            return result => step(frames++);
         }
 
         /// <summary>A value the client keeps for the signed-in player (PlayerDataStorage).</summary>

@@ -28,9 +28,6 @@ namespace Host
 
         /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
         public Func<bool> Job;
-
-        /// <summary>Once the lobby is reached, called each frame with the frames since; the start goes on (up to Frames) while it returns true.</summary>
-        public Func<int, bool> InLobby;
     }
 
     /// <summary>What the start reached.</summary>
@@ -122,7 +119,7 @@ namespace Host
                 var screens = new Screens(result, report);
                 SceneManager.LoadScene(Scenes.Boot);
                 var clock = Stopwatch.StartNew();
-                int limit = options.Frames, lobbyFrame = 0;
+                int limit = options.Frames;
                 for (int frame = 1; frame <= limit; frame++)
                 {
                     Engine.Step(FrameTime);
@@ -138,14 +135,9 @@ namespace Host
 
                     // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
                     if (!result.LobbyReached && screens.LobbyShown())
-                    {
                         result.LobbyReached = true;
-                        lobbyFrame = frame;
-                    }
                     if (result.LobbyReached && options.AfterLobby != null)
                         limit = options.AfterLobby(result) ? options.Frames : frame;
-                    else if (result.LobbyReached && options.InLobby != null)
-                        limit = options.InLobby(frame - lobbyFrame) ? options.Frames : frame;
                     else if (result.LobbyReached && limit == options.Frames && (options.Job == null || options.Job()))
                         limit = Math.Min(limit, frame + SettleFrames);
 
