@@ -27,6 +27,7 @@ namespace Host
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
+                    Chests(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -89,6 +90,7 @@ namespace Host
             // The view templates the code asks the navigator data for by type.
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
+            ChestTemplates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");

@@ -46,6 +46,7 @@ namespace StandIns
                 { "AnalyzeGames", new JArray(0) },
                 { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) }
             };
+            configs.Merge(CollectionConfigs());
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server: friends, invites, chat, room invites, referral codes, leaderboards, chests and collections, profiles, reports and notifications.
+// Stand-in for the game server: friends, invites, chat, room invites, referral codes, leaderboards, profiles, reports and notifications.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,15 +57,6 @@ namespace StandIns
                 { "Notifications", new JArray(s.Account.Notifications.Select(n => new JObject { { "noteId", n.Id }, { "type", n.Type }, { "created", n.Created }, { "data", n.Data ?? new JObject() } })) }
             }));
             OnSignedIn(MessageType.RemoveNotification, (s, m) => s.Send(MessageType.RemoveNotification, new JObject { { "success", s.Account.Notifications.RemoveAll(n => n.Id == (string)m["Id"]) > 0 } }));
-
-            OnSignedIn(MessageType.ReceiveChests, (s, m) => SendChests(s.Account, s.Account.Chests.Where(c => !c.IsOpened)));
-            OnSignedIn(MessageType.OpenChest, (s, m) => Notice(s, m, () => OpenChest(s, (string)m["chestId"])));
-            // No collection is configured (the configs hold none), so the player owns no items and can put on no hat.
-            OnSignedIn(MessageType.GetProfileCollectionsInfo, (s, m) => s.Send(MessageType.GetProfileCollectionsInfo, new JObject
-            {
-                { "CollectionsInfo", new JObject { { "current", string.Empty }, { "collections", new JObject() } } }
-            }));
-            OnSignedIn(MessageType.SelectHat, (s, m) => { });
         }
 
         private static string Mid(ServerAccount account) { return account.Mid.ToString(); }
@@ -531,27 +522,6 @@ namespace StandIns
             Tuple<bool, bool> report;
             session.Account.Reports.TryGetValue(id, out report);
             session.Send(MessageType.IsAbused, new JObject { { "Id", id }, { "Name", report?.Item1 ?? false }, { "Avatar", report?.Item2 ?? false } });
-        }
-
-        // Chests.
-
-        private static void SendChests(ServerAccount account, IEnumerable<ServerChest> chests)
-        {
-            account.Session?.Send(MessageType.AddChest, new JObject { { "newChests", new JArray(chests.Select(c => new JObject { { "id", c.Id }, { "alias", c.Alias } })) } });
-        }
-
-        /// <summary>Opens one of the player's chests. No collection is configured, so a chest holds no item parts.</summary>
-        private void OpenChest(Session session, string chestId)
-        {
-            var chest = session.Account.Chests.FirstOrDefault(c => c.Id == chestId && !c.IsOpened);
-            var reply = new JObject { { "success", chest != null }, { "chestId", chestId ?? string.Empty }, { "currentCollection", string.Empty }, { "compensation", 0 }, { "parts", new JArray() } };
-            if (chest == null) reply["error"] = "not_found";
-            else
-            {
-                chest.IsOpened = true;
-                reply["alias"] = chest.Alias;
-            }
-            session.Send(MessageType.OpenChest, reply);
         }
 
         // Presence.

@@ -97,6 +97,7 @@ namespace StandIns
             AddLobbyHandlers();
             AddEconomyHandlers();
             AddSocialHandlers();
+            AddChestHandlers();
             AddTableHandlers();
         }
 

@@ -11,7 +11,7 @@ namespace StandIns
     /// the only amounts it invents; a test may change any of them before or between requests (under
     /// <see cref="GameServer.Sync"/> while clients are connected).
     /// </summary>
-    public sealed class GameServerState
+    public sealed partial class GameServerState
     {
         // Plain starting values.
         public long StartChips { get; set; } = 1000;
@@ -118,7 +118,7 @@ namespace StandIns
     }
 
     /// <summary>One player's account.</summary>
-    public sealed class ServerAccount
+    public sealed partial class ServerAccount
     {
         public ServerAccount(string id) { Id = id; }
 

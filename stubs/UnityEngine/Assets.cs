@@ -511,10 +511,15 @@ namespace UnityEngine
 
     /// <summary>
     /// The game's Resources folder is not here, so nothing loads: Load returns null and LoadAll an empty array.
-    /// The one exception is a text file that a host places under Application.dataPath/Resources (TextAsset only).
+    /// The exceptions are a text file that a host places under Application.dataPath/Resources (TextAsset only), and
+    /// a blank placeholder a host adds in place of missing art (AddPlaceholder, a stand-in-only name).
     /// </summary>
     public static class Resources
     {
+        static readonly Dictionary<string, Object> s_Placeholders = new Dictionary<string, Object>();
+        /// <summary>Stand-in only: the asset at the path (folder/name) is this blank object until the process ends.</summary>
+        public static void AddPlaceholder(string path, Object asset) { s_Placeholders[path] = asset; }
+        static IEnumerable<Object> Placeholders(string folder, Type type) { return s_Placeholders.Where(p => Path.GetDirectoryName(p.Key) == folder && type.IsInstanceOfType(p.Value)).Select(p => p.Value); }
         static TextAsset LoadText(string path)
         {
             var dir = Path.Combine(Application.dataPath, "Resources");
@@ -532,9 +537,9 @@ namespace UnityEngine
         }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static Object Load(string path, Type systemTypeInstance) { return systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadText(path) : null; }
+        public static Object Load(string path, Type systemTypeInstance) { return s_Placeholders.TryGetValue(path, out var p) && systemTypeInstance.IsInstanceOfType(p) ? p : systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadText(path) : null; }
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance) { return systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadTexts(path).Cast<Object>().ToArray() : new Object[0]; }
+        public static Object[] LoadAll(string path, Type systemTypeInstance) { return (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadTexts(path).Cast<Object>() : new Object[0]).Concat(Placeholders(path, systemTypeInstance)).ToArray(); }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).OfType<T>().ToArray(); }
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }

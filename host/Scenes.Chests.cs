@@ -1,0 +1,47 @@
+using System.Linq;
+using UnityEngine;
+using Zentenex.Helper.PrefabsManager;
+
+namespace Host
+{
+    static partial class Scenes
+    {
+        /// <summary>
+        /// The chest opening's view template (ChestOpenActivity, with the references its chest, item and counters use) and
+        /// the resource art its chests and hats are found by: blank placeholders named as the server stand-in hands them out
+        /// (chests_3d: a 3D chest per alias; hats_sprites: a hat per hat item of its collections).
+        /// </summary>
+        private static void ChestTemplates(SceneBuilder.Root preloader)
+        {
+            var state = StandIns.GameServer.State;
+            Art("chests_3d", state.ChestParts.Keys.ToArray());
+            Art("hats_sprites", state.Collections.SelectMany(c => c.Items).Where(i => i.Type == "hat").Select(i => i.Id).ToArray());
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity")
+                .Fill("_peviewContent", "_gridContent", "_gridLayout", "_currentChestName", "_itemAnimator", "_chestCount", "_itemStateText",
+                      "_itemsInChestText", "_itemNameText", "CollectionItemRect", "ItemUnderMaskRect", "MaskOfItem", "GlowImage", "_lockBlock",
+                      "_lockMessage", "_dublicateChips", "_chestInfoAnimation", "_grayScaleMas", "_paths");
+        }
+
+        /// <summary>The lobby's chest (ChestController: its animator and background particles) and the collections' manager, which reads the configs.</summary>
+        private static void Chests(SceneBuilder s)
+        {
+            var chest = s.Add("UI.ChestController").Fill("_animator", "_bg");
+            if (chest.GameObject != null)
+                ((Component)chest.Component.GetType().GetField("_bg", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(chest.Component)).gameObject.AddComponent<ParticleSystemRenderer>();
+            s.Add("Collections.ItemsCollectionsManager");
+        }
+
+        private static void Art(string category, string[] names)
+        {
+            // Prefabs: active objects under an inactive holder kept across scenes, so that their copies come out active.
+            var holder = new GameObject(category);
+            holder.SetActive(false);
+            Object.DontDestroyOnLoad(holder);
+            var art = ScriptableObject.CreateInstance<GameObjectCategory>();
+            art.name = category;
+            foreach (var name in names)
+                art.Dictionary[name] = (GameObject)Placeholders.Make(typeof(GameObject), name, holder.transform);
+            Resources.AddPlaceholder("PrefabsData/" + category, art);
+        }
+    }
+}
