@@ -40,50 +40,103 @@ namespace Host
         }
 
         /// <summary>
-        /// The server gives a wooden chest (GameServer.AddChest, as a won game does); the lobby shows the chest opening,
-        /// which asks the server to open it and shows the parts it holds; the player leaves it with the back key, and the
-        /// collections it refreshes on closing hold the parts. For the hat job, the completed hat is then put on.
+        /// First a chest the player does not hold (one opened already) is asked for: the server refuses it, nothing is
+        /// given and no chest shows. Then the server gives a wooden chest (GameServer.AddChest, as a won game does); the
+        /// lobby shows the chest opening, which asks the server to open it and holds the parts it gets; the player leaves it
+        /// with the back key, and the collections it refreshes on closing hold the parts. For the hat job, the player then
+        /// picks the completed hat among his profile's items (ProfileItem), which puts it on (ChangeHat).
         /// </summary>
         private static Func<int, bool> Chest(StandIns.GameServerState state, Action<string> report, bool hat)
         {
             int step = 0, at = 0;
-            string received = null, opened = null;
+            long chips = 0;
+            string refused = null, received = null, opened = null;
+            UI.Views.Lobby.Profile.ProfileItem cell = null;
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
                 var view = Hands.Find(ChestView) as UIView;
+                bool shown = view != null && view.ViewState == UIView.State.Shown;
                 var items = view == null ? null : (IList<Assets.Scripts.UI.Views.Chests.OpenedChestModel>)view.GetType().GetField("_items", Members).GetValue(view);
                 if (step == 0 && frame > 30)
                 {
+                    chips = account.Chips;
+                    report("user: asks to open chest0, which he does not hold");
+                    Assets.Multiplayer.MultiplayerController.Instance.OpenChest("chest0");
+                    at = frame; step = 1;
+                }
+                else if (step == 1 && frame - at > 60)
+                {
+                    refused = $"chest0 not held: server chests {account.Chests.Count}, chips {chips} -> {account.Chips}, chest view {(shown ? "shown" : "not shown")}, client collections {Collections()}";
                     var chest = StandIns.GameServer.AddChest(account, "wooden");
                     report($"server: gives chest {chest.Id} ({chest.Alias})");
-                    step = 1;
+                    step = 2;
                 }
-                else if (step == 1 && view != null && view.ViewState == UIView.State.Shown && items.Count > 0)
+                else if (step == 2 && shown && items.Count > 0)
                 {
                     received = $"{items[0].ChestAlias} chest opened, {items[0].Items.Length} parts: " +
                                string.Join(" ", items[0].Items.Select(p => p.ItemId + "#" + p.Index + (p.IsDublicated ? "(duplicate)" : string.Empty)));
                     opened = $"server chests opened {account.Chests.Count(c => c.IsOpened)} of {account.Chests.Count}";
                     report("user: presses back on the chest opening");
                     Input.SimulateKey(KeyCode.Escape, true);
-                    at = frame; step = 2;
+                    at = frame; step = 3;
                 }
-                else if (step == 2)
+                else if (step == 3)
                 {
                     Input.SimulateKey(KeyCode.Escape, false);
-                    step = 3;
-                }
-                else if (step == 3 && view.ViewState != UIView.State.Shown && frame - at > 60 && Collections().Contains("4 pieces"))
-                {
-                    report($"job chest done: {received}; {opened}; client collections {Collections()}");
-                    if (!hat) return false;
                     step = 4;
+                }
+                else if (step == 4 && !shown && frame - at > 60 && !Collections().Contains(" 0 pieces"))
+                {
+                    report($"job chest done: {refused}; {received}; {opened}; client collections {Collections()}");
+                    if (!hat) return false;
+                    cell = ProfileCell();
+                    step = 5;
+                }
+                else if (step == 5)
+                {
+                    // The profile's collection row fills its cells with the player's items (ProfileActivity: Collection.GetAllItems).
+                    var mine = ((Assets.Scripts.Collections.ProfileCollections)EconomyJobs.Stored("Collection")).GetAllItems().First(i => i.Type == "hat");
+                    cell.SetValue(true, mine, null);
+                    report($"user: picks {mine.Key} among his profile's items");
+                    User.Tap(cell.gameObject);
+                    step = 6;
+                }
+                else if (step == 6 && account.Hat != null)
+                {
+                    report($"job hat done: server hat {account.Hat}; client hat {EconomyJobs.Stored("SelectedHatId")}, hats available {AvailableHats()}");
+                    return false;
                 }
                 if (frame < 1200)
                     return true;
-                report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, shown {view?.ViewState}, client collections {Collections()}");
+                report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, chest view {view?.ViewState}, client collections {Collections()}, server hat {account.Hat}");
                 return false;
             };
+        }
+
+        /// <summary>The hats the collections make available (CollectionsFacade.GetAvailableItems of HatModel).</summary>
+        private static string AvailableHats()
+        {
+            var game = typeof(UnityEngine.Object).Assembly;
+            var hats = (Array)game.GetType("Assets.Scripts.UI.Views.Lobby.Collections.CollectionsFacade").GetMethod("GetAvailableItems")
+                .MakeGenericMethod(game.GetType("Assets.Scripts.UI.Views.Lobby.Collections.Holders.Hats.HatModel")).Invoke(null, null);
+            return string.Join(" ", hats.Cast<object>().Select(h => h.GetType().GetProperty("CollectionItemId").GetValue(h)));
+        }
+
+        /// <summary>
+        /// One cell of the profile's collection rows (ProfileItem under ProfileCollectionItemsRowHolder), whose prefab is
+        /// not here: its references are blank and its button calls OnSelect, as the prefab wires it.
+        /// </summary>
+        private static UI.Views.Lobby.Profile.ProfileItem ProfileCell()
+        {
+            var go = new GameObject("ProfileItem", typeof(RectTransform));
+            go.SetActive(false);
+            var cell = go.AddComponent<UI.Views.Lobby.Profile.ProfileItem>();
+            Placeholders.Fill(cell, "_nameLabel", "_starRectTransform", "_selectImage", "_canvasGroup", "_iconContent", "_border", "_putOffText");
+            go.AddComponent<UnityEngine.UI.Image>();
+            go.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnSelect);
+            go.SetActive(true);
+            return cell;
         }
     }
 }

@@ -16,6 +16,8 @@ namespace Host
             var state = StandIns.GameServer.State;
             Art("chests_3d", state.ChestParts.Keys.ToArray());
             Art("hats_sprites", state.Collections.SelectMany(c => c.Items).Where(i => i.Type == "hat").Select(i => i.Id).ToArray());
+            // An item's preview by its type (collections_item_preview), as the profile's cells and the chest show it.
+            Art("collections_item_preview", new[] { "hat" }, "UI.Views.Lobby.Collections.Holders.Preview.HatPreview", "_hatComponent");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity")
                 .Fill("_peviewContent", "_gridContent", "_gridLayout", "_currentChestName", "_itemAnimator", "_chestCount", "_itemStateText",
                       "_itemsInChestText", "_itemNameText", "CollectionItemRect", "ItemUnderMaskRect", "MaskOfItem", "GlowImage", "_lockBlock",
@@ -29,9 +31,10 @@ namespace Host
             if (chest.GameObject != null)
                 ((Component)chest.Component.GetType().GetField("_bg", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(chest.Component)).gameObject.AddComponent<ParticleSystemRenderer>();
             s.Add("Collections.ItemsCollectionsManager");
+            s.Add("Zentenex.Modules.PoolManger.PoolServices");
         }
 
-        private static void Art(string category, string[] names)
+        private static void Art(string category, string[] names, string typeName = null, params string[] fields)
         {
             // Prefabs: active objects under an inactive holder kept across scenes, so that their copies come out active.
             var holder = new GameObject(category);
@@ -40,7 +43,12 @@ namespace Host
             var art = ScriptableObject.CreateInstance<GameObjectCategory>();
             art.name = category;
             foreach (var name in names)
-                art.Dictionary[name] = (GameObject)Placeholders.Make(typeof(GameObject), name, holder.transform);
+            {
+                var prefab = Placeholders.Make(typeName == null ? typeof(GameObject) : typeof(Object).Assembly.GetType(typeName), name, holder.transform);
+                if (prefab is Component component)
+                    Placeholders.Fill(component, fields);
+                art.Dictionary[name] = prefab as GameObject ?? ((Component)prefab).gameObject;
+            }
             Resources.AddPlaceholder("PrefabsData/" + category, art);
         }
     }
