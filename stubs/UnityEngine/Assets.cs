@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): assets (Texture2D with real pixels, Sprite, Material, Shader, Mesh, Font, TextAsset) and Resources, which loads nothing.
+// Stand-in for UnityEngine (Unity engine): assets (Texture2D with real pixels, Sprite, Material, Shader, Mesh, Font, TextAsset) and Resources, which loads a host's text files and blank placeholders only.
 using System;
 using System.Collections.Generic;
 using System.IO;

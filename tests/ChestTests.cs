@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 19 and 20 (chests, collections and hats) run from the program's start, each in its own host process
+    /// (`--job chest`, `--job hat`), as Jobs16To23Tests runs the economy jobs.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class ChestTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public ChestTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        private string RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        /// <summary>
+        /// Job 19 and its error path: a chest the player does not hold is refused (nothing given, no chest shown); a chest
+        /// the server gives opens in the lobby and its parts (the current collection's missing pieces) enter the collections.
+        /// </summary>
+        [Fact]
+        public void Job19_AGivenChestOpensIntoTheCollectionsAndOneNotHeldIsRefused()
+        {
+            var line = RunJob("chest");
+            var m = Regex.Match(line, @"^job chest done: chest0 not held: server chests 0, chips (\d+) -> (\d+), chest view not shown, client collections winter: 0/2 items complete, 0 pieces; " +
+                                      @"wooden chest opened, 4 parts: hat_winter#0 hat_winter#1 hat_winter#2 hat_winter#3; server chests opened 1 of 1; " +
+                                      @"client collections winter: 1/2 items complete, 4 pieces$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>Job 20: the hat the chest completed is available in the collections; picking it in the profile puts it on.</summary>
+        [Fact]
+        public void Job20_PickingACompletedHatPutsItOn()
+        {
+            Assert.Equal("job hat done: server hat hat_winter; client hat hat_winter, hats available hat_winter", RunJob("hat"));
+        }
+    }
+}
