@@ -28,8 +28,8 @@ namespace Host
         private static void Chests(SceneBuilder s)
         {
             var chest = s.Add("UI.ChestController").Fill("_animator", "_bg");
-            if (chest.GameObject != null)
-                ((Component)chest.Component.GetType().GetField("_bg", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(chest.Component)).gameObject.AddComponent<ParticleSystemRenderer>();
+            // The engine adds a particle system's renderer with it; the controller reads it from the same object.
+            chest.GameObject?.GetComponentInChildren<ParticleSystem>(true).gameObject.AddComponent<ParticleSystemRenderer>();
             s.Add("Collections.ItemsCollectionsManager");
             s.Add("Zentenex.Modules.PoolManger.PoolServices");
         }
