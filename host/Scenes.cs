@@ -26,8 +26,8 @@ namespace Host
                 case "Lobby":
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
-                    Header(s);
                     Chests(s);
+                    Header(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");

@@ -94,10 +94,10 @@ namespace StandIns
             _state = state;
             _handlers = new Dictionary<string, Action<Session, JObject>>();
             AddAccountHandlers();
+            AddChestHandlers();
             AddLobbyHandlers();
             AddEconomyHandlers();
             AddSocialHandlers();
-            AddChestHandlers();
             AddTableHandlers();
         }
 
