@@ -42,15 +42,17 @@ namespace Host
         /// <summary>
         /// First a chest the player does not hold (one opened already) is asked for: the server refuses it, nothing is
         /// given and no chest shows. Then the server gives a wooden chest (GameServer.AddChest, as a won game does); the
-        /// lobby shows the chest opening, which asks the server to open it and holds the parts it gets; the player leaves it
-        /// with the back key, and the collections it refreshes on closing hold the parts. For the hat job, the player then
-        /// picks the completed hat among his profile's items (ProfileItem), which puts it on (ChangeHat).
+        /// lobby shows the chest opening, which asks the server to open it; the player taps the chest for each part it
+        /// holds, which enters his collections, and once more to close it; the collections it then asks the server for hold
+        /// them too. For the hat job, the player then picks the completed hat among his profile's items (ProfileItem), which
+        /// puts it on (ChangeHat).
         /// </summary>
         private static Func<int, bool> Chest(StandIns.GameServerState state, Action<string> report, bool hat)
         {
-            int step = 0, at = 0;
+            int step = 0, at = 0, taps = 0;
+            GameObject chestButton = null;
             long chips = 0;
-            string refused = null, received = null, opened = null;
+            string refused = null, received = null, opened = null, pieces = null;
             UI.Views.Lobby.Profile.ProfileItem cell = null;
             return frame =>
             {
@@ -77,14 +79,25 @@ namespace Host
                     received = $"{items[0].ChestAlias} chest opened, {items[0].Items.Length} parts: " +
                                string.Join(" ", items[0].Items.Select(p => p.ItemId + "#" + p.Index + (p.IsDublicated ? "(duplicate)" : string.Empty)));
                     opened = $"server chests opened {account.Chests.Count(c => c.IsOpened)} of {account.Chests.Count}";
-                    report("user: presses back on the chest opening");
-                    Input.SimulateKey(KeyCode.Escape, true);
-                    at = frame; step = 3;
+                    chestButton = ChestButton(view);
+                    step = 3;
                 }
                 else if (step == 3)
                 {
-                    Input.SimulateKey(KeyCode.Escape, false);
-                    step = 4;
+                    PlayChestAnimations(view);
+                    // The player taps the chest whenever it waits for him: each tap brings the next piece, the last one closes it.
+                    if (shown && (bool)view.GetType().GetField("_canClick", Members).GetValue(view) && !(bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                    {
+                        taps++;
+                        pieces = Collections();
+                        User.Tap(chestButton);
+                    }
+                    else if (!shown)
+                    {
+                        report($"user: tapped the chest {taps} times, it closed");
+                        opened = $"{opened}; client collections as it closed {pieces}";
+                        at = frame; step = 4;
+                    }
                 }
                 else if (step == 4 && !shown && frame - at > 60 && !Collections().Contains(" 0 pieces"))
                 {
@@ -107,11 +120,48 @@ namespace Host
                     report($"job hat done: server hat {account.Hat}; client hat {EconomyJobs.Stored("SelectedHatId")}, hats available {AvailableHats()}");
                     return false;
                 }
-                if (frame < 1200)
+                if (frame < 2400)
                     return true;
                 report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, chest view {view?.ViewState}, client collections {Collections()}, server hat {account.Hat}");
                 return false;
             };
+        }
+
+        private static readonly int OpenIdle = Animator.StringToHash("base.open_idle"), OpenFragment = Animator.StringToHash("base.open_fragment");
+
+        /// <summary>
+        /// The chest's and the item's animator controllers are art this repo lacks: the host plays them as they run. The
+        /// chest appears ("show"; its clip's end calls OnSpawnComplete), opens ("open"; then it rests in open_idle and the
+        /// clip's end calls OnOpenComplete) and opens again for each further piece (open_fragment, back to open_idle, the
+        /// same call); the item animator rests in WaitNextCommand between pieces.
+        /// </summary>
+        private static void PlayChestAnimations(UIView view)
+        {
+            var chest = UI.ChestController.Instance;
+            var animator = (Animator)chest.GetType().GetField("_animator", Members).GetValue(chest);
+            int state = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+            if (animator.enabled && animator.GetBool("show"))
+            {
+                animator.ResetTrigger("show");
+                chest.SendMessage("OnSpawnComplete");
+            }
+            else if (animator.enabled && (animator.GetBool("open") && state != OpenIdle || state == OpenFragment))
+            {
+                animator.Play(OpenIdle);
+                chest.SendMessage("OnOpenComplete");
+            }
+            var item = (Animator)view.GetType().GetField("_itemAnimator", Members).GetValue(view);
+            if (item.GetCurrentAnimatorStateInfo(0).shortNameHash != Animator.StringToHash("WaitNextCommand"))
+                item.Play("WaitNextCommand");
+        }
+
+        /// <summary>The chest the opening shows is a button whose click (set in the view's prefab) calls ChestClicked: the host adds that call to the shown view.</summary>
+        private static GameObject ChestButton(UIView view)
+        {
+            var go = new GameObject("Chest", typeof(RectTransform), typeof(UnityEngine.UI.Image));
+            go.transform.SetParent(view.transform, false);
+            go.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(((Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity)view).ChestClicked);
+            return go;
         }
 
         /// <summary>The hats the collections make available (CollectionsFacade.GetAvailableItems of HatModel).</summary>

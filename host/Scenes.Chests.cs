@@ -18,10 +18,21 @@ namespace Host
             Art("hats_sprites", state.Collections.SelectMany(c => c.Items).Where(i => i.Type == "hat").Select(i => i.Id).ToArray());
             // An item's preview by its type (collections_item_preview), as the profile's cells and the chest show it.
             Art("collections_item_preview", new[] { "hat" }, "UI.Views.Lobby.Collections.Holders.Preview.HatPreview", "_hatComponent");
-            preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity")
+            var view = preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity")
                 .Fill("_peviewContent", "_gridContent", "_gridLayout", "_currentChestName", "_itemAnimator", "_chestCount", "_itemStateText",
                       "_itemsInChestText", "_itemNameText", "CollectionItemRect", "ItemUnderMaskRect", "MaskOfItem", "GlowImage", "_lockBlock",
-                      "_lockMessage", "_dublicateChips", "_chestInfoAnimation", "_grayScaleMas", "_paths");
+                      "_lockMessage", "_dublicateChips", "_chestInfoAnimation", "_grayScaleMas", "_onCompleteItem", "_onShow", "_onBeginMove",
+                      "_onEndMove", "_onEndMoveDublicate", "_onHideItem", "_onItemLocked", "_onItemNotLocked", "_onCompleteAddItem",
+                      "_onAutoMoveEnabled", "_onViewRemoved", "_onViewShowed");
+            if (view.Component == null)
+                return;
+            // The path a piece flies along into its cell (one point; its last one is the piece's cell).
+            var paths = view.Component.GetType().GetField("_paths", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var path = System.Activator.CreateInstance(paths.FieldType.GetElementType(), true);
+            path.GetType().GetField("Positions").SetValue(path, new Vector3[1]);
+            var array = System.Array.CreateInstance(paths.FieldType.GetElementType(), 1);
+            array.SetValue(path, 0);
+            paths.SetValue(view.Component, array);
         }
 
         /// <summary>The lobby's chest (ChestController: its animator and background particles) and the collections' manager, which reads the configs.</summary>

@@ -42,7 +42,8 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 19 and its error path: a chest the player does not hold is refused (nothing given, no chest shown); a chest
-        /// the server gives opens in the lobby and its parts (the current collection's missing pieces) enter the collections.
+        /// the server gives opens in the lobby, piece by piece as the player taps it, and its parts (the current collection's
+        /// missing pieces) enter the collections, as the server's collections then tell too.
         /// </summary>
         [Fact]
         public void Job19_AGivenChestOpensIntoTheCollectionsAndOneNotHeldIsRefused()
@@ -50,7 +51,7 @@ namespace Durak.Tests
             var line = RunJob("chest");
             var m = Regex.Match(line, @"^job chest done: chest0 not held: server chests 0, chips (\d+) -> (\d+), chest view not shown, client collections winter: 0/2 items complete, 0 pieces; " +
                                       @"wooden chest opened, 4 parts: hat_winter#0 hat_winter#1 hat_winter#2 hat_winter#3; server chests opened 1 of 1; " +
-                                      @"client collections winter: 1/2 items complete, 4 pieces$");
+                                      @"client collections as it closed winter: 1/2 items complete, 4 pieces; client collections winter: 1/2 items complete, 4 pieces$");
             Assert.True(m.Success, line);
             Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
         }
