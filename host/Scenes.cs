@@ -64,6 +64,7 @@ namespace Host
                 .Prefab("serverService._tcpSocketClientBase");
             s.Add("Assets.Multiplayer.Notices.NoticeManager");
             Social(s);
+            SocialServices(s);
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.UI.PurchaseManager");
@@ -92,6 +93,7 @@ namespace Host
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
+            SocialTemplates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")

@@ -12,6 +12,20 @@ namespace StandIns
     {
         private const int ChatPageSize = 100;
 
+        /// <summary>The address the running server listens at (another client, such as a second player, connects there).</summary>
+        public static System.Net.IPAddress Address { get { return _running == null ? null : ((System.Net.IPEndPoint)_running._listener.LocalEndpoint).Address; } }
+
+        /// <summary>
+        /// A push message sent to a device by its FCM token (a friend request, a chat message, a table invite), as the push
+        /// service gets it; a host hands it to the device (Firebase.Messaging.FirebaseMessaging.Deliver on tapping it).
+        /// </summary>
+        public static event Action<string, Dictionary<string, string>> PushSent;
+
+        private static void Push(ServerAccount to, Dictionary<string, string> data)
+        {
+            if (!string.IsNullOrEmpty(to.FcmToken)) PushSent?.Invoke(to.FcmToken, data);
+        }
+
         private void AddSocialHandlers()
         {
             OnSignedIn(MessageType.GetSocialInfo, (s, m) => s.Send(MessageType.GetSocialInfo, new JObject { { "mid", Mid(s.Account) }, { "success", true }, { "social", SocialInfo(s.Account) } }));
@@ -161,6 +175,7 @@ namespace StandIns
             Changed(me);
             Changed(other);
             TellOther(other, MessageType.EvtInvite, me);
+            Push(other, new Dictionary<string, string> { { "type", "invite" }, { "playerId", me.Id } });
             return null;
         }
 
@@ -335,6 +350,7 @@ namespace StandIns
             {
                 { "mid", Mid(friend) }, { "playerId", me.Id }, { "chatId", chatId }, { "message", ChatMessageJson(sent) }, { "info", PlayerInfo(me, friend) }
             });
+            Push(friend, new Dictionary<string, string> { { "type", "chatMessage" }, { "playerId", me.Id } });
         }
 
         /// <summary>Edits or deletes one's own message (no reply: the client learns of it through its mutation id).</summary>
@@ -432,8 +448,11 @@ namespace StandIns
                     var status = friend.Chips < room.Bet ? "bet" : "invite";
                     room.Invites[friend.Id] = Tuple.Create(status, GameServerState.Now);
                     invited.Add(friend.Id);
-                    if (status == "invite")
-                        friend.Session.Send(MessageType.RoomInvite, new JObject { { "from", me.Id }, { "room", RoomJson(room) }, { "status", status }, { "chips", room.Bet } });
+                    if (status != "invite") continue;
+                    var invite = new JObject { { "from", me.Id }, { "room", RoomJson(room) }, { "status", status }, { "chips", room.Bet } };
+                    friend.Session.Send(MessageType.RoomInvite, invite);
+                    var payload = new JObject { { "MessageType", MessageType.RoomInvite }, { "MessageText", invite } };
+                    Push(friend, new Dictionary<string, string> { { "type", "roomInvite" }, { "payload", payload.ToString(Formatting.None) } });
                 }
             }
             session.Send(MessageType.RoomInviteCB, new JObject { { "success", invited.Count > 0 }, { "playersId", new JArray(invited) } });
