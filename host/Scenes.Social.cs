@@ -46,6 +46,21 @@ namespace Host
                       "_throwingGameKindImage", "_transferGameKindImage", "_shopPackChipsCountLabel", "_shopPackPriceLabel", "_requiredChipsObj", "_shopPackObj",
                       "_loadingObj", "_firstTwoAnswersContainer", "_okObj", "_enoughChipsIcon", "_notEnoughChipsIcon",
                       "_okButton", "_noButton", "_highBetButton", "_inviteByMyselfButton", "_laterButton", "_buyAndPlayButton");
+            var referral = "Assets.Scripts.UI.Views.Lobby.Referal.";
+            UIObject(preloader.Template("_viewsHolder._views", referral + "ReferralView"))
+                .Fill("_slaveRewardValue", "_masterRewardValue", "_togglesContent", "_sendBtn", "_rewardsTaked", "_code", "_toggleElements",
+                      "_inputCodeMessage", "_inputCodeBlock", "_enterCodeFromMessageButton", "_particleSystem");
+            UIObject(preloader.Template("_viewsHolder._views", referral + "EnterCodeFromMessageDialog"))
+                .Fill("_sendCodeButton", "_inputField", "_errorLabel", "_slaveRewardLabel", "_addFriendToggleYes", "_addFriendToggleNo");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab.InviteFriendsDialog"))
+                .Fill("_findFriendButton", "_shareButton", "_masterRewardValue");
+            var vk = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity"))
+                .Fill("_avatarView", "_userInfoContainer", "_nameText", "_gameGroupText", "_developerGroupText", "_loginStatusText");
+            AvatarIcon(vk.Component, "_avatarView");
+            // The social screen: its tabs (their lists are built from resource prefabs this repo lacks, so they are left empty).
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.SocialActivity"))
+                .Fill("_friendsList", "_chatsList", "_tabsController", "_validationWaitingObj", "_friendsList._filter", "_friendsList._addFriendButton",
+                      "_friendsList._searchInputField", "_friendsList._findFriendButton", "_friendsList._friendEnterCode");
         }
     }
 }

@@ -39,6 +39,12 @@ namespace Host
                 case "room-invite":
                     options.AfterLobby = Steps(RoomInvite(options.ServerState, options.Report), "room-invite", options.Report);
                     return true;
+                case "referral":
+                    options.AfterLobby = Steps(Referral(options.ServerState, options.Report), "referral", options.Report);
+                    return true;
+                case "push":
+                    options.AfterLobby = Steps(Push(options.ServerState, options.Report), "push", options.Report);
+                    return true;
                 default:
                     return false;
             }
@@ -227,6 +233,203 @@ namespace Host
                     return null;
                 }),
             };
+        }
+
+        /// <summary>
+        /// Job 14. The header's referral button opens the referral dialog with the player's code; its "enter the code from a
+        /// message" button opens the code dialog, where the player types another player's (Mentor's) code, keeps "add to
+        /// friends" on and sends it (ReferralCode): Mentor becomes his referrer and friend, and both get the referral chips.
+        /// The invite-friends dialog's share button shares the player's code through the share sheet. The header's VK button
+        /// opens the VK settings: the player signs in to VK, the game's group shows "join", he joins it (through the VK API
+        /// stand-in) and it shows "go to the group"; inviting a VK friend (his row's button) sends the VK invitation and
+        /// tells the server (AddInvitedProviderId).
+        /// </summary>
+        private static List<Step> Referral(GameServerState state, Action<string> report)
+        {
+            const string ReferralView = "Assets.Scripts.UI.Views.Lobby.Referal.ReferralView";
+            const string CodeDialog = "Assets.Scripts.UI.Views.Lobby.Referal.EnterCodeFromMessageDialog";
+            const string InviteDialog = "Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab.InviteFriendsDialog";
+            const string VkSettings = "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity";
+            const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
+            if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
+                Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
+            var mentor = state.CreateAccount("Mentor");
+            long mentorChips = mentor.Chips, myChips = 0;
+            ServerAccount me = null;
+            Component vkFriend = null;
+            string shown = null, taken = null, shared = null, group = null;
+            Func<string, string> field = name => (Hands.Find(VkSettings)?.GetType().GetField(name, Members).GetValue(Hands.Find(VkSettings)) as UnityEngine.UI.Text)?.text;
+            Func<Assets.VkApiForMobile.Scripts.VkSocialPlatform> vk = () => Assets.Scripts.Social.SocialManager.UnsafeGetPlatform<Assets.VkApiForMobile.Scripts.VkSocialPlatform>("VkSocialPlatform");
+            return new List<Step>
+            {
+                new Step("the lobby's entry dialogs closed", r => (me = Me(state, r)) != null && BackToLobby(), r =>
+                {
+                    myChips = me.Chips;
+                    return Hands.TapChild(Header, "ReferalButton") ? "user: presses the header's referral button" : null;
+                }),
+                new Step("the referral dialog shown", r => IsShown(Hands.Find(ReferralView)), r =>
+                {
+                    var view = Hands.Find(ReferralView);
+                    shown = "referral dialog shows code " + ((UnityEngine.UI.Text)view.GetType().GetField("_code", Members).GetValue(view)).text;
+                    return Hands.TapButton(ReferralView, "_enterCodeFromMessageButton", "EnterCodeFromMessage") ? "user: presses \"enter the code from a message\"" : null;
+                }),
+                new Step("the code dialog shown", r => IsShown(Hands.Find(CodeDialog)) && Button(Hands.Find(CodeDialog), "_sendCodeButton") != null, r =>
+                {
+                    var dialog = Hands.Find(CodeDialog);
+                    ((UnityEngine.UI.InputField)dialog.GetType().GetField("_inputField", Members).GetValue(dialog)).text = mentor.ReferralCode;
+                    var addFriend = (UnityEngine.UI.Toggle)dialog.GetType().GetField("_addFriendToggleYes", Members).GetValue(dialog);
+                    if (!addFriend.isOn) User.Tap(addFriend.gameObject);
+                    Tap(dialog, "_sendCodeButton");
+                    return $"user: types Mentor's code {mentor.ReferralCode}, keeps \"add to friends\" {addFriend.isOn} and sends it";
+                }),
+                new Step("the code taken", r => me.ReferralMaster != null && (long)EconomyJobs.Stored("Chips") == me.Chips, r =>
+                {
+                    taken = $"code taken: referrer {state.Accounts[me.ReferralMaster].Name}, friends {me.Friends.Contains(mentor.Id)}, player chips {myChips} -> {me.Chips} (client {EconomyJobs.Stored("Chips")}), Mentor's {mentorChips} -> {mentor.Chips}";
+                    // As the friends list's add-friend button opens it.
+                    var show = Game.GetType("Assets.Scripts.UI.Views.Shared.ShowViewHandler").GetMethod("ShowContentDialog").MakeGenericMethod(Game.GetType(InviteDialog));
+                    show.Invoke(null, new object[] { "InviteFriendsDialog", "SOCIAL_INVITE_FRIEND_DIALOG_TITLE", null, true, null, false });
+                    return "user: opens the invite-friends dialog";
+                }),
+                new Step("the invite-friends dialog shown", r => IsShown(Hands.Find(InviteDialog)) && Button(Hands.Find(InviteDialog), "_shareButton") != null,
+                    r => Tap(Hands.Find(InviteDialog), "_shareButton") ? "user: presses share" : null),
+                new Step("the share sheet shown", r => NPBinding.Sharing.Shown.Count == 1, r =>
+                {
+                    shared = "shared: \"" + NPBinding.Sharing.Shown[0].Text + "\"";
+                    NavigationController.Instance.Hide("InviteFriendsDialog");
+                    return Hands.TapChild(Header, "VkLoginButton") ? "user: presses the header's VK button" : null;
+                }),
+                new Step("the VK settings shown", r => IsShown(Hands.Find(VkSettings)), r =>
+                {
+                    Hands.Find(VkSettings).GetType().GetMethod("OnVKLoginLogoutButtonClicked").Invoke(Hands.Find(VkSettings), null);
+                    return "user: presses the VK settings' sign-in button";
+                }),
+                new Step("signed in to VK, the game's group not joined", r => vk().IsAuthenticated && field("_gameGroupText") == "VK_GROUP_JOIN_GAME", r =>
+                {
+                    group = $"VK user {vk().LocalUser.userName} signed in, the game's group showed {field("_gameGroupText")}";
+                    Hands.Find(VkSettings).GetType().GetMethod("OnGameGroupButtonClicked").Invoke(Hands.Find(VkSettings), null);
+                    return "user: presses the game's group button";
+                }),
+                new Step("the game's group joined", r => field("_gameGroupText") == "VK_GROUP_GAME" && vk().LocalUser.friends.Length > 0, r =>
+                {
+                    group += $", then {field("_gameGroupText")} (joined {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.JoinedGroups)})";
+                    // A VK friend's row, as the friends screen's VK list shows it.
+                    vkFriend = Build("Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListItemVK", null,
+                        "_canvasGroup", "_nameLabel", "_button", "_avatarRawImage", "_defaultAvatar", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj");
+                    vkFriend.GetType().GetMethod("Repaint").Invoke(vkFriend, new object[] { vk().LocalUser.friends[0] });
+                    return null;
+                }),
+                new Step("the VK friend's row ready", r => Button(vkFriend, "_button") != null, r => Tap(vkFriend, "_button") ? "user: presses the invite button of VK friend " + vk().LocalUser.friends[0].userName : null),
+                new Step("the server told of the invitation", r => me.InvitedProviderIds.Count == 1, r =>
+                {
+                    report($"job referral done: {shown}; {taken}; {shared}; {group}; VK invitations sent to {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.InvitedUsers)}, " +
+                           $"server holds invited {string.Join(", ", me.InvitedProviderIds.Select(p => p.Item1 + ":" + p.Item2))}");
+                    return null;
+                }),
+            };
+        }
+
+        /// <summary>
+        /// Job 15. The device's push token (the Firebase stand-in's) reaches the server (UpdateFCMToken). A friend (Pal, a
+        /// simulated player) asks the player to be friends, writes to him and invites him to his table; each time the
+        /// server pushes to the player's token and the player taps the push (the push service's part: Deliver): the friend
+        /// invite opens the social screen on its requests tab, the chat message the chat with Pal, the table invite joins
+        /// Pal's table and tells him "ok". Then the game goes to the background: the local notifications registered are
+        /// scheduled with the system (NotificationServices), and cancelled when it comes back.
+        /// </summary>
+        private static List<Step> Push(GameServerState state, Action<string> report)
+        {
+            var pal = state.CreateAccount("Pal");
+            var room = new ServerRoom("room-of-" + pal.Id) { PlayersExpected = 3, CardsCount = 36, GameKind = "Transfer", Bet = state.LeagueBets[0] };
+            room.Seats.Add(new ServerSeat { PlayerId = pal.Id, Name = pal.Name, Account = pal });
+            pal.Room = room;
+            state.Rooms.Add(room);
+            var pushes = new Queue<Dictionary<string, string>>();
+            var sent = new List<string>();
+            GameServer.PushSent += (token, data) => { lock (pushes) if (token == Firebase.Messaging.FirebaseMessaging.Token) pushes.Enqueue(data); };
+            Func<string, bool> pushed = type => { lock (pushes) return pushes.Count > 0 && pushes.Peek()["type"] == type; };
+            Func<string> tap = () =>
+            {
+                Dictionary<string, string> data;
+                lock (pushes) data = pushes.Dequeue();
+                sent.Add(data["type"]);
+                Firebase.Messaging.FirebaseMessaging.Deliver(data, true);
+                return "user: taps the " + data["type"] + " push";
+            };
+            Func<UIView> social = () => NavigationController.Instance.CurrentView?.MapName == "SocialActivity" ? NavigationController.Instance.CurrentView : null;
+            RemotePlayer palClient = null;
+            ServerAccount me = null;
+            string token = null, invite = null, chat = null;
+            return new List<Step>
+            {
+                new Step("the push token sent", r => (me = Me(state, r)) != null && me.FcmToken == Firebase.Messaging.FirebaseMessaging.Token && SocialModel.Instance.WasDataValidationCompleted && BackToLobby(), r =>
+                {
+                    token = "server holds the device's push token " + me.FcmToken;
+                    palClient = new RemotePlayer(pal, state);
+                    return "others: Pal comes online";
+                }),
+                new Step("Pal signed in", r => pal.IsOnline, r => { palClient.Send("SendInvite", new JObject { { "To", me.Id } }); return "others: Pal asks the player to be friends"; }),
+                new Step("the friend invite pushed", r => pushed("invite"), r => tap()),
+                new Step("the social screen on its requests tab", r => social() != null && Tab(social()) == "Notifications", r =>
+                {
+                    invite = "friend invite opened " + social().MapName + " on tab " + Tab(social());
+                    NavigationController.Instance.Hide("SocialActivity");
+                    return "user: closes the social screen";
+                }),
+                new Step("Pal's friend request shown", r => Shown("EvtInvite", pal) != null && social() == null, r => { Shown("EvtInvite", pal).OnAcceptInviteToFriend(); return "user: accepts Pal's request on the notice"; }),
+                new Step("the client knows Pal", r => SocialModel.Instance.GetFriendDataById(pal.Id) != null, r =>
+                {
+                    palClient.Send("SendMessage", new JObject { { "FriendId", me.Id }, { "Message", new JObject { { "text", "come play" } }.ToString(Formatting.None) } });
+                    return "others: Pal writes to the player";
+                }),
+                new Step("the chat message pushed", r => pushed("chatMessage"), r => tap()),
+                new Step("the chat with Pal open", r => social() != null && Interlocutor(social()) == pal.Id, r =>
+                {
+                    chat = $"chat message opened {social().MapName} with the chat of {SocialModel.Instance.GetFriendDataById(Interlocutor(social())).Name}";
+                    NavigationController.Instance.Hide("SocialActivity");
+                    palClient.Send("RoomInvite", new JObject { { "PlayerId", me.Id } });
+                    return "others: Pal invites the player to his table";
+                }),
+                new Step("the table invite pushed", r => pushed("roomInvite"), r => tap()),
+                new Step("the player seated at Pal's table", r => room.Seat(me.Id) != null && palClient.Received("RoomInviteResult").Count == 1, r =>
+                {
+                    var registered = Scheduled().Count;
+                    Focus(false);
+                    var scheduled = Scheduled();
+                    Focus(true);
+                    report($"job push done: {token}; pushes tapped {string.Join(", ", sent)}; {invite}; {chat}; " +
+                           $"table invite seated the player at {room.Id} ({room.Seats.Count} players), Pal heard {palClient.Received("RoomInviteResult")[0]["result"]}; " +
+                           $"in the background {scheduled.Count} local notifications scheduled ({string.Join(", ", scheduled)}), back in the game {Scheduled().Count}");
+                    palClient.Dispose();
+                    return null;
+                }),
+            };
+        }
+
+        /// <summary>The social screen's current tab.</summary>
+        private static string Tab(Component social)
+        {
+            var tabs = social.GetType().GetField("_tabsController", Members).GetValue(social);
+            return tabs.GetType().GetProperty("CurrentTab").GetValue(tabs).ToString();
+        }
+
+        /// <summary>The player whose chat the social screen opened last.</summary>
+        private static string Interlocutor(Component social)
+        {
+            return (social.GetType().GetField("_lastInterlocutor", Members).GetValue(social) as SocialPlayerInfo)?.PlayerId;
+        }
+
+        /// <summary>The game goes to the background (false) or comes back (true), as the system tells it.</summary>
+        private static void Focus(bool focus)
+        {
+            typeof(Application).GetMethod("SetFocus", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { focus });
+        }
+
+        /// <summary>The system notifications scheduled (their titles), as the notification service holds them.</summary>
+        private static List<string> Scheduled()
+        {
+            var services = Game.GetType("Services.LocalNotifications.Android.NotificationServices");
+            var list = (System.Collections.IList)services.GetField("_scheduled", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return list.Cast<object>().Select(n => (string)n.GetType().GetField("Title").GetValue(n)).ToList();
         }
     }
 

@@ -44,7 +44,8 @@ namespace StandIns
                 { "AdvChipsValues", advChips },
                 { "BankruptChips", new JArray(new JObject { { "amount", _state.BankruptChips }, { "activations", _state.BankruptActivations } }) },
                 { "AnalyzeGames", new JArray(0) },
-                { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) }
+                { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) },
+                { "Referral", ReferralConfig() }
             };
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }

@@ -270,6 +270,13 @@ namespace StandIns
             {
                 me.ReferralMaster = master.Id;
                 master.Referrals.Add(me.Id);
+                me.Chips += _state.ReferralSlaveChips;
+                SendChips(me);
+                if (master.Referrals.Count <= _state.ReferralMaxRewards)
+                {
+                    master.Chips += _state.ReferralMasterChips;
+                    SendChips(master);
+                }
                 if (IsTrue(message["addToFriends"]) && !me.Friends.Contains(master.Id))
                 {
                     me.Friends.Add(master.Id);
@@ -286,6 +293,16 @@ namespace StandIns
             var body = new JObject { { "success", error == null } };
             if (error != null) body["error"] = error;
             session.Send(MessageType.ReferralCode, body);
+        }
+
+        /// <summary>The referral rewards, as the configs' "Referral" entry names them.</summary>
+        private JArray ReferralConfig()
+        {
+            return new JArray(new JObject
+            {
+                { "maxRewards", _state.ReferralMaxRewards },
+                { "rewards", new JObject { { "slave", new JObject { { "chips", _state.ReferralSlaveChips } } }, { "master", new JObject { { "chips", _state.ReferralMasterChips } } } } }
+            });
         }
 
         private static bool IsTrue(JToken value)

@@ -21,6 +21,10 @@ namespace StandIns
         public long FreeAdvChipsCooldown { get; set; } = 3600000;
         public long BankruptChips { get; set; } = 500;
         public int BankruptActivations { get; set; } = 3;
+        /// <summary>A referral code taken gives its taker (slave) and its owner (master) chips, the owner for his first rewards only.</summary>
+        public long ReferralSlaveChips { get; set; } = 300;
+        public long ReferralMasterChips { get; set; } = 300;
+        public int ReferralMaxRewards { get; set; } = 10;
         /// <summary>The leagues' bets, lowest first: the client's own leagues when the server sends none.</summary>
         public int[] LeagueBets { get; set; } = { 50, 100, 300 };
         /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>

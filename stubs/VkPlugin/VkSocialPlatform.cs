@@ -15,9 +15,8 @@ namespace Assets.VkApiForMobile.Scripts
     /// <summary>
     /// A component placed under the SocialManager. Sign-in goes to LocalVkPlatformAdapter (the
     /// local user of StandIns.LocalSignIn) instead of the VK app or OAuth page. VK API requests are
-    /// run by the plugin's request handler (the IVkRequestHandler of the build, found at run time
-    /// since it is source that may be left out), pumped from Update, and sent to the address that
-    /// each request names. The local user has no VK friends, achievements or leaderboards.
+    /// answered by the VK API stand-in (VkApi) on the next frame, as a network answer comes. The
+    /// local user's VK friends are VkApi's; he has no achievements or leaderboards.
     /// </summary>
     public class VkSocialPlatform : MonoBehaviour, Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
     {
@@ -26,7 +25,7 @@ namespace Assets.VkApiForMobile.Scripts
         [SerializeField] private VkSettings _settings = new VkSettings();
         private VkLocalUser _localUser;
         private IVkPlatformAdapter _adapter;
-        private IVkRequestHandler _requestHandler;
+        private readonly System.Collections.Generic.Queue<VkRequestModel> _requests = new System.Collections.Generic.Queue<VkRequestModel>();
         private bool _isActive = true;
 
         public VkSettings Settings { get { return _settings; } }
@@ -65,8 +64,7 @@ namespace Assets.VkApiForMobile.Scripts
         public void BeginExecuteRequest(VkRequestModel model)
         {
             Init();
-            if (_requestHandler == null) model.InvalidRequest();
-            else _requestHandler.Push(model);
+            _requests.Enqueue(model);
         }
 
         /// <summary>Invites a friend to the game (apps.sendRequest of type invite).</summary>
@@ -86,11 +84,11 @@ namespace Assets.VkApiForMobile.Scripts
         public void Authenticate(ILocalUser user, Action<bool> callback) { ((VkLocalUser)user).Authenticate(callback); }
         public void Authenticate(ILocalUser user, Action<bool, string> callback) { ((VkLocalUser)user).Authenticate(callback); }
 
-        /// <summary>The local user has no VK friends: signed in, the list loads empty.</summary>
+        /// <summary>Signed in, the user's friends are VkApi's.</summary>
         public void LoadFriends(ILocalUser user, Action<bool> callback)
         {
             var vkUser = (VkLocalUser)user;
-            if (vkUser.authenticated) vkUser.friends = new IUserProfile[0];
+            if (vkUser.authenticated) vkUser.friends = VkApi.Friends;
             if (callback != null) callback(vkUser.authenticated);
         }
 
@@ -115,20 +113,17 @@ namespace Assets.VkApiForMobile.Scripts
 
         private void Awake() { Init(); }
 
-        /// <summary>Runs the request handler once a frame, as the plugin's handler expects.</summary>
-        private void Update() { if (_requestHandler != null) _requestHandler.Update(); }
+        /// <summary>Answers the requests queued until the last frame.</summary>
+        private void Update()
+        {
+            for (int count = _requests.Count; count > 0; count--) VkApi.Execute(_requests.Dequeue(), LocalUser);
+        }
 
         private void Init()
         {
             if (_localUser != null) return;
             _localUser = new VkLocalUser(this);
             _adapter = new LocalVkPlatformAdapter(this);
-            Type[] types;
-            try { types = typeof(IVkRequestHandler).Assembly.GetTypes(); }
-            catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-            Type type = types.FirstOrDefault(t => typeof(IVkRequestHandler).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
-            _requestHandler = type == null ? null : (IVkRequestHandler)Activator.CreateInstance(type);
-            if (_requestHandler != null) _requestHandler.SetLocalUser(_localUser, _settings);
         }
     }
 
