@@ -60,7 +60,8 @@ namespace Host
             // The social screen: its tabs (their lists are built from resource prefabs this repo lacks, so they are left empty).
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.SocialActivity"))
                 .Fill("_friendsList", "_chatsList", "_tabsController", "_validationWaitingObj", "_friendsList._filter", "_friendsList._addFriendButton",
-                      "_friendsList._searchInputField", "_friendsList._findFriendButton", "_friendsList._friendEnterCode");
+                      "_friendsList._searchInputField", "_friendsList._findFriendButton", "_friendsList._friendEnterCode",
+                      "_friendsList._filter._toggleNew", "_friendsList._filter._togglePopular", "_friendsList._filter._toggleOnline");
         }
     }
 }

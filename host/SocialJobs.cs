@@ -189,13 +189,13 @@ namespace Host
                     mateClient = new RemotePlayer(mate, state);
                     return "others: Pal and Mate come online";
                 }),
-                new Step("Pal and Mate signed in", r => pal.IsOnline && mate.IsOnline, r =>
+                new Step("Pal and Mate signed in", r => pal.IsOnline && mate.IsOnline, r => { palClient.Send("SendInvite", new JObject { { "To", me.Id } }); return "others: Pal asks the player to be friends"; }),
+                new Step("Pal's friend request shown", r => Shown("EvtInvite", pal) != null, r =>
                 {
-                    palClient.Send("SendInvite", new JObject { { "To", me.Id } });
+                    Shown("EvtInvite", pal).OnAcceptInviteToFriend();
                     mateClient.Send("SendInvite", new JObject { { "To", me.Id } });
-                    return "others: Pal and Mate ask the player to be friends";
+                    return "user: accepts Pal's request on the notice; others: Mate asks the player to be friends";
                 }),
-                new Step("Pal's friend request shown", r => Shown("EvtInvite", pal) != null, r => { Shown("EvtInvite", pal).OnAcceptInviteToFriend(); return "user: accepts Pal's request on the notice"; }),
                 new Step("Mate's friend request shown", r => Shown("EvtInvite", mate) != null, r => { Shown("EvtInvite", mate).OnAcceptInviteToFriend(); return "user: accepts Mate's request on the notice"; }),
                 new Step("the client knows both friends", r => SocialModel.Instance.GetFriendDataById(pal.Id) != null && SocialModel.Instance.GetFriendDataById(mate.Id) != null, r =>
                 {
@@ -257,7 +257,7 @@ namespace Host
             long mentorChips = mentor.Chips, myChips = 0;
             ServerAccount me = null;
             Component vkFriend = null;
-            string shown = null, taken = null, shared = null, group = null;
+            string shown = null, refused = null, taken = null, shared = null, group = null;
             Func<string, string> field = name => (Hands.Find(VkSettings)?.GetType().GetField(name, Members).GetValue(Hands.Find(VkSettings)) as UnityEngine.UI.Text)?.text;
             Func<Assets.VkApiForMobile.Scripts.VkSocialPlatform> vk = () => Assets.Scripts.Social.SocialManager.UnsafeGetPlatform<Assets.VkApiForMobile.Scripts.VkSocialPlatform>("VkSocialPlatform");
             return new List<Step>
@@ -273,14 +273,12 @@ namespace Host
                     shown = "referral dialog shows code " + ((UnityEngine.UI.Text)view.GetType().GetField("_code", Members).GetValue(view)).text;
                     return Hands.TapButton(ReferralView, "_enterCodeFromMessageButton", "EnterCodeFromMessage") ? "user: presses \"enter the code from a message\"" : null;
                 }),
-                new Step("the code dialog shown", r => IsShown(Hands.Find(CodeDialog)) && Button(Hands.Find(CodeDialog), "_sendCodeButton") != null, r =>
+                new Step("the code dialog shown", r => IsShown(Hands.Find(CodeDialog)) && Button(Hands.Find(CodeDialog), "_sendCodeButton") != null,
+                    r => SendCode(CodeDialog, me.ReferralCode)),
+                new Step("the player's own code answered", r => Button(Hands.Find(CodeDialog), "_sendCodeButton") != null, r =>
                 {
-                    var dialog = Hands.Find(CodeDialog);
-                    ((UnityEngine.UI.InputField)dialog.GetType().GetField("_inputField", Members).GetValue(dialog)).text = mentor.ReferralCode;
-                    var addFriend = (UnityEngine.UI.Toggle)dialog.GetType().GetField("_addFriendToggleYes", Members).GetValue(dialog);
-                    if (!addFriend.isOn) User.Tap(addFriend.gameObject);
-                    Tap(dialog, "_sendCodeButton");
-                    return $"user: types Mentor's code {mentor.ReferralCode}, keeps \"add to friends\" {addFriend.isOn} and sends it";
+                    refused = $"own code refused: referrer {me.ReferralMaster ?? "none"}, chips {me.Chips}";
+                    return SendCode(CodeDialog, mentor.ReferralCode);
                 }),
                 new Step("the code taken", r => me.ReferralMaster != null && (long)EconomyJobs.Stored("Chips") == me.Chips, r =>
                 {
@@ -321,7 +319,7 @@ namespace Host
                 new Step("the VK friend's row ready", r => Button(vkFriend, "_button") != null, r => Tap(vkFriend, "_button") ? "user: presses the invite button of VK friend " + vk().LocalUser.friends[0].userName : null),
                 new Step("the server told of the invitation", r => me.InvitedProviderIds.Count == 1, r =>
                 {
-                    report($"job referral done: {shown}; {taken}; {shared}; {group}; VK invitations sent to {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.InvitedUsers)}, " +
+                    report($"job referral done: {shown}; {refused}; {taken}; {shared}; {group}; VK invitations sent to {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.InvitedUsers)}, " +
                            $"server holds invited {string.Join(", ", me.InvitedProviderIds.Select(p => p.Item1 + ":" + p.Item2))}");
                     return null;
                 }),
@@ -403,6 +401,16 @@ namespace Host
                     return null;
                 }),
             };
+        }
+
+        /// <summary>In the referral code dialog: types the code, keeps "add to friends" on and presses send.</summary>
+        private static string SendCode(string dialogType, string code)
+        {
+            var dialog = Hands.Find(dialogType);
+            ((UnityEngine.UI.InputField)dialog.GetType().GetField("_inputField", Members).GetValue(dialog)).text = code;
+            var addFriend = (UnityEngine.UI.Toggle)dialog.GetType().GetField("_addFriendToggleYes", Members).GetValue(dialog);
+            if (!addFriend.isOn) User.Tap(addFriend.gameObject);
+            return Tap(dialog, "_sendCodeButton") ? $"user: types the code {code}, keeps \"add to friends\" {addFriend.isOn} and sends it" : null;
         }
 
         /// <summary>The social screen's current tab.</summary>

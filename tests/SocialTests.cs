@@ -1,0 +1,95 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 13 to 15 (table invites, referral codes and VK, pushes) run from the program's start: the host (`--job NAME`)
+    /// boots to the lobby against the server stand-in, other players are simulated clients of that server, and the host
+    /// taps as the player would and prints what the server stand-in and the client hold. Each runs in its own process.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class SocialTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public SocialTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
+        private string RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 3000 --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(90000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        /// <summary>
+        /// Job 13: friends' requests accepted on the notice; a table invite declined in the answer dialog (the inviter hears
+        /// "no"), the next accepted from the notice (seated, he hears "ok"); at the table "invite all" and one friend's
+        /// button each invite the one friend still free, not the one seated.
+        /// </summary>
+        [Fact]
+        public void Job13_TableInvitesAreAnsweredFromTheNoticeAndSentFromTheTable()
+        {
+            var line = RunJob("room-invite");
+            var m = Regex.Match(line, @"^job room-invite done: friends Pal True, Mate True; declined from the answer dialog: server answer no, Pal heard no; " +
+                                      @"accepted from the notice: seated at (\S+) with 2 players, server answer ok, Pal heard ok; Mate got 2 invites to (\S+), Pal 0$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>
+        /// Job 14: the player's own referral code is refused, another's taken (referrer, friend, both rewarded); the share
+        /// sheet gets the invitation; VK sign-in, the game's group joined, a VK friend invited and the server told.
+        /// </summary>
+        [Fact]
+        public void Job14_ReferralCodeShareAndVkGroupAndFriendInvitation()
+        {
+            var line = RunJob("referral");
+            var m = Regex.Match(line, @"^job referral done: referral dialog shows code (\S+); own code refused: referrer none, chips (\d+); " +
+                                      @"code taken: referrer Mentor, friends True, player chips (\d+) -> (\d+) \(client (\d+)\), Mentor's (\d+) -> (\d+); shared: ""(.+)""; " +
+                                      @"VK user \S+ signed in, the game's group showed VK_GROUP_JOIN_GAME, then VK_GROUP_GAME \(joined 140415383\); " +
+                                      @"VK invitations sent to 7001, server holds invited vk:7001$");
+            Assert.True(m.Success, line);
+            var rules = new StandIns.GameServerState();
+            Assert.Equal(rules.StartChips.ToString(), m.Groups[2].Value);
+            Assert.Equal(long.Parse(m.Groups[3].Value) + rules.ReferralSlaveChips, long.Parse(m.Groups[4].Value));
+            Assert.Equal(m.Groups[4].Value, m.Groups[5].Value);
+            Assert.Equal(long.Parse(m.Groups[6].Value) + rules.ReferralMasterChips, long.Parse(m.Groups[7].Value));
+        }
+
+        /// <summary>
+        /// Job 15: the device's push token reaches the server; tapped pushes open the social screen's requests tab, the
+        /// friend's chat and the friend's table.
+        /// </summary>
+        [Fact]
+        public void Job15_PushTokenIsSentAndTappedPushesOpenTheirScreens()
+        {
+            var line = RunJob("push");
+            var m = Regex.Match(line, @"^job push done: server holds the device's push token (\S+); pushes tapped invite, chatMessage, roomInvite; " +
+                                      @"friend invite opened SocialActivity on tab Notifications; chat message opened SocialActivity with the chat of Pal; " +
+                                      @"table invite seated the player at \S+ \(2 players\), Pal heard ok; ");
+            Assert.True(m.Success, line);
+            Assert.Equal(Firebase.Messaging.FirebaseMessaging.Token, m.Groups[1].Value);
+        }
+    }
+}
