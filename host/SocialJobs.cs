@@ -331,8 +331,9 @@ namespace Host
         /// simulated player) asks the player to be friends, writes to him and invites him to his table; each time the
         /// server pushes to the player's token and the player taps the push (the push service's part: Deliver): the friend
         /// invite opens the social screen on its requests tab, the chat message the chat with Pal, the table invite joins
-        /// Pal's table and tells him "ok". Then the game goes to the background: the local notifications registered are
-        /// scheduled with the system (NotificationServices), and cancelled when it comes back.
+        /// Pal's table and tells him "ok". Then the game goes to the background: the local notifications registered (none
+        /// here: the free-chips ad registers its reminder) are scheduled with the system (NotificationServices), and
+        /// cancelled when it comes back.
         /// </summary>
         private static List<Step> Push(GameServerState state, Action<string> report)
         {
@@ -390,13 +391,14 @@ namespace Host
                 new Step("the table invite pushed", r => pushed("roomInvite"), r => tap()),
                 new Step("the player seated at Pal's table", r => room.Seat(me.Id) != null && palClient.Received("RoomInviteResult").Count == 1, r =>
                 {
-                    var registered = Scheduled().Count;
+                    var manager = Services.LocalNotifications.LocalNotificationsManager.Instance;
+                    var registered = ((System.Collections.IList)manager.GetType().GetField("_notifications", Members).GetValue(manager)).Count;
                     Focus(false);
                     var scheduled = Scheduled();
                     Focus(true);
                     report($"job push done: {token}; pushes tapped {string.Join(", ", sent)}; {invite}; {chat}; " +
                            $"table invite seated the player at {room.Id} ({room.Seats.Count} players), Pal heard {palClient.Received("RoomInviteResult")[0]["result"]}; " +
-                           $"in the background {scheduled.Count} local notifications scheduled ({string.Join(", ", scheduled)}), back in the game {Scheduled().Count}");
+                           $"in the background {scheduled.Count} of {registered} registered local notifications scheduled ({string.Join(", ", scheduled)}), back in the game {Scheduled().Count}");
                     palClient.Dispose();
                     return null;
                 }),
