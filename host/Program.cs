@@ -67,6 +67,7 @@ namespace Host
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length && ChestJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && SocialJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length:
@@ -76,7 +77,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push]");
                         return 2;
                 }
             }
