@@ -27,6 +27,7 @@ namespace Host
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
+                    ProfileLobby(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -53,6 +54,7 @@ namespace Host
             s.Add("Assets.Scripts.Logs.RemoteLogger");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
+            LocalResources(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -96,6 +98,7 @@ namespace Host
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
+            Profile(s, preloader);
         }
     }
 }

@@ -1,0 +1,141 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using UnityEngine.UI;
+
+namespace Host
+{
+    static partial class Scenes
+    {
+        /// <summary>
+        /// The profile's and the ladder's views the navigator shows by type (jobs 21 and 22), and the singletons they ask.
+        /// </summary>
+        private static void Profile(SceneBuilder s, SceneBuilder.Root preloader)
+        {
+            s.Add("Assets.Scripts.UI.Views.BadNicknameTiket.AbusedManager");
+            s.Add("Assets.Scripts.UI.Views.Lobby.Profile.DefaultAvatarsCache");
+            var profile = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity"))
+                .Fill("_copyToClipboardPanel", "_state");
+            Scroll(profile, "_scroll");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView")).Fill("_inputField");
+        }
+
+        /// <summary>
+        /// The scene's LocalResourcesManager (made before ResourcesSystem, which makes one only when none exists) with the
+        /// local categories of the scroll views' holder prefabs, which no asset here holds: blank prefabs of the holder
+        /// classes the adapters name, their references filled.
+        /// </summary>
+        private static void LocalResources(SceneBuilder s)
+        {
+            var categories = new[]
+            {
+                Category("profile_holders",
+                    Holder("UserHolder", "UI.Views.Lobby.Profile.Holders.ProfileUserHolder", ProfileUser),
+                    Holder("ProfileAccountsViewHolder", "Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder", AccountViews),
+                    Holder("OponentUserHolder", "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder", null),
+                    Holder("ProfileColletionRow", "UI.ProfileView.Holders.VersionFieldViewHolder", null),
+                    Holder("Space", "UI.Views.Lobby.Ladder.Holders.SpaceHolder", null)),
+                Category("standart_holders", Holder("TitleWithTips", "UI.Views.Holders.TitleWithTipsHolder", null)),
+                DefaultAvatars(),
+            };
+            s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
+        }
+
+        private static Zentenex.Helper.PrefabsManager.CategoryBase Category(string name, params GameObject[] prefabs)
+        {
+            var category = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.GameObjectCategory>();
+            category.name = name;
+            foreach (var prefab in prefabs)
+                if (prefab != null)
+                    category.Dictionary[prefab.name] = prefab;
+            return category;
+        }
+
+        /// <summary>The six stock avatars (DefaultAvatarsCache reads "profile_avatars" 1 to 6): blank 256x256 pictures.</summary>
+        private static Zentenex.Helper.PrefabsManager.CategoryBase DefaultAvatars()
+        {
+            var category = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.SpriteCategory>();
+            category.name = "profile_avatars";
+            for (int i = 1; i <= 6; i++)
+            {
+                var sprite = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
+                sprite.name = "avatar_" + i;
+                category.Dictionary[i.ToString()] = sprite;
+            }
+            return category;
+        }
+
+        private static GameObject _holders;
+
+        /// <summary>A holder prefab: kept under an inactive object, so its copies come out active and it never wakes itself.</summary>
+        private static GameObject Holder(string name, string typeName, Action<Component> fill)
+        {
+            var type = typeof(Object).Assembly.GetType(typeName);
+            if (type == null)
+                return null;
+            if (!_holders)
+            {
+                _holders = new GameObject("HolderPrefabs");
+                _holders.SetActive(false);
+                Object.DontDestroyOnLoad(_holders);
+            }
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(_holders.transform, false);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(720, 400);
+            var holder = go.AddComponent(type);
+            fill?.Invoke(holder);
+            return go;
+        }
+
+        /// <summary>The accounts holder's Google and VK rows, each set to its provider as the prefab sets it.</summary>
+        private static void AccountViews(Component holder)
+        {
+            foreach (var (field, provider) in new[] { ("_googleView", AuthProvider.Google), ("_vkView", AuthProvider.VK) })
+            {
+                Placeholders.Fill(holder, "_logoutButton", field + "._bindButton", field + "._unbindButton", field + "._bindedObj", field + "._unbindedObj", field + "._loadingObj");
+                var view = Field(holder, field);
+                view.GetType().GetField("_provider", Members).SetValue(view, provider);
+            }
+        }
+
+        private const System.Reflection.BindingFlags Members = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+
+        private static Component Field(Component owner, string name)
+        {
+            return (Component)owner.GetType().GetField(name, Members).GetValue(owner);
+        }
+
+        private static void ProfileUser(Component holder)
+        {
+            Placeholders.Fill(holder, "_avatarView", "_changeAvatarButton", "_changeNameButton", "_nicknameText", "_avatarsGrid", "_statisticsView",
+                "_statisticsView._procentWinGamesLabel", "_statisticsView._gameCount", "_statisticsView._postionInRaiting._icon", "_statisticsView._postionInRaiting._position",
+                "_avatarView._avatarImage", "_avatarView._hatComponent", "_selectAvatarButton",
+                "_selectAvatarBox", "_referalIdPanel", "_referalIdPanel._label", "_idPanel", "_idPanel._label", "_versionLabel");
+            Placeholders.FillPrefab(holder, "_galleryPrefab");
+            Placeholders.Fill(holder, "_profileAvatarView._avatarImage", "_profileAvatarView._hatComponent");
+            Field(holder, "_avatarsGrid").gameObject.AddComponent<ToggleGroup>();
+            var avatar = Field(holder, "_profileAvatarView");
+            avatar.gameObject.AddComponent<Toggle>();
+            avatar.transform.SetParent(_holders.transform, false);
+        }
+
+        /// <summary>The lobby's managers the profile reads (the collection it lists needs the server's configs, loaded by then).</summary>
+        private static void ProfileLobby(SceneBuilder s)
+        {
+            s.Add("Collections.ItemsCollectionsManager");
+        }
+
+        /// <summary>An InfiniteScrollRect (a vertical list) with its content and pool under it, as the view's prefab holds it.</summary>
+        private static void Scroll(SceneBuilder.Root view, string field)
+        {
+            if (view.GameObject == null)
+                return;
+            var scroll = Control<Zentenex.Modules.InfiniteScroll.InfiniteScrollRect>(view.GameObject, field.TrimStart('_'));
+            var content = Control<VerticalLayoutGroup>(scroll.gameObject, "Content");
+            var pool = Control<RectTransform>(scroll.gameObject, "Pool");
+            view.Set(field, scroll);
+            foreach (var pair in new (string, object)[] { ("_layoutGroup", content), ("_content", content.transform), ("_poolContnet", pool), ("_direction", Zentenex.Modules.InfiniteScroll.InfiniteScrollRect.DirectionVariants.Vertical) })
+                typeof(Zentenex.Modules.InfiniteScroll.InfiniteScrollRect).GetField(pair.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(scroll, pair.Item2);
+        }
+    }
+}
