@@ -43,19 +43,177 @@ namespace Host
             return m.Invoke(target, args);
         }
 
+        private static Component Find(string type) { return Hands.Find(type); }
+
+        private static object Get(object owner, string field)
+        {
+            return owner.GetType().GetField(field, Members)?.GetValue(owner) ?? owner.GetType().GetProperty(field, Members)?.GetValue(owner);
+        }
+
+        private static string Text(object owner, string path)
+        {
+            foreach (var name in path.Split('.'))
+                owner = owner == null ? null : Get(owner, name);
+            return (owner as TMPro.TMP_Text)?.text ?? (owner as UnityEngine.UI.Text)?.text ?? (owner as TMPro.TMP_InputField)?.text;
+        }
+
+        private const string ProfileView = "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity";
+        private const string UserHolder = "UI.Views.Lobby.Profile.Holders.ProfileUserHolder";
+        private const string NameView = "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView";
+        private const string MessageView = "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView";
+
+        /// <summary>
+        /// Job 22, the player's own profile: the profile opens (GetPlayerProfile) and its user holder shows the server's
+        /// name and statistics; its name button opens the name dialog, where a two-letter name is refused (the dialog
+        /// warns, nothing is sent) and a longer one is saved (ChangeName) and shown; a stock avatar is picked
+        /// (DefaultAvatarSelected); the avatar button opens the gallery, which answers with a picture file as the
+        /// native gallery does, and the picture is uploaded (SendAvatar) to the settings' image server, here a loopback
+        /// listener; new statistics are asked for (GetStatistics) and shown.
+        /// </summary>
         private static Func<int, bool> Profile(StandIns.GameServerState state, Action<string> report)
         {
+            int step = 0, at = 0;
+            string shown = null, refused = null, named = null, avatar = null;
+            Uploads uploads = null;
             return frame =>
             {
-                if (frame == 60)
+                var account = state.Accounts.Values.First();
+                var holder = Find(UserHolder);
+                bool wait = frame - at < 30;
+                if (step == 0 && frame > 60)
                 {
                     report("user: opens the profile");
                     Call("Assets.Scripts.UI.Views.Shared.ShowViewHandler", "ShowOwnProfileActivity");
+                    step = 1; at = frame;
                 }
-                if (frame % 60 == 0)
-                    report("screen " + Screens.Current());
-                return frame < 400;
+                else if (step == 1 && holder != null && Text(holder, "_nicknameText") != null && !wait)
+                {
+                    shown = $"name {Text(holder, "_nicknameText")}, games {Text(holder, "_statisticsView._gameCount")}";
+                    report("user: presses the profile's name button");
+                    holder.GetType().GetMethod("EditNameButtonClick").Invoke(holder, null);
+                    step = 2; at = frame;
+                }
+                else if (step == 2 && Find(NameView) is Component dialog && Get(dialog, "_inputField") is TMPro.TMP_InputField field && field.isFocused)
+                {
+                    report("user: types \"Al\" and presses save");
+                    Type(field, "Al");
+                    step = 3; at = frame;
+                }
+                else if (step == 3 && Find(NameView) is Component dialog3 && Text(dialog3, "_inputField") == "Al")
+                {
+                    dialog3.GetType().GetMethod("OnSaveButtonClicked").Invoke(dialog3, null);
+                    step = 4; at = frame;
+                }
+                else if (step == 4 && Find(MessageView) is Component warning && warning.gameObject.activeInHierarchy && !wait)
+                {
+                    refused = $"\"Al\" refused ({Screens.Current()?.Split(' ')[0]}: {Text(warning, "_text")}), server name {account.Name ?? "none"}";
+                    report("user: closes the warning, types \"Alice\" and presses save");
+                    var box = warning.transform.parent;
+                    while (box != null && box.GetComponent("ContentDialog") == null)
+                        box = box.parent;
+                    box.GetComponent("ContentDialog").GetType().GetMethod("OnCloseButtonClicked").Invoke(box.GetComponent("ContentDialog"), null);
+                    Type((TMPro.TMP_InputField)Get(Find(NameView), "_inputField"), "Alice");
+                    step = 5; at = frame;
+                }
+                else if (step == 5 && Find(NameView) is Component dialog5 && Text(dialog5, "_inputField") == "Alice" && !wait)
+                {
+                    dialog5.GetType().GetMethod("OnSaveButtonClicked").Invoke(dialog5, null);
+                    step = 7; at = frame;
+                }
+                else if (step == 7 && account.Name == "Alice" && !wait && Text(holder, "_nicknameText") == "Alice")
+                {
+                    named = $"server name {account.Name}, client name {Stored("PlayerName")}, shown {Text(holder, "_nicknameText")}";
+                    var grid = ((Component)Get(holder, "_avatarsGrid")).transform;
+                    report($"user: picks stock avatar 3 of {grid.childCount}");
+                    User.Tap(grid.GetChild(2).gameObject);
+                    step = 8; at = frame;
+                }
+                else if (step == 8 && account.DefaultAvatarId == "3" && !wait)
+                {
+                    avatar = $"server avatar {account.DefaultAvatarId}";
+                    uploads = new Uploads((string)Get(Get(Call("Assets.Scripts.Config.ConfigManager", "get_Instance"), "LocalConfigs"), "ImageServerUrl"));
+                    report("user: presses the avatar button and picks a picture in the gallery");
+                    holder.GetType().GetMethod("EditAvatarButtonClick").Invoke(holder, null);
+                    step = 9; at = frame;
+                }
+                else if (step == 9 && !wait)
+                {
+                    // The native gallery answers the object that opened it with the picked file's path.
+                    var gallery = Find("Assets.Scripts.Gallery");
+                    var file = System.IO.Path.Combine(Application.temporaryCachePath, "picked.png");
+                    System.IO.File.WriteAllBytes(file, new Texture2D(300, 200).EncodeToPNG());
+                    gallery.gameObject.SendMessage("OnImageUrlReceived", file);
+                    step = 10; at = frame;
+                }
+                else if (step == 10 && uploads.Received.Count > 0)
+                {
+                    account.Games = 4; account.Wins = 1;
+                    report("user: the profile asks for new statistics");
+                    Call("Assets.Multiplayer.MultiplayerController", "GetStatistics", account.Id);
+                    step = 11; at = frame;
+                }
+                else if (step == 11 && Text(holder, "_statisticsView._gameCount") == "4")
+                {
+                    var upload = uploads.Received[0];
+                    report($"job profile done: shown {shown}; {refused}; {named}; {avatar}; uploaded {upload} to {uploads.Url}; " +
+                           $"statistics shown: games {Text(holder, "_statisticsView._gameCount")}, wins {Text(holder, "_statisticsView._procentWinGamesLabel")}");
+                    uploads.Dispose();
+                    return false;
+                }
+                if (frame < 1400)
+                    return true;
+                report($"job profile failed at step {step}: server name {account.Name}, avatar {account.DefaultAvatarId}, uploads {uploads?.Received.Count}, screen {Screens.Current()}");
+                uploads?.Dispose();
+                return false;
             };
+        }
+
+        /// <summary>Types into a focused field as the keyboard does: the old text erased, then the new.</summary>
+        private static void Type(TMPro.TMP_InputField field, string text)
+        {
+            Input.SimulateText(new string('\b', field.text.Length) + text);
+        }
+
+        private static object Stored(string name) { return EconomyJobs.Stored(name); }
+
+        /// <summary>The image server's part for the test: a loopback listener at the settings' address, keeping what is posted to it.</summary>
+        private sealed class Uploads : IDisposable
+        {
+            private readonly System.Net.HttpListener _listener = new System.Net.HttpListener();
+            public readonly string Url;
+            public readonly System.Collections.Concurrent.ConcurrentQueue<string> Queue = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            public System.Collections.Generic.List<string> Received => Queue.ToList();
+
+            public Uploads(string url)
+            {
+                Url = url;
+                var uri = new Uri(url);
+                if (!uri.IsLoopback)
+                    throw new InvalidOperationException("the image server's address is not a loopback address: " + url);
+                _listener.Prefixes.Add($"{uri.Scheme}://{uri.Host}:{uri.Port}/");
+                _listener.Start();
+                _listener.BeginGetContext(OnRequest, null);
+            }
+
+            private void OnRequest(IAsyncResult result)
+            {
+                System.Net.HttpListenerContext context;
+                try { context = _listener.EndGetContext(result); }
+                catch (Exception) { return; }
+                using (var body = new System.IO.MemoryStream())
+                {
+                    context.Request.InputStream.CopyTo(body);
+                    var text = System.Text.Encoding.ASCII.GetString(body.ToArray());
+                    bool png = body.ToArray().AsSpan().IndexOf(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }) >= 0;
+                    Queue.Enqueue($"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {body.Length} bytes ({context.Request.ContentType?.Split(';')[0]}, " +
+                                  $"{(png ? "a PNG" : "no PNG")} in part \"{(text.Contains("name=\"file\"") ? "file" : "?")}\", authorization {context.Request.Headers["Authorization"]?.Split(' ')[0]})");
+                }
+                context.Response.StatusCode = 200;
+                context.Response.Close();
+                try { _listener.BeginGetContext(OnRequest, null); } catch (Exception) { }
+            }
+
+            public void Dispose() { try { _listener.Close(); } catch (Exception) { } }
         }
     }
 }

@@ -12,12 +12,32 @@ namespace Host
         /// </summary>
         private static void Profile(SceneBuilder s, SceneBuilder.Root preloader)
         {
+            DialogTemplate(preloader);
             s.Add("Assets.Scripts.UI.Views.BadNicknameTiket.AbusedManager");
             s.Add("Assets.Scripts.UI.Views.Lobby.Profile.DefaultAvatarsCache");
             var profile = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity"))
                 .Fill("_copyToClipboardPanel", "_state");
             Scroll(profile, "_scroll");
-            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView")).Fill("_inputField");
+            var name = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView")).Fill("_inputField");
+            if (name.Component != null)
+            {
+                var field = (TMPro.TMP_InputField)Field(name.Component, "_inputField");
+                field.textComponent = Control<TMPro.TextMeshProUGUI>(field.gameObject, "Text");
+            }
+        }
+
+        /// <summary>
+        /// The content dialog's prefab is a template (UIViewType.Template): each dialog shown takes a new copy, so a dialog
+        /// opened over another (the name dialog's warning) gets its own.
+        /// </summary>
+        private static void DialogTemplate(SceneBuilder.Root preloader)
+        {
+            var holder = preloader.Component == null ? null : preloader.Component.GetType().GetField("_viewsHolder", Members).GetValue(preloader.Component);
+            var views = holder?.GetType().GetField("_views", Members).GetValue(holder) as System.Collections.IEnumerable;
+            var field = typeof(UINavigator.Core.UIViewComponents.UIView).GetField("_uiViewType", Members);
+            foreach (var view in views ?? new object[0])
+                if (view is Assets.Scripts.UI.Dialogs.ContentDialog)
+                    field.SetValue(view, UINavigator.Core.UIViewComponents.UIViewType.Template);
         }
 
         /// <summary>
@@ -123,6 +143,8 @@ namespace Host
         private static void ProfileLobby(SceneBuilder s)
         {
             s.Add("Collections.ItemsCollectionsManager");
+            // The scene's event system: input fields take focus through it.
+            s.Add("UnityEngine.EventSystems.EventSystem");
         }
 
         /// <summary>An InfiniteScrollRect (a vertical list) with its content and pool under it, as the view's prefab holds it.</summary>

@@ -178,7 +178,7 @@ namespace UI.Views.Lobby.Profile.Holders
             Sprite sprite = Sprite.Create(texture, rec, new Vector2(0, 0), 1);
             PlayerDataStorage.AvatarImage = sprite;
 
-            LobbyManager.Instance.SetupAvatar(sprite);
+            LobbyManager.Instance.SetupAvatar(sprite, true);
 
             if (onUpdate != null)
                 Assets.Scripts.Dispatcher.DeferredInvoke(Assets.Scripts.Dispatcher.TypeDeferredInvoke.NextFrame, onUpdate);

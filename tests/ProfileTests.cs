@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 21 and 22 (leagues, profile) run from the program's start: the host (`--job NAME`) boots to the lobby against
+    /// the server stand-in, taps as the player would and prints what the server stand-in and the client hold. Each runs
+    /// in its own process, as in Jobs16To23Tests.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class ProfileTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public ProfileTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        private string RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        /// <summary>
+        /// Job 22, the own profile and its rule: a name under three letters is refused by the name dialog (nothing reaches
+        /// the server), a longer one is saved and shown; a stock avatar is chosen; a gallery picture is posted to the
+        /// settings' image server; new statistics are shown.
+        /// </summary>
+        [Fact]
+        public void Job22_ProfileRefusesAShortNameThenSavesNameAvatarAndPhoto()
+        {
+            var line = RunJob("profile");
+            var m = Regex.Match(line, @"^job profile done: shown name (.+), games 0; ""Al"" refused \(InvalidNicknameDialog: CHANGE_NICKNAME_SMALL_NICKNAME\), server name none; " +
+                                      @"server name Alice, client name Alice, shown Alice; server avatar 3; " +
+                                      @"uploaded POST /avatar (\d+) bytes \(multipart/form-data, a PNG in part ""file"", authorization JWT\) to http://127\.0\.0\.1:5000/avatar; " +
+                                      @"statistics shown: games 4, wins 25%$");
+            Assert.True(m.Success, line);
+        }
+    }
+}
