@@ -24,6 +24,10 @@ namespace Host
                     options.ServerState = options.ServerState ?? new StandIns.GameServerState();
                     options.AfterLobby = InLobby(Profile(options.ServerState, options.Report));
                     return true;
+                case "leagues":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = InLobby(Leagues(options.ServerState, options.Report));
+                    return true;
                 default:
                     return false;
             }
@@ -172,6 +176,76 @@ namespace Host
         private static void Type(TMPro.TMP_InputField field, string text)
         {
             Input.SimulateText(new string('\b', field.text.Length) + text);
+        }
+
+        private const string LadderView = "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity";
+
+        /// <summary>
+        /// Job 21: two more players are on the server (one in the player's league); the lobby's league rating asks for the
+        /// current league's leaderboard (GetLeaderboard, as its rating strip does when shown) and the league model holds
+        /// it; the ladder button opens LadderActivity, whose request (GetLadderLeaderboard) fills the ladder manager and
+        /// its list of rows; the NextLeagueDialog the lobby opened on the chips' answer shows the new league's bet.
+        /// </summary>
+        private static Func<int, bool> Leagues(StandIns.GameServerState state, Action<string> report)
+        {
+            int step = 0, at = 0;
+            object league = null;
+            string leaderboard = null, ladder = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.First();
+                if (step == 0 && frame > 240)
+                {
+                    lock (StandIns.GameServer.Sync)
+                    {
+                        var rival = state.CreateAccount("Bob");
+                        rival.Chips = account.Chips; rival.MoneyWin = 700;
+                        var poor = state.CreateAccount("Eve");
+                        poor.Chips = state.LeagueBets[0]; poor.MoneyWin = 50;
+                        account.MoneyWin = 300;
+                    }
+                    league = Get(Call("Assets.Scripts.Leagues.LeaguesManager", "get_Instance"), "CurrentLeague");
+                    report($"user: the lobby's rating shows league {Get(league, "Name")} (bet {Get(league, "Bet")})");
+                    league.GetType().GetMethod("CallUpdateRaiting").Invoke(league, null);
+                    step = 1; at = frame;
+                }
+                else if (step == 1 && Get(league, "Raiting") is System.Collections.IList rating && rating.Count > 0)
+                {
+                    var names = rating.Cast<object>().Select(u => $"{Get(u, "Rank")}. {Get(u, "Name") ?? Get(u, "Id")} {Get(u, "Score")}");
+                    leaderboard = $"leaderboard of bet {Get(league, "Bet")}: {string.Join(", ", names)}, my rank {Get(league, "MyRank")}";
+                    report("user: presses the lobby's ladder button");
+                    var view = Call("Assets.Scripts.UI.Views.UIPool.UINavigatorData", "GetViewByType", Game.GetType(LadderView));
+                    Call("UINavigator.Core.NavigationController", "Show", view, null, false);
+                    step = 2; at = frame;
+                }
+                else if (step == 2 && Rows().Any(r => r.Contains("Bob")) && frame - at > 30)
+                {
+                    var next = Find("Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog");
+                    ladder = $"ladder: server league {state.LeagueIndex(account.Chips)}, client league {Stored("CurrentLeagueIndex")}, " +
+                             $"rank {Stored("LadderRank")}, score {Stored("LadderScore")}, rows {string.Join(", ", Rows())}; " +
+                             $"NextLeagueDialog shows bet {Text(next, "_newBetLabel")}, rating {Text(next, "_ratingLabel")}";
+                    report("user: closes the ladder");
+                    var view = Find(LadderView);
+                    view.GetType().GetMethod("OnCloseButtonClicked").Invoke(view, null);
+                    step = 3; at = frame;
+                }
+                else if (step == 3 && !(Screens.Current() ?? "").Contains("LadderActivity"))
+                {
+                    report($"job leagues done: {leaderboard}; {ladder}");
+                    return false;
+                }
+                if (frame < 1200)
+                    return true;
+                report($"job leagues failed at step {step}: screen {Screens.Current()}, rank {Stored("LadderRank")}");
+                return false;
+            };
+        }
+
+        /// <summary>The ladder list's player rows on screen, top first: "rank. name score".</summary>
+        private static System.Collections.Generic.List<string> Rows()
+        {
+            return Component.FindObjectsOfType(Game.GetType("UI.Views.Lobby.Ladder.Holders.UserHolder")).Cast<Component>().Where(h => h.gameObject.activeInHierarchy)
+                .Select(h => $"{Text(h, "_position")}. {Text(h, "_userName")} {Text(h, "_points")}").OrderBy(t => t).ToList();
         }
 
         private static object Stored(string name) { return EconomyJobs.Stored(name); }

@@ -18,6 +18,7 @@ namespace Host
             var profile = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity"))
                 .Fill("_copyToClipboardPanel", "_state");
             Scroll(profile, "_scroll");
+            Scroll(UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity")), "_scroll");
             var name = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView")).Fill("_inputField");
             if (name.Component != null)
             {
@@ -56,6 +57,11 @@ namespace Host
                     Holder("ProfileColletionRow", "UI.ProfileView.Holders.VersionFieldViewHolder", null),
                     Holder("Space", "UI.Views.Lobby.Ladder.Holders.SpaceHolder", null)),
                 Category("standart_holders", Holder("TitleWithTips", "UI.Views.Holders.TitleWithTipsHolder", null)),
+                Category("ladder_raiting_holders",
+                    Holder("GroupHolder", "UI.Views.Lobby.Ladder.Holders.GroupHolder", h => Placeholders.Fill(h, "_topValue", "_rewardContent", "_canvasGroupRewards", "_layoutElementRewards", "_messageReward")),
+                    Holder("Space", "UI.Views.Lobby.Ladder.Holders.SpaceHolder", null),
+                    Holder("UserItem", "UI.Views.Lobby.Ladder.Holders.UserHolder", h => Placeholders.Fill(h, "_positionBlock", "_points", "_position", "_userName", "_avatar._avatarImage", "_avatar._hatComponent", "_backgrounds")),
+                    Holder("ProgressWigget", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderPositionWigget", LadderLeagues)),
                 DefaultAvatars(),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
@@ -123,6 +129,25 @@ namespace Host
         private static Component Field(Component owner, string name)
         {
             return (Component)owner.GetType().GetField(name, Members).GetValue(owner);
+        }
+
+        /// <summary>The ladder widget's three league slots (previous, current, next), each with its icon, name and fade.</summary>
+        private static void LadderLeagues(Component holder)
+        {
+            Placeholders.Fill(holder, "_timeToEnd");
+            var field = holder.GetType().GetField("_ladderLegues", Members);
+            var slots = Array.CreateInstance(field.FieldType.GetElementType(), 3);
+            for (int i = 0; i < 3; i++)
+            {
+                var slot = Activator.CreateInstance(slots.GetType().GetElementType(), true);
+                foreach (var name in new[] { "IconLeague", "_nameLeague", "_canvasGroup" })
+                {
+                    var f = slot.GetType().GetField(name, Members | System.Reflection.BindingFlags.Public);
+                    f.SetValue(slot, Placeholders.Make(f.FieldType, name, holder.transform));
+                }
+                slots.SetValue(slot, i);
+            }
+            field.SetValue(holder, slots);
         }
 
         private static void ProfileUser(Component holder)

@@ -75,7 +75,7 @@ namespace Host
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
-            s.Add("Services.Ladder.LadderManager");
+            s.Add("Services.Ladder.LadderManager").Fill("_presetsColor");
             s.Add("Assets.AI.Durak.BotFactory");
             // The overlay shown while the table loads, found by its object's name.
             s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";

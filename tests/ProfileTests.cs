@@ -42,6 +42,22 @@ namespace Durak.Tests
         }
 
         /// <summary>
+        /// Job 21: the current league's leaderboard ranks the server's players by chips won, the ladder screen lists the
+        /// player's league group and the client keeps its rank and score, and the next league's dialog shows its bet.
+        /// </summary>
+        [Fact]
+        public void Job21_LeaderboardAndLadderRankThePlayersByChipsWon()
+        {
+            var line = RunJob("leagues");
+            var m = Regex.Match(line, @"^job leagues done: leaderboard of bet (\d+): 1\. Bob 700, 2\. (.+) 300, 3\. Eve 50, my rank 2; " +
+                                      @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300; " +
+                                      @"NextLeagueDialog shows bet (\d+), rating 0$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[3].Value, m.Groups[4].Value);
+            Assert.Equal(new StandIns.GameServerState().LeagueBets[int.Parse(m.Groups[3].Value)].ToString(), m.Groups[6].Value);
+        }
+
+        /// <summary>
         /// Job 22, the own profile and its rule: a name under three letters is refused by the name dialog (nothing reaches
         /// the server), a longer one is saved and shown; a stock avatar is chosen; a gallery picture is posted to the
         /// settings' image server; new statistics are shown.
