@@ -64,6 +64,8 @@ namespace Host
         private const string ProfileView = "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity";
         private const string UserHolder = "UI.Views.Lobby.Profile.Holders.ProfileUserHolder";
         private const string NameView = "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView";
+        private const string OpponentHolder = "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder";
+        private const string ReportView = "Assets.Scripts.UI.Views.BadNickNameTiket.BadNicknameTiketView";
         private const string MessageView = "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView";
 
         /// <summary>
@@ -77,7 +79,8 @@ namespace Host
         private static Func<int, bool> Profile(StandIns.GameServerState state, Action<string> report)
         {
             int step = 0, at = 0;
-            string shown = null, refused = null, named = null, avatar = null;
+            string shown = null, refused = null, named = null, avatar = null, statistics = null, opponent = null;
+            StandIns.ServerAccount rival = null;
             Uploads uploads = null;
             return frame =>
             {
@@ -158,9 +161,43 @@ namespace Host
                 }
                 else if (step == 11 && Text(holder, "_statisticsView._gameCount") == "4")
                 {
+                    statistics = $"statistics shown: games {Text(holder, "_statisticsView._gameCount")}, wins {Text(holder, "_statisticsView._procentWinGamesLabel")}";
+                    lock (StandIns.GameServer.Sync)
+                    {
+                        rival = state.CreateAccount("Bob");
+                        rival.Games = 10; rival.Wins = 7;
+                    }
+                    report("user: closes the profile and opens Bob's (as a ladder row or a table seat does)");
+                    var view = Find(ProfileView);
+                    view.GetType().GetMethod("OnCloseButtonClicked").Invoke(view, null);
+                    step = 12; at = frame;
+                }
+                else if (step == 12 && !(Screens.Current() ?? "").Contains("ProfileActivity"))
+                {
+                    Action<UINavigator.Core.UIViewComponents.UIView> setOpponent = v => v.GetType().GetMethod("SetOponent", new[] { typeof(string), typeof(string) }).Invoke(v, new object[] { rival.Id, rival.Name });
+                    Call("Assets.Scripts.Helpers.UINavigationHelper", "ShowUnique", "ProfileActivity", null, setOpponent, false, false);
+                    step = 13; at = frame;
+                }
+                else if (step == 13 && Find(OpponentHolder) is Component other && Text(other, "_userName") == "Bob" && !wait)
+                {
+                    opponent = $"Bob's profile: name {Text(other, "_userName")}, games {Text(((Array)Get(Get(other, "_comparePlayers"), "_statisticsViews")).GetValue(1), "_gameCount")}";
+                    report("user: presses report on Bob's profile");
+                    var panel = (Component)Get(other, "_reportPlayer");
+                    panel.GetType().GetMethod("OnClick").Invoke(panel, null);
+                    step = 14; at = frame;
+                }
+                else if (step == 14 && Find(ReportView) is Component tiket && tiket.gameObject.activeInHierarchy && !wait)
+                {
+                    report("user: reports Bob's nickname");
+                    tiket.GetType().GetMethod("OnIncorrectNicknameButtonClicked").Invoke(tiket, null);
+                    step = 15; at = frame;
+                }
+                else if (step == 15 && account.Reports.ContainsKey(rival.Id) && !wait)
+                {
                     var upload = uploads.Received[0];
-                    report($"job profile done: shown {shown}; {refused}; {named}; {avatar}; uploaded {upload} to {uploads.Url}; " +
-                           $"statistics shown: games {Text(holder, "_statisticsView._gameCount")}, wins {Text(holder, "_statisticsView._procentWinGamesLabel")}");
+                    var reported = account.Reports[rival.Id];
+                    report($"job profile done: shown {shown}; {refused}; {named}; {avatar}; uploaded {upload} to {uploads.Url}; {statistics}; {opponent}; " +
+                           $"reported: server name {reported.Item1}, avatar {reported.Item2}; Bob's profile now shows {Text(Find(OpponentHolder), "_userName")}");
                     uploads.Dispose();
                     return false;
                 }
@@ -178,6 +215,7 @@ namespace Host
             Input.SimulateText(new string('\b', field.text.Length) + text);
         }
 
+        private const string SeasonView = "UI.Views.Lobby.Ladder.LadderCompletedDialog";
         private const string LadderView = "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity";
 
         /// <summary>
@@ -190,10 +228,11 @@ namespace Host
         {
             int step = 0, at = 0;
             object league = null;
-            string leaderboard = null, ladder = null;
+            string leaderboard = null, ladder = null, completed = null;
             return frame =>
             {
                 var account = state.Accounts.Values.First();
+                bool wait = frame - at < 30;
                 if (step == 0 && frame > 240)
                 {
                     lock (StandIns.GameServer.Sync)
@@ -231,7 +270,21 @@ namespace Host
                 }
                 else if (step == 3 && !(Screens.Current() ?? "").Contains("LadderActivity"))
                 {
-                    report($"job leagues done: {leaderboard}; {ladder}");
+                    report("server: the ladder season ends");
+                    StandIns.GameServer.EndLadderSeason();
+                    step = 4; at = frame;
+                }
+                else if (step == 4 && Find(SeasonView) is Component season && (Screens.Current() ?? "").StartsWith("LadderCompletedDialog") && !wait)
+                {
+                    completed = $"LadderCompletedDialog: {Text(season, "_leagueTitleLabel")}, {Text(season, "_leagueNameLabel")}, place {Text(season, "_placeLabel")}, " +
+                                $"server notifications {account.Notifications.Count}";
+                    report("user: presses the dialog's reward button");
+                    season.GetType().GetMethod("OnGetRewardButtonClicked").Invoke(season, null);
+                    step = 5; at = frame;
+                }
+                else if (step == 5 && !(Screens.Current() ?? "").Contains("LadderCompletedDialog") && account.Notifications.Count == 0 && !wait)
+                {
+                    report($"job leagues done: {leaderboard}; {ladder}; {completed}, then {account.Notifications.Count}");
                     return false;
                 }
                 if (frame < 1200)

@@ -14,11 +14,17 @@ namespace Host
         {
             DialogTemplate(preloader);
             s.Add("Assets.Scripts.UI.Views.BadNicknameTiket.AbusedManager");
+            s.Add("Services.ServerNotifications.ServerNotificationsManager");
+            var season = UIObject(preloader.Template("_viewsHolder._views", "UI.Views.Lobby.Ladder.LadderCompletedDialog"))
+                .Fill("_curtainObj", "_particlesObj", "_subTitleLabel", "_placeLabel", "_leagueTitleLabel", "_leagueNameLabel", "_playableDirector", "_leagueImage", "_content");
+            foreach (var animation in new[] { "_leagueUpAnimation", "_leagueDownAnimation", "_noLeagueChangeAnimation" })
+                season.Set(animation, ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>());
             s.Add("Assets.Scripts.UI.Views.Lobby.Profile.DefaultAvatarsCache");
             var profile = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ProfileActivity"))
                 .Fill("_copyToClipboardPanel", "_state");
             Scroll(profile, "_scroll");
             Scroll(UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity")), "_scroll");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.BadNickNameTiket.BadNicknameTiketView")).Fill("_incorrectNicknameButton", "_incorrectAvatarButton");
             var name = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Profile.ChangeNameView")).Fill("_inputField");
             if (name.Component != null)
             {
@@ -53,7 +59,7 @@ namespace Host
                 Category("profile_holders",
                     Holder("UserHolder", "UI.Views.Lobby.Profile.Holders.ProfileUserHolder", ProfileUser),
                     Holder("ProfileAccountsViewHolder", "Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder", AccountViews),
-                    Holder("OponentUserHolder", "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder", null),
+                    Holder("OponentUserHolder", "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder", OpponentUser),
                     Holder("ProfileColletionRow", "UI.ProfileView.Holders.VersionFieldViewHolder", null),
                     Holder("Space", "UI.Views.Lobby.Ladder.Holders.SpaceHolder", null)),
                 Category("standart_holders", Holder("TitleWithTips", "UI.Views.Holders.TitleWithTipsHolder", null)),
@@ -148,6 +154,30 @@ namespace Host
                 slots.SetValue(slot, i);
             }
             field.SetValue(holder, slots);
+        }
+
+        /// <summary>Another player's row: avatar, referral code, name, the two players' comparison and the report panel.</summary>
+        private static void OpponentUser(Component holder)
+        {
+            Placeholders.Fill(holder, "_avatar._avatarImage", "_avatar._hatComponent", "_referalIdField._label", "_userName",
+                "_reportPlayer._chatWithPlayer", "_reportPlayer._chatWithPlayerText", "_reportPlayer._chatDisableHint", "_reportPlayer._friendState._states",
+                "_reportPlayer._hintBox", "_reportPlayer._hintLabel", "_comparePlayers");
+            var compare = Field(holder, "_comparePlayers");
+            foreach (var name in new[] { "_avatarViews", "_statisticsViews" })
+            {
+                var field = compare.GetType().GetField(name, Members);
+                var views = Array.CreateInstance(field.FieldType.GetElementType(), 2);
+                for (int i = 0; i < 2; i++)
+                {
+                    var view = (Component)Placeholders.Make(views.GetType().GetElementType(), name + i, compare.transform);
+                    if (name == "_avatarViews")
+                        Placeholders.Fill(view, "_avatarImage", "_hatComponent", "_playerNameTextComponent", "_playerNameBlockComponent");
+                    else
+                        Placeholders.Fill(view, "_procentWinGamesLabel", "_gameCount", "_postionInRaiting._icon", "_postionInRaiting._position");
+                    views.SetValue(view, i);
+                }
+                field.SetValue(compare, views);
+            }
         }
 
         private static void ProfileUser(Component holder)

@@ -60,7 +60,8 @@ namespace Durak.Tests
         /// <summary>
         /// Job 22, the own profile and its rule: a name under three letters is refused by the name dialog (nothing reaches
         /// the server), a longer one is saved and shown; a stock avatar is chosen; a gallery picture is posted to the
-        /// settings' image server; new statistics are shown.
+        /// settings' image server; new statistics are shown; another player's profile shows his name and games, and his
+        /// nickname reported (SendAbuse) is kept by the server and hidden by the client.
         /// </summary>
         [Fact]
         public void Job22_ProfileRefusesAShortNameThenSavesNameAvatarAndPhoto()
@@ -69,7 +70,8 @@ namespace Durak.Tests
             var m = Regex.Match(line, @"^job profile done: shown name (.+), games 0; ""Al"" refused \(InvalidNicknameDialog: CHANGE_NICKNAME_SMALL_NICKNAME\), server name none; " +
                                       @"server name Alice, client name Alice, shown Alice; server avatar 3; " +
                                       @"uploaded POST /avatar (\d+) bytes \(multipart/form-data, a PNG in part ""file"", authorization JWT\) to http://127\.0\.0\.1:5000/avatar; " +
-                                      @"statistics shown: games 4, wins 25%$");
+                                      @"statistics shown: games 4, wins 25%; Bob's profile: name Bob, games 10; " +
+                                      @"reported: server name True, avatar False; Bob's profile now shows DEFAULT_PLAYER_NAME$");
             Assert.True(m.Success, line);
         }
     }

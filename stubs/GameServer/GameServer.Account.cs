@@ -33,7 +33,8 @@ namespace StandIns
 
         /// <summary>
         /// The configs the client reads (each an array, as ConfigManager keeps them), built from the state's starting
-        /// values. Leagues are not sent, so the client keeps its own three, whose bets the state mirrors.
+        /// values. Leagues are not sent, so the client keeps its own three, whose bets the state mirrors; the ladder's
+        /// leagues (Ladder) are named as the ladder's answers name them.
         /// </summary>
         private JObject LoadConfigReply()
         {
@@ -44,7 +45,8 @@ namespace StandIns
                 { "AdvChipsValues", advChips },
                 { "BankruptChips", new JArray(new JObject { { "amount", _state.BankruptChips }, { "activations", _state.BankruptActivations } }) },
                 { "AnalyzeGames", new JArray(0) },
-                { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) }
+                { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) },
+                { "Ladder", new JArray(_state.LeagueBets.Select((_, i) => (JToken)LeagueName(i))) }
             };
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }
