@@ -74,7 +74,10 @@ namespace Host
         /// warns, nothing is sent) and a longer one is saved (ChangeName) and shown; a stock avatar is picked
         /// (DefaultAvatarSelected); the avatar button opens the gallery, which answers with a picture file as the
         /// native gallery does, and the picture is uploaded (SendAvatar) to the settings' image server, here a loopback
-        /// listener; new statistics are asked for (GetStatistics) and shown.
+        /// listener; new statistics are asked for (GetStatistics, as the prize activity asks) and shown; then another
+        /// player's profile opens (SetOponent, as a ladder row or a table seat opens it: GetPlayerProfile, GetPlayerInfo)
+        /// and his nickname is reported from its report panel (SendAbuse). A holder's or dialog's button is pressed by
+        /// the method its prefab wires to it (no prefab is held here).
         /// </summary>
         private static Func<int, bool> Profile(StandIns.GameServerState state, Action<string> report)
         {
