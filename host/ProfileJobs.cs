@@ -117,17 +117,29 @@ namespace Host
                 else if (step == 4 && Find(MessageView) is Component warning && warning.gameObject.activeInHierarchy && !wait)
                 {
                     refused = $"\"Al\" refused ({Screens.Current()?.Split(' ')[0]}: {Text(warning, "_text")}), server name {account.Name ?? "none"}";
-                    report("user: closes the warning, types \"Alice\" and presses save");
+                    report("user: closes the warning");
                     var box = warning.transform.parent;
                     while (box != null && box.GetComponent("ContentDialog") == null)
                         box = box.parent;
                     box.GetComponent("ContentDialog").GetType().GetMethod("OnCloseButtonClicked").Invoke(box.GetComponent("ContentDialog"), null);
-                    Type((TMPro.TMP_InputField)Get(Find(NameView), "_inputField"), "Alice");
                     step = 5; at = frame;
                 }
-                else if (step == 5 && Find(NameView) is Component dialog5 && Text(dialog5, "_inputField") == "Alice" && !wait)
+                else if (step == 5 && (Screens.Current() ?? "").StartsWith("ProfileActivity") && !wait)
                 {
-                    dialog5.GetType().GetMethod("OnSaveButtonClicked").Invoke(dialog5, null);
+                    // The warning took the name dialog's place; the player opens it again.
+                    report("user: presses the profile's name button again");
+                    holder.GetType().GetMethod("EditNameButtonClick").Invoke(holder, null);
+                    step = 6; at = frame;
+                }
+                else if (step == 6 && (Screens.Current() ?? "").StartsWith("ChangeNameDialog") && Find(NameView) is Component dialog6 &&
+                         Get(dialog6, "_inputField") is TMPro.TMP_InputField field6 && field6.isFocused && Text(dialog6, "_inputField") != "Alice")
+                {
+                    report("user: types \"Alice\" and presses save");
+                    Type(field6, "Alice");
+                }
+                else if (step == 6 && Find(NameView) is Component dialog7 && Text(dialog7, "_inputField") == "Alice" && !wait)
+                {
+                    dialog7.GetType().GetMethod("OnSaveButtonClicked").Invoke(dialog7, null);
                     step = 7; at = frame;
                 }
                 else if (step == 7 && account.Name == "Alice" && !wait && Text(holder, "_nicknameText") == "Alice")
