@@ -35,10 +35,17 @@ namespace Host
 
         /// <summary>
         /// The content dialog's prefab is a template (UIViewType.Template): each dialog shown takes a new copy, so a dialog
-        /// opened over another (the name dialog's warning) gets its own.
+        /// opened over another (the name dialog's warning) gets its own; the views' pool outlives the preloader's scene.
         /// </summary>
         private static void DialogTemplate(SceneBuilder.Root preloader)
         {
+            // The views' pool keeps the copies handed out in every scene (a dialog's content goes back to it), so it lives
+            // across scene loads, as the copies do.
+            if (preloader.Component != null && preloader.Component.GetType().GetField("_viewsPool", Members).GetValue(preloader.Component) is Transform pool)
+            {
+                pool.SetParent(null, false);
+                Object.DontDestroyOnLoad(pool.gameObject);
+            }
             var holder = preloader.Component == null ? null : preloader.Component.GetType().GetField("_viewsHolder", Members).GetValue(preloader.Component);
             var views = holder?.GetType().GetField("_views", Members).GetValue(holder) as System.Collections.IEnumerable;
             var field = typeof(UINavigator.Core.UIViewComponents.UIView).GetField("_uiViewType", Members);
