@@ -28,6 +28,7 @@ namespace Host
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Chests(s);
                     Header(s);
+                    ProfileLobby(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -54,6 +55,7 @@ namespace Host
             s.Add("Assets.Scripts.Logs.RemoteLogger");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
+            LocalResources(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -75,7 +77,7 @@ namespace Host
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
-            s.Add("Services.Ladder.LadderManager");
+            s.Add("Services.Ladder.LadderManager").Fill("_presetsColor");
             s.Add("Assets.AI.Durak.BotFactory");
             // The overlay shown while the table loads, found by its object's name.
             s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";
@@ -100,6 +102,7 @@ namespace Host
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
+            Profile(s, preloader);
         }
     }
 }

@@ -33,7 +33,8 @@ namespace StandIns
 
         /// <summary>
         /// The configs the client reads (each an array, as ConfigManager keeps them), built from the state's starting
-        /// values. Leagues are not sent, so the client keeps its own three, whose bets the state mirrors.
+        /// values. Leagues are not sent, so the client keeps its own three, whose bets the state mirrors; the ladder's
+        /// leagues (Ladder) are named as the ladder's answers name them.
         /// </summary>
         private JObject LoadConfigReply()
         {
@@ -45,7 +46,8 @@ namespace StandIns
                 { "BankruptChips", new JArray(new JObject { { "amount", _state.BankruptChips }, { "activations", _state.BankruptActivations } }) },
                 { "AnalyzeGames", new JArray(0) },
                 { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) },
-                { "Referral", ReferralConfig() }
+                { "Referral", ReferralConfig() },
+                { "Ladder", new JArray(_state.LeagueBets.Select((_, i) => (JToken)LeagueName(i))) }
             };
             configs.Merge(CollectionConfigs());
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
