@@ -33,7 +33,7 @@ namespace Host
                     options.AfterLobby = FramesInLobby(Purchase(options.ServerState, options.Report));
                     return true;
                 default:
-                    return false;
+                    return ShopJobs.Select(name, options);
             }
         }
 

@@ -53,6 +53,7 @@ namespace Host
             s.Add("Assets.Scripts.Logs.RemoteLogger");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
+            ShopResources(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -66,7 +67,7 @@ namespace Host
             Social(s);
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("Assets.Scripts.AnalyticsManager");
-            s.Add("Assets.Scripts.UI.PurchaseManager");
+            s.Add("Assets.Scripts.UI.PurchaseManager").Set("_chipsShopKey", "chips").Set("_chestShopKey", "chest").Set("_offerKey", "offer");
             s.Add("IAPHelper");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
@@ -96,6 +97,7 @@ namespace Host
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
+            Shop(preloader);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation), daily bonus, free and bankrupt chips, statistics.
+// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, statistics.
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -44,30 +44,30 @@ namespace StandIns
 
         /// <summary>
         /// Credits a purchase only when the billing stand-in's receipt validation (Unity IAP's CrossPlatformValidator
-        /// with the app's keys) accepts the receipt, once per store transaction; the chips are the pack's count the
+        /// with the app's keys) accepts the receipt, or, for a receipt it cannot validate, when the store's own record
+        /// holds the receipt's transaction as paid; once per store transaction; the chips are the pack's count the
         /// client sends as data. Anything else answers PurchaseCompleted unsuccessful and gives nothing.
         /// </summary>
         private void CheckPurchase(Session session, JObject message)
         {
             var account = session.Account;
             var receipt = (string)message["receipt"];
-            string transaction = null;
+            string transaction = null, paid = null;
             try { transaction = (string)JObject.Parse(receipt ?? string.Empty)["TransactionID"]; }
             catch (JsonException) { }
-            bool success = false;
             try
             {
-                var validated = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier).Validate(receipt);
-                var purchase = validated.FirstOrDefault();
-                long chips;
-                if (purchase != null && long.TryParse((string)message["data"], out chips))
-                {
-                    transaction = purchase.transactionID;
-                    success = true;
-                    if (account.Purchases.Add(transaction)) account.Chips += chips;
-                }
+                var purchase = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier).Validate(receipt).FirstOrDefault();
+                if (purchase != null) paid = transaction = purchase.transactionID;
             }
-            catch (IAPSecurityException e) { Write("purchase refused: " + e.Message); }
+            catch (IAPSecurityException e)
+            {
+                paid = UnityEngine.Purchasing.Store.PaidProduct(transaction) != null ? transaction : null;
+                Write("receipt not validated (" + e.Message + "); the store's record: " + (paid != null ? "paid" : "no such payment"));
+            }
+            long chips = 0;
+            bool success = paid != null && long.TryParse((string)message["data"], out chips);
+            if (success && account.Purchases.Add(paid)) account.Chips += chips;
             session.Send(MessageType.PurchaseCompleted, new JObject { { "success", success }, { "purchaseId", transaction ?? string.Empty } });
             if (success) SendChips(account);
         }

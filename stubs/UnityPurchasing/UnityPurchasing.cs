@@ -74,19 +74,38 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// The billing stand-in. Its products carry no store data beyond their ids: the title is the id, with no
-    /// description, currency or price. A purchase is answered on the next frame.
+    /// What the store's console lists for each product (title, description, price), by product id; a product not listed
+    /// carries no store data beyond its id.
+    /// </summary>
+    public static class StoreListing
+    {
+        public static readonly Dictionary<string, ProductMetadata> Products = new Dictionary<string, ProductMetadata>();
+    }
+
+    /// <summary>
+    /// The billing stand-in. Its products carry the store listing's data (<see cref="StoreListing"/>), or else only
+    /// their ids: the title is the id, with no description, currency or price. A purchase is answered on the next frame;
+    /// the store keeps a record of each transaction it answered paid.
     /// </summary>
     internal sealed class Store : IStoreController, IExtensionProvider, IAppleExtensions
     {
         private readonly IStoreListener _listener;
         private Product _purchasing;
         private Action<Product> _deferredListener;
+        private static readonly Dictionary<string, string> PaidTransactions = new Dictionary<string, string>();
 
         internal Store(IStoreListener listener, ProductDefinition[] definitions)
         {
             _listener = listener;
-            products = new ProductCollection(definitions.Select(d => new Product(d, new ProductMetadata(string.Empty, d.id, string.Empty, string.Empty, 0m))).ToArray());
+            products = new ProductCollection(definitions.Select(d => new Product(d, StoreListing.Products.TryGetValue(d.id, out var listed) ? listed
+                : new ProductMetadata(string.Empty, d.id, string.Empty, string.Empty, 0m))).ToArray());
+        }
+
+        /// <summary>The store's own record, as the store's server API answers a server: the product of a transaction answered paid, or null.</summary>
+        internal static string PaidProduct(string transactionId)
+        {
+            lock (PaidTransactions)
+                return transactionId != null && PaidTransactions.TryGetValue(transactionId, out var product) ? product : null;
         }
 
         public ProductCollection products { get; private set; }
@@ -115,6 +134,7 @@ namespace UnityEngine.Purchasing
                 }
                 // A paid answer carries a receipt in Unity IAP's unified form, from this store and unsigned.
                 product.transactionID = Guid.NewGuid().ToString();
+                lock (PaidTransactions) PaidTransactions[product.transactionID] = product.definition.id;
                 var payload = JsonConvert.SerializeObject(new { productId = product.definition.id, purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
                 product.receipt = JsonConvert.SerializeObject(new { Store = "fake", TransactionID = product.transactionID, Payload = payload });
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
