@@ -7,7 +7,8 @@ namespace Host
     /// A second start in the same process (as tests run it) begins, as each play session in the engine does, without
     /// the statics of the previous run that would hold it back: DontDestroy's names of kept objects (the previous run's,
     /// destroyed), by which it would destroy the new Dispatcher; the player preferences and the client save read from
-    /// the previous data folder; the shared UI scenes and navigator layers (destroyed); the lobby's "shown once" flag.
+    /// the previous data folder; the shared UI scenes and navigator layers (destroyed); the lobby's "shown once" flag; the
+    /// dispatcher's actions that the previous run's objects queued as they were destroyed.
     /// </summary>
     static class Domain
     {
@@ -24,6 +25,8 @@ namespace Host
             Game.GetType("Assets.Scripts.UI.UIScenes.SharedUISceneHelper")?.GetField("_activeId", Statics)?.SetValue(null, null);
             (Game.GetType("UINavigator.Core.LayersController")?.GetField("_layers", Statics)?.GetValue(null) as IDictionary)?.Clear();
             Game.GetType("Assets.Scripts.UI.Lobby.LobbyUISystem")?.GetProperty("WasActivated", Statics)?.SetValue(null, false);
+            var queued = Game.GetType("Assets.Scripts.Dispatcher")?.GetField("_actions", Statics)?.GetValue(null);
+            queued?.GetType().GetMethod("Clear").Invoke(queued, null);
             // Each singleton's "initialised" flag: a new instance must complete its own initialisation.
             var singleton = Game.GetType("Zentenex.Architecture.BaseClasses.InstanceBase`1");
             foreach (var type in Game.GetTypes())

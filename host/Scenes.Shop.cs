@@ -35,6 +35,19 @@ namespace Host
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", Categories(holders));
         }
 
+        /// <summary>
+        /// The ads manager with its one mediator, Unity Ads (the rewarded videos the free chips and the prize increase ask
+        /// for), and the server's clock that the chips it gives set.
+        /// </summary>
+        private static void Ads(SceneBuilder s)
+        {
+            s.Add("Assets.ServerTimeService.ServerTimeTimer");
+            var ads = s.Add("Assets.Scripts.Advertisements.AdsManager");
+            var unityAds = ads.Child("Assets.Scripts.Advertisements.Mediators.UnityAds");
+            if (unityAds.Component != null)
+                ((System.Collections.IList)Get(ads.Component, "_mediators")).Add(unityAds.Component);
+        }
+
         /// <summary>The shop screen, a template the navigator shows by type: its product list (a vertical scroll) and its panels.</summary>
         private static void Shop(SceneBuilder.Root preloader)
         {
@@ -49,8 +62,12 @@ namespace Host
             Set(list, "_content", list.transform.Find("Content"));
             Placeholders.Fill(list, "_poolContnet");
             shop.Set("_scroll", list).Set("_shopKey", "chips").Set("_chestShopKey", "chest")
-                .Fill("_notFoundObj", "_loadingObj", "_googlePlayButton", "_toggles", "_adShopHolder");
-            AdRow((Component)Get(shop.Component, "_adShopHolder"));
+                .Fill("_notFoundObj", "_loadingObj", "_googlePlayButton", "_toggles");
+            // The "not found" panel (shown when the store does not start) offers the free-chips ad row too.
+            var notFound = (GameObject)Get(shop.Component, "_notFoundObj");
+            var adRow = Control<RectTransform>(notFound, "AdShopHolder").gameObject.AddComponent(Game("Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder"));
+            shop.Set("_adShopHolder", adRow);
+            AdRow(adRow);
             // What a paid chips pack shows, in a content dialog.
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.PurchaseResult.PurchaseResultDialog"))
                 .Fill("_okButton", "_image", "_purchaseNameLabel", "_purchaseCountLabel");
@@ -95,10 +112,11 @@ namespace Host
             return row;
         }
 
-        /// <summary>The free-chips ad row's references: the chips, timer, league icon, state events and tips.</summary>
+        /// <summary>The free-chips ad row's references: the chips, timer, league icon, state events and tips; and its take button (the prefab calls TakeNow on click).</summary>
         private static GameObject AdRow(Component row)
         {
             Placeholders.Fill(row, "_chipsCount", "_timer", "_league", "_stateHelper", "_tipsBlock", "_tips");
+            Control<Button>(row.gameObject, "TakeButton");
             return row.gameObject;
         }
 

@@ -54,6 +54,7 @@ namespace Host
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             ShopResources(s);
+            Ads(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")

@@ -18,6 +18,7 @@ namespace Host
         private const string HeaderView = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
         private const string ShopView = "Assets.Scripts.UI.Views.Lobby.Shop.ShopActivity";
         private const string PackRow = "UI.Views.Lobby.Shop.PurchaseHolder";
+        private const string AdRow = "Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder";
 
         /// <summary>The chips packs the store sells: id, its listed title (which names the chips) and price.</summary>
         private static readonly (string Id, string Title, decimal Price)[] Packs =
@@ -32,15 +33,25 @@ namespace Host
             switch (name)
             {
                 case "shop":
-                    foreach (var pack in Packs)
-                    {
-                        options.ServerState.StoreProducts.Add(pack.Id);
-                        StoreListing.Products[pack.Id] = new ProductMetadata(pack.Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " RUB", pack.Title, string.Empty, "RUB", pack.Price);
-                    }
+                    Sell(options.ServerState);
                     options.AfterLobby = InLobby(Shop(options.ServerState, options.Report));
+                    return true;
+                case "free-chips":
+                    Sell(options.ServerState);
+                    options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report));
                     return true;
                 default:
                     return false;
+            }
+        }
+
+        /// <summary>The packs in the configs' StoreProducts and in the store's listing.</summary>
+        private static void Sell(StandIns.GameServerState state)
+        {
+            foreach (var pack in Packs)
+            {
+                state.StoreProducts.Add(pack.Id);
+                StoreListing.Products[pack.Id] = new ProductMetadata(pack.Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " RUB", pack.Title, string.Empty, "RUB", pack.Price);
             }
         }
 
@@ -79,7 +90,7 @@ namespace Host
                     var info = top.GetType().GetField("_info", Members).GetValue(top);
                     bought = ((Product)info.GetType().GetField("Product").GetValue(info)).definition.id + " of " + info.GetType().GetField("ChipsAdd").GetValue(info) + " chips";
                     report("user: presses the buy button of " + bought);
-                    TapBuy(top);
+                    Tap(top, "BuyButton", "Buy");
                     asked = frame; step = 2;
                 }
                 else if (step == 2 && frame - asked > 120)
@@ -93,6 +104,67 @@ namespace Host
                 report($"job shop failed at step {step}: server chips {account.Chips}, showing {Screens.Current()}");
                 return false;
             };
+        }
+
+        /// <summary>
+        /// Job 17, free chips for a rewarded ad: the header's free-chips button opens the shop at the end of its list,
+        /// where the ad row offers the chips; the player presses its take button, the ad (the ads stand-in) plays to
+        /// its end, and the client asks the server for them (ActivateFreeAdvChips), which gives them; the client shows
+        /// what it got and the row waits out the cooldown (its take button hidden).
+        /// </summary>
+        private static Func<int, bool> FreeChips(StandIns.GameServerState state, Action<string> report)
+        {
+            int step = 0, asked = -1;
+            long before = 0;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var row = Shown(AdRow);
+                if (step == 0 && frame > 30 && Hands.TapChild(HeaderView, "FreeChips"))
+                {
+                    report("user: presses the header's free chips button");
+                    step = 1;
+                }
+                else if (step == 1 && row != null)
+                {
+                    before = account.Chips;
+                    report($"the shop's ad row offers {Text(row, "_chipsCount")} chips; user: presses its take button");
+                    Tap(row, "TakeButton", "TakeNow");
+                    asked = frame; step = 2;
+                }
+                else if (step == 2 && (long)EconomyJobs.Stored("Chips") != before && Screens.Current().StartsWith("PurchaseResultDialog"))
+                {
+                    report($"job free-chips done: server chips {before} -> {account.Chips}; client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current().Split(' ')[0]}; " +
+                           $"the row waits ({State(row)}), next ad chips in {Timer("Banner") / 1000} s");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job free-chips failed at step {step}: server chips {account.Chips}, client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current()}");
+                return false;
+            };
+        }
+
+        private static string State(Component row)
+        {
+            return row == null ? "gone" : row.GetType().GetField("_state", Members).GetValue(row).ToString();
+        }
+
+        /// <summary>The time left on one of the client's timers (TimersManager), in ms.</summary>
+        private static long Timer(string name)
+        {
+            var timers = typeof(Object).Assembly.GetType("Assets.Scripts.Timers.TimersManager");
+            var manager = timers.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+            var type = typeof(Object).Assembly.GetType("Assets.Scripts.Timers.TimerType");
+            return (long)timers.GetMethod("GetTimerTimeLeft").Invoke(manager, new[] { Enum.Parse(type, name) });
+        }
+
+        /// <summary>The first row of the named class that the shop's list shows, or null.</summary>
+        private static Component Shown(string typeName)
+        {
+            var type = typeof(Object).Assembly.GetType(typeName);
+            return Object.FindObjectsOfType(type).Cast<Component>().FirstOrDefault(r => r is Zentenex.Modules.InfiniteScroll.ViewHolder && r.gameObject.activeInHierarchy
+                && r.GetComponentInParent(typeof(Object).Assembly.GetType(ShopView)) != null && r.transform.parent.name == "Content");
         }
 
         /// <summary>The shop's chips rows on show, in the list's order.</summary>
@@ -109,14 +181,14 @@ namespace Host
         }
 
         /// <summary>
-        /// Taps the row's buy button: the row prefab calls the holder's Buy on click (a call set in the prefab, which no
+        /// Taps the row's button: the row prefab calls the row's method on click (a call set in the prefab, which no
         /// asset here holds), so the host adds that call once to the shown copy first.
         /// </summary>
-        private static void TapBuy(Component row)
+        private static void Tap(Component row, string buttonName, string method)
         {
-            var button = row.transform.Find("BuyButton").GetComponent<Button>();
+            var button = row.transform.Find(buttonName).GetComponent<Button>();
             if (Wired.Add(button))
-                button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), row, "Buy"));
+                button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), row, method));
             User.Tap(button.gameObject);
         }
 

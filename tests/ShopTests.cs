@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -9,8 +12,8 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 16 and 17 in the shop (host/ShopJobs.cs), run from the program's start in this process: the test's own call
-    /// sets what the billing stand-in answers, which a host process started apart could not.
+    /// Jobs 16 and 17 in the shop (host/ShopJobs.cs), run from the program's start: a paid purchase in this process, where
+    /// the test's own call sets what the billing stand-in answers; the others in a host process of their own.
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class ShopTests
@@ -22,7 +25,24 @@ namespace Durak.Tests
             _output = output;
         }
 
-        /// <summary>Runs the job from the start and returns its "job NAME ..." line; the start must end well.</summary>
+        /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
+        private string RunHost(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            {
+                RedirectStandardOutput = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Where(l => l.StartsWith("[host] ")).Select(l => l.TrimEnd('\r').Substring(7)).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines) _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault());
+                return lines.LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        /// <summary>Runs the job from the start in this process and returns its "job NAME ..." line; the start must end well.</summary>
         private string Run(string job)
         {
             var lines = new List<string>();
@@ -52,6 +72,24 @@ namespace Durak.Tests
             Assert.Equal(long.Parse(m.Groups[4].Value) + long.Parse(m.Groups[3].Value.Replace(" ", "")), long.Parse(m.Groups[5].Value));
             Assert.Equal("1", m.Groups[6].Value);
             Assert.Equal(m.Groups[5].Value, m.Groups[7].Value);
+        }
+
+        /// <summary>
+        /// Job 17: the header's free-chips button opens the shop at its ad row; a watched ad (the ads stand-in plays it to
+        /// its end) gives the configs' ad chips on the server and the client, and the row waits out the cooldown.
+        /// </summary>
+        [Fact]
+        public void Job17_AWatchedAdGivesTheFreeChipsAndStartsTheCooldown()
+        {
+            var line = RunHost("free-chips");
+            var m = Regex.Match(line, @"^job free-chips done: server chips (\d+) -> (\d+); client chips (\d+), showing (\w+); the row waits \((\w+)\), next ad chips in (\d+) s$");
+            Assert.True(m.Success, line);
+            var rules = new StandIns.GameServerState();
+            Assert.Equal(long.Parse(m.Groups[1].Value) + rules.FreeAdvChips, long.Parse(m.Groups[2].Value));
+            Assert.Equal(m.Groups[2].Value, m.Groups[3].Value);
+            Assert.Equal("PurchaseResultDialog", m.Groups[4].Value);
+            Assert.Equal("Wait", m.Groups[5].Value);
+            Assert.InRange(long.Parse(m.Groups[6].Value), rules.FreeAdvChipsCooldown / 1000 - 60, rules.FreeAdvChipsCooldown / 1000);
         }
     }
 }
