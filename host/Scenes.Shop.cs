@@ -68,6 +68,11 @@ namespace Host
             var adRow = Control<RectTransform>(notFound, "AdShopHolder").gameObject.AddComponent(Game("Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder"));
             shop.Set("_adShopHolder", adRow);
             AdRow(adRow);
+            // The prize increase's offer: its texts, and the ad button (the prefab calls OnShowAdButtonClicked on click) in its panel.
+            var prize = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.IncreasePrize.IncreasePrizeActivity"))
+                .Fill("_percentsText", "_tipText", "_bonusLimitMessageText", "_bonusLimitLeftText", "_adButtonPanel", "_offerPanel");
+            if (prize.Component != null)
+                Control<Button>(((Transform)Get(prize.Component, "_adButtonPanel")).gameObject, "ShowAdButton");
             // What a paid chips pack shows, in a content dialog.
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.PurchaseResult.PurchaseResultDialog"))
                 .Fill("_okButton", "_image", "_purchaseNameLabel", "_purchaseCountLabel");

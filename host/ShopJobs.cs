@@ -19,6 +19,7 @@ namespace Host
         private const string ShopView = "Assets.Scripts.UI.Views.Lobby.Shop.ShopActivity";
         private const string PackRow = "UI.Views.Lobby.Shop.PurchaseHolder";
         private const string AdRow = "Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder";
+        private const string PrizeView = "Assets.Scripts.UI.Views.Lobby.IncreasePrize.IncreasePrizeActivity";
 
         /// <summary>The chips packs the store sells: id, its listed title (which names the chips) and price.</summary>
         private static readonly (string Id, string Title, decimal Price)[] Packs =
@@ -39,6 +40,10 @@ namespace Host
                 case "free-chips":
                     Sell(options.ServerState);
                     options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report));
+                    return true;
+                case "increase-prize":
+                    options.ServerState.IncreasePrize = new Newtonsoft.Json.Linq.JObject { { "moneyWinLimit", 5000 }, { "timeout", 1000 }, { "coefficient", 0.5 } };
+                    options.AfterLobby = InLobby(IncreasePrize(options.ServerState, options.Report));
                     return true;
                 default:
                     return false;
@@ -141,6 +146,49 @@ namespace Host
                 if (frame < 900)
                     return true;
                 report($"job free-chips failed at step {step}: server chips {account.Chips}, client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current()}");
+                return false;
+            };
+        }
+
+        /// <summary>
+        /// Job 17, the prize increase: offered by the configs (IncreasePrize), its offer opens on its own once the player
+        /// has stayed on the lobby for the configs' timeout (IncreasePrizeController's timer, built by LobbyManager's
+        /// start and started by each lobby activation, OnTableActivityLoaded). Any view change stops it, so the dialogs
+        /// this first entry opens (daily bonus, league) stop it: the host builds and starts it again as a lobby start
+        /// with no dialog does. The player presses the offer's ad button, the ad plays to its end, and the client asks
+        /// the server (IncreasePrize), which activates it until its next time.
+        /// </summary>
+        private static Func<int, bool> IncreasePrize(StandIns.GameServerState state, Action<string> report)
+        {
+            int step = 0;
+            string offered = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var view = Hands.Find(PrizeView);
+                if (step == 0 && frame == 30)
+                {
+                    report("the lobby builds and starts the prize increase's timer (IncreasePrizeController.ConstructTimer, CheckLobbyTimer)");
+                    var controller = typeof(Object).Assembly.GetType("Assets.Scripts.IncreasePrize.IncreasePrizeController");
+                    controller.GetMethod("ConstructTimer").Invoke(null, null);
+                    controller.GetMethod("CheckLobbyTimer").Invoke(null, null);
+                }
+                else if (step == 0 && view != null && view.gameObject.activeInHierarchy && Screens.Current().StartsWith("IncreasePrizeActivity"))
+                {
+                    offered = ((Text)view.GetType().GetField("_percentsText", Members).GetValue(view)).text;
+                    report($"the prize increase offers {offered}; user: presses its ad button");
+                    Tap(view, "_adButtonPanel/ShowAdButton", "OnShowAdButtonClicked");
+                    step = 1;
+                }
+                else if (step == 1 && (bool)EconomyJobs.Stored("IsPrizeIncreased") && !Screens.Current().StartsWith("IncreasePrizeActivity"))
+                {
+                    report($"job increase-prize done: offered {offered}; server: increased {account.IsPrizeIncreased}, next at {account.NextPrizeIncreaseTime}; " +
+                           $"client: increased {EconomyJobs.Stored("IsPrizeIncreased")}, next at {EconomyJobs.Stored("NextPrizeIncreaseActivationTime")}; showing {Screens.Current().Split(' ')[0]}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job increase-prize failed at step {step}: showing {Screens.Current()}");
                 return false;
             };
         }

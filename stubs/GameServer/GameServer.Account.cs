@@ -46,6 +46,7 @@ namespace StandIns
                 { "AnalyzeGames", new JArray(0) },
                 { "StoreProducts", new JArray(_state.StoreProducts.ToArray()) }
             };
+            if (_state.IncreasePrize != null) configs["IncreasePrize"] = new JArray(_state.IncreasePrize);
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }
 
@@ -276,8 +277,8 @@ namespace StandIns
                 { "UseExtendedLogs", false },
                 { "BunkruptChipsActivations", account.BankruptActivations },
                 { "LastFreeAdvChipsActivationTime", account.LastFreeAdvChipsTime },
-                { "IsPrizeIncreased", false },
-                { "NextPrizeIncreaseActivationTime", 0 },
+                { "IsPrizeIncreased", account.IsPrizeIncreased },
+                { "NextPrizeIncreaseActivationTime", account.NextPrizeIncreaseTime },
                 { "LadderLeagueIndex", _state.LeagueIndex(account.Chips) },
                 { "LadderRank", LadderRank(account) },
                 { "SelectedItems", SelectedItems(account) },

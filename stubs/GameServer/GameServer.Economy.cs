@@ -1,4 +1,4 @@
-// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, statistics.
+// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, the prize increase, statistics.
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -20,8 +20,7 @@ namespace StandIns
             OnSignedIn(MessageType.ActivateDaily, ActivateDaily);
             OnSignedIn(MessageType.ActivateBankruptChips, (s, m) => Notice(s, m, () => ActivateBankruptChips(s)));
             OnSignedIn(MessageType.ActivateFreeAdvChips, (s, m) => Notice(s, m, () => ActivateFreeAdvChips(s)));
-            // No prize increase is offered (the configs hold none), so the client's request is refused.
-            OnSignedIn(MessageType.IncreasePrize, (s, m) => Notice(s, m, () => s.SendError(ErrorType.IncreasePrizeNotActive)));
+            OnSignedIn(MessageType.IncreasePrize, (s, m) => Notice(s, m, () => IncreasePrize(s)));
             OnSignedIn(MessageType.GetStatistics, GetStatistics);
         }
 
@@ -117,6 +116,21 @@ namespace StandIns
                 { "LastActivationTime", now }, { "CurrentServerTime", now }, { "AdvViewsWithoutTimeout", 0 }
             });
             SendChips(account);
+        }
+
+        /// <summary>The prize increase a watched ad activates: only while the configs offer one and the player's is neither active nor waiting out its cooldown.</summary>
+        private void IncreasePrize(Session session)
+        {
+            var account = session.Account;
+            var now = GameServerState.Now;
+            if (_state.IncreasePrize == null || account.IsPrizeIncreased || now < account.NextPrizeIncreaseTime)
+            {
+                session.SendError(ErrorType.IncreasePrizeNotActive);
+                return;
+            }
+            account.IsPrizeIncreased = true;
+            account.NextPrizeIncreaseTime = now + _state.IncreasePrizeCooldown;
+            session.Send(MessageType.IncreasePrize, new JObject { { "isActivated", true }, { "nextActivationTime", account.NextPrizeIncreaseTime } });
         }
 
         private bool IsFreeAdvChipsReady(ServerAccount account, long now)

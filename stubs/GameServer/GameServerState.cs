@@ -25,6 +25,9 @@ namespace StandIns
         public int[] LeagueBets { get; set; } = { 50, 100, 300 };
         /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>
         public List<string> StoreProducts { get; } = new List<string>();
+        /// <summary>The prize increase the configs offer (IncreasePrize: moneyWinLimit, timeout, coefficient), none unless set; and how long after one is activated the next may be.</summary>
+        public JObject IncreasePrize { get; set; }
+        public long IncreasePrizeCooldown { get; set; } = 86400000;
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
 
         private int _lastId = 100000;
@@ -144,6 +147,8 @@ namespace StandIns
         public int BonusDay { get; set; }
         public int BankruptActivations { get; set; }
         public long LastFreeAdvChipsTime { get; set; }
+        public bool IsPrizeIncreased { get; set; }
+        public long NextPrizeIncreaseTime { get; set; }
         public string DefaultAvatarId { get; set; }
         public string Hat { get; set; }
         public string ReferralCode { get; set; }
