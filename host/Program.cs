@@ -73,7 +73,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|shop|free-chips|increase-prize]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|shop|free-chips|increase-prize|offers]");
                         return 2;
                 }
             }

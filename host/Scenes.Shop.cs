@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -48,6 +49,12 @@ namespace Host
                 ((System.Collections.IList)Get(ads.Component, "_mediators")).Add(unityAds.Component);
         }
 
+        /// <summary>The lobby's countdown of the current personal offer (it follows the offers the server sends).</summary>
+        private static void OfferSkin(SceneBuilder s)
+        {
+            UIObject(s.Add("Assets.Scripts.Offers.UI.OfferSkinLobby")).Fill("_timerLabel");
+        }
+
         /// <summary>The shop screen, a template the navigator shows by type: its product list (a vertical scroll) and its panels.</summary>
         private static void Shop(SceneBuilder.Root preloader)
         {
@@ -73,6 +80,10 @@ namespace Host
                 .Fill("_percentsText", "_tipText", "_bonusLimitMessageText", "_bonusLimitLeftText", "_adButtonPanel", "_offerPanel");
             if (prize.Component != null)
                 Control<Button>(((Transform)Get(prize.Component, "_adButtonPanel")).gameObject, "ShowAdButton");
+            // The personal offer's dialog: its two layouts (a regular offer with a timer, an immediate one).
+            var card = new[] { "_chipsCountLabel", "_oldPriceLabel", "_newPriceLabel", "_profitLabel", "_buyButton", "_animator", "_canvasGroup", "_graphicRaycaster", "_particles" };
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Offers.UI.OfferSaleDialog"))
+                .Fill(card.Select(f => "_regularOfferView." + f).Concat(card.Select(f => "_uniqueOfferView." + f)).Concat(new[] { "_regularOfferView._timerLabel" }).ToArray());
             // What a paid chips pack shows, in a content dialog.
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.PurchaseResult.PurchaseResultDialog"))
                 .Fill("_okButton", "_image", "_purchaseNameLabel", "_purchaseCountLabel");

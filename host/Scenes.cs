@@ -27,6 +27,7 @@ namespace Host
                     s.Add("Assets.Scripts.UI.LobbyManager");
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
+                    OfferSkin(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");

@@ -19,6 +19,7 @@ namespace Host
         private const string ShopView = "Assets.Scripts.UI.Views.Lobby.Shop.ShopActivity";
         private const string PackRow = "UI.Views.Lobby.Shop.PurchaseHolder";
         private const string AdRow = "Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder";
+        private const string OfferView = "Assets.Scripts.Offers.UI.OfferSaleDialog";
         private const string PrizeView = "Assets.Scripts.UI.Views.Lobby.IncreasePrize.IncreasePrizeActivity";
 
         /// <summary>The chips packs the store sells: id, its listed title (which names the chips) and price.</summary>
@@ -41,6 +42,12 @@ namespace Host
                     Sell(options.ServerState);
                     options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report));
                     return true;
+                case "offers":
+                    Sell(options.ServerState);
+                    options.ServerState.StoreProducts.Add(OfferPack.Id);
+                    StoreListing.Products[OfferPack.Id] = new ProductMetadata("199.00 RUB", OfferPack.Id, OfferPack.Chips + " chips", "RUB", 199m);
+                    options.AfterLobby = InLobby(Offers(options.ServerState, options.Report));
+                    return true;
                 case "increase-prize":
                     options.ServerState.IncreasePrize = new Newtonsoft.Json.Linq.JObject { { "moneyWinLimit", 5000 }, { "timeout", 1000 }, { "coefficient", 0.5 } };
                     options.AfterLobby = InLobby(IncreasePrize(options.ServerState, options.Report));
@@ -49,6 +56,9 @@ namespace Host
                     return false;
             }
         }
+
+        /// <summary>The personal offer's store product: its id and the chips it gives (its listed description names them).</summary>
+        private static readonly (string Id, int Chips) OfferPack = ("offer_pack1", 15000);
 
         /// <summary>The packs in the configs' StoreProducts and in the store's listing.</summary>
         private static void Sell(StandIns.GameServerState state)
@@ -189,6 +199,51 @@ namespace Host
                 if (frame < 900)
                     return true;
                 report($"job increase-prize failed at step {step}: showing {Screens.Current()}");
+                return false;
+            };
+        }
+
+        /// <summary>
+        /// Job 16, personal offers: the server makes the player an offer for an hour and sends the player's offers
+        /// (UpdateOffers); the offer's push, tapped, opens the offer's dialog (through the push controller, job 15's),
+        /// painted with the current offer: its chips, its price against the packs'; the lobby counts down its time left.
+        /// </summary>
+        private static Func<int, bool> Offers(StandIns.GameServerState state, Action<string> report)
+        {
+            var pushes = typeof(Object).Assembly.GetType("FirebaseMessagesController");
+            return frame =>
+            {
+                if (frame == 30)
+                {
+                    var now = StandIns.GameServerState.Now;
+                    report("server: makes the player an offer of " + OfferPack.Id);
+                    StandIns.GameServer.GiveOffer(state.Accounts.Values.Single().Id, new Newtonsoft.Json.Linq.JObject
+                    {
+                        { "type", "regular" }, { "created", now }, { "storeId", OfferPack.Id }, { "value", new Newtonsoft.Json.Linq.JObject { { "chips", OfferPack.Chips } } },
+                        { "showTime", new Newtonsoft.Json.Linq.JObject { { "start", now - 60000 }, { "end", now + 3600000 } } }
+                    });
+                    // Job 15's push controller, kept from the start: built here when the boot scene does not hold it.
+                    if (Object.FindObjectOfType(pushes) == null)
+                        new GameObject(pushes.Name).AddComponent(pushes);
+                }
+                else if (frame == 40)
+                {
+                    report("user: taps the offer's push");
+                    Firebase.Messaging.FirebaseMessaging.Deliver(new System.Collections.Generic.Dictionary<string, string> { { "type", "offer" } }, true);
+                }
+                var view = Hands.Find(OfferView);
+                if (frame > 40 && view != null && Screens.Current().StartsWith("OfferSaleDialog"))
+                {
+                    var card = (Component)view.GetType().GetField("_regularOfferView", Members).GetValue(view);
+                    string Label(string field) => card.GetType().BaseType.GetField(field, Members)?.GetValue(card) is Text t ? t.text : ((TMPro.TMP_Text)card.GetType().BaseType.GetField(field, Members).GetValue(card)).text;
+                    var skin = Hands.Find("Assets.Scripts.Offers.UI.OfferSkinLobby");
+                    report($"job offers done: the dialog shows {Label("_chipsCountLabel")} chips for {Label("_newPriceLabel")} instead of {Label("_oldPriceLabel")} ({Label("_profitLabel")}); " +
+                           $"the lobby counts down {((TMPro.TMP_Text)skin.GetType().GetField("_timerLabel", Members).GetValue(skin)).text}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job offers failed: showing {Screens.Current()}");
                 return false;
             };
         }

@@ -109,5 +109,22 @@ namespace Durak.Tests
             Assert.InRange(long.Parse(m.Groups[3].Value) - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), 0, new StandIns.GameServerState().IncreasePrizeCooldown);
             Assert.NotEqual("IncreasePrizeActivity", m.Groups[6].Value);
         }
+
+        /// <summary>
+        /// Job 16's personal offers: an offer the server makes the player (UpdateOffers) shows in the offer's dialog when
+        /// its push is tapped, with its chips, its price and the packs' price of as many chips; the lobby counts it down.
+        /// </summary>
+        [Fact]
+        public void Job16_APersonalOfferShowsInItsDialog()
+        {
+            var line = RunHost("offers");
+            var m = Regex.Match(line, @"^job offers done: the dialog shows (\w+) chips for ([\d.]+) RUB instead of ([\d .]+) RUB \((\d+)%\); the lobby counts down (\d\d):(\d\d):\d\d$");
+            Assert.True(m.Success, line);
+            Assert.Equal("15K", m.Groups[1].Value);
+            Assert.Equal("199.00", m.Groups[2].Value);
+            Assert.Equal(15000 * 99m / 1000, decimal.Parse(m.Groups[3].Value.Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal("00", m.Groups[5].Value);
+            Assert.InRange(int.Parse(m.Groups[6].Value), 58, 59);
+        }
     }
 }

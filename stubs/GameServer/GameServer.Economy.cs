@@ -1,4 +1,4 @@
-// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, the prize increase, statistics.
+// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, the prize increase, personal offers, statistics.
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -131,6 +131,17 @@ namespace StandIns
             account.IsPrizeIncreased = true;
             account.NextPrizeIncreaseTime = now + _state.IncreasePrizeCooldown;
             session.Send(MessageType.IncreasePrize, new JObject { { "isActivated", true }, { "nextActivationTime", account.NextPrizeIncreaseTime } });
+        }
+
+        /// <summary>Makes the player a personal offer, as the server does for one player: it is kept and the player's offers are sent (UpdateOffers).</summary>
+        public static void GiveOffer(string accountId, JObject offer)
+        {
+            lock (Sync)
+            {
+                var account = State.Accounts[accountId];
+                account.Offers.Add(offer);
+                account.Session?.Send(MessageType.UpdateOffers, new JObject { { "Offers", account.Offers.DeepClone() } });
+            }
         }
 
         private bool IsFreeAdvChipsReady(ServerAccount account, long now)

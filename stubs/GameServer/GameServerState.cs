@@ -149,6 +149,8 @@ namespace StandIns
         public long LastFreeAdvChipsTime { get; set; }
         public bool IsPrizeIncreased { get; set; }
         public long NextPrizeIncreaseTime { get; set; }
+        /// <summary>The player's personal offers, as UpdateOffers sends them.</summary>
+        public JArray Offers { get; } = new JArray();
         public string DefaultAvatarId { get; set; }
         public string Hat { get; set; }
         public string ReferralCode { get; set; }
