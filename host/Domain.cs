@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 
 namespace Host
@@ -8,7 +9,8 @@ namespace Host
     /// the statics of the previous run that would hold it back: DontDestroy's names of kept objects (the previous run's,
     /// destroyed), by which it would destroy the new Dispatcher; the player preferences and the client save read from
     /// the previous data folder; the shared UI scenes and navigator layers (destroyed); the lobby's "shown once" flag; the
-    /// dispatcher's actions that the previous run's objects queued as they were destroyed.
+    /// dispatcher's actions that the previous run's objects queued as they were destroyed, and its deferred calls'
+    /// coroutines, which its static constructor starts on the first task manager only.
     /// </summary>
     static class Domain
     {
@@ -25,14 +27,24 @@ namespace Host
             Game.GetType("Assets.Scripts.UI.UIScenes.SharedUISceneHelper")?.GetField("_activeId", Statics)?.SetValue(null, null);
             (Game.GetType("UINavigator.Core.LayersController")?.GetField("_layers", Statics)?.GetValue(null) as IDictionary)?.Clear();
             Game.GetType("Assets.Scripts.UI.Lobby.LobbyUISystem")?.GetProperty("WasActivated", Statics)?.SetValue(null, false);
-            var queued = Game.GetType("Assets.Scripts.Dispatcher")?.GetField("_actions", Statics)?.GetValue(null);
+            var dispatcher = Game.GetType("Assets.Scripts.Dispatcher");
+            var queued = dispatcher?.GetField("_actions", Statics)?.GetValue(null);
             queued?.GetType().GetMethod("Clear").Invoke(queued, null);
+            (dispatcher?.GetField("_deferredInvokeQueue", Statics)?.GetValue(null) as IDictionary)?.Clear();
+            dispatcher?.GetField("_deferredInvokes", Statics)?.SetValue(null, null);
             // Each singleton's "initialised" flag: a new instance must complete its own initialisation.
             var singleton = Game.GetType("Zentenex.Architecture.BaseClasses.InstanceBase`1");
             foreach (var type in Game.GetTypes())
                 for (var t = type.BaseType; t != null; t = t.BaseType)
                     if (t.IsGenericType && !t.ContainsGenericParameters && t.GetGenericTypeDefinition() == singleton)
                         t.GetProperty("IsCompleteItilialize", Statics)?.SetValue(null, false);
+            // The dispatcher's static constructor starts its deferred calls' coroutines once the task manager is up: the
+            // same start (its lambda) waits for this start's task manager.
+            var closure = dispatcher?.GetNestedType("<>c", Statics);
+            var restart = closure?.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).FirstOrDefault(m => m.Name.StartsWith("<.cctor>"));
+            if (restart != null)
+                singleton.MakeGenericType(Game.GetType("Extensions.Tasks.Manager.TaskManager")).GetMethod("Execute", new[] { typeof(System.Action) })
+                    .Invoke(null, new object[] { System.Delegate.CreateDelegate(typeof(System.Action), closure.GetField("<>9", Statics).GetValue(null), restart) });
         }
     }
 }
