@@ -55,7 +55,10 @@ namespace Host
             UIObject(s.Add("Assets.Scripts.Offers.UI.OfferSkinLobby")).Fill("_timerLabel");
         }
 
-        /// <summary>The shop screen, a template the navigator shows by type: its product list (a vertical scroll) and its panels.</summary>
+        /// <summary>
+        /// Templates the navigator shows by type: the shop screen (its product list, a vertical scroll, and its panels),
+        /// the prize increase's offer, the personal offer's dialog and a purchase's result.
+        /// </summary>
         private static void Shop(SceneBuilder.Root preloader)
         {
             var shop = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Shop.ShopActivity"));
