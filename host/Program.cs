@@ -78,7 +78,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers]");
                         return 2;
                 }
             }

@@ -75,6 +75,7 @@ namespace Host
                     Holder("UserItem", "UI.Views.Lobby.Ladder.Holders.UserHolder", h => Placeholders.Fill(h, "_positionBlock", "_points", "_position", "_userName", "_avatar._avatarImage", "_avatar._hatComponent", "_backgrounds")),
                     Holder("ProgressWigget", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderPositionWigget", LadderLeagues)),
                 DefaultAvatars(),
+                ShopHolderCategory(),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
         }

@@ -29,6 +29,7 @@ namespace Host
                     Chests(s);
                     Header(s);
                     ProfileLobby(s);
+                    OfferSkin(s);
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -56,6 +57,7 @@ namespace Host
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             LocalResources(s);
+            Ads(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -70,7 +72,7 @@ namespace Host
             SocialServices(s);
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("Assets.Scripts.AnalyticsManager");
-            s.Add("Assets.Scripts.UI.PurchaseManager");
+            s.Add("Assets.Scripts.UI.PurchaseManager").Set("_chipsShopKey", "chips").Set("_chestShopKey", "chest").Set("_offerKey", "offer");
             s.Add("IAPHelper");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
@@ -103,6 +105,7 @@ namespace Host
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
             Profile(s, preloader);
+            Shop(preloader);
         }
     }
 }

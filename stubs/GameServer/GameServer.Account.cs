@@ -50,6 +50,7 @@ namespace StandIns
                 { "Ladder", new JArray(_state.LeagueBets.Select((_, i) => (JToken)LeagueName(i))) }
             };
             configs.Merge(CollectionConfigs());
+            if (_state.IncreasePrize != null) configs["IncreasePrize"] = new JArray(_state.IncreasePrize);
             return new JObject { { "NeedToUpdate", false }, { "Configs", configs } };
         }
 
@@ -280,8 +281,8 @@ namespace StandIns
                 { "UseExtendedLogs", false },
                 { "BunkruptChipsActivations", account.BankruptActivations },
                 { "LastFreeAdvChipsActivationTime", account.LastFreeAdvChipsTime },
-                { "IsPrizeIncreased", false },
-                { "NextPrizeIncreaseActivationTime", 0 },
+                { "IsPrizeIncreased", account.IsPrizeIncreased },
+                { "NextPrizeIncreaseActivationTime", account.NextPrizeIncreaseTime },
                 { "LadderLeagueIndex", _state.LeagueIndex(account.Chips) },
                 { "LadderRank", LadderRank(account) },
                 { "SelectedItems", SelectedItems(account) },

@@ -1,4 +1,4 @@
-// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation), daily bonus, free and bankrupt chips, statistics.
+// Stand-in for the game server: chips (purchases checked by the billing stand-in's receipt validation or the store's record), daily bonus, free and bankrupt chips, the prize increase, personal offers, statistics.
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -20,8 +20,7 @@ namespace StandIns
             OnSignedIn(MessageType.ActivateDaily, ActivateDaily);
             OnSignedIn(MessageType.ActivateBankruptChips, (s, m) => Notice(s, m, () => ActivateBankruptChips(s)));
             OnSignedIn(MessageType.ActivateFreeAdvChips, (s, m) => Notice(s, m, () => ActivateFreeAdvChips(s)));
-            // No prize increase is offered (the configs hold none), so the client's request is refused.
-            OnSignedIn(MessageType.IncreasePrize, (s, m) => Notice(s, m, () => s.SendError(ErrorType.IncreasePrizeNotActive)));
+            OnSignedIn(MessageType.IncreasePrize, (s, m) => Notice(s, m, () => IncreasePrize(s)));
             OnSignedIn(MessageType.GetStatistics, GetStatistics);
         }
 
@@ -44,30 +43,30 @@ namespace StandIns
 
         /// <summary>
         /// Credits a purchase only when the billing stand-in's receipt validation (Unity IAP's CrossPlatformValidator
-        /// with the app's keys) accepts the receipt, once per store transaction; the chips are the pack's count the
+        /// with the app's keys) accepts the receipt, or, for a receipt it cannot validate, when the store's own record
+        /// holds the receipt's transaction as paid; once per store transaction; the chips are the pack's count the
         /// client sends as data. Anything else answers PurchaseCompleted unsuccessful and gives nothing.
         /// </summary>
         private void CheckPurchase(Session session, JObject message)
         {
             var account = session.Account;
             var receipt = (string)message["receipt"];
-            string transaction = null;
+            string transaction = null, paid = null;
             try { transaction = (string)JObject.Parse(receipt ?? string.Empty)["TransactionID"]; }
             catch (JsonException) { }
-            bool success = false;
             try
             {
-                var validated = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier).Validate(receipt);
-                var purchase = validated.FirstOrDefault();
-                long chips;
-                if (purchase != null && long.TryParse((string)message["data"], out chips))
-                {
-                    transaction = purchase.transactionID;
-                    success = true;
-                    if (account.Purchases.Add(transaction)) account.Chips += chips;
-                }
+                var purchase = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier).Validate(receipt).FirstOrDefault();
+                if (purchase != null) paid = transaction = purchase.transactionID;
             }
-            catch (IAPSecurityException e) { Write("purchase refused: " + e.Message); }
+            catch (IAPSecurityException e)
+            {
+                paid = UnityEngine.Purchasing.Store.PaidProduct(transaction) != null ? transaction : null;
+                Write("receipt not validated (" + e.Message + "); the store's record: " + (paid != null ? "paid" : "no such payment"));
+            }
+            long chips = 0;
+            bool success = paid != null && long.TryParse((string)message["data"], out chips);
+            if (success && account.Purchases.Add(paid)) account.Chips += chips;
             session.Send(MessageType.PurchaseCompleted, new JObject { { "success", success }, { "purchaseId", transaction ?? string.Empty } });
             if (success) SendChips(account);
         }
@@ -117,6 +116,32 @@ namespace StandIns
                 { "LastActivationTime", now }, { "CurrentServerTime", now }, { "AdvViewsWithoutTimeout", 0 }
             });
             SendChips(account);
+        }
+
+        /// <summary>The prize increase a watched ad activates: only while the configs offer one and the player's is neither active nor waiting out its cooldown.</summary>
+        private void IncreasePrize(Session session)
+        {
+            var account = session.Account;
+            var now = GameServerState.Now;
+            if (_state.IncreasePrize == null || account.IsPrizeIncreased || now < account.NextPrizeIncreaseTime)
+            {
+                session.SendError(ErrorType.IncreasePrizeNotActive);
+                return;
+            }
+            account.IsPrizeIncreased = true;
+            account.NextPrizeIncreaseTime = now + _state.IncreasePrizeCooldown;
+            session.Send(MessageType.IncreasePrize, new JObject { { "isActivated", true }, { "nextActivationTime", account.NextPrizeIncreaseTime } });
+        }
+
+        /// <summary>Makes the player a personal offer, as the server does for one player: it is kept and the player's offers are sent (UpdateOffers).</summary>
+        public static void GiveOffer(string accountId, JObject offer)
+        {
+            lock (Sync)
+            {
+                var account = State.Accounts[accountId];
+                account.Offers.Add(offer);
+                account.Session?.Send(MessageType.UpdateOffers, new JObject { { "Offers", account.Offers.DeepClone() } });
+            }
         }
 
         private bool IsFreeAdvChipsReady(ServerAccount account, long now)

@@ -29,6 +29,9 @@ namespace StandIns
         public int[] LeagueBets { get; set; } = { 50, 100, 300 };
         /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>
         public List<string> StoreProducts { get; } = new List<string>();
+        /// <summary>The prize increase the configs offer (IncreasePrize: moneyWinLimit, timeout, coefficient), none unless set; and how long after one is activated the next may be.</summary>
+        public JObject IncreasePrize { get; set; }
+        public long IncreasePrizeCooldown { get; set; } = 86400000;
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
 
         private int _lastId = 100000;
@@ -148,6 +151,10 @@ namespace StandIns
         public int BonusDay { get; set; }
         public int BankruptActivations { get; set; }
         public long LastFreeAdvChipsTime { get; set; }
+        public bool IsPrizeIncreased { get; set; }
+        public long NextPrizeIncreaseTime { get; set; }
+        /// <summary>The player's personal offers, as UpdateOffers sends them.</summary>
+        public JArray Offers { get; } = new JArray();
         public string DefaultAvatarId { get; set; }
         public string Hat { get; set; }
         public string ReferralCode { get; set; }
