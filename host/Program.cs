@@ -66,6 +66,9 @@ namespace Host
                     case "--job" when i + 1 < args.Length && EconomyJobs.Select(args[i + 1], options):
                         i++;
                         break;
+                    case "--job" when i + 1 < args.Length && TutorialJobs.Select(args[i + 1], options):
+                        i++;
+                        break;
                     case "--job" when i + 1 < args.Length:
                         options.Job = Jobs.Named(args[++i], options);
                         break;
@@ -73,7 +76,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|tutorial|record]");
                         return 2;
                 }
             }

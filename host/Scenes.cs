@@ -24,9 +24,11 @@ namespace Host
                     Layers(s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("Assets.Scripts.UI.Lobby.LobbyUISystem"));
                     break;
                 case "Lobby":
-                    s.Add("Assets.Scripts.UI.LobbyManager");
+                    Tutorial(s, s.Add("Assets.Scripts.UI.LobbyManager"));
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
+                    // Here, not in the boot scene: it reads the greeting request the sign-in makes (AuthManager.ShowTutorial).
+                    s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
                     break;
                 default:
                     report(scene + ": no root objects known for this scene");
@@ -51,6 +53,7 @@ namespace Host
             s.Add("Assets.Scripts.Config.ConfigManager");
             s.Add("Assets.Scripts.Config.ConnectSettingsManager");
             s.Add("Assets.Scripts.Logs.RemoteLogger");
+            s.Add("Assets.Scripts.Services.GameRecorder");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
@@ -72,7 +75,7 @@ namespace Host
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
-            s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
+            s.Add("Assets.ServerTimeService.ServerTimeTimer");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory");
             // The overlay shown while the table loads, found by its object's name.

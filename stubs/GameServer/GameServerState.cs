@@ -26,6 +26,8 @@ namespace StandIns
         /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>
         public List<string> StoreProducts { get; } = new List<string>();
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
+        /// <summary>True: the accounts it creates have the tutorial still to do; false: they count it done (a player past it).</summary>
+        public bool TutorialForNewAccounts { get; set; }
 
         private int _lastId = 100000;
         private readonly Dictionary<string, ServerToken> _accessTokens = new Dictionary<string, ServerToken>();
@@ -43,7 +45,7 @@ namespace StandIns
 
         public ServerAccount CreateAccount(string name = null)
         {
-            var account = new ServerAccount(NextId()) { Name = name, Chips = StartChips };
+            var account = new ServerAccount(NextId()) { Name = name, Chips = StartChips, IsTutorialCompleted = !TutorialForNewAccounts };
             account.ReferralCode = "R" + account.Id;
             Accounts.Add(account.Id, account);
             return account;

@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Jobs 23 (the tutorial) and 10 (a table's game recorded and replayed) run from the lobby (`--job NAME`), as
+    /// <see cref="EconomyJobs"/> runs its jobs: the player's taps frame by frame, then a "job NAME done: ..." line.
+    /// </summary>
+    public static class TutorialJobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+        private static readonly Assembly Game = typeof(UnityEngine.Object).Assembly;
+        private static readonly Type Recorder = Game.GetType("Assets.Scripts.Services.GameRecorder");
+        private static readonly Type LobbyManager = Game.GetType("Assets.Scripts.UI.LobbyManager");
+
+        /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            switch (name)
+            {
+                case "tutorial":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.ServerState.TutorialForNewAccounts = true;
+                    options.AfterLobby = FramesInLobby(Tutorial(options.ServerState, options.Report));
+                    return true;
+                case "record":
+                    options.AfterLobby = FramesInLobby(Record(options.Report));
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private static Func<BootResult, bool> FramesInLobby(Func<int, bool> step)
+        {
+            int frames = 0;
+            return result => step(frames++);
+        }
+
+        private static object Lobby()
+        {
+            return LobbyManager.GetProperty("Instance", Statics).GetValue(null);
+        }
+
+        private static JObject CurrentRecord()
+        {
+            var args = new object[] { false, false };
+            return (JObject)Recorder.GetMethod("GetCurrentLog").Invoke(null, args);
+        }
+
+        /// <summary>
+        /// Job 23: a new account (the server stand-in gives it the tutorial to do) goes through the tutorial's pages, the
+        /// player tapping where each page waits (the mask of an info page, the control an instruction page points at).
+        /// </summary>
+        private static Func<int, bool> Tutorial(StandIns.GameServerState state, Action<string> report)
+        {
+            var controllerType = Game.GetType("Assets.Scripts.UI.Tutorial.TutorialController");
+            var shown = new System.Collections.Generic.List<string>();
+            return frame =>
+            {
+                Animations.Step();
+                var controller = controllerType.GetProperty("Instance", Statics).GetValue(null);
+                var page = controllerType.GetField("_currentTutorialPage", Members).GetValue(controller).ToString();
+                bool showing = (bool)controllerType.GetProperty("IsShowing").GetValue(controller);
+                if (showing && (shown.Count == 0 || shown[shown.Count - 1] != page))
+                {
+                    shown.Add(page);
+                    report("tutorial: page " + page);
+                }
+                if (frame % 30 == 0)
+                    TapWaitedControls(report);
+                var account = state.Accounts.Values.Single();
+                if (account.IsTutorialCompleted && account.IsTutorialChipsGiven)
+                {
+                    report($"job tutorial done: pages {string.Join(", ", shown)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}, chain finished {controllerType.GetProperty("IsChainFinished").GetValue(controller)}");
+                    return false;
+                }
+                if (frame < 1800)
+                    return true;
+                report($"job tutorial failed: pages {string.Join(", ", shown)}, screen {Screens.Current()}");
+                return false;
+            };
+        }
+
+        /// <summary>
+        /// The tutorial view's appear and disappear clips end with an event (TutorialAnimatorHandler's
+        /// OnAppearAnimationFinished / OnDisappearAnimationFinished), which no asset here holds: the host raises it once the
+        /// state started by Play has run its one second, as the clip would.
+        /// </summary>
+        private static class Animations
+        {
+            private static readonly Type Handler = Game.GetType("Assets.Scripts.UI.Tutorial.TutorialAnimatorHandler");
+            private static readonly System.Collections.Generic.Dictionary<Component, float> Fired = new System.Collections.Generic.Dictionary<Component, float>();
+
+            public static void Step()
+            {
+                foreach (Component handler in UnityEngine.Object.FindObjectsOfType(Handler))
+                {
+                    var animator = handler.GetComponent<Animator>();
+                    var state = animator.GetCurrentAnimatorStateInfo(0);
+                    var clip = state.IsName("Appear") ? "OnAppearAnimationFinished" : state.IsName("Disappear") ? "OnDisappearAnimationFinished" : null;
+                    float start = Time.time - state.normalizedTime;
+                    if (clip == null || state.normalizedTime < 1f || Fired.TryGetValue(handler, out var last) && Math.Abs(last - start) < 0.001f)
+                        continue;
+                    Fired[handler] = start;
+                    Handler.GetMethod(clip, Members).Invoke(handler, null);
+                }
+            }
+        }
+
+        /// <summary>The player taps each shown control the tutorial waits a tap on (a PointerClickListener it set there).</summary>
+        private static void TapWaitedControls(Action<string> report)
+        {
+            foreach (PointerClickListener listener in UnityEngine.Object.FindObjectsOfType(typeof(PointerClickListener)))
+            {
+                var clicked = typeof(PointerClickListener).GetField("Clicked", Members).GetValue(listener);
+                if (clicked == null || !listener.gameObject.activeInHierarchy)
+                    continue;
+                report("user: taps " + listener.name + " where the tutorial waits");
+                User.Tap(listener.gameObject);
+            }
+        }
+
+        /// <summary>
+        /// Job 10: the recorder (in loop mode once the configs came) records the game the player starts from the lobby's
+        /// quick game (LobbyManager.BeginQuickGame, what the create-game button calls).
+        /// </summary>
+        private static Func<int, bool> Record(Action<string> report)
+        {
+            int step = 0, at = 0;
+            return frame =>
+            {
+                if (step == 0 && frame > 60)
+                {
+                    report($"user: starts a quick game (recording loop {Recorder.GetProperty("IsRecordLoop").GetValue(null)}, next game {Recorder.GetProperty("RecordNextGame").GetValue(null)})");
+                    LobbyManager.GetMethod("BeginQuickGame").Invoke(Lobby(), null);
+                    step = 1; at = frame;
+                }
+                else if (step == 1 && frame - at > 300)
+                {
+                    var record = CurrentRecord();
+                    report($"recording {Recorder.GetProperty("IsRecord").GetValue(null)}: " + (record == null ? "none" : string.Join(", ", ((JArray)record["Game"]).Select(t => (string)t["Response"]?["MessageType"]))));
+                    return false;
+                }
+                return frame < 1200;
+            };
+        }
+    }
+}
