@@ -57,6 +57,7 @@ namespace Host
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             ShopResources(s);
+            Ads(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -76,7 +77,6 @@ namespace Host
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
-            s.Add("Assets.ServerTimeService.ServerTimeTimer");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory");
             // The overlay shown while the table loads, found by its object's name.
