@@ -92,7 +92,8 @@ namespace Durak.Tests
         [Fact]
         public void Job10_TheQuickGameIsRecordedInLoopMode()
         {
-            var (_, line) = RunJob("record");
+            var (exit, line) = RunJob("record");
+            Assert.Equal(0, exit);
             var m = Regex.Match(line, @"^job record done: loop mode True; recording True, record of player (\d+), \d+ messages, room (\w+)$");
             Assert.True(m.Success, line);
         }
