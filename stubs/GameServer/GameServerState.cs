@@ -33,6 +33,8 @@ namespace StandIns
         public JObject IncreasePrize { get; set; }
         public long IncreasePrizeCooldown { get; set; } = 86400000;
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
+        /// <summary>True: the accounts it creates have the tutorial still to do; false: they count it done (a player past it).</summary>
+        public bool TutorialForNewAccounts { get; set; }
 
         private int _lastId = 100000;
         private readonly Dictionary<string, ServerToken> _accessTokens = new Dictionary<string, ServerToken>();
@@ -50,7 +52,7 @@ namespace StandIns
 
         public ServerAccount CreateAccount(string name = null)
         {
-            var account = new ServerAccount(NextId()) { Name = name, Chips = StartChips };
+            var account = new ServerAccount(NextId()) { Name = name, Chips = StartChips, IsTutorialCompleted = !TutorialForNewAccounts };
             account.ReferralCode = "R" + account.Id;
             Accounts.Add(account.Id, account);
             return account;
