@@ -246,6 +246,8 @@ namespace Host
             string leaderboard = null, ladder = null, completed = null;
             return frame =>
             {
+                // The ladder's first opening shows the tutorial's ladder page, which holds the season's dialog back.
+                TutorialJobs.PassShownPage(frame, report);
                 var account = state.Accounts.Values.First();
                 bool wait = frame - at < 30;
                 if (step == 0 && frame > 240)

@@ -130,6 +130,17 @@ namespace Host
             }
         }
 
+        /// <summary>
+        /// A page the tutorial shows on its own during another job (an independent page, such as the ladder's on its first
+        /// opening): its clips end, and every half second the player taps where it waits.
+        /// </summary>
+        public static void PassShownPage(int frame, Action<string> report)
+        {
+            Animations.Step();
+            if (frame % 30 == 0)
+                TapWaitedControls(report);
+        }
+
         /// <summary>The player taps each shown control the tutorial waits a tap on (a PointerClickListener it set there).</summary>
         private static void TapWaitedControls(Action<string> report)
         {
