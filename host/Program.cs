@@ -64,6 +64,7 @@ namespace Host
                         options.Frames = n; i++;
                         break;
                     case "--job" when i + 1 < args.Length && EconomyJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && AccountJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length:
@@ -73,7 +74,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|switch-account]");
                         return 2;
                 }
             }

@@ -92,6 +92,7 @@ namespace Host
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
+            AccountViews(s, preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")

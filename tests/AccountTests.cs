@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using StandIns;
 using Xunit;
@@ -47,6 +48,30 @@ namespace Durak.Tests
             {
                 try { Directory.Delete(data, true); } catch (IOException) { }
             }
+        }
+
+        /// <summary>Job 3: VK bound to another account offers the switch; entering that account and confirming signs the player in to it.</summary>
+        [Fact]
+        public void SigningInWithAVkUserOfAnotherAccountSwitchesToIt()
+        {
+            var line = Job("switch-account");
+
+            var m = Regex.Match(line, @"^job switch-account done: player (\d+) -> (\d+) \(the VK user's account, online True\); device account online False$");
+            Assert.True(m.Success, line);
+            Assert.NotEqual(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>Runs the host's job from a fresh start and returns its last "job NAME ..." line.</summary>
+        private string Job(string name)
+        {
+            var lines = new List<string>();
+            var options = new BootOptions { Frames = 2400, Report = lines.Add };
+            Assert.True(AccountJobs.Select(name, options));
+            var result = Program.Boot(options);
+            foreach (var line in lines.Concat(result.Exceptions)) _output.WriteLine(line);
+            Assert.True(result.LobbyReached, "lobby not reached; scene " + result.Scene + ", screen " + result.Screen);
+            Assert.Empty(result.Exceptions);
+            return lines.LastOrDefault(l => l.StartsWith("job " + name)) ?? "no job line";
         }
 
         private (BootResult Result, List<string> Lines) Start(GameServerState state, string data, Func<BootResult, bool> afterLobby = null)

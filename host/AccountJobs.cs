@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UINavigator.Core.UIViewComponents;
+
+namespace Host
+{
+    /// <summary>
+    /// The account's jobs from the lobby (`--job NAME`), each ending in a line "job NAME done: ..." (or "failed") telling
+    /// what the server stand-in and the client hold.
+    /// </summary>
+    public static class AccountJobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const string AuthenticationActivity = "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity";
+        private const string SelectionDialog = "Assets.Scripts.Authentication.AccountSelectionDialog";
+        private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
+        private const string ConfirmDialog = "Assets.Scripts.Authentication.AccountChangeConfirmDialog";
+
+        /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            switch (name)
+            {
+                case "switch-account":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = InLobby(SwitchAccount(options.ServerState, options.Report));
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private static Func<BootResult, bool> InLobby(Func<int, bool> step)
+        {
+            int frames = 0;
+            return result => step(frames++);
+        }
+
+        private static bool Shown(Component view)
+        {
+            return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>Taps the button in the field at the path ("a.b" reaches into the object in a) of a shown view.</summary>
+        private static bool Tap(string view, string buttonPath)
+        {
+            object owner = Hands.Find(view);
+            if (owner == null || !((Component)owner).gameObject.activeInHierarchy)
+                return false;
+            foreach (var field in buttonPath.Split('.'))
+                owner = owner.GetType().GetField(field, Members).GetValue(owner);
+            var button = (UnityEngine.UI.Button)owner;
+            if (!button.gameObject.activeInHierarchy || !button.interactable)
+                return false;
+            User.Tap(button.gameObject);
+            return true;
+        }
+
+        /// <summary>
+        /// The profile's account rows (ProfileAccountsViewHolder: Google and VK rows, the logout button), built as the
+        /// profile's list builds its holder from its prefab, and activated as the list activates it when it comes into view.
+        /// </summary>
+        private static Component AccountRows(Action<string> report)
+        {
+            var s = new SceneBuilder(line => report("profile: " + line));
+            var rows = s.Add("Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder").Fill("_googleView", "_vkView", "_logoutButton");
+            rows.GameObject.AddComponent<RectTransform>();
+            foreach (var row in new[] { "_googleView", "_vkView" })
+            {
+                rows.Fill(new[] { "_bindButton", "_unbindButton", "_bindedObj", "_unbindedObj", "_loadingObj" }.Select(f => row + "." + f).ToArray());
+                var view = rows.Component.GetType().GetField(row, Members).GetValue(rows.Component);
+                var provider = view.GetType().GetField("_provider", Members);
+                provider.SetValue(view, Enum.Parse(provider.FieldType, row == "_vkView" ? "VK" : "Google"));
+            }
+            s.Activate();
+            rows.Component.GetType().GetMethod("SetActive", Members).Invoke(rows.Component, new object[] { true });
+            return rows.Component;
+        }
+
+        /// <summary>Taps the button at the path in the object ("a.b" reaches into the object in a), if it is on and enabled.</summary>
+        private static bool Tap(object owner, string buttonPath)
+        {
+            if (owner == null || !((Component)owner).gameObject.activeInHierarchy)
+                return false;
+            foreach (var field in buttonPath.Split('.'))
+                owner = owner.GetType().GetField(field, Members).GetValue(owner);
+            var button = (UnityEngine.UI.Button)owner;
+            if (!button.gameObject.activeInHierarchy || !button.interactable)
+                return false;
+            User.Tap(button.gameObject);
+            return true;
+        }
+
+        /// <summary>
+        /// True once the sign-in activity the lobby opens on entry is shown on top: the player first takes the daily bonus
+        /// the lobby opens over it.
+        /// </summary>
+        private static bool SignInActivityOnTop(Action<string> report)
+        {
+            var top = (Screens.Current() ?? "").Split(' ')[0];
+            if (top == "DailyBonusActivity" && Shown(Hands.Find(DailyBonusView)) && Hands.TapButton(DailyBonusView, "_takeButton", "OnTakeButtonClicked"))
+                report("user: takes the daily bonus");
+            return top == "AuthenticationActivity" && Shown(Hands.Find(AuthenticationActivity));
+        }
+
+        /// <summary>
+        /// Job 3, switching accounts: the VK user is already bound to another account; signing in with VK from the lobby's
+        /// sign-in activity offers the switch (SwitchAccount: AccountSelectionDialog with both accounts); the player enters
+        /// the other one, confirms (AccountChangeConfirmDialog: the device account has no provider bound) and is signed in
+        /// with its token. The device account's chips stay in the lowest league, so no new league's dialog covers the
+        /// activity.
+        /// </summary>
+        private static Func<int, bool> SwitchAccount(StandIns.GameServerState state, Action<string> report)
+        {
+            var other = state.CreateAccount("VkPlayer");
+            other.VkId = StandIns.LocalSignIn.Id;
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            int step = 0, onTop = 0, stepAt = 0;
+            string before = null;
+            return frame =>
+            {
+                var player = (string)EconomyJobs.Stored("PlayerId");
+                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                {
+                    before = player;
+                    report("user: presses _vkButton in AuthenticationActivity");
+                    step = 1; stepAt = frame;
+                }
+                else if (step == 1 && frame - stepAt > 30 && Tap(Hands.Find(SelectionDialog), "_newAccountView._enterButton"))
+                {
+                    report("user: enters the other account in AccountSelectionDialog");
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30 && Tap(Hands.Find(ConfirmDialog), "_confirmButton"))
+                {
+                    report("user: confirms in AccountChangeConfirmDialog");
+                    step = 3;
+                }
+                else if (step == 3 && player == other.Id && other.IsOnline)
+                {
+                    report($"job switch-account done: player {before} -> {player} (the VK user's account, online {other.IsOnline}); device account online {state.Accounts[before].IsOnline}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job switch-account failed at step {step}: player {player}, screen {Screens.Current()}");
+                return false;
+            };
+        }
+    }
+}

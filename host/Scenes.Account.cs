@@ -1,0 +1,18 @@
+using System.Linq;
+
+namespace Host
+{
+    static partial class Scenes
+    {
+        /// <summary>The account's dialogs, as view templates the navigator data gives by type, and the reports manager their account rows ask.</summary>
+        private static void AccountViews(SceneBuilder s, SceneBuilder.Root preloader)
+        {
+            s.Add("Assets.Scripts.UI.Views.BadNicknameTiket.AbusedManager");
+            var row = new[] { "_nameLabel", "_idLabel", "_gamesCountLabel", "_chipsCountLabel", "_avatarView._avatarImage", "_enterButton", "_stayButton", "_leagueImage" };
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountSelectionDialog"))
+                .Fill("_currentAccountView", "_newAccountView", "_createNewAccountPanel")
+                .Fill(row.Select(f => "_currentAccountView." + f).Concat(row.Select(f => "_newAccountView." + f)).ToArray());
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountChangeConfirmDialog")).Fill("_cancelButton", "_confirmButton", "_nicknameLabel");
+        }
+    }
+}
