@@ -16,6 +16,7 @@ namespace Host
         private const string AuthenticationActivity = "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity";
         private const string SelectionDialog = "Assets.Scripts.Authentication.AccountSelectionDialog";
         private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
+        private const string BindResultDialog = "Assets.Scripts.Authentication.AccountBindResultDialog";
         private const string ConfirmDialog = "Assets.Scripts.Authentication.AccountChangeConfirmDialog";
 
         /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
@@ -26,6 +27,10 @@ namespace Host
                 case "switch-account":
                     options.ServerState = options.ServerState ?? new StandIns.GameServerState();
                     options.AfterLobby = InLobby(SwitchAccount(options.ServerState, options.Report));
+                    return true;
+                case "remove-provider":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = InLobby(RemoveProvider(options.ServerState, options.Report));
                     return true;
                 default:
                     return false;
@@ -41,21 +46,6 @@ namespace Host
         private static bool Shown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
-        }
-
-        /// <summary>Taps the button in the field at the path ("a.b" reaches into the object in a) of a shown view.</summary>
-        private static bool Tap(string view, string buttonPath)
-        {
-            object owner = Hands.Find(view);
-            if (owner == null || !((Component)owner).gameObject.activeInHierarchy)
-                return false;
-            foreach (var field in buttonPath.Split('.'))
-                owner = owner.GetType().GetField(field, Members).GetValue(owner);
-            var button = (UnityEngine.UI.Button)owner;
-            if (!button.gameObject.activeInHierarchy || !button.interactable)
-                return false;
-            User.Tap(button.gameObject);
-            return true;
         }
 
         /// <summary>
@@ -149,6 +139,61 @@ namespace Host
                 report($"job switch-account failed at step {step}: player {player}, screen {Screens.Current()}");
                 return false;
             };
+        }
+    
+        /// <summary>
+        /// Job 3, removing a provider: the player binds VK from the lobby's sign-in activity (BindProvider), closes the bind
+        /// result, then presses
+        /// the VK row's unbind button in the profile's account rows (RemoveProvider), which the server answers with the
+        /// providers left (BindProvider).
+        /// </summary>
+        private static Func<int, bool> RemoveProvider(StandIns.GameServerState state, Action<string> report)
+        {
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            int step = 0, onTop = 0, stepAt = 0;
+            Component rows = null;
+            string bound = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
+                var vk = VkStatus();
+                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                {
+                    report("user: presses _vkButton in AuthenticationActivity");
+                    step = 1; stepAt = frame;
+                }
+                else if (step == 1 && account?.VkId != null && vk && (frame - stepAt > 30) && Tap(Hands.Find(BindResultDialog), "_okButton"))
+                {
+                    report("user: presses OK in AccountBindResultDialog");
+                    bound = $"server VK id {account.VkId}, client VK {vk}";
+                    rows = AccountRows(report);
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30 && Tap(rows, "_vkView._unbindButton"))
+                {
+                    report("user: presses the VK row's unbind button in the profile");
+                    step = 3;
+                }
+                else if (step == 3 && account.VkId == null && !vk)
+                {
+                    report($"job remove-provider done: bound ({bound}), then removed: server VK id {account.VkId ?? "none"}, client VK {vk}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job remove-provider failed at step {step}: server VK id {account?.VkId ?? "none"}, client VK {vk}");
+                return false;
+            };
+        }
+
+        /// <summary>Whether the client holds VK as bound to the signed-in account (PlayerDataStorage.AuthProvidersInfo).</summary>
+        private static bool VkStatus()
+        {
+            var info = EconomyJobs.Stored("AuthProvidersInfo");
+            var statuses = (System.Collections.IDictionary)info?.GetType().GetProperty("ProviderStatuses").GetValue(info);
+            var key = statuses == null ? null : Enum.Parse(statuses.GetType().GetGenericArguments()[0], "VK");
+            return statuses != null && statuses.Contains(key) && (bool)statuses[key];
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -11,8 +12,9 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 1 to 3 and job 8's screens from the program's start (Host.Program.Boot) against the server stand-in: a second
-    /// start of the same player hands the same server state and data folder to both starts, in this process.
+    /// Jobs 1 to 3 and job 8's screens from the program's start against the server stand-in: each host job (`--job NAME`)
+    /// in a process of its own, checking its "job NAME done" line; a second start of the same player (Host.Program.Boot)
+    /// hands the same server state and data folder to both starts, in this process.
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class AccountTests
@@ -61,17 +63,32 @@ namespace Durak.Tests
             Assert.NotEqual(m.Groups[1].Value, m.Groups[2].Value);
         }
 
-        /// <summary>Runs the host's job from a fresh start and returns its last "job NAME ..." line.</summary>
+        /// <summary>Job 3: VK bound from the lobby, then removed by the profile's VK row, on the server and in the client.</summary>
+        [Fact]
+        public void TheProfilesVkRowRemovesTheBoundProvider()
+        {
+            var line = Job("remove-provider");
+
+            Assert.Equal($"job remove-provider done: bound (server VK id {LocalSignIn.Id}, client VK True), then removed: server VK id none, client VK False", line);
+        }
+
+        /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>
         private string Job(string name)
         {
-            var lines = new List<string>();
-            var options = new BootOptions { Frames = 2400, Report = lines.Add };
-            Assert.True(AccountJobs.Select(name, options));
-            var result = Program.Boot(options);
-            foreach (var line in lines.Concat(result.Exceptions)) _output.WriteLine(line);
-            Assert.True(result.LobbyReached, "lobby not reached; scene " + result.Scene + ", screen " + result.Screen);
-            Assert.Empty(result.Exceptions);
-            return lines.LastOrDefault(l => l.StartsWith("job " + name)) ?? "no job line";
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 2400 --job {name}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + name)) ?? "no job line";
+            }
         }
 
         private (BootResult Result, List<string> Lines) Start(GameServerState state, string data, Func<BootResult, bool> afterLobby = null)
