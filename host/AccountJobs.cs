@@ -32,6 +32,10 @@ namespace Host
                     options.ServerState = options.ServerState ?? new StandIns.GameServerState();
                     options.AfterLobby = InLobby(RemoveProvider(options.ServerState, options.Report));
                     return true;
+                case "works-on-server":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = InLobby(WorksOnServer(options.ServerState, options.Report));
+                    return true;
                 default:
                     return false;
             }
@@ -194,6 +198,54 @@ namespace Host
             var statuses = (System.Collections.IDictionary)info?.GetType().GetProperty("ProviderStatuses").GetValue(info);
             var key = statuses == null ? null : Enum.Parse(statuses.GetType().GetGenericArguments()[0], "VK");
             return statuses != null && statuses.Contains(key) && (bool)statuses[key];
+        }
+    
+        /// <summary>
+        /// Job 8's "server busy" (and job 1's maintenance answer): works begin on the server while the player is in the
+        /// lobby; the table list's next request is answered works_on_server, and the lobby shows its text in
+        /// WorksOnServerDialog (WorksOnServerView). Once the works end, the dialog's check button (its prefab's call,
+        /// OnCheckButtonButtonClicked) reads the settings, reconnects and closes it; the player is signed in again.
+        /// </summary>
+        private static Func<int, bool> WorksOnServer(StandIns.GameServerState state, Action<string> report)
+        {
+            const string View = "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView";
+            var lobby = typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+            int step = 0, stepAt = 0;
+            bool wentOffline = false;
+            string shown = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var view = Hands.Find(View);
+                if (step == 0 && frame == 60)
+                {
+                    lock (StandIns.GameServer.Sync) state.WorksOnServer = "Works on the server";
+                    report("server: works begin; the lobby's table list asks for its rooms (LobbyManager.UpdateRooms)");
+                    lobby.GetMethod("UpdateRooms").Invoke(lobby.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null), null);
+                    step = 1;
+                }
+                else if (step == 1 && view != null && view.gameObject.activeInHierarchy)
+                {
+                    shown = $"{Screens.Current()?.Split(' ')[0]} shows \"{((UnityEngine.UI.Text)view.GetType().GetField("_text", Members).GetValue(view)).text}\"";
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30)
+                {
+                    lock (StandIns.GameServer.Sync) state.WorksOnServer = null;
+                    report("server: works end; user: presses the dialog's check button");
+                    view.GetType().GetMethod("OnCheckButtonButtonClicked").Invoke(view, null);
+                    step = 3;
+                }
+                else if (step == 3 && (wentOffline |= !account.IsOnline) && !(Screens.Current() ?? "").Contains("WorksOnServerDialog") && account.IsOnline)
+                {
+                    report($"job works-on-server done: {shown}; after the works the check closes it and the player {account.Id} is signed in again");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job works-on-server failed at step {step}: shown {shown ?? "nothing"}, screen {Screens.Current()}, online {account.IsOnline}");
+                return false;
+            };
         }
     }
 }

@@ -72,6 +72,19 @@ namespace Durak.Tests
             Assert.Equal($"job remove-provider done: bound (server VK id {LocalSignIn.Id}, client VK True), then removed: server VK id none, client VK False", line);
         }
 
+        /// <summary>
+        /// Job 8's "server busy" (job 1's maintenance answer): works begin while the player is in the lobby; the next request
+        /// is answered works_on_server and its text shows in WorksOnServerDialog; after the works its check button closes it
+        /// and signs the player in again.
+        /// </summary>
+        [Fact]
+        public void WorksOnTheServerShowTheirDialogUntilTheCheckAfterThem()
+        {
+            var line = Job("works-on-server");
+
+            Assert.Matches(@"^job works-on-server done: WorksOnServerDialog shows ""Works on the server""; after the works the check closes it and the player \d+ is signed in again$", line);
+        }
+
         /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>
         private string Job(string name)
         {

@@ -187,12 +187,13 @@ namespace StandIns
 
         private void On(string messageType, Action<Session, JObject> handler) { _handlers[messageType] = handler; }
 
-        /// <summary>A handler that first requires a signed-in session, answering "unauthorized" (the client signs in again) otherwise.</summary>
+        /// <summary>A handler that first requires a signed-in session, answering "unauthorized" (the client signs in again) otherwise, and "works_on_server" while the server is under works.</summary>
         private void OnSignedIn(string messageType, Action<Session, JObject> handler)
         {
             _handlers[messageType] = (session, body) =>
             {
                 if (session.Account == null) session.SendError(Assets.Multiplayer.ErrorType.Unauthorized);
+                else if (_state.WorksOnServer != null) session.SendError(Assets.Multiplayer.ErrorType.WorksOnServer, _state.WorksOnServer);
                 else handler(session, body);
             };
         }

@@ -26,6 +26,8 @@ namespace StandIns
         /// <summary>The store's product ids the configs name (StoreProducts); none unless set.</summary>
         public List<string> StoreProducts { get; } = new List<string>();
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
+        /// <summary>While set, the server is under works: the signed-in player's requests are answered works_on_server with this text.</summary>
+        public string WorksOnServer { get; set; }
 
         private int _lastId = 100000;
         private readonly Dictionary<string, ServerToken> _accessTokens = new Dictionary<string, ServerToken>();
