@@ -36,6 +36,10 @@ namespace Host
                     options.ServerState = options.ServerState ?? new StandIns.GameServerState();
                     options.AfterLobby = InLobby(WorksOnServer(options.ServerState, options.Report));
                     return true;
+                case "relogin":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = InLobby(Relogin(options.ServerState, options.Report));
+                    return true;
                 default:
                     return false;
             }
@@ -244,6 +248,39 @@ namespace Host
                 if (frame < 900)
                     return true;
                 report($"job works-on-server failed at step {step}: shown {shown ?? "nothing"}, screen {Screens.Current()}, online {account.IsOnline}");
+                return false;
+            };
+        }
+    
+        /// <summary>
+        /// Job 8's relogin screen: the player presses logout in the profile's account rows, which clears the stored tokens,
+        /// signs out and reconnects (the server ends the session); the relogin screen (ReloginActivity) shows.
+        /// </summary>
+        private static Func<int, bool> Relogin(StandIns.GameServerState state, Action<string> report)
+        {
+            Component rows = null;
+            bool pressed = false, wentOffline = false;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                if (frame == 60)
+                    rows = AccountRows(report);
+                else if (!pressed && frame > 62 && Tap(rows, "_logoutButton"))
+                {
+                    report("user: presses logout in the profile");
+                    pressed = true;
+                }
+                else if (pressed && (wentOffline |= !account.IsOnline) && (Screens.Current() ?? "").StartsWith("ReloginActivity"))
+                {
+                    var saver = Hands.Find("Zentenex.Helper.ClientOnlySaver");
+                    var table = saver.GetType().GetProperty("SmartHashtable").GetValue(saver);
+                    var access = (string)table.GetType().GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(table, new object[] { "access", "none" });
+                    report($"job relogin done: {Screens.Current().Split(' ')[0]} shown; player {account.Id} signed out (online {account.IsOnline}), stored token \"{access}\"");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job relogin failed: pressed {pressed}, screen {Screens.Current()}, online {account.IsOnline}");
                 return false;
             };
         }

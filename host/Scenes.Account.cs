@@ -13,6 +13,7 @@ namespace Host
                 .Fill("_currentAccountView", "_newAccountView", "_createNewAccountPanel")
                 .Fill(row.Select(f => "_currentAccountView." + f).Concat(row.Select(f => "_newAccountView." + f)).ToArray());
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountChangeConfirmDialog")).Fill("_cancelButton", "_confirmButton", "_nicknameLabel");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Relogin.ReloginActivity").Fill("_newGameButton", "_loadingObj");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView")).Fill("_text", "_buttonText");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountBindResultDialog")).Fill("_okButton", "_bindedObj", "_unbindedObj", "_providerIconsList");
         }

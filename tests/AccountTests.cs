@@ -85,6 +85,15 @@ namespace Durak.Tests
             Assert.Matches(@"^job works-on-server done: WorksOnServerDialog shows ""Works on the server""; after the works the check closes it and the player \d+ is signed in again$", line);
         }
 
+        /// <summary>Job 8's relogin screen: logging out in the profile signs the player out, clears the stored token and shows ReloginActivity.</summary>
+        [Fact]
+        public void LoggingOutShowsTheReloginScreen()
+        {
+            var line = Job("relogin");
+
+            Assert.Matches(@"^job relogin done: ReloginActivity shown; player \d+ signed out \(online False\), stored token """"$", line);
+        }
+
         /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>
         private string Job(string name)
         {
