@@ -22,27 +22,20 @@ namespace Host
         /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
         public static bool Select(string name, BootOptions options)
         {
-            switch (name)
+            var state = options.ServerState ?? new StandIns.GameServerState();
+            var step = name switch
             {
-                case "switch-account":
-                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
-                    options.AfterLobby = InLobby(SwitchAccount(options.ServerState, options.Report));
-                    return true;
-                case "remove-provider":
-                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
-                    options.AfterLobby = InLobby(RemoveProvider(options.ServerState, options.Report));
-                    return true;
-                case "works-on-server":
-                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
-                    options.AfterLobby = InLobby(WorksOnServer(options.ServerState, options.Report));
-                    return true;
-                case "relogin":
-                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
-                    options.AfterLobby = InLobby(Relogin(options.ServerState, options.Report));
-                    return true;
-                default:
-                    return false;
-            }
+                "switch-account" => SwitchAccount(state, options.Report),
+                "remove-provider" => RemoveProvider(state, options.Report),
+                "works-on-server" => WorksOnServer(state, options.Report),
+                "relogin" => Relogin(state, options.Report),
+                _ => null
+            };
+            if (step == null)
+                return false;
+            options.ServerState = state;
+            options.AfterLobby = InLobby(step);
+            return true;
         }
 
         private static Func<BootResult, bool> InLobby(Func<int, bool> step)
