@@ -35,6 +35,8 @@ namespace StandIns
         public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
         /// <summary>True: the accounts it creates have the tutorial still to do; false: they count it done (a player past it).</summary>
         public bool TutorialForNewAccounts { get; set; }
+        /// <summary>While set, the server is under works: the signed-in player's requests are answered works_on_server with this text.</summary>
+        public string WorksOnServer { get; set; }
 
         private int _lastId = 100000;
         private readonly Dictionary<string, ServerToken> _accessTokens = new Dictionary<string, ServerToken>();

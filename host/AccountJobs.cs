@@ -1,0 +1,281 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UINavigator.Core.UIViewComponents;
+
+namespace Host
+{
+    /// <summary>
+    /// The account's jobs from the lobby (`--job NAME`), each ending in a line "job NAME done: ..." (or "failed") telling
+    /// what the server stand-in and the client hold.
+    /// </summary>
+    public static class AccountJobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const string AuthenticationActivity = "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity";
+        private const string SelectionDialog = "Assets.Scripts.Authentication.AccountSelectionDialog";
+        private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
+        private const string BindResultDialog = "Assets.Scripts.Authentication.AccountBindResultDialog";
+        private const string ConfirmDialog = "Assets.Scripts.Authentication.AccountChangeConfirmDialog";
+
+        /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            var state = options.ServerState ?? new StandIns.GameServerState();
+            var step = name switch
+            {
+                "switch-account" => SwitchAccount(state, options.Report),
+                "remove-provider" => RemoveProvider(state, options.Report),
+                "works-on-server" => WorksOnServer(state, options.Report),
+                "relogin" => Relogin(state, options.Report),
+                _ => null
+            };
+            if (step == null)
+                return false;
+            options.ServerState = state;
+            options.AfterLobby = InLobby(step);
+            return true;
+        }
+
+        private static Func<BootResult, bool> InLobby(Func<int, bool> step)
+        {
+            int frames = 0;
+            return result => step(frames++);
+        }
+
+        private static bool Shown(Component view)
+        {
+            return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>
+        /// The profile's account rows (ProfileAccountsViewHolder: Google and VK rows, the logout button), built as the
+        /// profile's list builds its holder from its prefab, and activated as the list activates it when it comes into view.
+        /// </summary>
+        private static Component AccountRows(Action<string> report)
+        {
+            var s = new SceneBuilder(line => report("profile: " + line));
+            var rows = s.Add("Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder").Fill("_googleView", "_vkView", "_logoutButton");
+            rows.GameObject.AddComponent<RectTransform>();
+            foreach (var row in new[] { "_googleView", "_vkView" })
+            {
+                rows.Fill(new[] { "_bindButton", "_unbindButton", "_bindedObj", "_unbindedObj", "_loadingObj" }.Select(f => row + "." + f).ToArray());
+                var view = rows.Component.GetType().GetField(row, Members).GetValue(rows.Component);
+                var provider = view.GetType().GetField("_provider", Members);
+                provider.SetValue(view, Enum.Parse(provider.FieldType, row == "_vkView" ? "VK" : "Google"));
+            }
+            s.Activate();
+            rows.Component.GetType().GetMethod("SetActive", Members).Invoke(rows.Component, new object[] { true });
+            return rows.Component;
+        }
+
+        /// <summary>Taps the button at the path in the object ("a.b" reaches into the object in a), if it is on and enabled.</summary>
+        private static bool Tap(object owner, string buttonPath)
+        {
+            if (owner == null || !((Component)owner).gameObject.activeInHierarchy)
+                return false;
+            foreach (var field in buttonPath.Split('.'))
+                owner = owner.GetType().GetField(field, Members).GetValue(owner);
+            var button = (UnityEngine.UI.Button)owner;
+            if (!button.gameObject.activeInHierarchy || !button.interactable)
+                return false;
+            User.Tap(button.gameObject);
+            return true;
+        }
+
+        /// <summary>
+        /// True once the sign-in activity the lobby opens on entry is shown on top: the player first takes the daily bonus
+        /// the lobby opens over it.
+        /// </summary>
+        private static bool SignInActivityOnTop(Action<string> report)
+        {
+            var top = (Screens.Current() ?? "").Split(' ')[0];
+            if (top == "DailyBonusActivity" && Shown(Hands.Find(DailyBonusView)) && Hands.TapButton(DailyBonusView, "_takeButton", "OnTakeButtonClicked"))
+                report("user: takes the daily bonus");
+            return top == "AuthenticationActivity" && Shown(Hands.Find(AuthenticationActivity));
+        }
+
+        /// <summary>
+        /// Job 3, switching accounts: the VK user is already bound to another account; signing in with VK from the lobby's
+        /// sign-in activity offers the switch (SwitchAccount: AccountSelectionDialog with both accounts); the player enters
+        /// the other one, confirms (AccountChangeConfirmDialog: the device account has no provider bound) and is signed in
+        /// with its token. The device account's chips stay in the lowest league, so no new league's dialog covers the
+        /// activity.
+        /// </summary>
+        private static Func<int, bool> SwitchAccount(StandIns.GameServerState state, Action<string> report)
+        {
+            var other = state.CreateAccount("VkPlayer");
+            other.VkId = StandIns.LocalSignIn.Id;
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            int step = 0, onTop = 0, stepAt = 0;
+            string before = null;
+            return frame =>
+            {
+                var player = (string)EconomyJobs.Stored("PlayerId");
+                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                {
+                    before = player;
+                    report("user: presses _vkButton in AuthenticationActivity");
+                    step = 1; stepAt = frame;
+                }
+                else if (step == 1 && frame - stepAt > 30 && Tap(Hands.Find(SelectionDialog), "_newAccountView._enterButton"))
+                {
+                    report("user: enters the other account in AccountSelectionDialog");
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30 && Tap(Hands.Find(ConfirmDialog), "_confirmButton"))
+                {
+                    report("user: confirms in AccountChangeConfirmDialog");
+                    step = 3;
+                }
+                else if (step == 3 && player == other.Id && other.IsOnline)
+                {
+                    report($"job switch-account done: player {before} -> {player} (the VK user's account, online {other.IsOnline}); device account online {state.Accounts[before].IsOnline}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job switch-account failed at step {step}: player {player}, screen {Screens.Current()}");
+                return false;
+            };
+        }
+    
+        /// <summary>
+        /// Job 3, removing a provider: the player binds VK from the lobby's sign-in activity (BindProvider), closes the bind
+        /// result, then presses
+        /// the VK row's unbind button in the profile's account rows (RemoveProvider), which the server answers with the
+        /// providers left (BindProvider).
+        /// </summary>
+        private static Func<int, bool> RemoveProvider(StandIns.GameServerState state, Action<string> report)
+        {
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            int step = 0, onTop = 0, stepAt = 0;
+            Component rows = null;
+            string bound = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
+                var vk = VkStatus();
+                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                {
+                    report("user: presses _vkButton in AuthenticationActivity");
+                    step = 1; stepAt = frame;
+                }
+                else if (step == 1 && account?.VkId != null && vk && (frame - stepAt > 30) && Tap(Hands.Find(BindResultDialog), "_okButton"))
+                {
+                    report("user: presses OK in AccountBindResultDialog");
+                    bound = $"server VK id {account.VkId}, client VK {vk}";
+                    rows = AccountRows(report);
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30 && Tap(rows, "_vkView._unbindButton"))
+                {
+                    report("user: presses the VK row's unbind button in the profile");
+                    step = 3;
+                }
+                else if (step == 3 && account.VkId == null && !vk)
+                {
+                    report($"job remove-provider done: bound ({bound}), then removed: server VK id {account.VkId ?? "none"}, client VK {vk}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job remove-provider failed at step {step}: server VK id {account?.VkId ?? "none"}, client VK {vk}");
+                return false;
+            };
+        }
+
+        /// <summary>Whether the client holds VK as bound to the signed-in account (PlayerDataStorage.AuthProvidersInfo).</summary>
+        private static bool VkStatus()
+        {
+            var info = EconomyJobs.Stored("AuthProvidersInfo");
+            var statuses = (System.Collections.IDictionary)info?.GetType().GetProperty("ProviderStatuses").GetValue(info);
+            var key = statuses == null ? null : Enum.Parse(statuses.GetType().GetGenericArguments()[0], "VK");
+            return statuses != null && statuses.Contains(key) && (bool)statuses[key];
+        }
+    
+        /// <summary>
+        /// Job 8's "server busy" (and job 1's maintenance answer): works begin on the server while the player is in the
+        /// lobby; the table list's next request is answered works_on_server, and the lobby shows its text in
+        /// WorksOnServerDialog (WorksOnServerView). Once the works end, the dialog's check button (its prefab's call,
+        /// OnCheckButtonButtonClicked) reads the settings, reconnects and closes it; the player is signed in again.
+        /// </summary>
+        private static Func<int, bool> WorksOnServer(StandIns.GameServerState state, Action<string> report)
+        {
+            const string View = "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView";
+            var lobby = typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+            int step = 0, stepAt = 0;
+            bool wentOffline = false;
+            string shown = null;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                var view = Hands.Find(View);
+                if (step == 0 && frame == 60)
+                {
+                    lock (StandIns.GameServer.Sync) state.WorksOnServer = "Works on the server";
+                    report("server: works begin; the lobby's table list asks for its rooms (LobbyManager.UpdateRooms)");
+                    lobby.GetMethod("UpdateRooms").Invoke(lobby.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null), null);
+                    step = 1;
+                }
+                else if (step == 1 && view != null && view.gameObject.activeInHierarchy)
+                {
+                    shown = $"{Screens.Current()?.Split(' ')[0]} shows \"{((UnityEngine.UI.Text)view.GetType().GetField("_text", Members).GetValue(view)).text}\"";
+                    step = 2; stepAt = frame;
+                }
+                else if (step == 2 && frame - stepAt > 30)
+                {
+                    lock (StandIns.GameServer.Sync) state.WorksOnServer = null;
+                    report("server: works end; user: presses the dialog's check button");
+                    view.GetType().GetMethod("OnCheckButtonButtonClicked").Invoke(view, null);
+                    step = 3;
+                }
+                else if (step == 3 && (wentOffline |= !account.IsOnline) && !(Screens.Current() ?? "").Contains("WorksOnServerDialog") && account.IsOnline)
+                {
+                    report($"job works-on-server done: {shown}; after the works the check closes it and the player {account.Id} is signed in again");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job works-on-server failed at step {step}: shown {shown ?? "nothing"}, screen {Screens.Current()}, online {account.IsOnline}");
+                return false;
+            };
+        }
+    
+        /// <summary>
+        /// Job 8's relogin screen: the player presses logout in the profile's account rows, which clears the stored tokens,
+        /// signs out and reconnects (the server ends the session); the relogin screen (ReloginActivity) shows.
+        /// </summary>
+        private static Func<int, bool> Relogin(StandIns.GameServerState state, Action<string> report)
+        {
+            Component rows = null;
+            bool pressed = false, wentOffline = false;
+            return frame =>
+            {
+                var account = state.Accounts.Values.Single();
+                if (frame == 60)
+                    rows = AccountRows(report);
+                else if (!pressed && frame > 62 && Tap(rows, "_logoutButton"))
+                {
+                    report("user: presses logout in the profile");
+                    pressed = true;
+                }
+                else if (pressed && (wentOffline |= !account.IsOnline) && (Screens.Current() ?? "").StartsWith("ReloginActivity"))
+                {
+                    var saver = Hands.Find("Zentenex.Helper.ClientOnlySaver");
+                    var table = saver.GetType().GetProperty("SmartHashtable").GetValue(saver);
+                    var access = (string)table.GetType().GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(table, new object[] { "access", "none" });
+                    report($"job relogin done: {Screens.Current().Split(' ')[0]} shown; player {account.Id} signed out (online {account.IsOnline}), stored token \"{access}\"");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job relogin failed: pressed {pressed}, screen {Screens.Current()}, online {account.IsOnline}");
+                return false;
+            };
+        }
+    }
+}

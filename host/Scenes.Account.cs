@@ -1,0 +1,20 @@
+using System.Linq;
+
+namespace Host
+{
+    static partial class Scenes
+    {
+        /// <summary>The account's dialogs, as view templates the navigator data gives by type (the reports manager their account rows ask is the social scene's).</summary>
+        private static void AccountViews(SceneBuilder s, SceneBuilder.Root preloader)
+        {
+            var row = new[] { "_nameLabel", "_idLabel", "_gamesCountLabel", "_chipsCountLabel", "_avatarView._avatarImage", "_enterButton", "_stayButton", "_leagueImage" };
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountSelectionDialog"))
+                .Fill("_currentAccountView", "_newAccountView", "_createNewAccountPanel")
+                .Fill(row.Select(f => "_currentAccountView." + f).Concat(row.Select(f => "_newAccountView." + f)).ToArray());
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountChangeConfirmDialog")).Fill("_cancelButton", "_confirmButton", "_nicknameLabel");
+            preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Relogin.ReloginActivity").Fill("_newGameButton", "_loadingObj");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView")).Fill("_text", "_buttonText");
+            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountBindResultDialog")).Fill("_okButton", "_bindedObj", "_unbindedObj", "_providerIconsList");
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using StandIns;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 1 to 3 and job 8's screens from the program's start against the server stand-in: each host job (`--job NAME`)
+    /// in a process of its own, checking its "job NAME done" line; a second start of the same player (Host.Program.Boot)
+    /// hands the same server state and data folder to both starts, in this process.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class AccountTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public AccountTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        /// <summary>Job 2: a second start signs in silently with the stored token; once it has expired, the start refreshes it.</summary>
+        [Fact]
+        public void ASecondStartSignsInWithTheStoredTokenAndRefreshesItOnceExpired()
+        {
+            var state = new GameServerState();
+            string data = Path.Combine(Path.GetTempPath(), "durak-account-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var first = Start(state, data);
+                var second = Start(state, data);
+                state.ExpireAccessTokens();
+                var third = Start(state, data);
+
+                Assert.Equal(first.Result.PlayerId, second.Result.PlayerId);
+                Assert.DoesNotContain(second.Lines, l => l.Contains("presses \"new game\""));
+                Assert.Contains(second.Lines, l => l.Contains("<- Authorization"));
+                Assert.Equal(first.Result.PlayerId, third.Result.PlayerId);
+                Assert.Contains(third.Lines, l => l.Contains("<- RefreshToken"));
+                Assert.Single(state.Accounts);
+            }
+            finally
+            {
+                try { Directory.Delete(data, true); } catch (IOException) { }
+            }
+        }
+
+        /// <summary>Job 3: VK bound to another account offers the switch; entering that account and confirming signs the player in to it.</summary>
+        [Fact]
+        public void SigningInWithAVkUserOfAnotherAccountSwitchesToIt()
+        {
+            var line = Job("switch-account");
+
+            var m = Regex.Match(line, @"^job switch-account done: player (\d+) -> (\d+) \(the VK user's account, online True\); device account online False$");
+            Assert.True(m.Success, line);
+            Assert.NotEqual(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>Job 3: VK bound from the lobby, then removed by the profile's VK row, on the server and in the client.</summary>
+        [Fact]
+        public void TheProfilesVkRowRemovesTheBoundProvider()
+        {
+            var line = Job("remove-provider");
+
+            Assert.Equal($"job remove-provider done: bound (server VK id {LocalSignIn.Id}, client VK True), then removed: server VK id none, client VK False", line);
+        }
+
+        /// <summary>
+        /// Job 8's "server busy" (job 1's maintenance answer): works begin while the player is in the lobby; the next request
+        /// is answered works_on_server and its text shows in WorksOnServerDialog; after the works its check button closes it
+        /// and signs the player in again.
+        /// </summary>
+        [Fact]
+        public void WorksOnTheServerShowTheirDialogUntilTheCheckAfterThem()
+        {
+            var line = Job("works-on-server");
+
+            Assert.Matches(@"^job works-on-server done: WorksOnServerDialog shows ""Works on the server""; after the works the check closes it and the player \d+ is signed in again$", line);
+        }
+
+        /// <summary>Job 8's relogin screen: logging out in the profile signs the player out, clears the stored token and shows ReloginActivity.</summary>
+        [Fact]
+        public void LoggingOutShowsTheReloginScreen()
+        {
+            var line = Job("relogin");
+
+            Assert.Matches(@"^job relogin done: ReloginActivity shown; player \d+ signed out \(online False\), stored token """"$", line);
+        }
+
+        /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>
+        private string Job(string name)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 2400 --job {name}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + name)) ?? "no job line";
+            }
+        }
+
+        private (BootResult Result, List<string> Lines) Start(GameServerState state, string data, Func<BootResult, bool> afterLobby = null)
+        {
+            var lines = new List<string>();
+            var result = Program.Boot(new BootOptions { Frames = 1200, DataDir = data, ServerState = state, Report = lines.Add, AfterLobby = afterLobby });
+            foreach (var line in lines.Concat(result.Exceptions)) _output.WriteLine(line);
+            Assert.True(result.LobbyReached, "lobby not reached; scene " + result.Scene + ", screen " + result.Screen);
+            Assert.Empty(result.Exceptions);
+            return (result, lines);
+        }
+    }
+}
