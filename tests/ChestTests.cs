@@ -24,20 +24,7 @@ namespace Durak.Tests
 
         private string RunJob(string job)
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
-            {
-                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
-            };
-            using (var process = Process.Start(info))
-            {
-                var error = process.StandardError.ReadToEndAsync();
-                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
-                Assert.True(process.WaitForExit(60000), "the host did not stop");
-                foreach (var line in lines)
-                    _output.WriteLine(line);
-                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
-                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
-            }
+            return Jobs16To23Tests.RunJob(_output, job);
         }
 
         /// <summary>

@@ -26,7 +26,13 @@ namespace Durak.Tests
         /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
         private string RunJob(string job)
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            return RunJob(_output, job);
+        }
+
+        /// <summary>Runs the host with the job in a process of its own and returns its report's "job NAME ..." line; the start must end well (the other job test classes use it too).</summary>
+        internal static string RunJob(ITestOutputHelper output, string job, int frames = 1500, int waitMs = 60000)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames {frames} --job {job}")
             {
                 RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
@@ -34,9 +40,9 @@ namespace Durak.Tests
             {
                 var error = process.StandardError.ReadToEndAsync();
                 var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
-                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                Assert.True(process.WaitForExit(waitMs), "the host did not stop");
                 foreach (var line in lines)
-                    _output.WriteLine(line);
+                    output.WriteLine(line);
                 Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
                 return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
             }
