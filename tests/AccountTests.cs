@@ -97,20 +97,7 @@ namespace Durak.Tests
         /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>
         private string Job(string name)
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 2400 --job {name}")
-            {
-                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
-            };
-            using (var process = Process.Start(info))
-            {
-                var error = process.StandardError.ReadToEndAsync();
-                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
-                Assert.True(process.WaitForExit(60000), "the host did not stop");
-                foreach (var line in lines)
-                    _output.WriteLine(line);
-                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault() + error.Result);
-                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + name)) ?? "no job line";
-            }
+            return Jobs16To23Tests.RunJob(_output, name, 2400);
         }
 
         private (BootResult Result, List<string> Lines) Start(GameServerState state, string data, Func<BootResult, bool> afterLobby = null)

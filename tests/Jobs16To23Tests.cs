@@ -30,9 +30,9 @@ namespace Durak.Tests
         }
 
         /// <summary>Runs the host with the job in a process of its own and returns its report's "job NAME ..." line; the start must end well (the other job test classes use it too).</summary>
-        internal static string RunJob(ITestOutputHelper output, string job, int frames = 1500, int waitMs = 60000)
+        internal static string RunJob(ITestOutputHelper output, string job, int frames = 1500, int waitMs = 60000, string extraArgs = "")
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames {frames} --job {job}")
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames {frames} --job {job}{extraArgs}")
             {
                 RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };

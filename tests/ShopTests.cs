@@ -28,18 +28,7 @@ namespace Durak.Tests
         /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
         private string RunHost(string job)
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
-            {
-                RedirectStandardOutput = true, UseShellExecute = false
-            };
-            using (var process = Process.Start(info))
-            {
-                var lines = process.StandardOutput.ReadToEnd().Split('\n').Where(l => l.StartsWith("[host] ")).Select(l => l.TrimEnd('\r').Substring(7)).ToList();
-                Assert.True(process.WaitForExit(60000), "the host did not stop");
-                foreach (var line in lines) _output.WriteLine(line);
-                Assert.True(process.ExitCode == 0, "the start did not reach the lobby cleanly: " + lines.LastOrDefault());
-                return lines.LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
-            }
+            return Jobs16To23Tests.RunJob(_output, job);
         }
 
         /// <summary>Runs the job from the start in this process and returns its "job NAME ..." line; the start must end well.</summary>

@@ -22,24 +22,10 @@ namespace Durak.Tests
             _output = output;
         }
 
-        /// <summary>Runs the host with the job; returns its exit code and its "job NAME ..." line.</summary>
-        private (int exit, string line) RunJob(string job, string dataDir = null)
+        /// <summary>Runs the host with the job (and a data folder) in a process of its own; returns its "job NAME ..." line; the start must end well.</summary>
+        private string RunJob(string job, string dataDir = null)
         {
-            var data = dataDir == null ? "" : $" --data \"{dataDir}\"";
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}{data}")
-            {
-                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
-            };
-            using (var process = Process.Start(info))
-            {
-                var error = process.StandardError.ReadToEndAsync();
-                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
-                Assert.True(process.WaitForExit(60000), "the host did not stop");
-                foreach (var line in lines)
-                    _output.WriteLine(line);
-                _output.WriteLine(error.Result);
-                return (process.ExitCode, lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line");
-            }
+            return Jobs16To23Tests.RunJob(_output, job, extraArgs: dataDir == null ? "" : $" --data \"{dataDir}\"");
         }
 
         /// <summary>
@@ -50,8 +36,7 @@ namespace Durak.Tests
         [Fact]
         public void Job23_ANewAccountIsGreetedByTheTutorialAndGoesOnToItsNextPage()
         {
-            var (exit, line) = RunJob("tutorial");
-            Assert.Equal(0, exit);
+            var line = RunJob("tutorial");
             var m = Regex.Match(line, @"^job tutorial done: pages Greeting; chain finished False, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed False; client chips (\d+)$");
             Assert.True(m.Success, line);
             Assert.Contains("BeginNewGame", m.Groups[1].Value.Split(' '));
@@ -73,8 +58,7 @@ namespace Durak.Tests
                 var save = new Zentenex.Modules.IOHelper.DictionarySaver(Path.Combine(dir, "ClientSave.data"));
                 save.SetString("TutorialPage", "GiveChips");
                 save.Save();
-                var (exit, line) = RunJob("tutorial", dir);
-                Assert.Equal(0, exit);
+                var line = RunJob("tutorial", dir);
                 var m = Regex.Match(line, @"^job tutorial done: pages GiveChips; chain finished True, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed True; client chips (\d+)$");
                 Assert.True(m.Success, line);
                 Assert.DoesNotContain("GiveChips", m.Groups[1].Value.Split(' '));
@@ -92,8 +76,7 @@ namespace Durak.Tests
         [Fact]
         public void Job10_TheQuickGameIsRecordedInLoopMode()
         {
-            var (exit, line) = RunJob("record");
-            Assert.Equal(0, exit);
+            var line = RunJob("record");
             var m = Regex.Match(line, @"^job record done: loop mode True; recording True, record of player (\d+), \d+ messages, room (\w+)$");
             Assert.True(m.Success, line);
         }
