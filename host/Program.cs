@@ -66,6 +66,9 @@ namespace Host
                     case "--job" when i + 1 < args.Length && EconomyJobs.Select(args[i + 1], options):
                         i++;
                         break;
+                    case "--job" when i + 1 < args.Length && OnlineJobs.Select(args[i + 1], options):
+                        i++;
+                        break;
                     case "--job" when i + 1 < args.Length:
                         options.Job = Jobs.Named(args[++i], options);
                         break;

@@ -28,6 +28,9 @@ namespace Host
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
                     break;
+                case "ServerInput":
+                    ServerInput(s);
+                    break;
                 default:
                     report(scene + ": no root objects known for this scene");
                     break;

@@ -98,6 +98,7 @@ namespace StandIns
             AddEconomyHandlers();
             AddSocialHandlers();
             AddTableHandlers();
+            AddReconnectHandlers();
         }
 
         private void Listen(IPAddress address, int port)
