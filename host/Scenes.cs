@@ -28,9 +28,6 @@ namespace Host
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
                     break;
-                case "ServerInput":
-                    ServerInput(s);
-                    break;
                 default:
                     report(scene + ": no root objects known for this scene");
                     break;
