@@ -562,7 +562,7 @@ namespace StandIns
         {
             TellKnown(account, MessageType.PlayerOffline);
             var room = account.Room;
-            if (room != null && room.Table == null) LeaveRoom(account, false);
+            if (room != null && room.Table == null) KeepSeat(account, room);
             else if (room != null)
                 foreach (var seat in room.Humans.Where(s => s.Account != account))
                     seat.Account.Session?.Send(MessageType.PlayerDisconnected, new JObject { { "PlayerId", account.Id } });
