@@ -29,7 +29,8 @@ namespace Host
                     Header(s);
                     break;
                 default:
-                    report(scene + ": no root objects known for this scene");
+                    if (!TableScenes.Build(scene, s))
+                        report(scene + ": no root objects known for this scene");
                     break;
             }
             s.Activate();
@@ -74,7 +75,7 @@ namespace Host
             s.Add("Assets.Scripts.Timers.TimersManager");
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
             s.Add("Services.Ladder.LadderManager");
-            s.Add("Assets.AI.Durak.BotFactory");
+            s.Add("Assets.AI.Durak.BotFactory").Template("_botBase", "Assets.AI.Durak.SimpleAI");
             // The overlay shown while the table loads, found by its object's name.
             s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";
             s.Add("Assets.GameMode.ControllerAdapter");
@@ -88,6 +89,7 @@ namespace Host
 
             // The view templates the code asks the navigator data for by type.
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
+            TableScenes.Templates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");

@@ -1,0 +1,228 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The root objects of the table's scenes, loaded when a game starts: its shared UI ("GameTableUI"), the table
+    /// ("GameTable") and the input scene ("ServerInput"). The table is laid out flat before a camera looking along +z:
+    /// the player's hand at the bottom, the table's slots in the middle, the opponents at the top, the deck to the right
+    /// and the trash to the left. Cards and drop zones have box colliders on the layers the player's input system casts
+    /// its rays against, the table's slots and the table itself named by the zones they stand for.
+    /// </summary>
+    static class TableScenes
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>The table's slots (their names are the model's subzone names).</summary>
+        public const int Slots = 6;
+
+        /// <summary>Where a card dropped lands on the table without a slot (an attack); a slot's drop point is its own position.</summary>
+        public static readonly Vector3 TableDropPoint = new Vector3(0, 3.5f, 0);
+
+        public static bool Build(string scene, SceneBuilder s)
+        {
+            switch (scene)
+            {
+                case "GameTableUI":
+                    s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem");
+                    return true;
+                case "GameTable":
+                    Table(s);
+                    return true;
+                case "ServerInput":
+                    s.Add("GameTableCore.Inputs.ServerTableInput");
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>The table's view templates, kept with the boot scene's others (the navigator asks for them by type).</summary>
+        public static void Templates(SceneBuilder.Root preloader)
+        {
+            var game = preloader.Template("_viewsHolder._views", "GameTableUI.Activities.GameActivity.GameActivity");
+            game.GameObject?.AddComponent<RectTransform>();
+            game.Fill("_tableHeader._cardsCountLabel", "_tableHeader._throwingGameKindImage", "_tableHeader._transferGameKindImage", "_tableHeader._betTextLabel",
+                      "_avatarView._prizeSlot", "_avatarView._statusIconSlot", "_avatarView._hatComponent._image", "_avatarView._roleIndicator",
+                      "_avatarView._timer._timeLabel", "_avatarView._timer._timeSlider", "_avatarView._timer._sliderBackImage",
+                      "_avatarView._timer._sliderFrontImage", "_avatarView._timer._sliderBorderImage", "_avatarView._profileButton", "_avatarView._leagueIcon",
+                      "_actionButton._background", "_actionButton._canvasGroup", "_actionButton._animator", "_actionButton._actionButtonText",
+                      "_waitingComponent._readyButton", "_waitingComponent._tipText", "_waitingComponent._header", "_waitingComponent._spinner",
+                      "_waitingComponent._normal", "_waitingComponent._moveChipsHandler._betText",
+                      "_waitingComponent._moveChipsHandler._bankIcon", "_waitingComponent._moveChipsHandler._moveBetsContent", "_waitingComponent._bankBet", "_waitingComponent._canvasGroup",
+                      "_waitingComponent._privateTumbler", "_backButtonStates",
+                      "_inviteToTableGameUI._panel", "_inviteToTableGameUI._scroll._content", "_inviteToTableGameUI._emptyObj", "_inviteToTableGameUI._makePublicButton",
+                      "_hat._image", "_emojiMessageComponent", "_mainPlayerTextMessageComponent._text", "_mainPlayerTextMessageComponent._animator",
+                      "_stateMessageComponent._animation", "_stateMessageComponent._background", "_stateMessageComponent._text");
+            if (game.GameObject == null)
+                return;
+            // The controls the views find by name.
+            var header = ((Component)game.Component.GetType().GetField("_tableHeader", Members).GetValue(game.Component)).gameObject;
+            header.AddComponent<Animator>();
+            Named(header, "CurrentBank").AddComponent<TMPro.TextMeshProUGUI>();
+            Named(header, "MoneyText").AddComponent<TMPro.TextMeshProUGUI>();
+            var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
+            Named(avatar, "AvatarIcon").AddComponent<Image>();
+        }
+
+        private static void Table(SceneBuilder s)
+        {
+            s.Add("GameTableCore.ZonesData");
+            var camera = s.Add("UnityEngine.Camera");
+            camera.GameObject.tag = "MainCamera";
+            camera.GameObject.transform.position = new Vector3(0, 0, -20);
+
+            // First of the table's systems: the drops it reads in a frame are those of that frame.
+            s.Add("GameTableCore.Systems.PlayerInputSystem")
+                .Link("RayCastCamera", camera)
+                .Fill("_cardDirectionAnchor")
+                .Set("LayerHand", (LayerMask)LayerMask.GetMask("PlayerHand"))
+                .Set("LayerCard", (LayerMask)LayerMask.GetMask("Card"))
+                .Set("LayerTable", (LayerMask)LayerMask.GetMask("Table"))
+                .Set("LayerTableHand", (LayerMask)LayerMask.GetMask("TableHand"))
+                .Set("LayerSelected", (LayerMask)LayerMask.GetMask("Selected"))
+                .Set("DragOnTable", Animation("DragOnTable", 0.1f))
+                .GameObject.transform.position = new Vector3(0, -2, 0);
+            s.Add("GameTableCore.Systems.GameTableSystem");
+            var delay = s.Add("Assets.Scripts.GameTableCore.Systems.CardMoveDelaySystem");
+            var cards = s.Add("GameTableCore.Systems.CardsSystem")
+                .Link("_delaySystem", delay)
+                .Set("PlayerHandLayer", "PlayerHand").Set("FreeCardLayer", "Card")
+                .Set("SlotsCardMoveDelayName", new string[0]).Set("SlotsCardMoveDelayValue", new float[0])
+                .Set("_tableSubzoneNames", new string[0]).Set("DisableShadowSlot", new string[0]);
+            var animation = Named(cards.GameObject, "CardsAnimationEntity");
+            var cardsAnimation = animation.AddComponent(Game("GameTableCore.Components.CardsAnimationComponent"));
+            Set(cardsAnimation, "CardAnimationCollections", Collections(animation));
+            Set(cardsAnimation, "_cardPrefab", CardPrefab());
+            Set(cardsAnimation, "_categorySprite", "cards");
+            Set(cardsAnimation, "_categoryColors", "cardscolors");
+
+            var hand = s.Add("GameTableCore.Systems.PlayerHandSystem");
+            var handAnimation = Named(hand.GameObject, "PlayerHand", new Vector3(0, -7, 0));
+            var handComponent = handAnimation.AddComponent(Game("GameTableCore.Components.PlayerHandAnimationComponent"));
+            Set(handComponent, "ActiveCamera", camera.Component);
+            Set(handComponent, "PaddingNames", new string[0]);
+            Set(handComponent, "PaddingStart", new float[0]);
+            Set(handComponent, "PaddingEnd", new float[0]);
+            foreach (var name in new[] { "SlotMoveAnimation", "ToTrashAnimation", "InPlayerHand", "TableSlotToPlayerHand" })
+                Set(handComponent, name, Animation(name, 0.1f));
+            Set(handComponent, "CardPositions", Animation("CardPositions", 0.1f, new Vector3(-8, -7, 0), new Vector3(8, -7, 0)));
+
+            var zones = s.Add("GameTableCore.Systems.ZonesOnTableSystem");
+            var slots = Named(zones.GameObject, "SubZoneAnimationEntity");
+            slots.AddComponent<TransformStates>();
+            var slotsComponent = slots.AddComponent(Game("GameTableCore.Components.ZonesOnTableAnimationComponent"));
+            foreach (var name in new[] { "OpponentsToTableZone", "PlayerToTableZone", "MoveZone" })
+                Set(slotsComponent, name, Animation(name, 0.1f));
+            for (int i = 1; i <= Slots; i++)
+            {
+                var slot = Named(slots, "TableSubzone" + i, new Vector3(-7.5f + 2.5f * i, 1, 0));
+                Collider(slot, "Table", new Vector3(2, 2.5f, 0.1f));
+                Named(slot, "Transfer");
+                Named(slot, "TransferLock").AddComponent(Game("Assets.Scripts.GameTableCore.Components.ZonesOnTable.TransferTimeout"));
+                Named(slot, "Highlight");
+            }
+            // Behind the slots: a drop on the table outside them.
+            var table = new GameObject("Table");
+            table.transform.SetParent(zones.GameObject.transform, false);
+            table.transform.position = new Vector3(0, 1.5f, 0.5f);
+            Collider(table, "Table", new Vector3(18, 6, 0.1f));
+
+            var deck = s.Add("GameTableCore.Components.DeckSystem").Fill("CardsCount").Set("_toTrash", Animation("DeckToTrash", 0.1f));
+            deck.GameObject.transform.position = new Vector3(10, 1, 0);
+            Named(deck.GameObject, "TrumpSuit").AddComponent<SpriteRenderer>();
+            Named(Named(deck.GameObject, "PlaceHolder"), "DeckShadow");
+            Named(deck.GameObject, "Trump", new Vector3(10, 0, 0));
+
+            var trash = s.Add("GameTableCore.Systems.TrashSystem").Set("ZoneName", "Trash").Set("SubzoneAnimationNames", new string[0])
+                .Set("_defToTrash", Animation("DefToTrash", 0.1f)).Set("AnimToTrash", Animation("AnimToTrash", 0.1f));
+            trash.GameObject.transform.position = new Vector3(-10, 1, 0);
+
+            var opponents = s.Add("GameTableCore.Systems.OpponentsViewSystem")
+                .Set("FromTableSlotAnimation", Animation("FromTableSlot", 0.1f)).Set("_toTrash", Animation("OpponentToTrash", 0.1f));
+            opponents.With("TransformStates");
+            for (int i = 0; i < 5; i++)
+            {
+                var seat = Named(opponents.GameObject, "Opponent" + i, new Vector3(-8 + 4 * i, 7, 0));
+                var view = seat.AddComponent(Game("Assets.Scripts.GameTableCore.Components.OpponentViewComponent"));
+                Placeholders.Fill(view, "_roleIndicator._roleIndicatorRings._firstRing", "_roleIndicator._roleIndicatorRings._secondRing",
+                                  "_roleIndicator._playableDirector", "_defenderAnimation",
+                                  "_nameComponent._nameBorder", "_nameComponent._nameTextMesh", "_timer._timeLabel", "_timer._timeSlider",
+                                  "_timer._sliderBackImage", "_timer._sliderFrontImage", "_timer._sliderBorderImage", "ChipsSlot", "_waitingGroup",
+                                  "_readyState", "_cardCount", "_cardsImages", "_cardsCountBg", "_cardHand", "_cardHandPivot", "_profileButton",
+                                  "_hatComponent._image", "_leagueIcon", "_shadowLeagua", "_friendshipIndicator", "_emojiMessageComponent",
+                                  "_textMessageComponent._animation", "_textMessageComponent._text", "_stateMessageComponent._animation",
+                                  "_stateMessageComponent._background", "_stateMessageComponent._text");
+            }
+
+            s.Add("Assets.Scripts.GameTableCore.Systems.InputReceiverSystem");
+            s.Add("GameTableCore.Systems.ResetGameSystem");
+        }
+
+        /// <summary>The card: a "Shadow" image under it, and a box collider the player's touch finds it by.</summary>
+        private static GameObject CardPrefab()
+        {
+            var holder = ScriptableObject.CreateInstance<Holder>();
+            Placeholders.FillPrefab(holder, "Prefab");
+            var prefab = holder.Prefab;
+            prefab.name = "Card";
+            Named(prefab, "Shadow").AddComponent<Image>();
+            prefab.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1.5f, 0.1f);
+            return prefab;
+        }
+
+        /// <summary>The moves' animations by name; each falls back to "default", a short straight move.</summary>
+        private static ProgramAnimationCollections Collections(GameObject parent)
+        {
+            var collections = Named(parent, "Animations");
+            var viewer = Named(collections, "default").AddComponent<BezierViewer>();
+            viewer.ControlledAnimation = Animation("default", 0.1f);
+            return collections.AddComponent<ProgramAnimationCollections>();
+        }
+
+        /// <summary>An animation of one level: a straight line (from, to) taking the given seconds.</summary>
+        private static ProgramAnimation Animation(string name, float seconds, Vector3 from = default, Vector3 to = default)
+        {
+            var animation = ScriptableObject.CreateInstance<ProgramAnimation>();
+            animation.name = name;
+            animation.AddLod();
+            animation.TimeController[0] = seconds;
+            animation.MovedSplines[0] = new Bezier { StartPoint = from, EndPoint = to };
+            return animation;
+        }
+
+        private static void Collider(GameObject target, string layer, Vector3 size)
+        {
+            target.layer = LayerMask.NameToLayer(layer);
+            target.AddComponent<BoxCollider>().size = size;
+        }
+
+        private static GameObject Named(GameObject parent, string name, Vector3? position = null)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            if (position.HasValue)
+                child.transform.position = position.Value;
+            return child;
+        }
+
+        private static System.Type Game(string name)
+        {
+            return typeof(GameTableCore.ZonesData).Assembly.GetType(name, true);
+        }
+
+        private static void Set(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, Members).SetValue(component, value);
+        }
+
+        /// <summary>Holds a prefab reference while Placeholders makes it (a prefab is made through a field).</summary>
+        private sealed class Holder : ScriptableObject
+        {
+            public GameObject Prefab;
+        }
+    }
+}
