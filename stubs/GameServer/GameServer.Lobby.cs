@@ -131,6 +131,7 @@ namespace StandIns
                 ToLobby(MessageType.LobbyRoomPlayerAdded, new JObject { { "RoomId", room.Id }, { "Player", PlayerJson(seat) } });
                 if (room.IsFull) ToLobby(MessageType.LobbyRoomAllSlotsAreOccupied, new JObject { { "RoomId", room.Id } });
             }
+            FillWithBotsLater(room);
         }
 
         /// <summary>Back to the room the player sits in (after a reconnect): the room as it stands, or RoomNotFound.</summary>

@@ -38,6 +38,9 @@ namespace StandIns
         /// <summary>How long a bot waits before acting, so its moves can be followed at the table.</summary>
         public static TimeSpan BotDelay { get; set; } = TimeSpan.FromMilliseconds(800);
 
+        /// <summary>How long a public room waits for players before bots take its free seats.</summary>
+        public static TimeSpan BotsJoinAfter { get; set; } = TimeSpan.FromSeconds(3);
+
         // The deal's sizes: the values the client's own offline game is set up with (ModelAdapter).
         private const int PlayerCardsCount = 6, MaxCardsInFirstBeat = 5, MaxCardsOnTable = 6, MaxPlayersCount = 6;
         private const string BotName = "Bot";
@@ -65,7 +68,22 @@ namespace StandIns
             if (room.Humans.All(s => s.IsReady)) StartGame(room);
         }
 
-        private void StartGame(ServerRoom room)
+        /// <summary>
+        /// A public room still waiting for players after <see cref="BotsJoinAfter"/> gets bots in its free seats (the
+        /// client offers "ready" only at a full table).
+        /// </summary>
+        private void FillWithBotsLater(ServerRoom room)
+        {
+            if (room.IsPrivate) return;
+            System.Threading.Tasks.Task.Delay(BotsJoinAfter).ContinueWith(_ =>
+            {
+                lock (_state)
+                    if (!_closed && _state.Rooms.Contains(room) && room.Table == null && room.Humans.Any()) FillWithBots(room);
+            });
+        }
+
+        /// <summary>Bots, each ready at once, take the room's free seats.</summary>
+        private void FillWithBots(ServerRoom room)
         {
             bool wasFull = room.IsFull;
             while (!room.IsFull)
@@ -81,7 +99,11 @@ namespace StandIns
                 }
             }
             if (!room.IsPrivate && !wasFull) ToLobby(MessageType.LobbyRoomAllSlotsAreOccupied, new JObject { { "RoomId", room.Id } });
+        }
 
+        private void StartGame(ServerRoom room)
+        {
+            FillWithBots(room);
             var table = new ServerTable(_state.NextId());
             var parameters = new gameLogic.durak.DurakParameters
             {
