@@ -1,0 +1,62 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 7 to 9 at an online table, run from the program's start: the host (`--job NAME`) boots to the lobby against
+    /// the server stand-in, starts a quick game, and plays at the table through its views and input systems against the
+    /// stand-in's bots; each job runs in its own host process.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class OnlineTableTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public OnlineTableTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        /// <summary>Runs the host with the job and returns its report's "job NAME ..." line; the start must end well.</summary>
+        private string RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(300000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                Assert.True(process.ExitCode == 0, "the start did not end cleanly: " + lines.LastOrDefault() + error.Result);
+                return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line";
+            }
+        }
+
+        /// <summary>
+        /// Job 7: ready, the local seat's moves until the game ends, its result with the chips moved on the server, the
+        /// next game readied and surrendered, back in the lobby.
+        /// </summary>
+        [Fact]
+        public void Job7_OnlineGameIsPlayedToItsResultThenTheNextIsSurrendered()
+        {
+            var line = RunJob("online");
+            var m = Regex.Match(line, @"^job online done: ready (\d+) times, (\d+) moves by the local seat, (\d+) rounds, result (.+), surrendered the next game, left; " +
+                                      @"server chips (\d+) -> (\d+), games (\d+), room none$");
+            Assert.True(m.Success, line);
+            Assert.Equal("2", m.Groups[1].Value);
+            Assert.True(int.Parse(m.Groups[2].Value) > 0);
+            Assert.True(int.Parse(m.Groups[3].Value) > 0);
+            Assert.Equal("2", m.Groups[7].Value);
+        }
+    }
+}
