@@ -37,7 +37,7 @@ namespace Host
         }
 
         /// <summary>The navigator's layers, by the names its commands ask for; they register while their scene is active.</summary>
-        private static void Layers(SceneBuilder.Root uiRoot)
+        internal static void Layers(SceneBuilder.Root uiRoot)
         {
             foreach (var name in new[] { "Pool", "ActiveWindow", "NextActiveWindow", "Dialogs" })
                 uiRoot.Child("UINavigator.Core.Helpers.Registrars.LayerRegistrar").Set("_customNameLayer", true).Set("_name", name);
@@ -54,6 +54,7 @@ namespace Host
             s.Add("Assets.Scripts.Logs.RemoteLogger");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
+            TableScenes.Resources(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")

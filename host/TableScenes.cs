@@ -27,7 +27,7 @@ namespace Host
             switch (scene)
             {
                 case "GameTableUI":
-                    s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem");
+                    Scenes.Layers(s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem"));
                     return true;
                 case "GameTable":
                     Table(s);
@@ -66,6 +66,22 @@ namespace Host
             Named(header, "MoneyText").AddComponent<TMPro.TextMeshProUGUI>();
             var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
             Named(avatar, "AvatarIcon").AddComponent<Image>();
+        }
+
+        /// <summary>
+        /// The local resources the table's views read that no asset here holds: the roles' colours (a blank, white one
+        /// for each role and its back).
+        /// </summary>
+        public static void Resources(SceneBuilder s)
+        {
+            var roles = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.ColorCategory>();
+            roles.name = "DurakRoleColors";
+            foreach (var role in new[] { "Attacker", "Defender", "ThrowUp", "Pending", "Spectator" })
+            {
+                roles.Dictionary[role] = Color.white;
+                roles.Dictionary[role + "Back"] = Color.white;
+            }
+            s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", new Zentenex.Helper.PrefabsManager.CategoryBase[] { roles });
         }
 
         private static void Table(SceneBuilder s)
@@ -156,6 +172,14 @@ namespace Host
                                   "_hatComponent._image", "_leagueIcon", "_shadowLeagua", "_friendshipIndicator", "_emojiMessageComponent",
                                   "_textMessageComponent._animation", "_textMessageComponent._text", "_stateMessageComponent._animation",
                                   "_stateMessageComponent._background", "_stateMessageComponent._text");
+                // The defender's marker: its director holds one of its two timelines.
+                var forward = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+                var backward = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+                forward.name = "DefenderForward";
+                backward.name = "NoDefenderBackward";
+                Set(view, "_defenderForward", forward);
+                Set(view, "_noDefenderBackward", backward);
+                ((UnityEngine.Playables.PlayableDirector)view.GetType().GetField("_defenderAnimation", Members).GetValue(view)).playableAsset = backward;
             }
 
             s.Add("Assets.Scripts.GameTableCore.Systems.InputReceiverSystem");
