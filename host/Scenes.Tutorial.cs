@@ -6,7 +6,7 @@ namespace Host
 {
     static partial class Scenes
     {
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const BindingFlags TutorialFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         /// <summary>
         /// The lobby's tutorial view (LobbyManager's prefab, copied into the layer found by the name "TutorialWindow"): one
@@ -18,49 +18,49 @@ namespace Host
                 return;
             new GameObject("TutorialWindow", typeof(RectTransform));
             lobby.Prefab("_tutorialPrefab");
-            var prefab = ((Transform)lobby.Component.GetType().GetField("_tutorialPrefab", Fields).GetValue(lobby.Component)).gameObject;
+            var prefab = ((Transform)lobby.Component.GetType().GetField("_tutorialPrefab", TutorialFields).GetValue(lobby.Component)).gameObject;
             prefab.AddComponent<Animator>();
-            prefab.AddComponent(Game("Assets.Scripts.UI.Tutorial.TutorialAnimatorHandler"));
+            prefab.AddComponent(TutorialClass("Assets.Scripts.UI.Tutorial.TutorialAnimatorHandler"));
 
             var info = PageView(prefab, "Assets.Scripts.UI.Tutorial.Pages.InfoView", "Header", "Text", "ButtonText");
             var instruction = PageView(prefab, "Assets.Scripts.UI.Tutorial.Pages.InstructionView", "Message");
             var content = instruction.Find("Message");
-            Set(instruction, "_content", content);
-            Set(instruction, "_arrow", UIChild(instruction.gameObject, "Arrow"));
-            Set(instruction, "_dialogMask", UIChild(instruction.gameObject, "DialogMask"));
-            Set(instruction, "_dialogVerticalLayout", Control<VerticalLayoutGroup>(instruction.gameObject, "DialogLayout"));
-            instruction.Find("Mask").gameObject.AddComponent(Game("Assets.Scripts.UI.Tutorial.TutorialMaskReciver"));
+            SetOnView(instruction, "_content", content);
+            SetOnView(instruction, "_arrow", TutorialChild(instruction.gameObject, "Arrow"));
+            SetOnView(instruction, "_dialogMask", TutorialChild(instruction.gameObject, "DialogMask"));
+            SetOnView(instruction, "_dialogVerticalLayout", Control<VerticalLayoutGroup>(instruction.gameObject, "DialogLayout"));
+            instruction.Find("Mask").gameObject.AddComponent(TutorialClass("Assets.Scripts.UI.Tutorial.TutorialMaskReciver"));
         }
 
         private static Transform PageView(GameObject prefab, string typeName, params string[] texts)
         {
-            var view = UIChild(prefab, typeName.Substring(typeName.LastIndexOf('.') + 1));
-            view.gameObject.AddComponent(Game(typeName));
+            var view = TutorialChild(prefab, typeName.Substring(typeName.LastIndexOf('.') + 1));
+            view.gameObject.AddComponent(TutorialClass(typeName));
             foreach (var text in texts)
                 Control<Text>(view.gameObject, text);
             Control<Image>(view.gameObject, "Mask");
-            Set(view, "_maskPath", "/Mask");
+            SetOnView(view, "_maskPath", "/Mask");
             return view;
         }
 
-        private static RectTransform UIChild(GameObject parent, string name)
+        private static RectTransform TutorialChild(GameObject parent, string name)
         {
             var child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent.transform, false);
             return (RectTransform)child.transform;
         }
 
-        private static void Set(Transform view, string field, object value)
+        private static void SetOnView(Transform view, string field, object value)
         {
-            var component = view.GetComponent(Game(view.name.Contains("Info") ? "Assets.Scripts.UI.Tutorial.Pages.InfoView" : "Assets.Scripts.UI.Tutorial.Pages.InstructionView"));
+            var component = view.GetComponent(TutorialClass(view.name.Contains("Info") ? "Assets.Scripts.UI.Tutorial.Pages.InfoView" : "Assets.Scripts.UI.Tutorial.Pages.InstructionView"));
             for (var t = component.GetType(); t != null; t = t.BaseType)
             {
-                var f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                var f = t.GetField(field, TutorialFields | BindingFlags.DeclaredOnly);
                 if (f != null) { f.SetValue(component, value); return; }
             }
         }
 
-        private static System.Type Game(string typeName)
+        private static System.Type TutorialClass(string typeName)
         {
             return typeof(Object).Assembly.GetType(typeName);
         }

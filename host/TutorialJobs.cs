@@ -62,12 +62,15 @@ namespace Host
         {
             var controllerType = Game.GetType("Assets.Scripts.UI.Tutorial.TutorialController");
             var shown = new System.Collections.Generic.List<string>();
+            int idleSince = -1;
             return frame =>
             {
                 Animations.Step();
                 var controller = controllerType.GetProperty("Instance", Statics).GetValue(null);
                 var page = controllerType.GetField("_currentTutorialPage", Members).GetValue(controller).ToString();
-                bool showing = (bool)controllerType.GetProperty("IsShowing").GetValue(controller);
+                // A page is on while the controller's polling is off (it turns it back on when the page calls back).
+                bool showing = !(bool)controllerType.GetField("_isLogicActive", Members).GetValue(controller);
+                bool finished = (bool)controllerType.GetProperty("IsChainFinished").GetValue(controller);
                 if (showing && (shown.Count == 0 || shown[shown.Count - 1] != page))
                 {
                     shown.Add(page);
@@ -75,10 +78,15 @@ namespace Host
                 }
                 if (frame % 30 == 0)
                     TapWaitedControls(report);
-                var account = state.Accounts.Values.Single();
-                if (account.IsTutorialCompleted && account.IsTutorialChipsGiven)
+                // Done once the chain is finished, or once no page has shown for five seconds after one did.
+                idleSince = showing || shown.Count == 0 ? -1 : idleSince < 0 ? frame : idleSince;
+                if (finished && shown.Count > 0 || idleSince >= 0 && frame - idleSince > 300)
                 {
-                    report($"job tutorial done: pages {string.Join(", ", shown)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}, chain finished {controllerType.GetProperty("IsChainFinished").GetValue(controller)}");
+                    var account = state.Accounts.Values.Single();
+                    var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
+                        .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString());
+                    report($"job tutorial done: pages {string.Join(", ", shown)}; chain finished {finished}, greeting passed {controllerType.GetProperty("IsGreetingPassed").GetValue(controller)}, " +
+                           $"pages waiting {string.Join(" ", waiting)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}");
                     return false;
                 }
                 if (frame < 1800)
@@ -133,19 +141,22 @@ namespace Host
         /// </summary>
         private static Func<int, bool> Record(Action<string> report)
         {
-            int step = 0, at = 0;
+            int asked = -1;
+            bool loop = false;
             return frame =>
             {
-                if (step == 0 && frame > 60)
+                if (asked < 0 && frame > 60)
                 {
-                    report($"user: starts a quick game (recording loop {Recorder.GetProperty("IsRecordLoop").GetValue(null)}, next game {Recorder.GetProperty("RecordNextGame").GetValue(null)})");
+                    loop = (bool)Recorder.GetProperty("IsRecordLoop").GetValue(null);
+                    report("user: starts a quick game");
                     LobbyManager.GetMethod("BeginQuickGame").Invoke(Lobby(), null);
-                    step = 1; at = frame;
+                    asked = frame;
                 }
-                else if (step == 1 && frame - at > 300)
+                else if (asked >= 0 && frame - asked > 180)
                 {
                     var record = CurrentRecord();
-                    report($"recording {Recorder.GetProperty("IsRecord").GetValue(null)}: " + (record == null ? "none" : string.Join(", ", ((JArray)record["Game"]).Select(t => (string)t["Response"]?["MessageType"]))));
+                    report($"job record done: loop mode {loop}; recording {Recorder.GetProperty("IsRecord").GetValue(null)}, " +
+                           (record == null ? "no record" : $"record of player {record["PlayerId"]}, {((JArray)record["Game"]).Count} messages, room {record["RoomSettings"]?["Id"]}"));
                     return false;
                 }
                 return frame < 1200;

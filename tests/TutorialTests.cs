@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Durak.Tests
+{
+    /// <summary>
+    /// Jobs 23 (tutorial) and 10 (game record) run from the program's start, each in its own host process (`--job NAME`),
+    /// as <see cref="Jobs16To23Tests"/> runs its jobs.
+    /// </summary>
+    [Collection("UnityEngine player loop")]
+    public class TutorialTests
+    {
+        private readonly ITestOutputHelper _output;
+
+        public TutorialTests(ITestOutputHelper output)
+        {
+            _output = output;
+        }
+
+        /// <summary>Runs the host with the job; returns its exit code and its "job NAME ..." line.</summary>
+        private (int exit, string line) RunJob(string job)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            {
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var lines = process.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[host]")).ToList();
+                Assert.True(process.WaitForExit(60000), "the host did not stop");
+                foreach (var line in lines)
+                    _output.WriteLine(line);
+                _output.WriteLine(error.Result);
+                return (process.ExitCode, lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job)) ?? "no job line");
+            }
+        }
+
+        /// <summary>
+        /// Job 23: a new account with the tutorial to do sees its greeting in the lobby (raised at sign-in,
+        /// AuthManager.OnAuthorized), taps it away, and the chain goes on to the play button's page; nothing is completed
+        /// or given yet.
+        /// </summary>
+        [Fact]
+        public void Job23_ANewAccountIsGreetedByTheTutorialAndGoesOnToItsNextPage()
+        {
+            var (exit, line) = RunJob("tutorial");
+            Assert.Equal(0, exit);
+            var m = Regex.Match(line, @"^job tutorial done: pages Greeting; chain finished False, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed False; client chips (\d+)$");
+            Assert.True(m.Success, line);
+            Assert.Contains("BeginNewGame", m.Groups[1].Value.Split(' '));
+            Assert.DoesNotContain("Greeting", m.Groups[1].Value.Split(' '));
+            Assert.Equal(new StandIns.GameServerState().StartChips.ToString(), m.Groups[2].Value);
+        }
+
+        /// <summary>Job 10: the recorder, in loop mode from the start, records the quick game the player starts.</summary>
+        [Fact]
+        public void Job10_TheQuickGameIsRecordedInLoopMode()
+        {
+            var (_, line) = RunJob("record");
+            var m = Regex.Match(line, @"^job record done: loop mode True; recording True, record of player (\d+), \d+ messages, room (\w+)$");
+            Assert.True(m.Success, line);
+        }
+    }
+}
