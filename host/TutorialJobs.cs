@@ -63,6 +63,7 @@ namespace Host
             var controllerType = Game.GetType("Assets.Scripts.UI.Tutorial.TutorialController");
             var shown = new System.Collections.Generic.List<string>();
             int idleSince = -1;
+            bool shopOpened = false;
             return frame =>
             {
                 Animations.Step();
@@ -78,13 +79,20 @@ namespace Host
                 }
                 if (frame % 30 == 0)
                     TapWaitedControls(report);
-                // Done once the chain is finished, or once no page has shown for five seconds after one did.
-                idleSince = showing || shown.Count == 0 ? -1 : idleSince < 0 ? frame : idleSince;
-                if (finished && shown.Count > 0 || idleSince >= 0 && frame - idleSince > 300)
+                var account = state.Accounts.Values.Single();
+                var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
+                    .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString()).ToList();
+                // The last page waits on the shop screen: the player opens it with the header's chips button.
+                if (!showing && waiting.Contains("GiveChips") && !shopOpened && frame > 60 && Hands.TapChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SoftCurrencyButton"))
                 {
-                    var account = state.Accounts.Values.Single();
-                    var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
-                        .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString());
+                    shopOpened = true;
+                    report("user: opens the shop with the header's chips button");
+                }
+                // Done once the chain is finished and the server's answers have come, or once no page has shown for five
+                // seconds after one did.
+                idleSince = showing || shown.Count == 0 ? -1 : idleSince < 0 ? frame : idleSince;
+                if (finished && !showing && shown.Count > 0 && account.IsTutorialCompleted && (long)EconomyJobs.Stored("Chips") == account.Chips || idleSince >= 0 && frame - idleSince > 300)
+                {
                     report($"job tutorial done: pages {string.Join(", ", shown)}; chain finished {finished}, greeting passed {controllerType.GetProperty("IsGreetingPassed").GetValue(controller)}, " +
                            $"pages waiting {string.Join(" ", waiting)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}");
                     return false;

@@ -23,9 +23,10 @@ namespace Durak.Tests
         }
 
         /// <summary>Runs the host with the job; returns its exit code and its "job NAME ..." line.</summary>
-        private (int exit, string line) RunJob(string job)
+        private (int exit, string line) RunJob(string job, string dataDir = null)
         {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}")
+            var data = dataDir == null ? "" : $" --data \"{dataDir}\"";
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --frames 1500 --job {job}{data}")
             {
                 RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
@@ -56,6 +57,35 @@ namespace Durak.Tests
             Assert.Contains("BeginNewGame", m.Groups[1].Value.Split(' '));
             Assert.DoesNotContain("Greeting", m.Groups[1].Value.Split(' '));
             Assert.Equal(new StandIns.GameServerState().StartChips.ToString(), m.Groups[2].Value);
+        }
+
+        /// <summary>
+        /// Job 23's end: the app restarted while the tutorial's last page was due (its saved checkpoint, ClientOnlySaver's
+        /// "TutorialPage"); the player opens the shop, the page shows there, a tap gives the tutorial's chips
+        /// (GiveTutorialChips) and the tutorial is stored completed (TutorialCompleted).
+        /// </summary>
+        [Fact]
+        public void Job23_RestartedAtItsLastPageTheShopGivesTheTutorialChipsAndCompletesIt()
+        {
+            var dir = Directory.CreateTempSubdirectory("durak-tutorial-").FullName;
+            try
+            {
+                var save = new Zentenex.Modules.IOHelper.DictionarySaver(Path.Combine(dir, "ClientSave.data"));
+                save.SetString("TutorialPage", "GiveChips");
+                save.Save();
+                var (exit, line) = RunJob("tutorial", dir);
+                Assert.Equal(0, exit);
+                var m = Regex.Match(line, @"^job tutorial done: pages GiveChips; chain finished True, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed True; client chips (\d+)$");
+                Assert.True(m.Success, line);
+                Assert.DoesNotContain("GiveChips", m.Groups[1].Value.Split(' '));
+                var rules = new StandIns.GameServerState();
+                Assert.Equal((rules.StartChips + rules.TutorialChips).ToString(), m.Groups[2].Value);
+                Assert.Equal(m.Groups[2].Value, m.Groups[3].Value);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         /// <summary>Job 10: the recorder, in loop mode from the start, records the quick game the player starts.</summary>
