@@ -24,9 +24,11 @@ namespace Host
                     Layers(s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("Assets.Scripts.UI.Lobby.LobbyUISystem"));
                     break;
                 case "Lobby":
-                    s.Add("Assets.Scripts.UI.LobbyManager");
+                    Tutorial(s, s.Add("Assets.Scripts.UI.LobbyManager"));
                     s.Add("Assets.Scripts.Leagues.LeaguesManager");
                     Header(s);
+                    // Here, not in the boot scene: it reads the greeting request the sign-in makes (AuthManager.ShowTutorial).
+                    s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
                     break;
                 default:
                     if (!TableScenes.Build(scene, s))
@@ -52,9 +54,11 @@ namespace Host
             s.Add("Assets.Scripts.Config.ConfigManager");
             s.Add("Assets.Scripts.Config.ConnectSettingsManager");
             s.Add("Assets.Scripts.Logs.RemoteLogger");
+            s.Add("Assets.Scripts.Services.GameRecorder");
             s.Add("Assets.Scripts.AnalyticsManager");
             s.Add("Assets.Scripts.Services.Resources.ResourcesService");
             TableScenes.Resources(s);
+            ShopResources(s);
             // Nothing but StartInAwake starts the resource load that the preloader waits for.
             s.Add("Zentenex.Modules.ResourcesSystem.ResourcesSystem").Set("StartInAwake", true);
             s.Add("Assets.Multiplayer.MultiplayerModel")
@@ -68,13 +72,13 @@ namespace Host
             Social(s);
             s.Add("Assets.Scripts.UI.AuthManager");
             s.Add("Assets.Scripts.AnalyticsManager");
-            s.Add("Assets.Scripts.UI.PurchaseManager");
+            s.Add("Assets.Scripts.UI.PurchaseManager").Set("_chipsShopKey", "chips").Set("_chestShopKey", "chest").Set("_offerKey", "offer");
             s.Add("IAPHelper");
             s.Add("UINavigator.Core.NavigationController");
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
-            s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
+            s.Add("Assets.ServerTimeService.ServerTimeTimer");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory").Template("_botBase", "Assets.AI.Durak.SimpleAI");
             // The overlay shown while the table loads, found by its object's name.
@@ -100,6 +104,7 @@ namespace Host
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
+            Shop(preloader);
         }
     }
 }
