@@ -12,7 +12,8 @@ namespace Host
     /// <summary>
     /// The jobs the host runs from the lobby (`--job NAME`): "bots" presses the offline game against bots
     /// (LobbyManager.BeginGameWithBots), "demo" the tutorial's demonstration game (BeginDemonstrationGame); the host reports
-    /// the rounds and the game's end as the model tells them (the local seat's play is not driven yet).
+    /// the rounds and the game's end as the model tells them; the local seat is played through the table's input
+    /// (<see cref="TablePlayer"/>).
     /// </summary>
     public sealed class Jobs
     {
@@ -21,6 +22,8 @@ namespace Host
         private readonly string _name;
         private readonly Action<string> _report;
         private bool _started;
+        private TablePlayer _player;
+        private int _frame;
 
         /// <summary>The game's end as the model told it: the reason and the finished players (the fool last).</summary>
         public GameEndedEventArgs Ended { get; private set; }
@@ -30,6 +33,7 @@ namespace Host
         {
             _name = name;
             _report = report;
+            _player = new TablePlayer(report);
         }
 
         public static Func<bool> Named(string name, BootOptions options)
@@ -73,6 +77,15 @@ namespace Host
         {
             if (Ended != null)
                 return true;
+            if (_started)
+            {
+                _player.Act();
+                if (++_frame % 300 == 0)
+                    _report("table: state " + GameTableCore.Systems.GameTableSystem.Instance?.GameState + ", cards still " + GameTableCore.Systems.CardsSystem.IsCardDontMove
+                            + ", actions " + GameTableCore.Inputs.ServerTableInput.PlayerActions?.Count + ", zones " + GameTableCore.Inputs.ServerTableInput.ZonesData?.Count + ", cards " + GameTableCore.Systems.GameTableSystem.Instance?.CardsToPlaces?.Length + ", dispatcher " + Assets.Scripts.Dispatcher.IsInit
+                            + ", players " + (GameLogicSelector.IsModelInitialized ? GameLogicSelector.Model.GetAllPlayers().Count : -1) + ", bots " + UnityEngine.Object.FindObjectsOfType(typeof(GameLogicSelector).Assembly.GetType("Assets.AI.Durak.SimpleAI")).Length);
+                return false;
+            }
             if (!_started)
             {
                 var lobby = UnityEngine.Object.FindObjectOfType(LobbyManager);
@@ -103,6 +116,8 @@ namespace Host
             for (int i = 0; i < Ended.PlayersInfo.Count; i++)
                 finished.Add(Ended.PlayersInfo[i].Name);
             _report("table: game ended (" + Ended.Reason + "), finished in order: " + string.Join(", ", finished));
+            _report("job " + _name + " done: " + Rounds.Count + " rounds, fool " + finished.LastOrDefault() + ", finished "
+                    + string.Join(", ", finished.Take(finished.Count - 1)) + ", " + _player.Moves + " moves by the player");
         }
     }
 }

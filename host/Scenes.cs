@@ -74,6 +74,7 @@ namespace Host
             s.Add("Assets.Multiplayer.ConnectionTest.ConnectionTestManager");
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
+            s.Add("Assets.ServerTimeService.ServerTimeTimer");
             s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
             s.Add("Services.Ladder.LadderManager");
             s.Add("Assets.AI.Durak.BotFactory").Template("_botBase", "Assets.AI.Durak.SimpleAI");

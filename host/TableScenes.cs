@@ -214,6 +214,7 @@ namespace Host
             animation.name = name;
             animation.AddLod();
             animation.TimeController[0] = seconds;
+            animation.UseScale[0] = true;
             animation.MovedSplines[0] = new Bezier { StartPoint = from, EndPoint = to };
             return animation;
         }

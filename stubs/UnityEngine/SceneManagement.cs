@@ -141,14 +141,15 @@ namespace UnityEngine.SceneManagement
         [Obsolete] public static bool UnloadScene(string sceneName) { return Unload(GetSceneByName(sceneName).m_Handle); }
         [Obsolete] public static bool UnloadScene(Scene scene) { return Unload(scene.m_Handle); }
 
-        // Called by the engine at the start of a frame: performs the loads and unloads asked for since the last one.
+        // Called by the engine at the start of a frame: performs the loads and unloads asked for since the last one, in
+        // order; as in Unity, a load held back (allowSceneActivation false) holds back those asked for after it.
         internal static void ProcessPending()
         {
             if (s_Pending.Count == 0) return;
             var list = s_Pending.ToList();
             foreach (var p in list)
             {
-                if (!p.Unload && !p.Op.allowSceneActivation) { p.Op.progress = 0.9f; continue; }
+                if (!p.Unload && !p.Op.allowSceneActivation) { p.Op.progress = 0.9f; break; }
                 s_Pending.Remove(p);
                 if (p.Unload) Unload(p.Handle); else Load(p.Name, p.Mode);
                 p.Op.Finish();

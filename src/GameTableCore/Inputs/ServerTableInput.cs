@@ -400,7 +400,6 @@ namespace GameTableCore.Inputs
 
             PlayerActions = new List<ActionDescription>(6);
 
-            WasInitialized = true;
             // Callbacks are registered once the model is ready. For a new game, data receiving is
             // resumed. When continuing a game, the stored continue data is replayed as a
             // table-setup event instead.
@@ -408,6 +407,7 @@ namespace GameTableCore.Inputs
                 () =>
                 {
                     SetupCallbacks();
+                    WasInitialized = true;
 
                     if (PlayerDataStorage.ContinueGameData == null)
                     {

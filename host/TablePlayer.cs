@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameTableCore.Inputs;
+using GameTableCore.Systems;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The player at the table: plays the local seat the way a finger does. A card is moved by touching it in the hand
+    /// and lifting the finger over the table or over a table slot (the player's input system casts its rays from the
+    /// table's camera and hands the drop on); "pass" and "take all" are pressed on the table's action button. It picks
+    /// among the moves the table offers (ServerTableInput.PlayerActions): a card that beats, then a card onto the
+    /// table, then the button.
+    /// </summary>
+    sealed class TablePlayer
+    {
+        private static readonly Type GameActivity = typeof(GameTableSystem).Assembly.GetType("GameTableUI.Activities.GameActivity.GameActivity");
+        private readonly Action<string> _report;
+        private readonly Queue<Touch> _touches = new Queue<Touch>();
+        private int _wait;
+
+        /// <summary>The moves made (cards and buttons).</summary>
+        public int Moves { get; private set; }
+
+        public TablePlayer(Action<string> report)
+        {
+            _report = report;
+        }
+
+        /// <summary>Called once a frame while the game runs.</summary>
+        public void Act()
+        {
+            if (_touches.Count > 0)
+            {
+                Input.SimulateTouches(_touches.Dequeue());
+                return;
+            }
+            if (_wait > 0 && --_wait > 0)
+                return;
+            var table = GameTableSystem.Instance;
+            var actions = ServerTableInput.PlayerActions;
+            if (table == null || CardsSystem.Instance == null || !CardsSystem.IsCardDontMove || actions == null || actions.Count == 0)
+                return;
+
+            string hand = table.PlayerHandZoneName;
+            var moves = actions.Where(a => a.ActionType == "MoveCard" && a.ZoneFrom == hand && a.ElementToMove != null
+                                           && table.CardsIndexes.TryGetValue(a.ElementToMove.ToString(), out var i) && table.CardsToPlaces[i] == hand
+                                           && ServerTableInput.CheckMoveForActionAccordance(hand, a.ZoneTo, i))
+                               .OrderBy(a => a.ZoneTo.StartsWith("TableSubzone") ? 0 : 1).ToList();
+            if (moves.Count > 0)
+            {
+                var move = moves[0];
+                Drop(table.CardsIndexes[move.ElementToMove.ToString()], move.ZoneTo);
+                _report("table: player moves " + move.ElementToMove + " to " + move.ZoneTo);
+            }
+            else
+            {
+                var button = (UnityEngine.Object.FindObjectOfType(GameActivity) as Component)?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
+                if (button == null || button.ActionType == null)
+                    return;
+                _report("table: player presses " + button.ActionType);
+                // What the button's tap calls.
+                button.OnClicked();
+            }
+            Moves++;
+            _wait = 30;
+        }
+
+        /// <summary>A touch on the card in the hand, held a frame, lifted over the zone's collider.</summary>
+        private void Drop(int card, string zone)
+        {
+            var camera = Camera.main;
+            var from = (Vector2)camera.WorldToScreenPoint(CardsSystem.Instance.CardsTransforms[card].position);
+            var target = zone == "Table" ? TableScenes.TableDropPoint : GameObject.Find(zone).transform.position;
+            var to = (Vector2)camera.WorldToScreenPoint(target);
+            _touches.Enqueue(new Touch { fingerId = 0, phase = TouchPhase.Began, position = from });
+            _touches.Enqueue(new Touch { fingerId = 0, phase = TouchPhase.Stationary, position = from });
+            _touches.Enqueue(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = to });
+        }
+    }
+}
