@@ -142,7 +142,7 @@ namespace UnityEngine.SceneManagement
         [Obsolete] public static bool UnloadScene(Scene scene) { return Unload(scene.m_Handle); }
 
         // Called by the engine at the start of a frame: performs the loads and unloads asked for since the last one, in
-        // order; a load held back (allowSceneActivation false) holds back those asked for after it, as in Unity.
+        // order; as in Unity, a load held back (allowSceneActivation false) holds back those asked for after it.
         internal static void ProcessPending()
         {
             if (s_Pending.Count == 0) return;
