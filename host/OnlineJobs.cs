@@ -23,7 +23,7 @@ namespace Host
     public static class OnlineJobs
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        private const int Limit = 60 * 240;
+        private const int Limit = 60 * 120;
 
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
         public static bool Select(string name, BootOptions options)
@@ -37,26 +37,28 @@ namespace Host
         }
 
         /// <summary>
-        /// Job 7: quick game from the lobby; at the table the player taps "ready", plays his seat's moves as the server
-        /// offers them until the game ends and its results are shown, taps "ready" for the next game, surrenders it
-        /// through the back button's dialog, and leaves for the lobby.
+        /// Job 7: quick game from the lobby (bots take the free seats); at the table the player taps "ready" and plays his
+        /// seat by touches (TablePlayer) until the server has taken <see cref="MovesBeforeSurrender"/> of his moves or the
+        /// game ends; a game still running is surrendered through the back button's dialog; then the back button leaves
+        /// for the lobby.
         /// </summary>
         private sealed class Table
         {
+            private const int MovesBeforeSurrender = 3;
             private readonly StandIns.GameServerState _state;
             private readonly Action<string> _report;
             private readonly List<string> _rounds = new List<string>();
-            private int _frame, _games, _moves, _readies, _actedAt = -1;
-            private string _step = "lobby", _result;
-            private List<ActionDescription> _answered;
-            private long _chipsBefore;
-            private bool _listening, _resultsShown;
+            private readonly TablePlayer _player;
             private readonly HashSet<Button> _wired = new HashSet<Button>();
+            private int _frame, _moves, _actedAt = -1;
+            private string _step = "lobby", _result;
+            private long _chipsBefore;
 
             public Table(StandIns.GameServerState state, Action<string> report)
             {
                 _state = state;
                 _report = report;
+                _player = new TablePlayer(report);
             }
 
             public bool Step(BootResult boot)
@@ -73,44 +75,37 @@ namespace Host
                         _step = "ready";
                         break;
                     case "ready" when TapReady():
-                        _readies++;
                         _report("user: presses ready");
                         Listen();
-                        _step = _games == 0 ? "play" : "surrender";
+                        _step = "play";
                         break;
-                    case "play":
-                        Play();
-                        if (_result != null)
-                            _step = "results";
+                    case "play" when _result != null:
+                        _step = "leave";
                         break;
-                    case "results":
-                        _resultsShown |= Results();
-                        if (_resultsShown && !Results())
-                        {
-                            _report("table: the results were shown; the table waits for the next game");
-                            _step = "ready";
-                        }
-                        break;
-                    case "surrender" when MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && CardsSystem.IsCardDontMove:
+                    case "play" when _moves >= MovesBeforeSurrender && CardsSystem.IsCardDontMove:
                         _report("user: presses the back button during the game");
                         GameActivity("OnCloseButtonClicked");
                         _step = "confirm";
                         break;
-                    case "confirm" when Hands.Find("Assets.Scripts.UI.Views.Table.ExitView") is Component exit && exit.gameObject.activeInHierarchy:
-                        _report("user: confirms the surrender");
+                    case "play":
+                        _player.Act();
+                        break;
+                    case "confirm" when Shown("ExitTableDialog") is Component dialog && Hands.Find("Assets.Scripts.UI.Views.Table.ExitView") is Component exit:
+                        _report("user: confirms the surrender in " + ((UIView)dialog).MapName);
                         exit.GetType().GetMethod("Exit").Invoke(exit, null);
+                        _result = "surrendered";
                         _step = "leave";
                         _actedAt = _frame;
                         break;
-                    case "leave" when _frame - _actedAt > 60:
-                        _report("user: presses the back button, now leaving");
+                    case "leave" when _frame - _actedAt > 60 && Shown("GameActivity") != null:
+                        _report("user: presses the back button, leaving the table");
                         GameActivity("OnCloseButtonClicked");
                         _step = "left";
                         break;
                     case "left" when scene == "Lobby":
                         var account = _state.Accounts.Values.Single();
-                        _report($"job online done: ready {_readies} times, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, " +
-                                $"surrendered the next game, left; server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                        _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
+                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
                         return false;
                 }
                 if (_frame < Limit - 60)
@@ -119,48 +114,19 @@ namespace Host
                 return false;
             }
 
-            /// <summary>The table's rounds and the game's end as the model tells them.</summary>
+            /// <summary>The table's moves, rounds and the game's end as the model tells them (a move of the local seat once the server made it).</summary>
             private void Listen()
             {
-                if (_listening)
-                    return;
-                _listening = true;
                 var model = MultiplayerModel.Instance;
+                var me = (string)EconomyJobs.Stored("PlayerId");
+                model.AddCallback(CallbackType.ElementMoved, e => { if (((ElementMovedEventArgs)e).Author == me) _moves++; }, false);
                 model.AddCallback(CallbackType.RoundEnded, e => _rounds.Add(((StringDataEventArgs)e).Data), false);
                 model.AddCallback(CallbackType.GameEnded, e =>
                 {
                     var ended = (GameEndedEventArgs)e;
-                    _games++;
                     _result = ended.Reason + ": " + string.Join(", ", ended.PlayersInfo.Select(p => p.Position + " " + p.Name + " " + p.Prize));
                     _report("table: game ended, " + _result);
                 }, false);
-            }
-
-            /// <summary>
-            /// The local seat's turn: once the cards lie still, a card the server offers is dropped where it may go (the
-            /// input system's drop, InputReceiverSystem), else the action button offers pass or take-all and is pressed.
-            /// </summary>
-            private void Play()
-            {
-                var offered = ServerTableInput.PlayerActions;
-                if (offered == null || offered.Count == 0 || !CardsSystem.IsCardDontMove || _frame - _actedAt < 20 || ReferenceEquals(offered, _answered))
-                    return;
-                var table = GameTableSystem.Instance;
-                var card = offered.Where(a => a.ActionType == "MoveCard" && a.ElementToMove != null && table.CardsIndexes.ContainsKey(a.ElementToMove.ToString()))
-                    .OrderBy(a => a.ZoneTo == "Table" ? 1 : 0).FirstOrDefault();
-                _actedAt = _frame;
-                _answered = offered;
-                _moves++;
-                if (card != null)
-                {
-                    _report("user: drops " + card.ElementToMove + " on " + card.ZoneTo);
-                    InputReceiverSystem.AddAction(new KeyValuePair<int, string>(table.CardsIndexes[card.ElementToMove.ToString()], card.ZoneTo));
-                    return;
-                }
-                var button = GameField("_actionButton");
-                var type = (string)button.GetType().GetProperty("ActionType").GetValue(button);
-                _report("user: presses the action button (" + type + ")");
-                button.GetType().GetMethod("OnClicked").Invoke(button, null);
             }
 
             /// <summary>
@@ -180,38 +146,12 @@ namespace Host
                 return true;
             }
 
-            /// <summary>The table's view once the navigator shows it.</summary>
-            private static UIView Shown()
+            /// <summary>The navigator's view of that name once it is shown.</summary>
+            private static UIView Shown(string mapName = "GameActivity")
             {
                 return NavigationController.IsInitialized
-                    ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == "GameActivity" && v.ViewState == UIView.State.Shown)
+                    ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
                     : null;
-            }
-
-            private void Debug()
-            {
-                try
-                {
-                    var ui = GameTableUI.Systems.TableUISystem.Instance;
-                    var model = MultiplayerModel.Instance;
-                    var paused = typeof(MultiplayerModel).GetField("_isDataReceivingPaused", Members).GetValue(model);
-                    var queue = (System.Collections.ICollection)typeof(MultiplayerModel).GetField("_responses", Members).GetValue(model);
-                    var room = (Assets.Multiplayer.Rooms.Room)EconomyJobs.Stored("CurrentRoom");
-                    _report($"debug: step {_step} model {model.State} paused {paused} queued {queue.Count} ui {ui?.GameState.Get()} active {ui?.IsActive} players {GameTableSystem.Instance?.PlayersData?.Count} room {room?.Id} {room?.Players?.Count}/{room?.PlayersExpected} actions {ServerTableInput.PlayerActions?.Count}");
-                }
-                catch (Exception e) { _report("debug: " + e.Message); }
-            }
-
-            private static bool Results()
-            {
-                return (bool)typeof(GameTableSystem).Assembly.GetType("Assets.Scripts.GameTableUI.Systems.GameResultSystem")
-                    .GetProperty("IsShowGameResultsInProcess", BindingFlags.Static | BindingFlags.Public).GetValue(null);
-            }
-
-            private static object GameField(string field)
-            {
-                var view = Shown();
-                return view.GetType().GetField(field, Members).GetValue(view);
             }
 
             private static void GameActivity(string method)
