@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Multiplayer;
+using Assets.Multiplayer.Service;
 using Assets.Scripts.GameTableCore.Systems;
 using gameLogic.eventArgs;
 using GameTableCore.Inputs;
@@ -28,11 +29,11 @@ namespace Host
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
         public static bool Select(string name, BootOptions options)
         {
-            if (name != "online")
+            if (name != "online" && name != "reconnect")
                 return false;
             options.ServerState = options.ServerState ?? new StandIns.GameServerState();
             options.Frames = Math.Max(options.Frames, Limit);
-            options.AfterLobby = new Table(options.ServerState, options.Report).Step;
+            options.AfterLobby = new Table(options.ServerState, options.Report, name == "reconnect").Step;
             return true;
         }
 
@@ -53,9 +54,13 @@ namespace Host
             private int _frame, _moves, _actedAt = -1;
             private string _step = "lobby", _result;
             private long _chipsBefore;
+            private readonly bool _reconnect;
+            private string _cut;
+            private int _continued;
 
-            public Table(StandIns.GameServerState state, Action<string> report)
+            public Table(StandIns.GameServerState state, Action<string> report, bool reconnect)
             {
+                _reconnect = reconnect;
                 _state = state;
                 _report = report;
                 _player = new TablePlayer(report);
@@ -82,6 +87,25 @@ namespace Host
                     case "play" when _result != null:
                         _step = "leave";
                         break;
+                    case "play" when _reconnect && _cut == null && _moves >= 1 && CardsSystem.IsCardDontMove:
+                        // Job 8: the connection drops (the client's own switch for it) and comes back once the client noticed.
+                        _report("network: the connection drops during the game");
+                        TcpClient.IsConnectionManuallyBreak = true;
+                        _cut = "cut";
+                        break;
+                    case "play" when _cut == "cut" && !MultiplayerController.Instance.IsConnected:
+                        _report("network: the connection is back");
+                        TcpClient.IsConnectionManuallyBreak = false;
+                        _cut = "back";
+                        break;
+                    case "play" when _cut == "back":
+                        if (_continued > 0)
+                        {
+                            _report("table: the game goes on after the reconnect");
+                            _cut = "resumed";
+                            _moves = 0;
+                        }
+                        break;
                     case "play" when _moves >= MovesBeforeSurrender && CardsSystem.IsCardDontMove:
                         _report("user: presses the back button during the game");
                         GameActivity("OnCloseButtonClicked");
@@ -104,7 +128,11 @@ namespace Host
                         break;
                     case "left" when scene == "Lobby":
                         var account = _state.Accounts.Values.Single();
-                        _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
+                        if (_reconnect)
+                            _report($"job reconnect done: connection cut during the game and back, game continued ({_continued} ContinueGame), {_moves} moves by the local seat after it, result {_result}, left; " +
+                                    $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                        else
+                            _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
                                 $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
                         return false;
                 }
@@ -121,6 +149,7 @@ namespace Host
                 var me = (string)EconomyJobs.Stored("PlayerId");
                 model.AddCallback(CallbackType.ElementMoved, e => { if (((ElementMovedEventArgs)e).Author == me) _moves++; }, false);
                 model.AddCallback(CallbackType.RoundEnded, e => _rounds.Add(((StringDataEventArgs)e).Data), false);
+                model.AddCallback(CallbackType.TableSetupFinished, e => { if (((TableSetupFinishedEventArgs)e).IsContinue) _continued++; }, false);
                 model.AddCallback(CallbackType.GameEnded, e =>
                 {
                     var ended = (GameEndedEventArgs)e;

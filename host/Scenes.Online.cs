@@ -6,6 +6,12 @@ namespace Host
 {
     static partial class Scenes
     {
+        /// <summary>The table's online systems: the reconnect's check (AuthCheckSystem: the game or room asked for again once signed in).</summary>
+        private static void OnlineTable(SceneBuilder s)
+        {
+            s.Add("Assets.Scripts.GameTableUI.Systems.AuthCheckSystem");
+        }
+
         /// <summary>The online table's dialog templates, asked for by type: the surrender's confirmation (ExitView, a ContentDialog's content).</summary>
         private static void OnlineTemplates(SceneBuilder.Root preloader)
         {

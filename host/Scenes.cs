@@ -30,6 +30,10 @@ namespace Host
                     // Here, not in the boot scene: it reads the greeting request the sign-in makes (AuthManager.ShowTutorial).
                     s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
                     break;
+                case "GameTable":
+                    TableScenes.Build(scene, s);
+                    OnlineTable(s);
+                    break;
                 default:
                     if (!TableScenes.Build(scene, s))
                         report(scene + ": no root objects known for this scene");

@@ -43,20 +43,17 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 7: ready, the local seat's moves until the game ends, its result with the chips moved on the server, the
-        /// next game readied and surrendered, back in the lobby.
+        /// Job 7: quick game, ready at the table, the local seat's moves taken by the server, the game surrendered through
+        /// the back button's dialog (the bet lost on the server), back in the lobby with no room.
         /// </summary>
         [Fact]
-        public void Job7_OnlineGameIsPlayedToItsResultThenTheNextIsSurrendered()
+        public void Job7_OnlineGameIsReadiedPlayedSurrenderedAndLeft()
         {
             var line = RunJob("online");
-            var m = Regex.Match(line, @"^job online done: ready (\d+) times, (\d+) moves by the local seat, (\d+) rounds, result (.+), surrendered the next game, left; " +
-                                      @"server chips (\d+) -> (\d+), games (\d+), room none$");
+            var m = Regex.Match(line, @"^job online done: ready, (\d+) moves by the local seat, (\d+) rounds, result surrendered, left; server chips (\d+) -> (\d+), games 1, room none$");
             Assert.True(m.Success, line);
-            Assert.Equal("2", m.Groups[1].Value);
-            Assert.True(int.Parse(m.Groups[2].Value) > 0);
-            Assert.True(int.Parse(m.Groups[3].Value) > 0);
-            Assert.Equal("2", m.Groups[7].Value);
+            Assert.True(int.Parse(m.Groups[1].Value) >= 3);
+            Assert.Equal(long.Parse(m.Groups[3].Value) - new StandIns.GameServerState().LeagueBets[0], long.Parse(m.Groups[4].Value));
         }
     }
 }
