@@ -23,7 +23,6 @@ namespace Host
         private readonly Action<string> _report;
         private bool _started;
         private TablePlayer _player;
-        private int _frame;
 
         /// <summary>The game's end as the model told it: the reason and the finished players (the fool last).</summary>
         public GameEndedEventArgs Ended { get; private set; }
@@ -80,10 +79,6 @@ namespace Host
             if (_started)
             {
                 _player.Act();
-                if (++_frame % 300 == 0)
-                    _report("table: state " + GameTableCore.Systems.GameTableSystem.Instance?.GameState + ", cards still " + GameTableCore.Systems.CardsSystem.IsCardDontMove
-                            + ", actions " + GameTableCore.Inputs.ServerTableInput.PlayerActions?.Count + ", zones " + GameTableCore.Inputs.ServerTableInput.ZonesData?.Count + ", cards " + GameTableCore.Systems.GameTableSystem.Instance?.CardsToPlaces?.Length + ", dispatcher " + Assets.Scripts.Dispatcher.IsInit
-                            + ", players " + (GameLogicSelector.IsModelInitialized ? GameLogicSelector.Model.GetAllPlayers().Count : -1) + ", bots " + UnityEngine.Object.FindObjectsOfType(typeof(GameLogicSelector).Assembly.GetType("Assets.AI.Durak.SimpleAI")).Length);
                 return false;
             }
             if (!_started)

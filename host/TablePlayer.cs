@@ -39,6 +39,15 @@ namespace Host
             }
             if (_wait > 0 && --_wait > 0)
                 return;
+            // Asked whether a trump beats or transfers: the first button (beat).
+            var dialog = UnityEngine.Object.FindObjectOfType<Assets.Scripts.UI.Dialogs.TransferOrMoveDialog>();
+            if (dialog != null && dialog.SelectionResultCallback != null)
+            {
+                _report("table: player answers " + dialog.PlayerMoveCardAction + " with the first choice");
+                dialog.OnFirstChoiceButtonClicked();
+                _wait = 30;
+                return;
+            }
             var table = GameTableSystem.Instance;
             var actions = ServerTableInput.PlayerActions;
             if (table == null || CardsSystem.Instance == null || !CardsSystem.IsCardDontMove || actions == null || actions.Count == 0)
@@ -53,7 +62,7 @@ namespace Host
             {
                 var move = moves[0];
                 Drop(table.CardsIndexes[move.ElementToMove.ToString()], move.ZoneTo);
-                _report("table: player moves " + move.ElementToMove + " to " + move.ZoneTo);
+                _report("table: player moves " + move.ElementToMove.ToString() + " to " + move.ZoneTo);
             }
             else
             {

@@ -57,6 +57,9 @@ namespace Host
                       "_inviteToTableGameUI._panel", "_inviteToTableGameUI._scroll._content", "_inviteToTableGameUI._emptyObj", "_inviteToTableGameUI._makePublicButton",
                       "_hat._image", "_emojiMessageComponent", "_mainPlayerTextMessageComponent._text", "_mainPlayerTextMessageComponent._animator",
                       "_stateMessageComponent._animation", "_stateMessageComponent._background", "_stateMessageComponent._text");
+            var dialog = preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.TransferOrMoveDialog");
+            dialog.GameObject?.AddComponent<RectTransform>();
+            dialog.Fill("_firstOptionButtonText", "_secontOptionButtonText", "_title");
             if (game.GameObject == null)
                 return;
             // The controls the views find by name.
@@ -87,6 +90,8 @@ namespace Host
         private static void Table(SceneBuilder s)
         {
             s.Add("GameTableCore.ZonesData");
+            // The touches' event system: the player's input system takes no touch without one.
+            s.Add("UnityEngine.EventSystems.EventSystem").With("UnityEngine.EventSystems.StandaloneInputModule");
             var camera = s.Add("UnityEngine.Camera");
             camera.GameObject.tag = "MainCamera";
             camera.GameObject.transform.position = new Vector3(0, 0, -20);
@@ -111,7 +116,8 @@ namespace Host
                 .Set("_tableSubzoneNames", new string[0]).Set("DisableShadowSlot", new string[0]);
             var animation = Named(cards.GameObject, "CardsAnimationEntity");
             var cardsAnimation = animation.AddComponent(Game("GameTableCore.Components.CardsAnimationComponent"));
-            Set(cardsAnimation, "CardAnimationCollections", Collections(animation));
+            // Beside the cards, not among them: a card's index is its place among its siblings.
+            Set(cardsAnimation, "CardAnimationCollections", Collections(cards.GameObject));
             Set(cardsAnimation, "_cardPrefab", CardPrefab());
             Set(cardsAnimation, "_categorySprite", "cards");
             Set(cardsAnimation, "_categoryColors", "cardscolors");
@@ -129,17 +135,33 @@ namespace Host
 
             var zones = s.Add("GameTableCore.Systems.ZonesOnTableSystem");
             var slots = Named(zones.GameObject, "SubZoneAnimationEntity");
-            slots.AddComponent<TransformStates>();
+            var layout = slots.AddComponent<TransformStates>();
             var slotsComponent = slots.AddComponent(Game("GameTableCore.Components.ZonesOnTableAnimationComponent"));
             foreach (var name in new[] { "OpponentsToTableZone", "PlayerToTableZone", "MoveZone" })
                 Set(slotsComponent, name, Animation(name, 0.1f));
+            var subzones = new Transform[Slots];
             for (int i = 1; i <= Slots; i++)
             {
                 var slot = Named(slots, "TableSubzone" + i, new Vector3(-7.5f + 2.5f * i, 1, 0));
+                subzones[i - 1] = slot.transform;
                 Collider(slot, "Table", new Vector3(2, 2.5f, 0.1f));
                 Named(slot, "Transfer");
-                Named(slot, "TransferLock").AddComponent(Game("Assets.Scripts.GameTableCore.Components.ZonesOnTable.TransferTimeout"));
+                // The transfer's countdown: a timeline its director plays.
+                var timeout = Named(slot, "TransferLock").AddComponent(Game("Assets.Scripts.GameTableCore.Components.ZonesOnTable.TransferTimeout"));
+                Placeholders.Fill(timeout, "_director");
+                ((UnityEngine.Playables.PlayableDirector)timeout.GetType().GetField("_director", Members).GetValue(timeout)).playableAsset =
+                    ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
                 Named(slot, "Highlight");
+            }
+            Set(slotsComponent, "SubZone", subzones);
+            // The slots' one layout, as laid out here.
+            layout.DeepCount = 1;
+            layout.Names = new string[Slots + 1];
+            layout.StatesDeep = new TransformStateDeep[Slots + 1];
+            for (int i = 0; i <= Slots; i++)
+            {
+                layout.Names[i] = i == 0 ? "default" : "zonecount" + i;
+                layout.StatesDeep[i] = new TransformStateDeep(slots.transform, layout.DeepCount);
             }
             // Behind the slots: a drop on the table outside them.
             var table = new GameObject("Table");
@@ -156,6 +178,9 @@ namespace Host
             var trash = s.Add("GameTableCore.Systems.TrashSystem").Set("ZoneName", "Trash").Set("SubzoneAnimationNames", new string[0])
                 .Set("_defToTrash", Animation("DefToTrash", 0.1f)).Set("AnimToTrash", Animation("AnimToTrash", 0.1f));
             trash.GameObject.transform.position = new Vector3(-10, 1, 0);
+            // The trash's piles, one after another.
+            for (int i = 0; i < Slots; i++)
+                Named(trash.GameObject, "Pile" + i, new Vector3(-10, 1 + 0.1f * i, 0));
 
             var opponents = s.Add("GameTableCore.Systems.OpponentsViewSystem")
                 .Set("FromTableSlotAnimation", Animation("FromTableSlot", 0.1f)).Set("_toTrash", Animation("OpponentToTrash", 0.1f));

@@ -123,7 +123,7 @@ namespace GameTableUI.Activities.GameActivity
 			GameLogicSelector.Model.AddCallback(model.CallbackType.GameEnded, OnGameEnded);
 			GameLogicSelector.Model.AddCallback(model.CallbackType.PlayerFinishedGame, OnPlayerFinishedGame);
 			GameLogicSelector.Model.AddCallback("KickedFromGame", OnKickedFromGame);
-			GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated);
+			GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated, false);
 			GameLogicSelector.Model.AddCallback("NewPlayerAddedToRoom", OnPlayerAddedToRoom);
 			GameLogicSelector.Model.AddCallback("ExitRoom", OnPlayerExitFromRoom);
 			GameLogicSelector.Model.AddCallback("FinishedPlayerLeave", OnFinishedPlayerLeaveGame);
