@@ -55,5 +55,19 @@ namespace Durak.Tests
             Assert.True(int.Parse(m.Groups[1].Value) >= 3);
             Assert.Equal(long.Parse(m.Groups[3].Value) - new StandIns.GameServerState().LeagueBets[0], long.Parse(m.Groups[4].Value));
         }
+
+        /// <summary>
+        /// Job 8: the connection drops during the game and comes back; the client signs in again and continues the game
+        /// (ContinueGame), whose moves the server takes again.
+        /// </summary>
+        [Fact]
+        public void Job8_AGameInProgressContinuesAfterAReconnect()
+        {
+            var line = RunJob("reconnect");
+            var m = Regex.Match(line, @"^job reconnect done: connection cut during the game and back, game continued \((\d+) ContinueGame\), (\d+) moves by the local seat after it, result surrendered, left; server chips \d+ -> \d+, games 1, room none$");
+            Assert.True(m.Success, line);
+            Assert.Equal("1", m.Groups[1].Value);
+            Assert.True(int.Parse(m.Groups[2].Value) >= 3);
+        }
     }
 }
