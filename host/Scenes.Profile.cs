@@ -76,6 +76,8 @@ namespace Host
                     Holder("ProgressWigget", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderPositionWigget", LadderLeagues)),
                 DefaultAvatars(),
                 ShopHolderCategory(),
+                TableScenes.RoleColors(),
+                TableInviteHolders(),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
         }

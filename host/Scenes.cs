@@ -33,15 +33,20 @@ namespace Host
                     // Here, not in the boot scene: it reads the greeting request the sign-in makes (AuthManager.ShowTutorial).
                     s.Add("Assets.Scripts.UI.Tutorial.TutorialController");
                     break;
+                case "GameTable":
+                    TableScenes.Build(scene, s);
+                    OnlineTable(s);
+                    break;
                 default:
-                    report(scene + ": no root objects known for this scene");
+                    if (!TableScenes.Build(scene, s))
+                        report(scene + ": no root objects known for this scene");
                     break;
             }
             s.Activate();
         }
 
         /// <summary>The navigator's layers, by the names its commands ask for; they register while their scene is active.</summary>
-        private static void Layers(SceneBuilder.Root uiRoot)
+        internal static void Layers(SceneBuilder.Root uiRoot)
         {
             foreach (var name in new[] { "Pool", "ActiveWindow", "NextActiveWindow", "Dialogs" })
                 uiRoot.Child("UINavigator.Core.Helpers.Registrars.LayerRegistrar").Set("_customNameLayer", true).Set("_name", name);
@@ -82,7 +87,7 @@ namespace Host
             s.Add("Assets.Scripts.UI.SceneSwitcher");
             s.Add("Assets.Scripts.Timers.TimersManager");
             s.Add("Services.Ladder.LadderManager").Fill("_presetsColor");
-            s.Add("Assets.AI.Durak.BotFactory");
+            s.Add("Assets.AI.Durak.BotFactory").Template("_botBase", "Assets.AI.Durak.SimpleAI");
             // The overlay shown while the table loads, found by its object's name.
             s.Add("Assets.Scripts.UI.OverlayWaitingView").Fill("_message", "_canvasGroup", "_animation").With("DontDestroy").GameObject.name = "ChangeLevelView";
             s.Add("Assets.GameMode.ControllerAdapter");
@@ -96,9 +101,11 @@ namespace Host
 
             // The view templates the code asks the navigator data for by type.
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity");
+            TableScenes.Templates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
             ChestTemplates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
+            OnlineTemplates(preloader);
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
             SocialTemplates(preloader);

@@ -75,7 +75,8 @@ namespace Host
 
         private void OnRoomChanged(object sender, EventArgs e)
         {
-            if (RoomList == null || !RoomList.IsInstanceOfType(e))
+            // The list the lobby empties once the table's scene replaced it is no listing of the lobby's.
+            if (RoomList == null || !RoomList.IsInstanceOfType(e) || SceneManager.GetActiveScene().name != "Lobby")
                 return;
             _result.Rooms.Clear();
             foreach (var room in (IEnumerable)RoomList.GetProperty("Rooms").GetValue(e))

@@ -283,6 +283,7 @@ namespace Durak.Tests
             Room listed = null;
             bool asked = false, clicked = false;
             var script = new Script();
+            Action<EventArgs> onFailed = e => script.Outcome.Failed = true;
             script.Step = r =>
             {
                 if (!asked)
@@ -293,7 +294,6 @@ namespace Durak.Tests
                         if (list != null) listed = list.Rooms.FirstOrDefault(x => x.Id == target.Id) ?? listed;
                     };
                     LobbyType.GetEvent("RoomChanged").AddEventHandler(LobbyType.GetProperty("Instance", Statics).GetValue(null), onRooms);
-                    MultiplayerModel.Instance.AddCallback("AttachToRoomFailed", e => script.Outcome.Failed = true, false);
                     Lobby("UpdateRooms");
                     asked = true;
                     return true;
@@ -303,15 +303,20 @@ namespace Durak.Tests
                     if (listed == null) return true;
                     if (beforeClick != null) lock (GameServer.Sync) beforeClick();
                     Lobby("OnLobbyTableClicked", listed);
-                    // The join pauses the client's message queue until the table scene resumes it (ResetGameSystem);
-                    // the host builds no table scene yet, so a refused join is read by resuming it as that scene does.
-                    if (beforeClick != null) MultiplayerModel.Instance.ChangeDataReceivingState(false);
                     clicked = true;
                     return true;
                 }
+                // The lobby drops every AttachToRoomFailed handler as the table's scenes replace it; the answer is read there.
+                if (!Listening(onFailed)) MultiplayerModel.Instance.AddCallback("AttachToRoomFailed", onFailed, false);
                 lock (GameServer.Sync) return !Seated(script.Outcome, target.Seat(r.PlayerId) != null ? target : null) && !script.Outcome.Failed;
             };
             return script;
+        }
+
+        private static bool Listening(Action<EventArgs> handler)
+        {
+            var callbacks = (Dictionary<string, List<Action<EventArgs>>>)typeof(MultiplayerModel).GetField("_callbacks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MultiplayerModel.Instance);
+            return callbacks.TryGetValue("AttachToRoomFailed", out var list) && list.Contains(handler);
         }
 
         private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy;

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Multiplayer;
+using Assets.Multiplayer.Service;
+using Assets.Scripts.GameTableCore.Systems;
+using gameLogic.eventArgs;
+using GameTableCore.Inputs;
+using GameTableCore.Systems;
+using model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UINavigator.Core;
+using UINavigator.Core.UIViewComponents;
+
+namespace Host
+{
+    /// <summary>
+    /// Jobs at an online table (`--job NAME`), run once the lobby is reached: the player's taps frame by frame against
+    /// the server stand-in's table and its bots, and a last line telling what was played ("job NAME done: ...").
+    /// </summary>
+    public static class OnlineJobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const int Limit = 60 * 120;
+
+        /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            if (name != "online" && name != "reconnect")
+                return false;
+            options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+            options.Frames = Math.Max(options.Frames, Limit);
+            options.AfterLobby = new Table(options.ServerState, options.Report, name == "reconnect").Step;
+            return true;
+        }
+
+        /// <summary>
+        /// Job 7: quick game from the lobby (bots take the free seats); at the table the player taps "ready" and plays his
+        /// seat by touches (TablePlayer) until the server has taken <see cref="MovesBeforeSurrender"/> of his moves or the
+        /// game ends; a game still running is surrendered through the back button's dialog; then the back button leaves
+        /// for the lobby.
+        /// </summary>
+        private sealed class Table
+        {
+            private const int MovesBeforeSurrender = 3;
+            private readonly StandIns.GameServerState _state;
+            private readonly Action<string> _report;
+            private readonly List<string> _rounds = new List<string>();
+            private readonly TablePlayer _player;
+            private readonly HashSet<Button> _wired = new HashSet<Button>();
+            private int _frame, _moves, _actedAt = -1;
+            private string _step = "lobby", _result;
+            private long _chipsBefore;
+            private readonly bool _reconnect;
+            private string _cut;
+            private int _continued;
+
+            public Table(StandIns.GameServerState state, Action<string> report, bool reconnect)
+            {
+                _reconnect = reconnect;
+                _state = state;
+                _report = report;
+                _player = new TablePlayer(report);
+            }
+
+            public bool Step(BootResult boot)
+            {
+                _frame++;
+                var scene = SceneManager.GetActiveScene().name;
+                switch (_step)
+                {
+                    case "lobby" when _frame > 30:
+                        _chipsBefore = _state.Accounts.Values.Single().Chips;
+                        _report("user: presses quick game in the lobby");
+                        Lobby("BeginQuickGame");
+                        _step = "ready";
+                        break;
+                    case "ready" when TapReady():
+                        _report("user: presses ready");
+                        Listen();
+                        _step = "play";
+                        break;
+                    case "play" when _result != null:
+                        _step = "leave";
+                        break;
+                    case "play" when _reconnect && _cut == null && _moves >= 1 && CardsSystem.IsCardDontMove:
+                        // Job 8: the connection drops (the client's own switch for it) and comes back once the client noticed.
+                        _report("network: the connection drops during the game");
+                        TcpClient.IsConnectionManuallyBreak = true;
+                        _cut = "cut";
+                        break;
+                    case "play" when _cut == "cut" && !MultiplayerController.Instance.IsConnected:
+                        _report("network: the connection is back");
+                        TcpClient.IsConnectionManuallyBreak = false;
+                        _cut = "back";
+                        break;
+                    case "play" when _cut == "back":
+                        if (_continued > 0)
+                        {
+                            _report("table: the game goes on after the reconnect");
+                            _cut = "resumed";
+                            _moves = 0;
+                        }
+                        break;
+                    case "play" when _moves >= MovesBeforeSurrender && CardsSystem.IsCardDontMove:
+                        _report("user: presses the back button during the game");
+                        GameActivity("OnCloseButtonClicked");
+                        _step = "confirm";
+                        break;
+                    case "play":
+                        _player.Act();
+                        break;
+                    case "confirm" when Shown("ExitTableDialog") is Component dialog && Hands.Find("Assets.Scripts.UI.Views.Table.ExitView") is Component exit:
+                        _report("user: confirms the surrender in " + ((UIView)dialog).MapName);
+                        exit.GetType().GetMethod("Exit").Invoke(exit, null);
+                        _result = "surrendered";
+                        _step = "leave";
+                        _actedAt = _frame;
+                        break;
+                    case "leave" when _frame - _actedAt > 60 && Shown("GameActivity") != null:
+                        _report("user: presses the back button, leaving the table");
+                        GameActivity("OnCloseButtonClicked");
+                        _step = "left";
+                        break;
+                    case "left" when scene == "Lobby":
+                        var account = _state.Accounts.Values.Single();
+                        if (_reconnect)
+                            _report($"job reconnect done: connection cut during the game and back, game continued ({_continued} ContinueGame), {_moves} moves by the local seat after it, result {_result}, left; " +
+                                    $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                        else
+                            _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
+                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                        return false;
+                }
+                if (_frame < Limit - 60)
+                    return true;
+                _report($"job online failed at step {_step}: {_moves} moves, {_rounds.Count} rounds, result {_result ?? "none"}, scene {scene}");
+                return false;
+            }
+
+            /// <summary>The table's moves, rounds and the game's end as the model tells them (a move of the local seat once the server made it).</summary>
+            private void Listen()
+            {
+                var model = MultiplayerModel.Instance;
+                var me = (string)EconomyJobs.Stored("PlayerId");
+                model.AddCallback(CallbackType.ElementMoved, e => { if (((ElementMovedEventArgs)e).Author == me) _moves++; }, false);
+                model.AddCallback(CallbackType.RoundEnded, e => _rounds.Add(((StringDataEventArgs)e).Data), false);
+                model.AddCallback(CallbackType.TableSetupFinished, e => { if (((TableSetupFinishedEventArgs)e).IsContinue) _continued++; }, false);
+                model.AddCallback(CallbackType.GameEnded, e =>
+                {
+                    var ended = (GameEndedEventArgs)e;
+                    _result = ended.Reason + ": " + string.Join(", ", ended.PlayersInfo.Select(p => p.Position + " " + p.Name + " " + p.Prize));
+                    _report("table: game ended, " + _result);
+                }, false);
+            }
+
+            /// <summary>
+            /// Taps the ready button of the table's shown view (GameActivity's WaitingComponent) once it is offered; its
+            /// prefab calls OnReadyButtonClicked on click, which the host adds once to the shown copy.
+            /// </summary>
+            private bool TapReady()
+            {
+                var game = Shown();
+                var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
+                var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
+                if (button == null || !button.gameObject.activeInHierarchy || !button.interactable)
+                    return false;
+                if (_wired.Add(button))
+                    button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
+                User.Tap(button.gameObject);
+                return true;
+            }
+
+            /// <summary>The navigator's view of that name once it is shown.</summary>
+            private static UIView Shown(string mapName = "GameActivity")
+            {
+                return NavigationController.IsInitialized
+                    ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
+                    : null;
+            }
+
+            private static void GameActivity(string method)
+            {
+                var view = Shown();
+                view.GetType().GetMethod(method).Invoke(view, null);
+            }
+
+            private static void Lobby(string method)
+            {
+                var type = typeof(MultiplayerModel).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+                var lobby = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+                type.GetMethod(method, Type.EmptyTypes).Invoke(lobby, null);
+            }
+        }
+    }
+}
