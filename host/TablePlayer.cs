@@ -20,6 +20,7 @@ namespace Host
         private readonly Action<string> _report;
         private readonly Queue<Touch> _touches = new Queue<Touch>();
         private int _wait;
+        private bool _ready;
 
         /// <summary>The moves made (cards and buttons).</summary>
         public int Moves { get; private set; }
@@ -39,6 +40,16 @@ namespace Host
             }
             if (_wait > 0 && --_wait > 0)
                 return;
+            // The ready button, when the table shows it (once).
+            var activity = UnityEngine.Object.FindObjectOfType(GameActivity) as Component;
+            var ready = activity?.GetComponentsInChildren<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == "_readyButton");
+            if (!_ready && ready != null)
+            {
+                _report("table: player presses ready");
+                ready.onClick.Invoke();
+                _ready = true;
+                return;
+            }
             // Asked whether a trump beats or transfers: the first button (beat).
             var dialog = UnityEngine.Object.FindObjectOfType<Assets.Scripts.UI.Dialogs.TransferOrMoveDialog>();
             if (dialog != null && dialog.SelectionResultCallback != null)
@@ -66,7 +77,7 @@ namespace Host
             }
             else
             {
-                var button = (UnityEngine.Object.FindObjectOfType(GameActivity) as Component)?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
+                var button = activity?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
                 if (button == null || button.ActionType == null)
                     return;
                 _report("table: player presses " + button.ActionType);

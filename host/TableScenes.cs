@@ -67,6 +67,10 @@ namespace Host
             header.AddComponent<Animator>();
             Named(header, "CurrentBank").AddComponent<TMPro.TextMeshProUGUI>();
             Named(header, "MoneyText").AddComponent<TMPro.TextMeshProUGUI>();
+            // The ready button calls its panel, as the prefab wires it.
+            var waiting = (Component)game.Component.GetType().GetField("_waitingComponent", Members).GetValue(game.Component);
+            var ready = (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
+            ready.onClick.AddListener(() => waiting.GetType().GetMethod("OnReadyButtonClicked").Invoke(waiting, null));
             var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
             Named(avatar, "AvatarIcon").AddComponent<Image>();
         }
