@@ -21,6 +21,7 @@ namespace Host
         private readonly Queue<Touch> _touches = new Queue<Touch>();
         private int _wait;
         private bool _ready;
+        private int _refused = -1;
 
         /// <summary>The moves made (cards and buttons).</summary>
         public int Moves { get; private set; }
@@ -69,6 +70,28 @@ namespace Host
                                            && table.CardsIndexes.TryGetValue(a.ElementToMove.ToString(), out var i) && table.CardsToPlaces[i] == hand
                                            && ServerTableInput.CheckMoveForActionAccordance(hand, a.ZoneTo, i))
                                .OrderBy(a => a.ZoneTo.StartsWith("TableSubzone") ? 0 : 1).ToList();
+            if (_refused >= 0)
+            {
+                // The refused card is back in the hand, and the moves offered are still there.
+                _report("table: the refused card is " + (table.CardsToPlaces[_refused] == hand ? "back in the hand" : "at " + table.CardsToPlaces[_refused])
+                        + ", " + actions.Count + " moves still offered");
+                _refused = -2;
+            }
+            if (moves.Count > 0 && _refused == -1)
+            {
+                // Once, first: a card of the hand that no offered move allows there, dropped where the rules refuse it.
+                var zone = moves[0].ZoneTo;
+                var refused = Enumerable.Range(0, table.CardsToPlaces.Length)
+                    .FirstOrDefault(i => table.CardsToPlaces[i] == hand && !ServerTableInput.CheckMoveForActionAccordance(hand, zone, i), -1);
+                if (refused >= 0)
+                {
+                    _refused = refused;
+                    Drop(refused, zone);
+                    _report("table: player drops " + table.CardsName[refused].ToString() + " to " + zone + ", a move the rules refuse");
+                    _wait = 30;
+                    return;
+                }
+            }
             if (moves.Count > 0)
             {
                 var move = moves[0];

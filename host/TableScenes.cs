@@ -67,6 +67,11 @@ namespace Host
             header.AddComponent<Animator>();
             Named(header, "CurrentBank").AddComponent<TMPro.TextMeshProUGUI>();
             Named(header, "MoneyText").AddComponent<TMPro.TextMeshProUGUI>();
+            // The invite list's layout, on its content.
+            var invite = (Component)game.Component.GetType().GetField("_inviteToTableGameUI", Members).GetValue(game.Component);
+            var scroll = (Component)invite.GetType().GetField("_scroll", Members).GetValue(invite);
+            var content = (Component)scroll.GetType().GetField("_content", Members).GetValue(scroll);
+            Set(scroll, "_layoutGroup", content.gameObject.AddComponent<VerticalLayoutGroup>());
             // The ready button calls its panel, as the prefab wires it.
             var waiting = (Component)game.Component.GetType().GetField("_waitingComponent", Members).GetValue(game.Component);
             var ready = (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
@@ -88,7 +93,19 @@ namespace Host
                 roles.Dictionary[role] = Color.white;
                 roles.Dictionary[role + "Back"] = Color.white;
             }
-            s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", new Zentenex.Helper.PrefabsManager.CategoryBase[] { roles });
+            // The table's invite list's rows: blank prefabs of its two holders.
+            var holders = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.GameObjectCategory>();
+            holders.name = "friends_table_holders";
+            var holder = ScriptableObject.CreateInstance<Holder>();
+            foreach (var name in new[] { "FriendsListGameUI.FriendsBlockTableHeader", "InviteToTableGameUI.InviteToTableFriendHolder" })
+            {
+                Placeholders.FillPrefab(holder, "Prefab");
+                holder.Prefab.AddComponent<RectTransform>();
+                holder.Prefab.AddComponent(Game("Assets.Scripts.GameTableUI.Views.Views.Shared." + name));
+                holders.Dictionary[name.Substring(name.IndexOf('.') + 1)] = holder.Prefab;
+                holder.Prefab = null;
+            }
+            s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", new Zentenex.Helper.PrefabsManager.CategoryBase[] { roles, holders });
         }
 
         private static void Table(SceneBuilder s)
