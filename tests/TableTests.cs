@@ -17,6 +17,7 @@ namespace Durak.Tests
     public class TableTests
     {
         private readonly ITestOutputHelper _output;
+        private string _printed = "";
 
         public TableTests(ITestOutputHelper output)
         {
@@ -37,6 +38,7 @@ namespace Durak.Tests
                 Assert.True(process.WaitForExit(300000), "the host did not stop");
                 foreach (var line in lines)
                     _output.WriteLine(line);
+                _printed = string.Join("\n", lines);
                 Assert.True(process.ExitCode == 0, "the start did not end cleanly: " + lines.LastOrDefault() + error.Result);
                 return lines.Select(l => l.Substring("[host] ".Length)).LastOrDefault(l => l.StartsWith("job " + job + " done")) ?? "no job line";
             }
@@ -51,6 +53,9 @@ namespace Durak.Tests
             Assert.True(int.Parse(m.Groups[1].Value) > 0, line);
             Assert.True(int.Parse(m.Groups[4].Value) > 0, line);
             Assert.NotEqual(m.Groups[2].Value, m.Groups[3].Value);
+            // The error path: a card dropped where the rules refuse it goes back to the hand.
+            Assert.Contains("a move the rules refuse", _printed);
+            Assert.Contains("the refused card is back in the hand", _printed);
         }
     
 
