@@ -20,6 +20,11 @@ namespace Host
         private readonly Action<string> _report;
         private readonly Queue<Touch> _touches = new Queue<Touch>();
         private int _wait;
+        private bool _ready;
+        private int _refused = -1;
+
+        /// <summary>Whether the card dropped where the rules refuse it came back to the hand.</summary>
+        public bool RefusedBack { get; private set; }
 
         /// <summary>The moves made (cards and buttons).</summary>
         public int Moves { get; private set; }
@@ -39,6 +44,16 @@ namespace Host
             }
             if (_wait > 0 && --_wait > 0)
                 return;
+            // The ready button, when the table shows it (once).
+            var activity = UnityEngine.Object.FindObjectOfType(GameActivity) as Component;
+            var ready = activity?.GetComponentsInChildren<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == "_readyButton");
+            if (!_ready && ready != null)
+            {
+                _report("table: player presses ready");
+                ready.onClick.Invoke();
+                _ready = true;
+                return;
+            }
             // Asked whether a trump beats or transfers: the first button (beat).
             var dialog = UnityEngine.Object.FindObjectOfType<Assets.Scripts.UI.Dialogs.TransferOrMoveDialog>();
             if (dialog != null && dialog.SelectionResultCallback != null)
@@ -58,6 +73,29 @@ namespace Host
                                            && table.CardsIndexes.TryGetValue(a.ElementToMove.ToString(), out var i) && table.CardsToPlaces[i] == hand
                                            && ServerTableInput.CheckMoveForActionAccordance(hand, a.ZoneTo, i))
                                .OrderBy(a => a.ZoneTo.StartsWith("TableSubzone") ? 0 : 1).ToList();
+            if (_refused >= 0)
+            {
+                // The refused card is back in the hand, and the moves offered are still there.
+                RefusedBack = table.CardsToPlaces[_refused] == hand;
+                _report("table: the refused card is " + (table.CardsToPlaces[_refused] == hand ? "back in the hand" : "at " + table.CardsToPlaces[_refused])
+                        + ", " + actions.Count + " moves still offered");
+                _refused = -2;
+            }
+            if (moves.Count > 0 && _refused == -1)
+            {
+                // Once, first: a card of the hand that no offered move allows there, dropped where the rules refuse it.
+                var zone = moves[0].ZoneTo;
+                var refused = Enumerable.Range(0, table.CardsToPlaces.Length)
+                    .FirstOrDefault(i => table.CardsToPlaces[i] == hand && !ServerTableInput.CheckMoveForActionAccordance(hand, zone, i), -1);
+                if (refused >= 0)
+                {
+                    _refused = refused;
+                    Drop(refused, zone);
+                    _report("table: player drops " + table.CardsName[refused].ToString() + " to " + zone + ", a move the rules refuse");
+                    _wait = 30;
+                    return;
+                }
+            }
             if (moves.Count > 0)
             {
                 var move = moves[0];
@@ -66,7 +104,7 @@ namespace Host
             }
             else
             {
-                var button = (UnityEngine.Object.FindObjectOfType(GameActivity) as Component)?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
+                var button = activity?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
                 if (button == null || button.ActionType == null)
                     return;
                 _report("table: player presses " + button.ActionType);
