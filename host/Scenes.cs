@@ -116,6 +116,7 @@ namespace Host
                 .Share("_playableDirectorStateListener._playableDirector", "_playableDirector");
             Profile(s, preloader);
             Shop(preloader);
+            NoChips(preloader);
         }
     }
 }
