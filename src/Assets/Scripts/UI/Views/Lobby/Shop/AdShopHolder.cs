@@ -214,21 +214,6 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 			{
 				InstanceBase<LobbyManager>.Instance.ActivateFreeAdvChips();
 			}
-
-			InstanceBase<LocalNotificationsManager>.Execute(instance =>
-			{
-				instance.UnregisterNotification(NotificationId);
-
-				if (InstanceBase<TimersManager>.IsInitialized)
-				{
-					// The notification is rescheduled to fire when the banner cooldown ends; a
-					// zero time left schedules it for now.
-					instance.RegisterNotification(
-						new BannerNotification(NotificationId,
-							DateTime.UtcNow.AddMilliseconds(
-								InstanceBase<TimersManager>.Instance.GetTimerTimeLeft(TimerType.Banner))));
-				}
-			});
 		}
 
 		public void Help()
@@ -254,6 +239,21 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 
 		private void OnFreeAdvChipsInfoObtained()
 		{
+			InstanceBase<LocalNotificationsManager>.Execute(instance =>
+			{
+				instance.UnregisterNotification(NotificationId);
+
+				if (InstanceBase<TimersManager>.IsInitialized)
+				{
+					// The notification is rescheduled to fire when the banner cooldown ends; a
+					// zero time left schedules it for now.
+					instance.RegisterNotification(
+						new BannerNotification(NotificationId,
+							DateTime.UtcNow.AddMilliseconds(
+								InstanceBase<TimersManager>.Instance.GetTimerTimeLeft(TimerType.Banner))));
+				}
+			});
+
 			// Only a positive count restores Take here, stricter than UpdateState.
 			if (PlayerDataStorage.AdvViewsWithoutTimeout > 0)
 			{
