@@ -24,6 +24,10 @@ namespace Host
                     ShopJobs.Select("free-chips", options);
                     options.AfterLobby = LocalNotify(options.AfterLobby, options.Report);
                     return true;
+                case "quick-join":
+                    options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+                    options.AfterLobby = QuickJoin(options.ServerState, options.Report);
+                    return true;
                 default:
                     return false;
             }
@@ -67,6 +71,71 @@ namespace Host
                 }
                 return true;
             };
+        }
+
+        /// <summary>
+        /// Job 6, quick game joining a table: another player's public room, still filling, of the quick game filter's rules
+        /// is open on the server. The lobby's table list (<see cref="TableList"/>) lists it; the player presses the play
+        /// button on the list's league panel, and quick game joins that room (AttachToRoom) instead of creating one.
+        /// </summary>
+        private static Func<BootResult, bool> QuickJoin(StandIns.GameServerState state, Action<string> report)
+        {
+            var owner = state.CreateAccount("Owner");
+            var room = new StandIns.ServerRoom("room-of-" + owner.Id) { PlayersExpected = 2, CardsCount = 36, GameKind = "Transfer", Bet = state.LeagueBets[0] };
+            room.Seats.Add(new StandIns.ServerSeat { PlayerId = owner.Id, Name = owner.Name, Account = owner });
+            owner.Room = room;
+            state.Rooms.Add(room);
+            int frame = 0, step = 0;
+            Component list = null;
+            string listed = null;
+            return result =>
+            {
+                frame++;
+                lock (StandIns.GameServer.Sync)
+                {
+                    if (step == 0 && frame > 30)
+                    {
+                        list = Scenes.TableList(Hands.Find("Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity").transform, () => LobbyCall("BeginQuickGame"));
+                        step = 1;
+                    }
+                    else if (step == 1 && frame > 40)
+                    {
+                        report("the lobby's table list is switched on and asks for its rooms");
+                        list.GetType().GetMethod("SetActive").Invoke(list, new object[] { true });
+                        step = 2;
+                    }
+                    else if (step == 2 && LobbyCall("get_ObtainRoomsCount") is Func<int> count && count() > 0)
+                    {
+                        listed = count() + " listed";
+                        report("user: presses the play button");
+                        User.Tap(((UnityEngine.UI.Button)Field(Field(list.GetComponentInChildren(Game.GetType("Assets.Scripts.UI.Lobby.SelectTabelActivityV2.LobbyLeaguesHolderV2")), "_leagueController"), "_playButton")).gameObject);
+                        step = 3;
+                    }
+                    else if (step == 3 && room.Seat(result.PlayerId) != null)
+                    {
+                        report($"job quick-join done: the table list shows {listed}; quick game seated the player in {room.Id} ({room.Seats.Count} players: {string.Join(", ", room.Seats.Select(x => x.PlayerId == result.PlayerId ? "the player" : x.Name))}); " +
+                               $"server rooms {state.Rooms.Count}, player's room {state.Accounts[result.PlayerId].Room?.Id}");
+                        return false;
+                    }
+                }
+                if (frame < 900)
+                    return true;
+                report($"job quick-join failed at step {step}: server rooms {state.Rooms.Count}");
+                return false;
+            };
+        }
+
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, Members).GetValue(owner);
+        }
+
+        /// <summary>Calls the lobby's method or property getter (LobbyManager is internal to the game's assembly).</summary>
+        private static object LobbyCall(string method)
+        {
+            var type = Game.GetType("Assets.Scripts.UI.LobbyManager");
+            var lobby = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+            return type.GetMethod(method, Type.EmptyTypes).Invoke(lobby, null);
         }
 
         /// <summary>The game goes to the background (false) or comes back (true), as the system tells it.</summary>

@@ -14,6 +14,7 @@ namespace Host
         {
             DialogTemplate(preloader);
             s.Add("Services.ServerNotifications.ServerNotificationsManager");
+            s.Add("Services.Rewards.RewardManager");
             var season = UIObject(preloader.Template("_viewsHolder._views", "UI.Views.Lobby.Ladder.LadderCompletedDialog"))
                 .Fill("_curtainObj", "_particlesObj", "_subTitleLabel", "_placeLabel", "_leagueTitleLabel", "_leagueNameLabel", "_playableDirector", "_leagueImage", "_content");
             foreach (var animation in new[] { "_leagueUpAnimation", "_leagueDownAnimation", "_noLeagueChangeAnimation" })
@@ -78,6 +79,7 @@ namespace Host
                 ShopHolderCategory(),
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
+                LobbyHolders(),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
         }

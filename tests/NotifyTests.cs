@@ -32,5 +32,16 @@ namespace Durak.Tests
             var cooldown = new StandIns.GameServerState().FreeAdvChipsCooldown / 1000;
             Assert.InRange(long.Parse(m.Groups[1].Value), cooldown - 10, cooldown);
         }
+
+        /// <summary>
+        /// Job 6: with another player's open room of the filter's rules on the server, the lobby's table list lists it and
+        /// the play button's quick game joins it: the player takes the room's free seat and no room is created.
+        /// </summary>
+        [Fact]
+        public void Job6_QuickGameJoinsAListedRoomThatFits()
+        {
+            var line = Jobs16To23Tests.RunJob(_output, "quick-join", 3000, 90000);
+            Assert.Matches(@"^job quick-join done: the table list shows 1 listed; quick game seated the player in (\S+) \(2 players: Owner, the player\); server rooms 1, player's room \1$", line);
+        }
     }
 }
