@@ -75,7 +75,7 @@ namespace Host
 
         /// <summary>
         /// Job 6, quick game joining a table: another player's public room, still filling, of the quick game filter's rules
-        /// is open on the server. The lobby's table list (<see cref="TableList"/>) lists it; the player presses the play
+        /// is open on the server. The lobby's table list (<see cref="Scenes.TableList"/>) lists it; the player presses the play
         /// button on the list's league panel, and quick game joins that room (AttachToRoom) instead of creating one.
         /// </summary>
         private static Func<BootResult, bool> QuickJoin(StandIns.GameServerState state, Action<string> report)
@@ -106,14 +106,14 @@ namespace Host
                     }
                     else if (step == 2 && LobbyCall("get_ObtainRoomsCount") is Func<int> count && count() > 0)
                     {
-                        listed = count() + " listed";
+                        listed = "rows " + count();
                         report("user: presses the play button");
                         User.Tap(((UnityEngine.UI.Button)Field(Field(list.GetComponentInChildren(Game.GetType("Assets.Scripts.UI.Lobby.SelectTabelActivityV2.LobbyLeaguesHolderV2")), "_leagueController"), "_playButton")).gameObject);
                         step = 3;
                     }
                     else if (step == 3 && room.Seat(result.PlayerId) != null)
                     {
-                        report($"job quick-join done: the table list shows {listed}; quick game seated the player in {room.Id} ({room.Seats.Count} players: {string.Join(", ", room.Seats.Select(x => x.PlayerId == result.PlayerId ? "the player" : x.Name))}); " +
+                        report($"job quick-join done: the table list holds {listed}; quick game seated the player in {room.Id} ({room.Seats.Count} players: {string.Join(", ", room.Seats.Select(x => x.PlayerId == result.PlayerId ? "the player" : x.Name))}); " +
                                $"server rooms {state.Rooms.Count}, player's room {state.Accounts[result.PlayerId].Room?.Id}");
                         return false;
                     }

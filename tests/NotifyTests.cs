@@ -41,7 +41,7 @@ namespace Durak.Tests
         public void Job6_QuickGameJoinsAListedRoomThatFits()
         {
             var line = Jobs16To23Tests.RunJob(_output, "quick-join", 3000, 90000);
-            Assert.Matches(@"^job quick-join done: the table list shows 1 listed; quick game seated the player in (\S+) \(2 players: Owner, the player\); server rooms 1, player's room \1$", line);
+            Assert.Matches(@"^job quick-join done: the table list holds rows 1; quick game seated the player in (\S+) \(2 players: Owner, the player\); server rooms 1, player's room \1$", line);
         }
     }
 }
