@@ -65,9 +65,10 @@ namespace Extensions.JsonSerializers
         {
             JObject jsonObject = JObject.Load(reader);
 
-            // Id and Name must be present, as a missing one throws on ToString. Only Id, Name,
-            // RoomIndex and Avatars are read back; State, Roles, Zones and GameId are not.
-            var player = new Player(jsonObject["Id"].ToString(), jsonObject["Name"].ToString())
+            // Id must be present, as a missing one throws on ToString; Name may be left out, as
+            // WriteJson leaves out an empty one. Only Id, Name, RoomIndex and Avatars are read
+            // back; State, Roles, Zones and GameId are not.
+            var player = new Player(jsonObject["Id"].ToString(), jsonObject["Name"]?.ToString())
             {
                 RoomIndex = jsonObject["RoomIndex"].ToInt()
             };

@@ -91,6 +91,7 @@ namespace Assets.Scripts.UI.Views.UIPool
         private UIView Create(UIView template)
         {
             var view = Parent != null ? Object.Instantiate(template, Parent, false) : Object.Instantiate(template);
+            view.name = template.name;
             _templateOfView[view] = template;
             return view;
         }
