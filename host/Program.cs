@@ -76,6 +76,7 @@ namespace Host
                         break;
                     case "--job" when i + 1 < args.Length && TutorialJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && BannerJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && RecorderJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length:
@@ -85,7 +86,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|replay]");
                         return 2;
                 }
             }
