@@ -36,6 +36,7 @@ namespace Host
                 case "GameTable":
                     TableScenes.Build(scene, s);
                     OnlineTable(s);
+                    Results(s);
                     break;
                 default:
                     if (!TableScenes.Build(scene, s))

@@ -332,6 +332,8 @@ namespace StandIns
             var winners = finished.Where(p => p != fool && !table.Leavers.Contains(p.Id)).ToList();
             long pot = (long)room.Bet * ((fool != null ? 1 : 0) + table.Leavers.Count);
             long share = winners.Count > 0 ? pot / winners.Count : 0;
+            // The ladder (chips won, as GetLadderLeaderboard ranks it) before the game, for the results' rank window.
+            var ladder = finished.Select(p => room.Seat(p.Id)?.Account).Where(a => a != null).ToDictionary(a => a.Id, a => (Rank: LadderRank(a), Score: a.MoneyWin));
             foreach (var info in finished)
             {
                 long prize = info == fool ? -room.Bet : table.Leavers.Contains(info.Id) ? 0 : share;
@@ -343,6 +345,15 @@ namespace StandIns
                 if (info == fool) account.Loses++;
                 else if (fool != null) account.Wins++;
                 if (prize > 0) account.MoneyWin += prize;
+            }
+            foreach (var info in finished.Where(p => ladder.ContainsKey(p.Id) && !table.Leavers.Contains(p.Id)))
+            {
+                var account = room.Seat(info.Id).Account;
+                info.LadderPrevRank = ladder[info.Id].Rank;
+                info.LadderRank = LadderRank(account);
+                info.LadderScore = (int)account.MoneyWin;
+                info.LadderDelta = (int)(account.MoneyWin - ladder[info.Id].Score);
+                info.LadderProcess = info.LadderSuccess = true;
             }
             room.LastFoolId = fool?.Id;
             ToTable(room, MessageType.GameEnded, new JObject { { "Reason", e.Reason ?? string.Empty }, { "FinishedPlayersInfo", new JArray(finished.Select(FinishedJson)) } });
@@ -460,7 +471,12 @@ namespace StandIns
 
         private static JObject FinishedJson(model.FinishedPlayerInfo info)
         {
-            var json = new JObject { { "Position", info.Position }, { "Id", info.Id }, { "Avatars", new JObject() }, { "Prize", info.Prize ?? "0" } };
+            var json = new JObject
+            {
+                { "Position", info.Position }, { "Id", info.Id }, { "Avatars", new JObject() }, { "Prize", info.Prize ?? "0" }, { "LadderScore", info.LadderScore },
+                { "LadderDelta", info.LadderDelta }, { "LadderPrevRank", info.LadderPrevRank }, { "LadderRank", info.LadderRank },
+                { "LadderProcess", info.LadderProcess }, { "LadderSuccess", info.LadderSuccess }
+            };
             if (!string.IsNullOrEmpty(info.Name)) json["Name"] = info.Name;
             return json;
         }

@@ -250,7 +250,7 @@ namespace GameTableUI.Systems {
             // The action callback key is built from the player id, so only this player's move
             // lists arrive here.
             GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsSetupCompleted);
-            GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupFinished);
+            GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupFinished, false);
             GameLogicSelector.Model.AddCallback("PlayerContinueGame", OnPlayerContinueGame);
             GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded);
             GameLogicSelector.Model.AddCallback("UpdateChipsAmount", OnChipsAmountUpdated);

@@ -383,7 +383,10 @@ namespace GameTableUI.Activities.GameActivity
 
 			if (_actionButton != null)
 			{
-				_actionButton.ActionType = currentAction == null ? null : currentAction.ActionType;
+				if (currentAction == null)
+					_actionButton.Hide();
+				else
+					_actionButton.ActionType = currentAction.ActionType;
 			}
 
 			if (currentAction != null)
