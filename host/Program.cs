@@ -71,6 +71,7 @@ namespace Host
                     case "--job" when i + 1 < args.Length && SocialJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && ProfileJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && OnlineJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && EmoteJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length && TutorialJobs.Select(args[i + 1], options):
@@ -83,7 +84,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|emote]");
                         return 2;
                 }
             }

@@ -36,6 +36,7 @@ namespace Host
                 case "GameTable":
                     TableScenes.Build(scene, s);
                     OnlineTable(s);
+                    EmoteTable(s);
                     break;
                 default:
                     if (!TableScenes.Build(scene, s))
@@ -106,6 +107,7 @@ namespace Host
             ChestTemplates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             OnlineTemplates(preloader);
+            EmoteTemplates(preloader);
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
             SocialTemplates(preloader);

@@ -1,4 +1,5 @@
-// Stand-in for ByteSheep Advanced UnityEvent (ByteSheep.Events): AdvancedEvent and AdvancedEvent<T>, which call their listeners.
+// Stand-in for ByteSheep Advanced UnityEvent (ByteSheep.Events): AdvancedEvent and AdvancedEvent<T>, which call their listeners
+// (AdvancedEvent also the persistent calls a prefab holds, copied with it).
 using System;
 using System.Collections.Generic;
 
@@ -13,10 +14,32 @@ namespace ByteSheep.Events
         public void RemoveListener(Action listener) { _listeners.Remove(listener); }
         public void RemoveAllListeners() { _listeners.Clear(); }
 
-        /// <summary>Calls the listeners in the order they were added; one added or removed meanwhile counts from the next call.</summary>
+        /// <summary>
+        /// A call the editor stores with the event (a stand-in-only name): the target's method by name, with an optional
+        /// string argument. It is serialized, so a copy made by Instantiate calls the copy of its target.
+        /// </summary>
+        public void AddPersistentListener(UnityEngine.Object target, string method, string argument = null)
+        {
+            _persistentCalls.Add(new PersistentCall { Target = target, Method = method, Argument = argument });
+        }
+
+        /// <summary>Calls the persistent calls, then the listeners in the order they were added; one added or removed meanwhile counts from the next call.</summary>
         public void Invoke()
         {
+            foreach (var call in _persistentCalls.ToArray())
+                call.Target.GetType().GetMethod(call.Method, call.Argument == null ? Type.EmptyTypes : new[] { typeof(string) })
+                    .Invoke(call.Target, call.Argument == null ? null : new object[] { call.Argument });
             foreach (var listener in _listeners.ToArray()) listener();
+        }
+
+        [UnityEngine.SerializeField] private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+
+        [Serializable]
+        private class PersistentCall
+        {
+            public UnityEngine.Object Target;
+            public string Method;
+            public string Argument;
         }
     }
 

@@ -138,7 +138,7 @@ namespace StandIns
                 { "ItemLevels", new JArray { new JArray(_state.ItemLevels.Select(l => new JObject { { "parts", l.Parts }, { "compensation", l.Compensation } })) } },
                 { "CollectionOrder", new JArray { new JArray(_state.Collections.Select(c => c.Name)) } },
                 { "CollectionsInfo", new JArray(info) },
-                { "BaseCollection", new JArray(new JObject { { "items", new JObject() } }) }
+                { "BaseCollection", new JArray(new JObject { { "items", BaseCollectionItems() } }) }
             };
         }
     }

@@ -159,7 +159,15 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object uo) return map.TryGetValue(uo, out var m) ? m : uo;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || t.IsValueType || v is string) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
+            // A script's serializable struct: its references are copied as a class's are (a boxed copy).
+            if (t.IsValueType && (!t.IsSerializable || IsEngineType(t) || (t.Namespace ?? "").StartsWith("System") || depth >= 10)) return v;
+            if (t.IsValueType)
+            {
+                var r = RuntimeHelpers.GetUninitializedObject(t);
+                CopyFields(v, r, map, depth + 1);
+                return r;
+            }
             if (v is Array a)
             {
                 if (a.Rank != 1) return a.Clone();

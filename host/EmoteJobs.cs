@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.GameMode;
+using Assets.Multiplayer;
+using gameLogic.eventArgs;
+using Newtonsoft.Json.Linq;
+using StandIns;
+using UINavigator.Core;
+using UINavigator.Core.UIViewComponents;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Job 9 (`--job emote`): table emotes and phrases. Every player holds the base collection's smile and phrase (the
+    /// server stand-in's <see cref="GameServerState.BaseItems"/>). In the game against bots the player opens the game
+    /// view's smiles dialog and taps the smile: the message reaches the local model. Back in the lobby he starts a quick
+    /// game that another player (Mate, a simulated client: <see cref="RemotePlayer"/>) joins; once the game started he
+    /// taps the smile, then a phrase from the phrases dialog: the server passes each to Mate's seat, and the player's own
+    /// seat shows it. Prints "job emote done: ...".
+    /// </summary>
+    public static class EmoteJobs
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const string Phrase = "text_hello";
+        private static readonly Assembly Game = typeof(MultiplayerController).Assembly;
+        private static readonly string SmileName = (Scenes.Smile + "@" + Scenes.SmileSkin).ToUpperInvariant();
+
+        /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
+        public static bool Select(string name, BootOptions options)
+        {
+            if (name != "emote")
+                return false;
+            var state = options.ServerState = options.ServerState ?? new GameServerState();
+            state.BaseItems.Add(new ServerCollectionItem("smile_" + Scenes.Smile.ToLowerInvariant() + "_yel", "smile", 0));
+            state.BaseItems.Add(new ServerCollectionItem(Phrase, "text", 0));
+            options.Frames = Math.Max(options.Frames, 60 * 120);
+            options.AfterLobby = Steps(Emote(state, options.Report), options.Report);
+            return true;
+        }
+
+        private static List<(string What, Func<BootResult, bool> Ready, Func<BootResult, string> Act)> Emote(GameServerState state, Action<string> report)
+        {
+            var mate = state.CreateAccount("Mate");
+            RemotePlayer mateClient = null;
+            ServerAccount me = null;
+            string offline = null, shownOffline = null, smileShown = null, phraseShown = null;
+            return new List<(string, Func<BootResult, bool>, Func<BootResult, string>)>
+            {
+                ("the lobby", r => (me = r.PlayerId == null ? null : state.Accounts.GetValueOrDefault(r.PlayerId)) != null && Lobby() != null, r =>
+                {
+                    Lobby().GetType().GetMethod("BeginGameWithBots", Members, null, Type.EmptyTypes, null).Invoke(Lobby(), null);
+                    GameLogicSelector.Model.AddCallback(model.CallbackType.MessageSended, e =>
+                    {
+                        var sent = (SendMessageEventArgs)e;
+                        offline = $"{sent.Player.Id} {(string)JObject.Parse(sent.Message)["MESSAGE"]}";
+                    }, false);
+                    mateClient = new RemotePlayer(mate, state);
+                    return "user: starts a game against bots; others: Mate comes online";
+                }),
+                ("the bots game's view", r => Shown("GameActivity") != null && GameLogicSelector.IsModelInitialized && Shown("EmojiDialog") == null, r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
+                ("the smile in the smiles dialog", r => Shown("EmojiDialog") != null && Smile() != null, r =>
+                {
+                    User.Tap(Smile().gameObject);
+                    shownOffline = Seat("_emojiMessageComponent");
+                    return "user: taps the smile " + SmileName;
+                }),
+                ("the local model told the message", r => offline != null, r => Press("OnCloseButtonClicked", "the back button, leaving the game against bots")),
+                ("the lobby again", r => SceneManager.GetActiveScene().name == "Lobby" && Lobby() != null && me.Room == null, r =>
+                {
+                    Lobby().GetType().GetMethod("BeginQuickGame", Type.EmptyTypes).Invoke(Lobby(), null);
+                    return "user: presses quick game in the lobby";
+                }),
+                ("the player's room", r => me.Room != null, r =>
+                {
+                    mateClient.Send("JoinRoom", new JObject { { "RoomId", me.Room.Id } });
+                    mateClient.Send("ReadyToPlay", new JObject());
+                    return "others: Mate joins the player's table and is ready";
+                }),
+                ("the ready button", r => ReadyButton() != null, r =>
+                {
+                    // The prefab wires its panel's OnReadyButtonClicked to the button: added to the shown copy.
+                    var waiting = ReadyButton().GetComponentInParent(Game.GetType("GameTableUI.Components.WaitingComponent"));
+                    ReadyButton().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
+                    User.Tap(ReadyButton().gameObject);
+                    return "user: presses ready";
+                }),
+                ("the online game started", r => MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && Shown("GameActivity") != null,
+                    r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
+                ("the smile in the smiles dialog", r => Shown("EmojiDialog") != null && Smile() != null, r =>
+                {
+                    User.Tap(Smile().gameObject);
+                    smileShown = Seat("_emojiMessageComponent");
+                    return "user: taps the smile " + SmileName;
+                }),
+                ("Mate got the smile", r => Sent(mateClient, me).Contains(SmileName) && Shown("EmojiDialog") == null, r => Press("OnTextSmilesButtonClick", "the table's phrases button")),
+                ("the phrase in the phrases dialog", r => Shown("TextSmilesDialog") != null && PhraseButton() != null, r =>
+                {
+                    User.Tap(PhraseButton().gameObject);
+                    phraseShown = Seat("_mainPlayerTextMessageComponent");
+                    return "user: taps the phrase " + Phrase.ToUpperInvariant();
+                }),
+                ("Mate got the phrase", r => Sent(mateClient, me).Contains(Phrase.ToUpperInvariant()), r =>
+                {
+                    var relayed = Sent(mateClient, me);
+                    report($"job emote done: offline the local model got {offline} (own seat {shownOffline}); online Mate's seat got {string.Join(", ", relayed.Where(m => m == SmileName || m == Phrase.ToUpperInvariant()))} " +
+                           $"from {me.Id} in room {me.Room?.Id}, own seat: smile {smileShown}, phrase {phraseShown}");
+                    mateClient.Dispose();
+                    return null;
+                }),
+            };
+        }
+
+        /// <summary>The steps in turn, each once its condition held for a quarter of a second; the job fails after 20 seconds on one step.</summary>
+        private static Func<BootResult, bool> Steps(List<(string What, Func<BootResult, bool> Ready, Func<BootResult, string> Act)> steps, Action<string> report)
+        {
+            int index = 0, waited = 0, held = 0;
+            return result =>
+            {
+                bool ready;
+                lock (GameServer.Sync) ready = steps[index].Ready(result);
+                held = ready ? held + 1 : 0;
+                if (held < 15)
+                {
+                    if (++waited < 1200) return true;
+                    report("job emote failed waiting for: " + steps[index].What);
+                    return false;
+                }
+                string line;
+                lock (GameServer.Sync) line = steps[index].Act(result);
+                if (line != null) report(line);
+                index++;
+                waited = held = 0;
+                return index < steps.Count;
+            };
+        }
+
+        /// <summary>The messages (their MESSAGE) the server passed to a simulated client from this sender.</summary>
+        private static List<string> Sent(RemotePlayer client, ServerAccount sender)
+        {
+            return client.Received("ActionMessage").Where(m => (string)m["Sender"] == sender.Id)
+                .Select(m => (string)JObject.Parse((string)m["ActionMessage"])["MESSAGE"]).ToList();
+        }
+
+        private static Component Lobby()
+        {
+            return UnityEngine.Object.FindObjectOfType(Game.GetType("Assets.Scripts.UI.LobbyManager")) as Component;
+        }
+
+        /// <summary>Presses a button of the game view by the method its prefab wires the button to.</summary>
+        private static string Press(string method, string what)
+        {
+            var view = Shown("GameActivity");
+            view.GetType().GetMethod(method).Invoke(view, null);
+            return "user: presses " + what;
+        }
+
+        /// <summary>What the player's own seat (the game view's message component) shows.</summary>
+        private static string Seat(string component)
+        {
+            var view = UnityEngine.Object.FindObjectOfType(Game.GetType("GameTableUI.Activities.GameActivity.GameActivity"));
+            var shown = (Assets.Scripts.MessageComponents.EmptyMessageBehaviourComponent)view.GetType().GetField(component, Members).GetValue(view);
+            var text = shown.GetComponentInChildren<TMPro.TextMeshProUGUI>(true);
+            return shown.IsActive ? "shown" + (text != null && !string.IsNullOrEmpty(text.text) ? " \"" + text.text + "\"" : "") : "not shown";
+        }
+
+        /// <summary>The smiles dialog's smile preview, once shown with its tap wired.</summary>
+        private static Component Smile()
+        {
+            var type = Game.GetType("UI.Views.Lobby.Collections.Holders.Preview.SmilePreview");
+            return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
+                .FirstOrDefault(p => p.gameObject.activeInHierarchy && p.GetComponent<CanvasGroup>()?.alpha == 1 && type.GetField("_onClick", Members).GetValue(p) != null);
+        }
+
+        /// <summary>The phrases dialog's first phrase button that shows a phrase.</summary>
+        private static Button PhraseButton()
+        {
+            var type = Game.GetType("Assets.Scripts.UI.Views.Table.Activity.Smiles.Text.TextSmileHolder");
+            return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().SelectMany(h => h.GetComponentsInChildren<Button>())
+                .FirstOrDefault(b => b.gameObject.activeInHierarchy && b.GetComponent<CanvasGroup>()?.alpha == 1 && !string.IsNullOrEmpty(b.GetComponentInChildren<TMPro.TextMeshProUGUI>()?.text));
+        }
+
+        /// <summary>The ready button of the game view's waiting panel, once it is offered.</summary>
+        private static Button ReadyButton()
+        {
+            var game = Shown("GameActivity");
+            var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
+            var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
+            return button != null && button.gameObject.activeInHierarchy && button.interactable ? button : null;
+        }
+
+        private static UIView Shown(string mapName)
+        {
+            return NavigationController.IsInitialized
+                ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
+                : null;
+        }
+    }
+}
