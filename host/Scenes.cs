@@ -37,6 +37,7 @@ namespace Host
                     TableScenes.Build(scene, s);
                     OnlineTable(s);
                     Results(s);
+                    EmoteTable(s);
                     break;
                 default:
                     if (!TableScenes.Build(scene, s))
@@ -107,6 +108,7 @@ namespace Host
             ChestTemplates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog").Fill("_ratingLabel", "_newBetLabel");
             OnlineTemplates(preloader);
+            EmoteTemplates(preloader);
             UIBody(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Dialogs.ContentDialog"), "_body").Fill("_title", "_closeButton", "_background", "_mask", "_tutorMask");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
             SocialTemplates(preloader);
