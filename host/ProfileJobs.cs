@@ -84,7 +84,8 @@ namespace Host
             int step = 0, at = 0;
             string shown = null, refused = null, named = null, avatar = null, statistics = null, opponent = null;
             StandIns.ServerAccount rival = null;
-            Uploads uploads = null;
+            LoopbackListener uploads = null;
+            string imageServer = null;
             return frame =>
             {
                 var account = state.Accounts.Values.First();
@@ -153,7 +154,8 @@ namespace Host
                 else if (step == 8 && account.DefaultAvatarId == "3" && !wait)
                 {
                     avatar = $"server avatar {account.DefaultAvatarId}";
-                    uploads = new Uploads((string)Get(Get(Call("Assets.Scripts.Config.ConfigManager", "get_Instance"), "LocalConfigs"), "ImageServerUrl"));
+                    imageServer = (string)Get(Get(Call("Assets.Scripts.Config.ConfigManager", "get_Instance"), "LocalConfigs"), "ImageServerUrl");
+                    uploads = new LoopbackListener(imageServer, "image server's", Upload);
                     report("user: presses the avatar button and picks a picture in the gallery");
                     holder.GetType().GetMethod("EditAvatarButtonClick").Invoke(holder, null);
                     step = 9; at = frame;
@@ -211,7 +213,7 @@ namespace Host
                 {
                     var upload = uploads.Received[0];
                     var reported = account.Reports[rival.Id];
-                    report($"job profile done: shown {shown}; {refused}; {named}; {avatar}; uploaded {upload} to {uploads.Url}; {statistics}; {opponent}; " +
+                    report($"job profile done: shown {shown}; {refused}; {named}; {avatar}; uploaded {upload} to {imageServer}; {statistics}; {opponent}; " +
                            $"reported: server name {reported.Item1}, avatar {reported.Item2}; Bob's profile now shows {Text(Find(OpponentHolder), "_userName")}");
                     uploads.Dispose();
                     return false;
@@ -320,44 +322,13 @@ namespace Host
 
         private static object Stored(string name) { return EconomyJobs.Stored(name); }
 
-        /// <summary>The image server's part for the test: a loopback listener at the settings' address, keeping what is posted to it.</summary>
-        private sealed class Uploads : IDisposable
+        /// <summary>The image server's part for the test: what a posted picture carries.</summary>
+        private static string Upload(System.Net.HttpListenerContext context, byte[] body)
         {
-            private readonly System.Net.HttpListener _listener = new System.Net.HttpListener();
-            public readonly string Url;
-            public readonly System.Collections.Concurrent.ConcurrentQueue<string> Queue = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            public System.Collections.Generic.List<string> Received => Queue.ToList();
-
-            public Uploads(string url)
-            {
-                Url = url;
-                var uri = new Uri(url);
-                if (!uri.IsLoopback)
-                    throw new InvalidOperationException("the image server's address is not a loopback address: " + url);
-                _listener.Prefixes.Add($"{uri.Scheme}://{uri.Host}:{uri.Port}/");
-                _listener.Start();
-                _listener.BeginGetContext(OnRequest, null);
-            }
-
-            private void OnRequest(IAsyncResult result)
-            {
-                System.Net.HttpListenerContext context;
-                try { context = _listener.EndGetContext(result); }
-                catch (Exception) { return; }
-                using (var body = new System.IO.MemoryStream())
-                {
-                    context.Request.InputStream.CopyTo(body);
-                    var text = System.Text.Encoding.ASCII.GetString(body.ToArray());
-                    bool png = body.ToArray().AsSpan().IndexOf(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }) >= 0;
-                    Queue.Enqueue($"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {body.Length} bytes ({context.Request.ContentType?.Split(';')[0]}, " +
-                                  $"{(png ? "a PNG" : "no PNG")} in part \"{(text.Contains("name=\"file\"") ? "file" : "?")}\", authorization {context.Request.Headers["Authorization"]?.Split(' ')[0]})");
-                }
-                context.Response.StatusCode = 200;
-                context.Response.Close();
-                try { _listener.BeginGetContext(OnRequest, null); } catch (Exception) { }
-            }
-
-            public void Dispose() { try { _listener.Close(); } catch (Exception) { } }
+            var text = System.Text.Encoding.ASCII.GetString(body);
+            bool png = body.AsSpan().IndexOf(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }) >= 0;
+            return $"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {body.Length} bytes ({context.Request.ContentType?.Split(';')[0]}, " +
+                   $"{(png ? "a PNG" : "no PNG")} in part \"{(text.Contains("name=\"file\"") ? "file" : "?")}\", authorization {context.Request.Headers["Authorization"]?.Split(' ')[0]})";
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Host
             private readonly Func<BootResult, bool> _online;
             private readonly Action<string> _report;
             private readonly Dictionary<string, int> _replayed = new Dictionary<string, int>();
-            private Posts _posts;
+            private LoopbackListener _posts;
             private int _frame, _at;
             private string _step = "online", _file;
             private JObject _record;
@@ -55,7 +55,7 @@ namespace Host
                 switch (_step)
                 {
                     case "online" when _posts == null:
-                        _posts = new Posts(InstanceBase<ConfigManager>.Instance.LocalConfigs.GameRecordUri);
+                        _posts = new LoopbackListener(InstanceBase<ConfigManager>.Instance.LocalConfigs.GameRecordUri, "game record", Post, "{\"success\":true}");
                         break;
                     // The player reports an error at the table (the table's report button), as the game runs.
                     case "online" when GameRecorder.IsRecord && MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted
@@ -162,43 +162,13 @@ namespace Host
             return string.Join(" ", ((JArray)log["exceptions"]).Select(e => e["type"] + " " + e["reason"]));
         }
 
-        /// <summary>The game record server's part for the job: a loopback listener at the settings' address, keeping what is posted to it.</summary>
-        private sealed class Posts : IDisposable
+        /// <summary>The game record server's part for the job: what a posted record log carries.</summary>
+        private static string Post(System.Net.HttpListenerContext context, byte[] posted)
         {
-            private readonly System.Net.HttpListener _listener = new System.Net.HttpListener();
-            private readonly System.Collections.Concurrent.ConcurrentQueue<string> _queue = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            public List<string> Received => _queue.ToList();
-
-            public Posts(string url)
-            {
-                var uri = new Uri(url);
-                if (!uri.IsLoopback)
-                    throw new InvalidOperationException("the game record address is not a loopback address: " + url);
-                _listener.Prefixes.Add($"{uri.Scheme}://{uri.Host}:{uri.Port}/");
-                _listener.Start();
-                _listener.BeginGetContext(OnRequest, null);
-            }
-
-            private void OnRequest(IAsyncResult result)
-            {
-                System.Net.HttpListenerContext context;
-                try { context = _listener.EndGetContext(result); }
-                catch (Exception) { return; }
-                using (var reader = new StreamReader(context.Request.InputStream))
-                {
-                    var body = JObject.Parse(reader.ReadToEnd());
-                    var log = JObject.Parse((string)body["logString"]);
-                    _queue.Enqueue($"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} ({context.Request.ContentType}): player {body["playerId"]}, " +
-                                   $"{((JArray)log["Game"]).Count} messages, exceptions {Exceptions(log)}");
-                }
-                var answer = System.Text.Encoding.UTF8.GetBytes("{\"success\":true}");
-                context.Response.StatusCode = 200;
-                context.Response.OutputStream.Write(answer, 0, answer.Length);
-                context.Response.Close();
-                try { _listener.BeginGetContext(OnRequest, null); } catch (Exception) { }
-            }
-
-            public void Dispose() { try { _listener.Close(); } catch (Exception) { } }
+            var body = JObject.Parse(System.Text.Encoding.UTF8.GetString(posted));
+            var log = JObject.Parse((string)body["logString"]);
+            return $"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} ({context.Request.ContentType}): player {body["playerId"]}, " +
+                   $"{((JArray)log["Game"]).Count} messages, exceptions {Exceptions(log)}";
         }
     }
 }
