@@ -64,8 +64,8 @@ namespace Host
                     mateClient = new RemotePlayer(mate, state);
                     return "user: starts a game against bots; others: Mate comes online";
                 }),
-                ("the bots game's view", r => Shown("GameActivity") != null && GameLogicSelector.IsModelInitialized && Shown("EmojiDialog") == null, r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
-                ("the smile in the smiles dialog", r => Shown("EmojiDialog") != null && Smile() != null, r =>
+                ("the bots game's view", r => OnlineJobs.Shown("GameActivity") != null && GameLogicSelector.IsModelInitialized && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
+                ("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
                 {
                     User.Tap(Smile().gameObject);
                     shownOffline = Seat("_emojiMessageComponent");
@@ -83,24 +83,21 @@ namespace Host
                     mateClient.Send("ReadyToPlay", new JObject());
                     return "others: Mate joins the player's table and is ready";
                 }),
-                ("the ready button", r => ReadyButton() != null, r =>
+                ("the ready button", r => OnlineJobs.ReadyButton().button != null, r =>
                 {
-                    // The prefab wires its panel's OnReadyButtonClicked to the button: added to the shown copy.
-                    var waiting = ReadyButton().GetComponentInParent(Game.GetType("GameTableUI.Components.WaitingComponent"));
-                    ReadyButton().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
-                    User.Tap(ReadyButton().gameObject);
+                    OnlineJobs.TapReady(new HashSet<Button>());
                     return "user: presses ready";
                 }),
-                ("the online game started", r => MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && Shown("GameActivity") != null,
+                ("the online game started", r => MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && OnlineJobs.Shown("GameActivity") != null,
                     r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
-                ("the smile in the smiles dialog", r => Shown("EmojiDialog") != null && Smile() != null, r =>
+                ("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
                 {
                     User.Tap(Smile().gameObject);
                     smileShown = Seat("_emojiMessageComponent");
                     return "user: taps the smile " + SmileName;
                 }),
-                ("Mate got the smile", r => Sent(mateClient, me).Contains(SmileName) && Shown("EmojiDialog") == null, r => Press("OnTextSmilesButtonClick", "the table's phrases button")),
-                ("the phrase in the phrases dialog", r => Shown("TextSmilesDialog") != null && PhraseButton() != null, r =>
+                ("Mate got the smile", r => Sent(mateClient, me).Contains(SmileName) && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnTextSmilesButtonClick", "the table's phrases button")),
+                ("the phrase in the phrases dialog", r => OnlineJobs.Shown("TextSmilesDialog") != null && PhraseButton() != null, r =>
                 {
                     User.Tap(PhraseButton().gameObject);
                     phraseShown = Seat("_mainPlayerTextMessageComponent");
@@ -156,7 +153,7 @@ namespace Host
         /// <summary>Presses a button of the game view by the method its prefab wires the button to.</summary>
         private static string Press(string method, string what)
         {
-            var view = Shown("GameActivity");
+            var view = OnlineJobs.Shown("GameActivity");
             view.GetType().GetMethod(method).Invoke(view, null);
             return "user: presses " + what;
         }
@@ -187,19 +184,5 @@ namespace Host
         }
 
         /// <summary>The ready button of the game view's waiting panel, once it is offered.</summary>
-        private static Button ReadyButton()
-        {
-            var game = Shown("GameActivity");
-            var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
-            var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
-            return button != null && button.gameObject.activeInHierarchy && button.interactable ? button : null;
-        }
-
-        private static UIView Shown(string mapName)
-        {
-            return NavigationController.IsInitialized
-                ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
-                : null;
-        }
     }
 }

@@ -78,7 +78,7 @@ namespace Host
                         Lobby("BeginQuickGame");
                         _step = "ready";
                         break;
-                    case "ready" when TapReady():
+                    case "ready" when TapReady(_wired):
                         _report("user: presses ready");
                         Listen();
                         _step = "play";
@@ -157,43 +157,50 @@ namespace Host
                 }, false);
             }
 
-            /// <summary>
-            /// Taps the ready button of the table's shown view (GameActivity's WaitingComponent) once it is offered; its
-            /// prefab calls OnReadyButtonClicked on click, which the host adds once to the shown copy.
-            /// </summary>
-            private bool TapReady()
-            {
-                var game = Shown();
-                var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
-                var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
-                if (button == null || !button.gameObject.activeInHierarchy || !button.interactable)
-                    return false;
-                if (_wired.Add(button))
-                    button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
-                User.Tap(button.gameObject);
-                return true;
-            }
-
-            /// <summary>The navigator's view of that name once it is shown.</summary>
-            private static UIView Shown(string mapName = "GameActivity")
-            {
-                return NavigationController.IsInitialized
-                    ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
-                    : null;
-            }
-
             private static void GameActivity(string method)
             {
                 var view = Shown();
                 view.GetType().GetMethod(method).Invoke(view, null);
             }
+        }
 
-            private static void Lobby(string method)
-            {
-                var type = typeof(MultiplayerModel).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
-                var lobby = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
-                type.GetMethod(method, Type.EmptyTypes).Invoke(lobby, null);
-            }
+        /// <summary>The navigator's view of that name once it is shown.</summary>
+        internal static UIView Shown(string mapName = "GameActivity")
+        {
+            return NavigationController.IsInitialized
+                ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == mapName && v.ViewState == UIView.State.Shown)
+                : null;
+        }
+
+        /// <summary>The ready button of the table's shown view (GameActivity's WaitingComponent) once it is offered, with its panel.</summary>
+        internal static (Button button, Component waiting) ReadyButton()
+        {
+            var game = Shown();
+            var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
+            var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
+            return button != null && button.gameObject.activeInHierarchy && button.interactable ? (button, waiting) : (null, null);
+        }
+
+        /// <summary>
+        /// Taps the ready button once it is offered; its prefab calls OnReadyButtonClicked on click, which the host adds
+        /// once (the buttons in wired have it) to the shown copy.
+        /// </summary>
+        internal static bool TapReady(HashSet<Button> wired)
+        {
+            var (button, waiting) = ReadyButton();
+            if (button == null)
+                return false;
+            if (wired.Add(button))
+                button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
+            User.Tap(button.gameObject);
+            return true;
+        }
+
+        internal static void Lobby(string method)
+        {
+            var type = typeof(MultiplayerModel).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+            var lobby = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+            type.GetMethod(method, Type.EmptyTypes).Invoke(lobby, null);
         }
     }
 }

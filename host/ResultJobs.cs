@@ -67,10 +67,10 @@ namespace Host
                     case "lobby" when _frame > 30:
                         _chipsBefore = account.Chips;
                         _report("user: presses quick game in the lobby");
-                        Lobby("BeginQuickGame");
+                        OnlineJobs.Lobby("BeginQuickGame");
                         _step = "ready";
                         break;
-                    case "ready" when TapReady():
+                    case "ready" when OnlineJobs.TapReady(_wired):
                         _report("user: presses ready");
                         Listen();
                         _step = "play";
@@ -99,7 +99,7 @@ namespace Host
                         }
                         _resultsInProcess = inProcess;
                         break;
-                    case "again" when TapReady():
+                    case "again" when OnlineJobs.TapReady(_wired):
                         _report("user: presses ready for the repeat game");
                         _step = "second";
                         break;
@@ -145,32 +145,6 @@ namespace Host
             private static string Text(Component owner, string field)
             {
                 return ((TMPro.TextMeshProUGUI)owner.GetType().GetField(field, Members).GetValue(owner)).text;
-            }
-
-            /// <summary>
-            /// Taps the ready button of the table's shown view (GameActivity's WaitingComponent) once it is offered; its
-            /// prefab calls OnReadyButtonClicked on click, which the host adds once to the shown copy.
-            /// </summary>
-            private bool TapReady()
-            {
-                var game = NavigationController.IsInitialized
-                    ? NavigationController.Instance.GetViews().FirstOrDefault(v => v != null && v.MapName == "GameActivity" && v.ViewState == UIView.State.Shown)
-                    : null;
-                var waiting = game == null ? null : (Component)game.GetType().GetField("_waitingComponent", Members).GetValue(game);
-                var button = waiting == null ? null : (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
-                if (button == null || !button.gameObject.activeInHierarchy || !button.interactable)
-                    return false;
-                if (_wired.Add(button))
-                    button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
-                User.Tap(button.gameObject);
-                return true;
-            }
-
-            private static void Lobby(string method)
-            {
-                var type = typeof(MultiplayerModel).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
-                var lobby = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
-                type.GetMethod(method, Type.EmptyTypes).Invoke(lobby, null);
             }
         }
     }
