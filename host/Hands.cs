@@ -44,6 +44,24 @@ namespace Host
             return true;
         }
 
+        /// <summary>
+        /// Adds, once, the call a prefab sets on the named child button of the shown view of the named class (no asset here
+        /// holds it, and a view's copy keeps no call added at run time); false while no such view is shown.
+        /// </summary>
+        public static bool WireChild(string typeName, string childName, Func<Component, UnityEngine.Events.UnityAction> call)
+        {
+            var view = Find(typeName);
+            var button = view == null || !view.gameObject.activeInHierarchy ? null : FindDeep(view.transform, childName)?.GetComponent<Button>();
+            if (button == null)
+                return false;
+            if (!Wired.TryGetValue(button, out _))
+            {
+                button.onClick.AddListener(call(view));
+                Wired.Add(button, view);
+            }
+            return true;
+        }
+
         /// <summary>The first live object of the named class in the program, or null.</summary>
         public static Component Find(string typeName)
         {

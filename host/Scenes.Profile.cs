@@ -80,6 +80,8 @@ namespace Host
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
                 LobbyHolders(),
+                // The swipe hint the tutorial's swiping page shows over the demonstration table (its helper brings its animator).
+                Category("TablePrefabs", Holder("SwipingTutor", "Assets.Scripts.Extensions.AnimatorMonoBehaviourExtensions", null)),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
         }

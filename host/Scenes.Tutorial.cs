@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,8 +18,15 @@ namespace Host
             if (lobby.Component == null)
                 return;
             new GameObject("TutorialWindow", typeof(RectTransform));
-            lobby.Prefab("_tutorialPrefab");
-            var prefab = ((Transform)lobby.Component.GetType().GetField("_tutorialPrefab", TutorialFields).GetValue(lobby.Component)).gameObject;
+            TutorialPrefab(lobby);
+        }
+
+        /// <summary>The tutorial view's prefab in the owner's "_tutorialPrefab" (the lobby's, or the demonstration table's: TableUISystem).</summary>
+        internal static void TutorialPrefab(SceneBuilder.Root owner)
+        {
+            owner.Prefab("_tutorialPrefab");
+            var value = owner.Component.GetType().GetField("_tutorialPrefab", TutorialFields).GetValue(owner.Component);
+            var prefab = value as GameObject ?? ((Component)value).gameObject;
             prefab.AddComponent<Animator>();
             prefab.AddComponent(TutorialClass("Assets.Scripts.UI.Tutorial.TutorialAnimatorHandler"));
 
@@ -30,6 +38,25 @@ namespace Host
             SetOnView(instruction, "_dialogMask", TutorialChild(instruction.gameObject, "DialogMask"));
             SetOnView(instruction, "_dialogVerticalLayout", Control<VerticalLayoutGroup>(instruction.gameObject, "DialogLayout"));
             instruction.Find("Mask").gameObject.AddComponent(TutorialClass("Assets.Scripts.UI.Tutorial.TutorialMaskReciver"));
+        }
+
+        /// <summary>
+        /// The controls the tutorial's lobby pages point at, as the screens' prefabs hold them: the root screen's play
+        /// button ("BodyPlayBtn"), and the new game screen (BeginGameActivity) with its choices, its two-players button and
+        /// its create-game button. The host wires their clicks on the shown copies (TutorialJobs).
+        /// </summary>
+        internal static void NewGameControls(SceneBuilder.Root preloader, SceneBuilder.Root selectTable)
+        {
+            if (selectTable.GameObject == null)
+                return;
+            Control<Button>(selectTable.GameObject, "BodyPlayBtn");
+            var containers = new[] { "_playersCountButtonsContainer", "_cardsCountButtonsContainer", "_gameKindButtonsContainer" };
+            var begin = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity"))
+                .Fill(containers.Select(c => c + "._buttons").Append("_privateTableTumbler").ToArray());
+            if (begin.GameObject == null)
+                return;
+            Control<Button>(TutorialChild(begin.GameObject, "PlayersCountContainer").gameObject, "TwoPlayersContainer");
+            Control<Button>(begin.GameObject, "CreateGameButton");
         }
 
         private static Transform PageView(GameObject prefab, string typeName, params string[] texts)

@@ -26,6 +26,9 @@ namespace Host
         /// <summary>Whether the card dropped where the rules refuse it came back to the hand.</summary>
         public bool RefusedBack { get; private set; }
 
+        /// <summary>Whether the player presses the ready button himself (not when the tutorial's page has him tap it).</summary>
+        public bool PressesReady = true;
+
         /// <summary>The moves made (cards and buttons).</summary>
         public int Moves { get; private set; }
 
@@ -46,8 +49,8 @@ namespace Host
                 return;
             // The ready button, when the table shows it (once).
             var activity = UnityEngine.Object.FindObjectOfType(GameActivity) as Component;
-            var ready = activity?.GetComponentsInChildren<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == "_readyButton");
-            if (!_ready && ready != null)
+            var ready = activity?.GetComponentsInChildren<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == "ready_button");
+            if (!_ready && ready != null && PressesReady)
             {
                 _report("table: player presses ready");
                 ready.onClick.Invoke();

@@ -27,7 +27,9 @@ namespace Host
             switch (scene)
             {
                 case "GameTableUI":
-                    Scenes.Layers(s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem"));
+                    var ui = s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem").Fill("_tutorialTransform");
+                    Scenes.Layers(ui);
+                    Scenes.TutorialPrefab(ui);
                     return true;
                 case "GameTable":
                     Table(s);
@@ -75,6 +77,8 @@ namespace Host
             // The ready button calls its panel, as the prefab wires it.
             var waiting = (Component)game.Component.GetType().GetField("_waitingComponent", Members).GetValue(game.Component);
             var ready = (Button)waiting.GetType().GetField("_readyButton", Members).GetValue(waiting);
+            // Named as the tutorial's ready page looks it up (ScreenManagerHelper.GetReadyButton).
+            ready.name = "ready_button";
             ready.onClick.AddListener(() => waiting.GetType().GetMethod("OnReadyButtonClicked").Invoke(waiting, null));
             var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
             Named(avatar, "AvatarIcon").AddComponent<Image>();

@@ -64,9 +64,12 @@ namespace Host
             var shown = new System.Collections.Generic.List<string>();
             int idleSince = -1;
             bool shopOpened = false;
+            var player = new TablePlayer(report) { PressesReady = false };
+            var closed = new System.Collections.Generic.HashSet<Component>();
             return frame =>
             {
                 Animations.Step();
+                WireNewGameControls();
                 var controller = controllerType.GetProperty("Instance", Statics).GetValue(null);
                 var page = controllerType.GetField("_currentTutorialPage", Members).GetValue(controller).ToString();
                 // A page is on while the controller's polling is off (it turns it back on when the page calls back).
@@ -79,6 +82,16 @@ namespace Host
                 }
                 if (frame % 30 == 0)
                     TapWaitedControls(report);
+                // The new league's dialog the lobby opens for the new account, which the player closes.
+                if (!showing && OnlineJobs.Shown("NextLeagueDialog") is Component next && closed.Add(next))
+                {
+                    report("user: closes NextLeagueDialog");
+                    next.GetType().GetMethod("OnCloseButtonClicked").Invoke(next, null);
+                }
+                // The demonstration game, played between the pages (the ready button is the ready page's to tap).
+                bool atTable = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Lobby";
+                if (atTable && !showing)
+                    player.Act();
                 var account = state.Accounts.Values.Single();
                 var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
                     .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString()).ToList();
@@ -90,18 +103,40 @@ namespace Host
                 }
                 // Done once the chain is finished and the server's answers have come, or once no page has shown for five
                 // seconds after one did.
-                idleSince = showing || shown.Count == 0 ? -1 : idleSince < 0 ? frame : idleSince;
+                idleSince = showing || atTable || shown.Count == 0 ? -1 : idleSince < 0 ? frame : idleSince;
                 if (finished && !showing && shown.Count > 0 && account.IsTutorialCompleted && (long)EconomyJobs.Stored("Chips") == account.Chips || idleSince >= 0 && frame - idleSince > 300)
                 {
                     report($"job tutorial done: pages {string.Join(", ", shown)}; chain finished {finished}, greeting passed {controllerType.GetProperty("IsGreetingPassed").GetValue(controller)}, " +
                            $"pages waiting {string.Join(" ", waiting)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}");
                     return false;
                 }
-                if (frame < 1800)
+                if (frame < 12000)
                     return true;
                 report($"job tutorial failed: pages {string.Join(", ", shown)}, screen {Screens.Current()}");
                 return false;
             };
+        }
+
+        /// <summary>
+        /// The calls the lobby screens' prefabs set on the controls the new game pages point at: the play button opens the
+        /// new game screen (LobbyManager.ShowNewGameActivity), its two-players button picks two players, its create-game
+        /// button starts the game; and the table's ready button (its panel's OnReadyButtonClicked).
+        /// </summary>
+        private static void WireNewGameControls()
+        {
+            const string beginGame = "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity";
+            Hands.WireChild("Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity", "BodyPlayBtn", view => () => LobbyManager.GetMethod("ShowNewGameActivity").Invoke(Lobby(), null));
+            Hands.WireChild(beginGame, "CreateGameButton", view => () => view.GetType().GetMethod("OnCreateGameButtonClick").Invoke(view, null));
+            Hands.WireChild(beginGame, "TwoPlayersContainer", view =>
+            {
+                var players = view.GetType().GetField("_playersCountButtonsContainer", Members).GetValue(view);
+                return () => players.GetType().GetMethod("OnButtonClick").Invoke(players, new object[] { "2" });
+            });
+            Hands.WireChild("GameTableUI.Activities.GameActivity.GameActivity", "ready_button", view =>
+            {
+                var waiting = view.GetType().GetField("_waitingComponent", Members).GetValue(view);
+                return () => waiting.GetType().GetMethod("OnReadyButtonClicked").Invoke(waiting, null);
+            });
         }
 
         /// <summary>

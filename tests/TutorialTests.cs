@@ -23,22 +23,22 @@ namespace Durak.Tests
         /// <summary>Runs the host with the job (and a data folder) in a process of its own; returns its "job NAME ..." line; the start must end well.</summary>
         private string RunJob(string job, string dataDir = null)
         {
-            return Jobs16To23Tests.RunJob(_output, job, extraArgs: dataDir == null ? "" : $" --data \"{dataDir}\"");
+            return Jobs16To23Tests.RunJob(_output, job, frames: 6000, extraArgs: dataDir == null ? "" : $" --data \"{dataDir}\"");
         }
 
         /// <summary>
-        /// Job 23: a new account with the tutorial to do sees its greeting in the lobby (raised at sign-in,
-        /// AuthManager.OnAuthorized), taps it away, and the chain goes on to the play button's page; nothing is completed
-        /// or given yet.
+        /// Job 23: a new account with the tutorial to do is greeted in the lobby (raised at sign-in, AuthManager.OnAuthorized),
+        /// led by the pages to the new game screen, two players and the demonstration game, where it is shown the ready
+        /// button and the swipe, plays the game to its end and is led back to the lobby, where the sign-in page opens
+        /// the sign-in screen; nothing is given yet.
         /// </summary>
         [Fact]
-        public void Job23_ANewAccountIsGreetedByTheTutorialAndGoesOnToItsNextPage()
+        public void Job23_ANewAccountIsLedThroughTheDemonstrationGameBackToTheLobby()
         {
             var line = RunJob("tutorial");
-            var m = Regex.Match(line, @"^job tutorial done: pages Greeting; chain finished False, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed False; client chips (\d+)$");
+            var m = Regex.Match(line, @"^job tutorial done: pages Greeting, BeginNewGame, ChoosePlayersCount, BeginNewGameEnd, ReadyButton, SwipingTutor, ExitGame, AuthenticationActivity; chain finished False, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed False; client chips (\d+)$");
             Assert.True(m.Success, line);
-            Assert.Contains("BeginNewGame", m.Groups[1].Value.Split(' '));
-            Assert.DoesNotContain("Greeting", m.Groups[1].Value.Split(' '));
+            Assert.Contains("ChangeName", m.Groups[1].Value.Split(' '));
             Assert.Equal(new StandIns.GameServerState().StartChips.ToString(), m.Groups[2].Value);
         }
 

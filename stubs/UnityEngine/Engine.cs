@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    /// <summary>Runs the engine's frames: Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
+    /// <summary>Runs the engine's frames: Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, destruction (objects switched on during a frame start before its LateUpdate or its end).</summary>
     public static class Engine
     {
         static readonly List<GameObject> s_GameObjects = new List<GameObject>();
@@ -65,9 +65,12 @@ namespace UnityEngine
                 ForEachRunning("Update");
                 Coroutines.Run(CoroutinePhase.Update);
                 Invokes.Run();
+                // Objects switched on during the frame start before its late update and its end, as in Unity.
+                RunStarts();
                 ForEachRunning("LateUpdate");
                 try { FrameUpdated?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Debug.FlushThreaded();
+                RunStarts();
                 Coroutines.Run(CoroutinePhase.EndOfFrame);
                 ProcessDestroyQueue();
                 s_Behaviours.RemoveAll(b => b.m_Destroyed);
