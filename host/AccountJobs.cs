@@ -152,31 +152,26 @@ namespace Host
         {
             state.StartChips = state.LeagueBets[0];
             state.DailyBonusChips = 0;
-            int step = 0, onTop = 0, stepAt = 0;
+            int step = 0, stepAt = 0;
+            var bindVk = BindVk(state, report);
             Component rows = null;
             string bound = null;
             return frame =>
             {
                 var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
                 var vk = VkStatus();
-                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                if (step == 0 && bindVk(frame))
                 {
-                    report("user: presses _vkButton in AuthenticationActivity");
-                    step = 1; stepAt = frame;
-                }
-                else if (step == 1 && account?.VkId != null && vk && (frame - stepAt > 30) && Tap(Hands.Find(BindResultDialog), "_okButton"))
-                {
-                    report("user: presses OK in AccountBindResultDialog");
                     bound = $"server VK id {account.VkId}, client VK {vk}";
                     rows = AccountRows(report);
-                    step = 2; stepAt = frame;
+                    step = 1; stepAt = frame;
                 }
-                else if (step == 2 && frame - stepAt > 30 && Tap(rows, "_vkView._unbindButton"))
+                else if (step == 1 && frame - stepAt > 30 && Tap(rows, "_vkView._unbindButton"))
                 {
                     report("user: presses the VK row's unbind button in the profile");
-                    step = 3;
+                    step = 2;
                 }
-                else if (step == 3 && account.VkId == null && !vk)
+                else if (step == 2 && account.VkId == null && !vk)
                 {
                     report($"job remove-provider done: bound ({bound}), then removed: server VK id {account.VkId ?? "none"}, client VK {vk}");
                     return false;
@@ -184,6 +179,31 @@ namespace Host
                 if (frame < 900)
                     return true;
                 report($"job remove-provider failed at step {step}: server VK id {account?.VkId ?? "none"}, client VK {vk}");
+                return false;
+            };
+        }
+
+        /// <summary>
+        /// The player binds VK from the lobby's sign-in activity: half a second after it is on top he presses its VK button;
+        /// once the server and the client hold VK bound (BindProvider), he presses OK in the bind result
+        /// (AccountBindResultDialog). Called each frame; true on the frame OK is pressed (job 3, and job 23's sign-in page).
+        /// </summary>
+        internal static Func<int, bool> BindVk(StandIns.GameServerState state, Action<string> report)
+        {
+            int onTop = 0, pressedAt = -1;
+            return frame =>
+            {
+                var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
+                if (pressedAt < 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                {
+                    report("user: presses _vkButton in AuthenticationActivity");
+                    pressedAt = frame;
+                }
+                else if (pressedAt >= 0 && account?.VkId != null && VkStatus() && frame - pressedAt > 30 && Tap(Hands.Find(BindResultDialog), "_okButton"))
+                {
+                    report("user: presses OK in AccountBindResultDialog");
+                    return true;
+                }
                 return false;
             };
         }

@@ -132,15 +132,8 @@ namespace Host
                     holder.GetType().GetMethod("EditNameButtonClick").Invoke(holder, null);
                     step = 6; at = frame;
                 }
-                else if (step == 6 && (Screens.Current() ?? "").StartsWith("ChangeNameDialog") && Find(NameView) is Component dialog6 &&
-                         Get(dialog6, "_inputField") is TMPro.TMP_InputField field6 && field6.isFocused && Text(dialog6, "_inputField") != "Alice")
+                else if (step == 6 && SaveName("Alice", wait, report))
                 {
-                    report("user: types \"Alice\" and presses save");
-                    Type(field6, "Alice");
-                }
-                else if (step == 6 && Find(NameView) is Component dialog7 && Text(dialog7, "_inputField") == "Alice" && !wait)
-                {
-                    dialog7.GetType().GetMethod("OnSaveButtonClicked").Invoke(dialog7, null);
                     step = 7; at = frame;
                 }
                 else if (step == 7 && account.Name == "Alice" && !wait && Text(holder, "_nicknameText") == "Alice")
@@ -224,6 +217,27 @@ namespace Host
                 uploads?.Dispose();
                 return false;
             };
+        }
+
+        /// <summary>
+        /// In the shown name dialog (ChangeNameView) the player types the name once its field has the focus, then presses save
+        /// (its prefab's call, OnSaveButtonClicked) when the caller no longer waits; true on the frame save is pressed (job 22,
+        /// and job 23's name page).
+        /// </summary>
+        internal static bool SaveName(string name, bool wait, Action<string> report)
+        {
+            if ((Screens.Current() ?? "").StartsWith("ChangeNameDialog") && Find(NameView) is Component dialog &&
+                Get(dialog, "_inputField") is TMPro.TMP_InputField field && field.isFocused && Text(dialog, "_inputField") != name)
+            {
+                report($"user: types \"{name}\" and presses save");
+                Type(field, name);
+            }
+            else if (Find(NameView) is Component typed && Text(typed, "_inputField") == name && !wait)
+            {
+                typed.GetType().GetMethod("OnSaveButtonClicked").Invoke(typed, null);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>Types into a focused field as the keyboard does: the old text erased, then the new.</summary>
