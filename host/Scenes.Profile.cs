@@ -30,6 +30,8 @@ namespace Host
             {
                 var field = (TMPro.TMP_InputField)Field(name.Component, "_inputField");
                 field.textComponent = Control<TMPro.TextMeshProUGUI>(field.gameObject, "Text");
+                // What the tutorial's name page points at (ScreenManagerHelper.GetChangeNameButton).
+                TutorialChild(name.GameObject, "ContentMask");
             }
         }
 

@@ -32,6 +32,17 @@ namespace Host
             instruction.Find("Mask").gameObject.AddComponent(TutorialClass("Assets.Scripts.UI.Tutorial.TutorialMaskReciver"));
         }
 
+        /// <summary>
+        /// The table list's chips (SelectTableActivity's prefab): the "SoftCurrency" block the tutorial's shop page highlights,
+        /// holding the "SoftCurrencyButton" it points at (its onClick, set in the prefab, is added by the tutorial job to the
+        /// shown copy: TutorialJobs).
+        /// </summary>
+        private static void TutorialShopButton(SceneBuilder.Root selectTable)
+        {
+            if (selectTable.GameObject != null)
+                Control<Button>(TutorialChild(selectTable.GameObject, "SoftCurrency").gameObject, "SoftCurrencyButton");
+        }
+
         private static Transform PageView(GameObject prefab, string typeName, params string[] texts)
         {
             var view = TutorialChild(prefab, typeName.Substring(typeName.LastIndexOf('.') + 1));

@@ -56,14 +56,17 @@ namespace Host
 
         /// <summary>
         /// Job 23: a new account (the server stand-in gives it the tutorial to do) goes through the tutorial's pages, the
-        /// player tapping where each page waits (the mask of an info page, the control an instruction page points at).
+        /// player tapping where each page waits (the mask of an info page, the control an instruction page points at); from the
+        /// sign-in page on, he signs in with VK and names himself where the pages ask.
         /// </summary>
         private static Func<int, bool> Tutorial(StandIns.GameServerState state, Action<string> report)
         {
             var controllerType = Game.GetType("Assets.Scripts.UI.Tutorial.TutorialController");
             var shown = new System.Collections.Generic.List<string>();
-            int idleSince = -1;
-            bool shopOpened = false;
+            int idleSince = -1, namePageAt = -1;
+            bool shopOpened = false, signedIn = false, named = false;
+            var bindVk = AccountJobs.BindVk(state, report);
+            UnityEngine.UI.Button shopButton = null;
             return frame =>
             {
                 Animations.Step();
@@ -72,18 +75,37 @@ namespace Host
                 // A page is on while the controller's polling is off (it turns it back on when the page calls back).
                 bool showing = !(bool)controllerType.GetField("_isLogicActive", Members).GetValue(controller);
                 bool finished = (bool)controllerType.GetProperty("IsChainFinished").GetValue(controller);
-                if (showing && (shown.Count == 0 || shown[shown.Count - 1] != page))
+                // Each page shown, as the controller tells the analytics: a page may come and go before the lobby is reached.
+                foreach (var next in ShownPages().Skip(shown.Count).ToList())
                 {
-                    shown.Add(page);
-                    report("tutorial: page " + page);
+                    shown.Add(next);
+                    report("tutorial: page " + next);
                 }
                 if (frame % 30 == 0)
                     TapWaitedControls(report);
                 var account = state.Accounts.Values.Single();
                 var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
                     .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString()).ToList();
-                // The last page waits on the shop screen: the player opens it with the header's chips button.
-                if (!showing && waiting.Contains("GiveChips") && !shopOpened && frame > 60 && Hands.TapChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SoftCurrencyButton"))
+                // From the sign-in page on (job 23's second half). The sign-in page's activity: the player signs in with VK (its close
+                // button is hidden). In the name page's dialog, once the page waits a tap on the dialog's field ("ContentMask") and
+                // he tapped it, he types his name and saves.
+                if (!signedIn && shown.Contains("AuthenticationActivity"))
+                    signedIn = bindVk(frame);
+                if (showing && page == "ChangeName" && !named && (namePageAt >= 0 || UnityEngine.Object.FindObjectsOfType(typeof(PointerClickListener)).Any(l => l.name == "ContentMask")))
+                {
+                    namePageAt = namePageAt < 0 ? frame : namePageAt;
+                    named = frame - namePageAt > 30 && ProfileJobs.SaveName("Tutee", frame - namePageAt < 60, report);
+                }
+                // The shop page points at the table list's chips button (Scenes.TutorialShopButton), whose onClick, set in the
+                // prefab, opens the shop as the header's chips button does: the host adds that call to the shown copy, once.
+                if (showing && page == "Shop" && shopButton == null && OnlineJobs.Shown("SelectTableActivity") is Component list)
+                {
+                    shopButton = list.transform.Find("SoftCurrency/SoftCurrencyButton").GetComponent<UnityEngine.UI.Button>();
+                    shopButton.onClick.AddListener(() => Game.GetType("Assets.Scripts.UI.Views.Lobby.Activity.LobbyShowViewHandler").GetMethod("ShowShopActivity").Invoke(null, new object[] { null }));
+                }
+                // Restarted at the last page, which waits on the shop screen, the player opens it with the header's chips button
+                // (after the shop page, its own button opened it).
+                if (!showing && waiting.Contains("GiveChips") && !shown.Contains("Shop") && !shopOpened && frame > 60 && Hands.TapChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SoftCurrencyButton"))
                 {
                     shopOpened = true;
                     report("user: opens the shop with the header's chips button");
@@ -102,6 +124,13 @@ namespace Host
                 report($"job tutorial failed: pages {string.Join(", ", shown)}, screen {Screens.Current()}");
                 return false;
             };
+        }
+
+        /// <summary>The tutorial's pages shown so far, in order: the GameAnalytics design event "Tutorial:PAGE" the controller sends as each shows (AnalyticsManager.SendTutorialInfo).</summary>
+        private static System.Collections.Generic.IEnumerable<string> ShownPages()
+        {
+            return GameAnalyticsSDK.GameAnalytics.Events.Select(e => e.Fields["eventId"] as string)
+                .Where(id => id != null && id.StartsWith("Tutorial:") && id != "Tutorial:Init").Select(id => id.Substring("Tutorial:".Length));
         }
 
         /// <summary>

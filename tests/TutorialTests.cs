@@ -43,21 +43,23 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 23's end: the app restarted while the tutorial's last page was due (its saved checkpoint, ClientOnlySaver's
-        /// "TutorialPage"); the player opens the shop, the page shows there, a tap gives the tutorial's chips
-        /// (GiveTutorialChips) and the tutorial is stored completed (TutorialCompleted).
+        /// Job 23's second half: the app restarted at the tutorial's sign-in checkpoint (ClientOnlySaver's "TutorialPage",
+        /// saved once the demonstration game was played); its page opens the sign-in activity, the player signs in with VK
+        /// (BindProvider), names himself in the name page's dialog (ChangeName), taps the table list's chips button the shop
+        /// page points at, and in the shop the last page gives the tutorial's chips (GiveTutorialChips) and the tutorial is
+        /// stored completed (TutorialCompleted).
         /// </summary>
         [Fact]
-        public void Job23_RestartedAtItsLastPageTheShopGivesTheTutorialChipsAndCompletesIt()
+        public void Job23_RestartedAtItsSignInPageThePlayerSignsInNamesHimselfAndTheShopGivesTheTutorialChips()
         {
             var dir = Directory.CreateTempSubdirectory("durak-tutorial-").FullName;
             try
             {
                 var save = new Zentenex.Modules.IOHelper.DictionarySaver(Path.Combine(dir, "ClientSave.data"));
-                save.SetString("TutorialPage", "GiveChips");
+                save.SetString("TutorialPage", "AuthenticationActivity");
                 save.Save();
                 var line = RunJob("tutorial", dir);
-                var m = Regex.Match(line, @"^job tutorial done: pages GiveChips; chain finished True, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed True; client chips (\d+)$");
+                var m = Regex.Match(line, @"^job tutorial done: pages AuthenticationActivity, ChangeName, Shop, GiveChips; chain finished True, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed True; client chips (\d+)$");
                 Assert.True(m.Success, line);
                 Assert.DoesNotContain("GiveChips", m.Groups[1].Value.Split(' '));
                 var rules = new StandIns.GameServerState();
