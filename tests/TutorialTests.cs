@@ -27,19 +27,21 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 23: a new account with the tutorial to do is greeted in the lobby (raised at sign-in, AuthManager.OnAuthorized),
-        /// led by the pages to the new game screen, two players and the demonstration game, where it is shown the ready
-        /// button and the swipe, plays the game to its end and is led back to the lobby, where the sign-in page opens
-        /// the sign-in screen; nothing is given yet.
+        /// Job 23 from the start: a new account with the tutorial to do is greeted in the lobby (raised at sign-in,
+        /// AuthManager.OnAuthorized), led by the pages to the new game screen and the demonstration game (ready button,
+        /// swipe), plays it to its end, is led back to the lobby, signs in on the sign-in page's screen, names himself,
+        /// opens the shop where the pages point, and the last page gives the tutorial chips (GiveTutorialChips) and
+        /// completes the tutorial (TutorialCompleted).
         /// </summary>
         [Fact]
-        public void Job23_ANewAccountIsLedThroughTheDemonstrationGameBackToTheLobby()
+        public void Job23_ANewAccountGoesThroughTheTutorialAndItsDemonstrationGameToTheTutorialChips()
         {
             var line = RunJob("tutorial");
-            var m = Regex.Match(line, @"^job tutorial done: pages Greeting, BeginNewGame, ChoosePlayersCount, BeginNewGameEnd, ReadyButton, SwipingTutor, ExitGame, AuthenticationActivity; chain finished False, greeting passed True, pages waiting (.*); server chips (\d+), tutorial completed False; client chips (\d+)$");
+            var m = Regex.Match(line, @"^job tutorial done: pages Greeting, BeginNewGame, ChoosePlayersCount, BeginNewGameEnd, ReadyButton, SwipingTutor, ExitGame, AuthenticationActivity, ChangeName, Shop, GiveChips; chain finished True, greeting passed True, pages waiting .*; server chips (\d+), tutorial completed True; client chips (\d+)$");
             Assert.True(m.Success, line);
-            Assert.Contains("ChangeName", m.Groups[1].Value.Split(' '));
-            Assert.Equal(new StandIns.GameServerState().StartChips.ToString(), m.Groups[2].Value);
+            var rules = new StandIns.GameServerState();
+            Assert.Equal((rules.StartChips + rules.TutorialChips).ToString(), m.Groups[1].Value);
+            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
         }
 
         /// <summary>
