@@ -41,19 +41,19 @@ namespace Host
             state.BaseItems.Add(new ServerCollectionItem("smile_" + Scenes.Smile.ToLowerInvariant() + "_yel", "smile", 0));
             state.BaseItems.Add(new ServerCollectionItem(Phrase, "text", 0));
             options.Frames = Math.Max(options.Frames, 60 * 120);
-            options.AfterLobby = Steps(Emote(state, options.Report), options.Report);
+            options.AfterLobby = SocialJobs.Steps(Emote(state, options.Report), "emote", options.Report, 1200);
             return true;
         }
 
-        private static List<(string What, Func<BootResult, bool> Ready, Func<BootResult, string> Act)> Emote(GameServerState state, Action<string> report)
+        private static List<SocialJobs.Step> Emote(GameServerState state, Action<string> report)
         {
             var mate = state.CreateAccount("Mate");
             RemotePlayer mateClient = null;
             ServerAccount me = null;
             string offline = null, shownOffline = null, smileShown = null, phraseShown = null;
-            return new List<(string, Func<BootResult, bool>, Func<BootResult, string>)>
+            return new List<SocialJobs.Step>
             {
-                ("the lobby", r => (me = r.PlayerId == null ? null : state.Accounts.GetValueOrDefault(r.PlayerId)) != null && Lobby() != null, r =>
+                new SocialJobs.Step("the lobby", r => (me = r.PlayerId == null ? null : state.Accounts.GetValueOrDefault(r.PlayerId)) != null && Lobby() != null, r =>
                 {
                     Lobby().GetType().GetMethod("BeginGameWithBots", Members, null, Type.EmptyTypes, null).Invoke(Lobby(), null);
                     GameLogicSelector.Model.AddCallback(model.CallbackType.MessageSended, e =>
@@ -64,46 +64,46 @@ namespace Host
                     mateClient = new RemotePlayer(mate, state);
                     return "user: starts a game against bots; others: Mate comes online";
                 }),
-                ("the bots game's view", r => OnlineJobs.Shown("GameActivity") != null && GameLogicSelector.IsModelInitialized && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
-                ("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
+                new SocialJobs.Step("the bots game's view", r => OnlineJobs.Shown("GameActivity") != null && GameLogicSelector.IsModelInitialized && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
+                new SocialJobs.Step("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
                 {
                     User.Tap(Smile().gameObject);
                     shownOffline = Seat("_emojiMessageComponent");
                     return "user: taps the smile " + SmileName;
                 }),
-                ("the local model told the message", r => offline != null, r => Press("OnCloseButtonClicked", "the back button, leaving the game against bots")),
-                ("the lobby again", r => SceneManager.GetActiveScene().name == "Lobby" && Lobby() != null && me.Room == null, r =>
+                new SocialJobs.Step("the local model told the message", r => offline != null, r => Press("OnCloseButtonClicked", "the back button, leaving the game against bots")),
+                new SocialJobs.Step("the lobby again", r => SceneManager.GetActiveScene().name == "Lobby" && Lobby() != null && me.Room == null, r =>
                 {
                     Lobby().GetType().GetMethod("BeginQuickGame", Type.EmptyTypes).Invoke(Lobby(), null);
                     return "user: presses quick game in the lobby";
                 }),
-                ("the player's room", r => me.Room != null, r =>
+                new SocialJobs.Step("the player's room", r => me.Room != null, r =>
                 {
                     mateClient.Send("JoinRoom", new JObject { { "RoomId", me.Room.Id } });
                     mateClient.Send("ReadyToPlay", new JObject());
                     return "others: Mate joins the player's table and is ready";
                 }),
-                ("the ready button", r => OnlineJobs.ReadyButton().button != null, r =>
+                new SocialJobs.Step("the ready button", r => OnlineJobs.ReadyButton().button != null, r =>
                 {
                     OnlineJobs.TapReady(new HashSet<Button>());
                     return "user: presses ready";
                 }),
-                ("the online game started", r => MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && OnlineJobs.Shown("GameActivity") != null,
+                new SocialJobs.Step("the online game started", r => MultiplayerModel.Instance.State == MultiplayerModel.MultiplayerGameState.GameStarted && OnlineJobs.Shown("GameActivity") != null,
                     r => Press("OnEmojiSmilesButtonClick", "the table's smiles button")),
-                ("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
+                new SocialJobs.Step("the smile in the smiles dialog", r => OnlineJobs.Shown("EmojiDialog") != null && Smile() != null, r =>
                 {
                     User.Tap(Smile().gameObject);
                     smileShown = Seat("_emojiMessageComponent");
                     return "user: taps the smile " + SmileName;
                 }),
-                ("Mate got the smile", r => Sent(mateClient, me).Contains(SmileName) && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnTextSmilesButtonClick", "the table's phrases button")),
-                ("the phrase in the phrases dialog", r => OnlineJobs.Shown("TextSmilesDialog") != null && PhraseButton() != null, r =>
+                new SocialJobs.Step("Mate got the smile", r => Sent(mateClient, me).Contains(SmileName) && OnlineJobs.Shown("EmojiDialog") == null, r => Press("OnTextSmilesButtonClick", "the table's phrases button")),
+                new SocialJobs.Step("the phrase in the phrases dialog", r => OnlineJobs.Shown("TextSmilesDialog") != null && PhraseButton() != null, r =>
                 {
                     User.Tap(PhraseButton().gameObject);
                     phraseShown = Seat("_mainPlayerTextMessageComponent");
                     return "user: taps the phrase " + Phrase.ToUpperInvariant();
                 }),
-                ("Mate got the phrase", r => Sent(mateClient, me).Contains(Phrase.ToUpperInvariant()), r =>
+                new SocialJobs.Step("Mate got the phrase", r => Sent(mateClient, me).Contains(Phrase.ToUpperInvariant()), r =>
                 {
                     var relayed = Sent(mateClient, me);
                     report($"job emote done: offline the local model got {offline} (own seat {shownOffline}); online Mate's seat got {string.Join(", ", relayed.Where(m => m == SmileName || m == Phrase.ToUpperInvariant()))} " +
@@ -111,30 +111,6 @@ namespace Host
                     mateClient.Dispose();
                     return null;
                 }),
-            };
-        }
-
-        /// <summary>The steps in turn, each once its condition held for a quarter of a second; the job fails after 20 seconds on one step.</summary>
-        private static Func<BootResult, bool> Steps(List<(string What, Func<BootResult, bool> Ready, Func<BootResult, string> Act)> steps, Action<string> report)
-        {
-            int index = 0, waited = 0, held = 0;
-            return result =>
-            {
-                bool ready;
-                lock (GameServer.Sync) ready = steps[index].Ready(result);
-                held = ready ? held + 1 : 0;
-                if (held < 15)
-                {
-                    if (++waited < 1200) return true;
-                    report("job emote failed waiting for: " + steps[index].What);
-                    return false;
-                }
-                string line;
-                lock (GameServer.Sync) line = steps[index].Act(result);
-                if (line != null) report(line);
-                index++;
-                waited = held = 0;
-                return index < steps.Count;
             };
         }
 

@@ -53,9 +53,9 @@ namespace Host
         /// <summary>
         /// A job's steps in turn, each an action once its condition has held for a quarter of a second (checked once a frame
         /// under the server's lock; a view just shown wires its buttons in its first frames); the job fails when a step
-        /// waits longer than 15 seconds.
+        /// waits longer than <paramref name="waitFrames"/> frames (15 seconds unless the job says otherwise).
         /// </summary>
-        private static Func<BootResult, bool> Steps(List<Step> steps, string job, Action<string> report)
+        internal static Func<BootResult, bool> Steps(List<Step> steps, string job, Action<string> report, int waitFrames = 900)
         {
             int index = 0, waited = 0, held = 0;
             return result =>
@@ -66,7 +66,7 @@ namespace Host
                 held = ready ? held + 1 : 0;
                 if (held < 15)
                 {
-                    if (++waited < 900) return true;
+                    if (++waited < waitFrames) return true;
                     report($"job {job} failed waiting for: {steps[index].What}");
                     return false;
                 }
@@ -80,7 +80,7 @@ namespace Host
         }
 
         /// <summary>One step of a job: what it waits for, the condition, and the action (which returns the line to report, or null).</summary>
-        private sealed class Step
+        internal sealed class Step
         {
             public readonly string What;
             public readonly Func<BootResult, bool> Ready;
