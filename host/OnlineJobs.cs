@@ -182,16 +182,23 @@ namespace Host
         }
 
         /// <summary>
-        /// Taps the ready button once it is offered; its prefab calls OnReadyButtonClicked on click, which the host adds
+        /// The ready button once it is offered (else null); its prefab calls OnReadyButtonClicked on click, which the host adds
         /// once (the buttons in wired have it) to the shown copy.
         /// </summary>
-        internal static bool TapReady(HashSet<Button> wired)
+        internal static Button WireReady(HashSet<Button> wired)
         {
             var (button, waiting) = ReadyButton();
+            if (button != null && wired.Add(button))
+                button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
+            return button;
+        }
+
+        /// <summary>Taps the ready button once it is offered, its prefab's call added (<see cref="WireReady"/>).</summary>
+        internal static bool TapReady(HashSet<Button> wired)
+        {
+            var button = WireReady(wired);
             if (button == null)
                 return false;
-            if (wired.Add(button))
-                button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), waiting, "OnReadyButtonClicked"));
             User.Tap(button.gameObject);
             return true;
         }

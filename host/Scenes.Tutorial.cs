@@ -42,14 +42,16 @@ namespace Host
 
         /// <summary>
         /// The controls the tutorial's lobby pages point at, as the screens' prefabs hold them: the root screen's play
-        /// button ("BodyPlayBtn"), and the new game screen (BeginGameActivity) with its choices, its two-players button and
-        /// its create-game button. The host wires their clicks on the shown copies (TutorialJobs).
+        /// button ("BodyPlayBtn") and its chips ("SoftCurrency", holding "SoftCurrencyButton"), and the new game screen
+        /// (BeginGameActivity) with its choices, its two-players button and its create-game button. The host wires their
+        /// clicks on the shown copies (TutorialJobs).
         /// </summary>
-        internal static void NewGameControls(SceneBuilder.Root preloader, SceneBuilder.Root selectTable)
+        internal static void TutorialControls(SceneBuilder.Root preloader, SceneBuilder.Root selectTable)
         {
             if (selectTable.GameObject == null)
                 return;
             Control<Button>(selectTable.GameObject, "BodyPlayBtn");
+            Control<Button>(TutorialChild(selectTable.GameObject, "SoftCurrency").gameObject, "SoftCurrencyButton");
             var containers = new[] { "_playersCountButtonsContainer", "_cardsCountButtonsContainer", "_gameKindButtonsContainer" };
             var begin = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity"))
                 .Fill(containers.Select(c => c + "._buttons").Append("_privateTableTumbler").ToArray());
@@ -57,17 +59,6 @@ namespace Host
                 return;
             Control<Button>(TutorialChild(begin.GameObject, "PlayersCountContainer").gameObject, "TwoPlayersContainer");
             Control<Button>(begin.GameObject, "CreateGameButton");
-        }
-
-        /// <summary>
-        /// The table list's chips (SelectTableActivity's prefab): the "SoftCurrency" block the tutorial's shop page highlights,
-        /// holding the "SoftCurrencyButton" it points at (its onClick, set in the prefab, is added by the tutorial job to the
-        /// shown copy: TutorialJobs).
-        /// </summary>
-        private static void TutorialShopButton(SceneBuilder.Root selectTable)
-        {
-            if (selectTable.GameObject != null)
-                Control<Button>(TutorialChild(selectTable.GameObject, "SoftCurrency").gameObject, "SoftCurrencyButton");
         }
 
         private static Transform PageView(GameObject prefab, string typeName, params string[] texts)

@@ -68,10 +68,11 @@ namespace Host
             var bindVk = AccountJobs.BindVk(state, report);
             var player = new TablePlayer(report) { PressesReady = false };
             var closed = new System.Collections.Generic.HashSet<Component>();
+            var readyWired = new System.Collections.Generic.HashSet<UnityEngine.UI.Button>();
             return frame =>
             {
                 Animations.Step();
-                WirePrefabCalls();
+                WirePrefabCalls(readyWired);
                 var controller = controllerType.GetProperty("Instance", Statics).GetValue(null);
                 var page = controllerType.GetField("_currentTutorialPage", Members).GetValue(controller).ToString();
                 // A page is on while the controller's polling is off (it turns it back on when the page calls back).
@@ -141,10 +142,10 @@ namespace Host
         /// <summary>
         /// The calls the screens' prefabs set on the controls the pages point at: the play button opens the new game screen
         /// (LobbyManager.ShowNewGameActivity), its two-players button picks two players, its create-game button starts the
-        /// game; the table's ready button calls its panel (OnReadyButtonClicked); the table list's chips button opens the
+        /// game; the table's ready button calls its panel (OnlineJobs.WireReady); the table list's chips button opens the
         /// shop, as the header's does.
         /// </summary>
-        private static void WirePrefabCalls()
+        private static void WirePrefabCalls(System.Collections.Generic.HashSet<UnityEngine.UI.Button> readyWired)
         {
             const string beginGame = "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity", selectTable = "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity";
             Hands.WireChild(selectTable, "BodyPlayBtn", view => () => LobbyManager.GetMethod("ShowNewGameActivity").Invoke(Lobby(), null));
@@ -155,11 +156,7 @@ namespace Host
                 var players = view.GetType().GetField("_playersCountButtonsContainer", Members).GetValue(view);
                 return () => players.GetType().GetMethod("OnButtonClick").Invoke(players, new object[] { "2" });
             });
-            Hands.WireChild("GameTableUI.Activities.GameActivity.GameActivity", "ready_button", view =>
-            {
-                var waiting = view.GetType().GetField("_waitingComponent", Members).GetValue(view);
-                return () => waiting.GetType().GetMethod("OnReadyButtonClicked").Invoke(waiting, null);
-            });
+            OnlineJobs.WireReady(readyWired);
         }
 
         /// <summary>
