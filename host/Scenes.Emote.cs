@@ -72,7 +72,7 @@ namespace Host
             text.Set("_toggls", new[] { all });
         }
 
-        /// <summary>Whether the table scene holds its message system (set by the emote job: with it the bots game's action button stalls, see EmoteJobs).</summary>
+        /// <summary>Whether the table scene holds its message system (set by the emote and reconnect jobs: with it the bots game's action button stalls, see EmoteJobs).</summary>
         public static bool TableMessages;
 
         /// <summary>The table's message system (the emotes sent and received, shown by the seats' message components).</summary>
