@@ -87,7 +87,7 @@ namespace Host
                 else if (step == 3 && (long)EconomyJobs.Stored("Chips") == before + state.FreeAdvChips && !(Screens.Current() ?? "").Contains("NoChipsActivity"))
                 {
                     report($"job banner done: {shown}; {mediator}, played to its end; server chips {before} -> {account.Chips}, client chips {EconomyJobs.Stored("Chips")}; " +
-                           $"the no-chips screen closed, showing {Screens.Current()?.Split(' ')[0] ?? "the lobby"}; the banner's timer {Label(banner, "TimerText")}");
+                           $"the no-chips screen closed, showing {Screens.Current()?.Split(' ')[0] ?? "the lobby"}; the banner's timer {Label(banner, "TimerText")}; {Reminder()}");
                     return false;
                 }
                 if (frame < 900)
@@ -95,6 +95,17 @@ namespace Host
                 report($"job banner failed at step {step}: server chips {account.Chips}, client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current()}");
                 return false;
             };
+        }
+
+        /// <summary>The free-chips reminder registered with LocalNotificationsManager, in seconds from now, beside the ad's cooldown left.</summary>
+        private static string Reminder()
+        {
+            var manager = Services.LocalNotifications.LocalNotificationsManager.Instance;
+            var reminder = ((IList)manager.GetType().GetField("_notifications", Members).GetValue(manager)).Cast<Services.LocalNotifications.ILocalNotification>()
+                .FirstOrDefault(n => n.Id == "BannerFreeChipsNotification");
+            var timers = Game.GetType("Assets.Scripts.Timers.TimersManager").GetProperty("Instance", Statics).GetValue(null);
+            var cooldown = (long)timers.GetType().GetMethod("GetTimerTimeLeft").Invoke(timers, new object[] { Assets.Scripts.Timers.TimerType.Banner }) / 1000;
+            return (reminder == null ? "no reminder registered" : $"reminder registered in {Math.Round(reminder.TimeSpans[0].TotalSeconds)} s") + $", cooldown left {cooldown} s";
         }
 
         private static string State(Component banner)

@@ -35,8 +35,6 @@ namespace Host
         {
             if (name != "emote")
                 return false;
-            // Here and in the reconnect job only: with the message system at the table, the bots game's action button (its message sent first) no longer ends the bots job's moves.
-            Scenes.TableMessages = true;
             var state = options.ServerState = options.ServerState ?? new GameServerState();
             state.BaseItems.Add(new ServerCollectionItem("smile_" + Scenes.Smile.ToLowerInvariant() + "_yel", "smile", 0));
             state.BaseItems.Add(new ServerCollectionItem(Phrase, "text", 0));

@@ -33,9 +33,6 @@ namespace Host
                 return false;
             options.ServerState = options.ServerState ?? new StandIns.GameServerState();
             options.Frames = Math.Max(options.Frames, Limit);
-            // A continued game shows the seats' pass and take-all notes through the table's message system (ServerTableInput).
-            if (name == "reconnect")
-                Scenes.TableMessages = true;
             options.AfterLobby = new Table(options.ServerState, options.Report, name == "reconnect").Step;
             return true;
         }

@@ -72,14 +72,9 @@ namespace Host
             text.Set("_toggls", new[] { all });
         }
 
-        /// <summary>Whether the table scene holds its message system (set by the emote and reconnect jobs: with it the bots game's action button stalls, see EmoteJobs).</summary>
-        public static bool TableMessages;
-
         /// <summary>The table's message system (the emotes sent and received, shown by the seats' message components).</summary>
         private static void EmoteTable(SceneBuilder s)
         {
-            if (!TableMessages)
-                return;
             // One of the table scene's systems, which goes with its scene (each table gets its own).
             var system = s.Add("Assets.Scripts.GameTableCore.Systems.MessageSystem").Component;
             system?.GetType().BaseType.GetField("_canDestroy", Members).SetValue(system, true);

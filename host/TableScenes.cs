@@ -80,6 +80,10 @@ namespace Host
             // Named as the tutorial's ready page looks it up (ScreenManagerHelper.GetReadyButton).
             ready.name = "ready_button";
             ready.onClick.AddListener(() => waiting.GetType().GetMethod("OnReadyButtonClicked").Invoke(waiting, null));
+            // Named as the tutorial's pass page looks it up (ScreenManagerHelper.GetActionButton), its canvas group on it.
+            var action = (Component)game.Component.GetType().GetField("_actionButton", Members).GetValue(game.Component);
+            action.name = "ActionButton";
+            Set(action, "_canvasGroup", action.gameObject.AddComponent<CanvasGroup>());
             var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
             Named(avatar, "AvatarIcon").AddComponent<Image>();
         }

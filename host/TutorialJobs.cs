@@ -65,6 +65,7 @@ namespace Host
             var shown = new System.Collections.Generic.List<string>();
             int idleSince = -1, namePageAt = -1;
             bool shopOpened = false, signedIn = false, named = false;
+            string bot = null;
             var bindVk = AccountJobs.BindVk(state, report);
             var player = new TablePlayer(report) { PressesReady = false };
             var closed = new System.Collections.Generic.HashSet<Component>();
@@ -96,6 +97,9 @@ namespace Host
                 bool atTable = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Lobby";
                 if (atTable && !showing)
                     player.Act();
+                // The demonstration game's bot, with the personality it plays by.
+                if (atTable && bot == null && UnityEngine.Object.FindObjectsOfType(Game.GetType("Assets.AI.Durak.SimpleAI")).FirstOrDefault() is Component ai)
+                    bot = ai.name + " " + ai.GetType().GetField("_personality", Members).GetValue(ai)?.GetType().Name;
                 var account = state.Accounts.Values.Single();
                 var waiting = ((System.Collections.IEnumerable)controllerType.GetField("_tutorialPages", Members).GetValue(controller)).Cast<object>()
                     .Select(p => p.GetType().GetProperty("TutorialType").GetValue(p).ToString()).ToList();
@@ -122,7 +126,8 @@ namespace Host
                 if (finished && !showing && shown.Count > 0 && account.IsTutorialCompleted && (long)EconomyJobs.Stored("Chips") == account.Chips || idleSince >= 0 && frame - idleSince > 300)
                 {
                     report($"job tutorial done: pages {string.Join(", ", shown)}; chain finished {finished}, greeting passed {controllerType.GetProperty("IsGreetingPassed").GetValue(controller)}, " +
-                           $"pages waiting {string.Join(" ", waiting)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}");
+                           $"pages waiting {string.Join(" ", waiting)}; server chips {account.Chips}, tutorial completed {account.IsTutorialCompleted}; client chips {EconomyJobs.Stored("Chips")}" +
+                           (bot == null ? "" : "; demonstration bot " + bot));
                     return false;
                 }
                 if (frame < 12000)

@@ -28,8 +28,9 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 23 from the start: a new account with the tutorial to do is greeted in the lobby (raised at sign-in,
-        /// AuthManager.OnAuthorized), led by the pages to the new game screen and the demonstration game (ready button,
-        /// swipe), plays it to its end, is led back to the lobby, signs in on the sign-in page's screen, names himself,
+        /// AuthManager.OnAuthorized), led by the pages to the new game screen and the demonstration game against Даша, who
+        /// plays by DashaBot's personality (ready button,
+        /// swipe, pass), plays it to its end, is led back to the lobby, signs in on the sign-in page's screen, names himself,
         /// opens the shop where the pages point, and the last page gives the tutorial chips (GiveTutorialChips) and
         /// completes the tutorial (TutorialCompleted).
         /// </summary>
@@ -37,7 +38,7 @@ namespace Durak.Tests
         public void Job23_ANewAccountGoesThroughTheTutorialAndItsDemonstrationGameToTheTutorialChips()
         {
             var line = RunJob("tutorial");
-            var m = Regex.Match(line, @"^job tutorial done: pages Greeting, BeginNewGame, ChoosePlayersCount, BeginNewGameEnd, ReadyButton, SwipingTutor, ExitGame, AuthenticationActivity, ChangeName, Shop, GiveChips; chain finished True, greeting passed True, pages waiting .*; server chips (\d+), tutorial completed True; client chips (\d+)$");
+            var m = Regex.Match(line, @"^job tutorial done: pages Greeting, BeginNewGame, ChoosePlayersCount, BeginNewGameEnd, ReadyButton, SwipingTutor, Beated, ExitGame, AuthenticationActivity, ChangeName, Shop, GiveChips; chain finished True, greeting passed True, pages waiting .*; server chips (\d+), tutorial completed True; client chips (\d+); demonstration bot Даша DashaBot$");
             Assert.True(m.Success, line);
             var rules = new StandIns.GameServerState();
             Assert.Equal((rules.StartChips + rules.TutorialChips).ToString(), m.Groups[1].Value);

@@ -100,10 +100,11 @@ namespace Assets.GameMode
             {
                 model.Player player;
 
-                // In a demonstration game every bot shows the same display name and avatar key.
+                // In a demonstration game the bot is Даша: her id is the name her personality and the
+                // tutorial's pages know her by.
                 if (ScenesSharedData.IsDemonstrationGame)
                 {
-                    player = new model.Player("Bot" + i, "Даша")
+                    player = new model.Player("Даша", "Даша")
                     {
                         TimeLeft = _playerTurnTimeout,
                         RoomIndex = i

@@ -249,7 +249,7 @@ namespace GameTableUI.Systems {
         private void SetupCallbacks() {
             // The action callback key is built from the player id, so only this player's move
             // lists arrive here.
-            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsSetupCompleted);
+            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsSetupCompleted, false);
             GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupFinished, false);
             GameLogicSelector.Model.AddCallback("PlayerContinueGame", OnPlayerContinueGame);
             GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded);

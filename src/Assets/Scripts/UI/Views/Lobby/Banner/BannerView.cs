@@ -202,14 +202,21 @@ namespace Assets.Scripts.UI.Views.Lobby.Banner
 			{
 				yield return null;
 			}
-			LobbyManager.Instance.ActivateFreeAdvChips();
-			LocalNotificationsManager.Execute(delegate()
+			// The reminder is registered once the server's answer has reset the cooldown.
+			Action onChipsActivated = null;
+			onChipsActivated = delegate()
 			{
-				LocalNotificationsManager.Instance.UnregisterNotification("BannerFreeChipsNotification");
-				// The old reminder is removed first so only one is ever pending; the new one fires
-				// once the cooldown left after activation runs out.
-				LocalNotificationsManager.Instance.RegisterNotification(new BannerNotification("BannerFreeChipsNotification", DateTime.UtcNow.AddMilliseconds((double)TimersManager.Instance.GetTimerTimeLeft(Timers.TimerType.Banner))));
-			});
+				LobbyManager.Instance.FreeAdvChipsInfoObtained -= onChipsActivated;
+				LocalNotificationsManager.Execute(delegate()
+				{
+					LocalNotificationsManager.Instance.UnregisterNotification("BannerFreeChipsNotification");
+					// The old reminder is removed first so only one is ever pending; the new one fires
+					// once the cooldown left after activation runs out.
+					LocalNotificationsManager.Instance.RegisterNotification(new BannerNotification("BannerFreeChipsNotification", DateTime.UtcNow.AddMilliseconds((double)TimersManager.Instance.GetTimerTimeLeft(Timers.TimerType.Banner))));
+				});
+			};
+			LobbyManager.Instance.FreeAdvChipsInfoObtained += onChipsActivated;
+			LobbyManager.Instance.ActivateFreeAdvChips();
 			yield break;
 		}
 		private void SwitchState(BannerView.State state)
