@@ -26,9 +26,13 @@ namespace Host
                     "_ratingAmountLabel", "_timeLeftLabel", "_iconImage", "_slider", "_userPositionLabel", "_states", "_multiCollorImage", "_lLines", "_rLines", "_nextLeague", "_prevLeague")),
                 Holder("RoomHolder", "Assets.Scripts.UI.Views.Lobby.Body.LobbyTablesScroll.LobbyTableHolder", holder =>
                 {
+                    // Each table is a button; the prefab's click calls the row's OnClick with the table's index (0 upper, 1 lower).
                     foreach (var table in new[] { "_upperTableView", "_lowerTableView" })
+                    {
                         Placeholders.Fill(holder, table + "._kindFilterImage", table + "._states", table + "._avatars", table + "._tableSkinsByBet",
                             table + "._cardsCount", table + "._gameKindSprite", table + "._canvasGroup");
+                        ((Component)Get(holder, table)).gameObject.AddComponent<Button>();
+                    }
                 }));
         }
 

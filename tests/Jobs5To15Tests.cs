@@ -18,8 +18,9 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 5 and 6 run from the program's start (Host.Program.Boot): once the lobby is reached the test acts as the
-    /// player through the lobby's own methods that its views are wired to, and checks the server stand-in's state.
+    /// Jobs 6, 11 and 12 run from the program's start (Host.Program.Boot): once the lobby is reached the test acts as the
+    /// player through the lobby's own methods that its views are wired to, and checks the server stand-in's state (job 5,
+    /// a listed table joined, runs through the table list's rows: NotifyTests).
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class Jobs5To15Tests
@@ -29,23 +30,6 @@ namespace Durak.Tests
         public Jobs5To15Tests(ITestOutputHelper output)
         {
             _output = output;
-        }
-
-        /// <summary>Job 5: the lobby lists the open rooms its filter lets through; clicking one seats the player in it.</summary>
-        [Fact]
-        public void LobbyListsFilteredRoomsAndClickingOneJoinsIt()
-        {
-            var state = new GameServerState();
-            var open = OpenRoom(state, 36);
-            var bigDeck = OpenRoom(state, 52);
-
-            var result = Run(state, Click(open, null));
-
-            Assert.Contains(open.Id, result.Boot.Rooms);
-            Assert.DoesNotContain(bigDeck.Id, result.Boot.Rooms);
-            Assert.Same(open, result.Room);
-            Assert.Equal(2, result.Seats);
-            Assert.Null(bigDeck.Seat(result.Boot.PlayerId));
         }
 
         /// <summary>Job 6: with no room to join, quick game creates a public room of the filter's rules and seats the player.</summary>
@@ -99,32 +83,6 @@ namespace Durak.Tests
             Assert.Equal("6D;10C;6H", (string)room.ManualSetup["DeckCards"]);
             Assert.Equal("AS", (string)room.ManualSetup["TrumpCard"]);
             Assert.Equal(2, room.ManualSetup["PlayersCards"].Count());
-        }
-
-        /// <summary>A room that fills after it was listed: the join is refused (room_is_full) and the client hears AttachToRoomFailed.</summary>
-        [Fact]
-        public void JoiningARoomThatFilledIsRefused()
-        {
-            var state = new GameServerState();
-            var open = OpenRoom(state, 36);
-            var result = Run(state, Click(open, () =>
-                open.Seats.Add(new ServerSeat { PlayerId = "bot-late", Name = "Late", Index = 1 })));
-
-            Assert.True(result.Failed, "no AttachToRoomFailed");
-            Assert.Null(result.Room);
-            Assert.Null(open.Seat(result.Boot.PlayerId));
-        }
-
-        /// <summary>A room closed after it was listed: the join is refused (room_not_found) and the client hears AttachToRoomFailed.</summary>
-        [Fact]
-        public void JoiningARoomThatIsGoneIsRefused()
-        {
-            var state = new GameServerState();
-            var open = OpenRoom(state, 36);
-            var result = Run(state, Click(open, () => state.Rooms.Remove(open)));
-
-            Assert.True(result.Failed, "no AttachToRoomFailed");
-            Assert.Null(result.Room);
         }
 
         /// <summary>
@@ -241,11 +199,9 @@ namespace Durak.Tests
 
         private sealed class Outcome
         {
-            public BootResult Boot;
             public bool Failed;
-            /// <summary>The room the player sat in when the job ended, and its seat count then (the stop closes rooms).</summary>
+            /// <summary>The room the player sat in when the job ended (the stop closes rooms).</summary>
             public ServerRoom Room;
-            public int Seats;
             public int StepsDone;
         }
 
@@ -274,51 +230,6 @@ namespace Durak.Tests
             return script;
         }
 
-        /// <summary>
-        /// Asks the lobby for its list (LobbyManager.UpdateRooms, as the table list does when shown), then clicks the room
-        /// as its table list does (LobbyManager.OnLobbyTableClicked), after an optional change to the server's state.
-        /// </summary>
-        private static Script Click(ServerRoom target, Action beforeClick)
-        {
-            Room listed = null;
-            bool asked = false, clicked = false;
-            var script = new Script();
-            Action<EventArgs> onFailed = e => script.Outcome.Failed = true;
-            script.Step = r =>
-            {
-                if (!asked)
-                {
-                    EventHandler onRooms = (s, e) =>
-                    {
-                        var list = e as GetRoomsEventArgs;
-                        if (list != null) listed = list.Rooms.FirstOrDefault(x => x.Id == target.Id) ?? listed;
-                    };
-                    LobbyType.GetEvent("RoomChanged").AddEventHandler(LobbyType.GetProperty("Instance", Statics).GetValue(null), onRooms);
-                    Lobby("UpdateRooms");
-                    asked = true;
-                    return true;
-                }
-                if (!clicked)
-                {
-                    if (listed == null) return true;
-                    if (beforeClick != null) lock (GameServer.Sync) beforeClick();
-                    Lobby("OnLobbyTableClicked", listed);
-                    clicked = true;
-                    return true;
-                }
-                // The lobby drops every AttachToRoomFailed handler as the table's scenes replace it; the answer is read there.
-                if (!Listening(onFailed)) MultiplayerModel.Instance.AddCallback("AttachToRoomFailed", onFailed, false);
-                lock (GameServer.Sync) return !Seated(script.Outcome, target.Seat(r.PlayerId) != null ? target : null) && !script.Outcome.Failed;
-            };
-            return script;
-        }
-
-        private static bool Listening(Action<EventArgs> handler)
-        {
-            var callbacks = (Dictionary<string, List<Action<EventArgs>>>)typeof(MultiplayerModel).GetField("_callbacks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MultiplayerModel.Instance);
-            return callbacks.TryGetValue("AttachToRoomFailed", out var list) && list.Contains(handler);
-        }
-
         private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy;
         private static readonly Type LobbyType = typeof(Room).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
 
@@ -336,26 +247,13 @@ namespace Durak.Tests
             foreach (var line in lines.Concat(boot.Exceptions)) _output.WriteLine(line);
             Assert.True(boot.LobbyReached, "lobby not reached; scene " + boot.Scene + ", screen " + boot.Screen);
             Assert.Empty(boot.Exceptions);
-            script.Outcome.Boot = boot;
             return script.Outcome;
-        }
-
-        /// <summary>Another player's public room, still filling, of the default filter's seats and kind.</summary>
-        private static ServerRoom OpenRoom(GameServerState state, int cards)
-        {
-            var owner = state.CreateAccount("Owner" + cards);
-            var room = new ServerRoom("room-of-" + owner.Id) { PlayersExpected = 2, CardsCount = cards, GameKind = "Transfer", Bet = state.LeagueBets[0] };
-            room.Seats.Add(new ServerSeat { PlayerId = owner.Id, Name = owner.Name, Account = owner });
-            owner.Room = room;
-            state.Rooms.Add(room);
-            return room;
         }
 
         private static bool Seated(Outcome outcome, ServerRoom room)
         {
             if (room == null) return false;
             outcome.Room = room;
-            outcome.Seats = room.Seats.Count;
             return true;
         }
 

@@ -5,9 +5,9 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Job 15's local notifications and job 6's quick game joining a listed room, run from the program's start: the host
-    /// (`--job NAME`, host/NotifyJobs.cs) boots to the lobby against the server stand-in, acts as the player and prints
-    /// what the client and the server stand-in hold. Each runs in its own process.
+    /// Job 15's local notifications, job 6's quick game joining a listed room and job 5's listed table joined, run from
+    /// the program's start: the host (`--job NAME`, host/NotifyJobs.cs) boots to the lobby against the server stand-in,
+    /// acts as the player and prints what the client and the server stand-in hold. Each runs in its own process.
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class NotifyTests
@@ -42,6 +42,22 @@ namespace Durak.Tests
         {
             var line = Jobs16To23Tests.RunJob(_output, "quick-join", 3000, 90000);
             Assert.Matches(@"^job quick-join done: the table list holds rows 1; quick game seated the player in (\S+) \(2 players: Owner, the player\); server rooms 1, player's room \1$", line);
+        }
+
+        /// <summary>
+        /// Job 5: the table list shows the two open rooms of the filter's rules (not the 52-card one); the tapped table's
+        /// room seats the player; back in the lobby, a listed room that filled meanwhile refuses the tap (AttachToRoomFailed).
+        /// </summary>
+        [Fact]
+        public void Job5_TappingAListedTableJoinsItAndAFilledOneIsRefused()
+        {
+            var line = Jobs16To23Tests.RunJob(_output, "join", 3000, 90000);
+            var m = Regex.Match(line, @"^job join done: the table list showed 1 row: (\S+) 1/2 \| (\S+) 1/2 \(of 3 open rooms on the server\); the player was seated in (\S+) \(2 seats: Owner, the player\); " +
+                                      @"the filled room (\S+) refused him \(AttachToRoomFailed; 2 seats: Second, Late; his room none\); shown: (.+)$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[3].Value);
+            Assert.Equal(m.Groups[2].Value, m.Groups[4].Value);
+            Assert.StartsWith("GameActivity, its waiting panel", m.Groups[5].Value);
         }
     }
 }
