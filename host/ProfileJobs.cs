@@ -119,10 +119,7 @@ namespace Host
                 {
                     refused = $"\"Al\" refused ({Screens.Current()?.Split(' ')[0]}: {Text(warning, "_text")}), server name {account.Name ?? "none"}";
                     report("user: closes the warning");
-                    var box = warning.transform.parent;
-                    while (box != null && box.GetComponent("ContentDialog") == null)
-                        box = box.parent;
-                    box.GetComponent("ContentDialog").GetType().GetMethod("OnCloseButtonClicked").Invoke(box.GetComponent("ContentDialog"), null);
+                    CloseDialog(warning);
                     step = 5; at = frame;
                 }
                 else if (step == 5 && (Screens.Current() ?? "").StartsWith("ProfileActivity") && !wait)
@@ -238,6 +235,15 @@ namespace Host
                 return true;
             }
             return false;
+        }
+
+        /// <summary>Presses the close button of the content dialog that holds the view (its prefab's call, OnCloseButtonClicked).</summary>
+        internal static void CloseDialog(Component content)
+        {
+            var box = content.transform.parent;
+            while (box != null && box.GetComponent("ContentDialog") == null)
+                box = box.parent;
+            box.GetComponent("ContentDialog").GetType().GetMethod("OnCloseButtonClicked").Invoke(box.GetComponent("ContentDialog"), null);
         }
 
         /// <summary>Types into a focused field as the keyboard does: the old text erased, then the new.</summary>

@@ -6,7 +6,8 @@ namespace Host
     static partial class Scenes
     {
         /// <summary>
-        /// The lobby's header: its controls are children found by the names its bindings ask for (View binds them in Awake).
+        /// The lobby's header: its controls are children found by the names its bindings ask for (View binds them in Awake);
+        /// the social button's call (the social screen) is its prefab's, wired by the friends job.
         /// </summary>
         private static void Header(SceneBuilder s)
         {
@@ -17,7 +18,7 @@ namespace Host
             var more = Control<CanvasGroup>(header.GameObject, "MoreButtonsContent");
             header.Set("_moreButtonContent", more).Set("_moreButtonAnimator", more.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
             Control<TMPro.TextMeshProUGUI>(header.GameObject, "SoftCurrencyText");
-            foreach (var name in new[] { "SoftCurrencyButton", "VkLoginButton", "ReferalButton", "DailyBonusButton", "FreeChips", "MoreButtons" })
+            foreach (var name in new[] { "SoftCurrencyButton", "VkLoginButton", "ReferalButton", "DailyBonusButton", "FreeChips", "MoreButtons", "SocialButton" })
                 Control<Button>(header.GameObject, name);
         }
 

@@ -42,6 +42,9 @@ namespace Host
                 case "referral":
                     options.AfterLobby = Steps(Referral(options.ServerState, options.Report), "referral", options.Report);
                     return true;
+                case "friends":
+                    options.AfterLobby = Steps(FriendsJobs.Friends(options.ServerState, options.Report), "friends", options.Report);
+                    return true;
                 case "push":
                     options.AfterLobby = Steps(Push(options.ServerState, options.Report), "push", options.Report);
                     return true;
@@ -94,7 +97,7 @@ namespace Host
             }
         }
 
-        private static ServerAccount Me(GameServerState state, BootResult result)
+        internal static ServerAccount Me(GameServerState state, BootResult result)
         {
             return result.PlayerId == null ? null : state.Accounts.TryGetValue(result.PlayerId, out var me) ? me : null;
         }
@@ -113,7 +116,7 @@ namespace Host
         /// on entry one by one (a notification due while the next league's dialog is on top is dropped); it holds once
         /// nothing more has opened for three seconds.
         /// </summary>
-        private static bool BackToLobby()
+        internal static bool BackToLobby()
         {
             _atLobbyFor = AtLobby() ? _atLobbyFor + 1 : 0;
             return _atLobbyFor > 180;
@@ -129,20 +132,20 @@ namespace Host
             return atLobby;
         }
 
-        private static bool IsShown(Component view)
+        internal static bool IsShown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
         }
 
         /// <summary>The button in the view's field, while it is on screen and can be pressed; else null.</summary>
-        private static UnityEngine.UI.Button Button(Component view, string buttonField)
+        internal static UnityEngine.UI.Button Button(Component view, string buttonField)
         {
             var button = view == null ? null : view.GetType().GetField(buttonField, Members).GetValue(view) as UnityEngine.UI.Button;
             return button != null && button.gameObject.activeInHierarchy && button.interactable ? button : null;
         }
 
         /// <summary>Taps a button the view wires itself (in its code), once it is on screen and can be pressed.</summary>
-        private static bool Tap(Component view, string buttonField)
+        internal static bool Tap(Component view, string buttonField)
         {
             var button = Button(view, buttonField);
             if (button != null) User.Tap(button.gameObject);
@@ -416,7 +419,7 @@ namespace Host
         }
 
         /// <summary>The social screen's current tab.</summary>
-        private static string Tab(Component social)
+        internal static string Tab(Component social)
         {
             var tabs = social.GetType().GetField("_tabsController", Members).GetValue(social);
             return tabs.GetType().GetProperty("CurrentTab").GetValue(tabs).ToString();

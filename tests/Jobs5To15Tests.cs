@@ -128,57 +128,6 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 11: from the lobby, through the controller's calls the social views are wired to: find a player by his
-        /// referral code (FindFriendDialog), send him a friend request, accept one request and decline another, remove a friend.
-        /// </summary>
-        [Fact]
-        public void FriendsFoundByCodeRequestedAcceptedDeclinedAndRemoved()
-        {
-            var state = new GameServerState();
-            var found = state.CreateAccount("Found");
-            var asker = state.CreateAccount("Asker");
-            var other = state.CreateAccount("Other");
-            List<string> foundIds = null;
-            ServerAccount me = null;
-            var mc = (Func<MultiplayerController>)(() => MultiplayerController.Instance);
-            var steps = Steps(
-                (r => { me = state.Accounts[r.PlayerId]; Social.SocialModel.Instance.AddCallback("FindByReferralCode", e => foundIds = ((Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs)e).Ids, false); mc().FindByReferralCode(found.ReferralCode); },
-                 () => foundIds != null),
-                (r => mc().SendInvite(foundIds[0]),
-                 () => found.InvitesIn.Contains(me.Id) && me.InvitesOut.Contains(found.Id)),
-                // Two players ask him to be friends, as their own SendInvite would leave it.
-                (r => { foreach (var a in new[] { asker, other }) { a.InvitesOut.Add(me.Id); me.InvitesIn.Add(a.Id); } mc().AcceptInvite(asker.Id); },
-                 () => me.Friends.Contains(asker.Id) && asker.Friends.Contains(me.Id)),
-                (r => mc().DeclineInvite(other.Id),
-                 () => !me.InvitesIn.Contains(other.Id) && !other.InvitesOut.Contains(me.Id)),
-                (r => mc().RemoveFriend(asker.Id),
-                 () => !me.Friends.Contains(asker.Id) && !asker.Friends.Contains(me.Id)));
-
-            var result = Run(state, steps);
-
-            Assert.Equal(5, result.StepsDone);
-            Assert.Equal(new[] { found.Id }, foundIds);
-            Assert.DoesNotContain(other.Id, me.Friends);
-        }
-
-        /// <summary>An unknown referral code finds nobody (FindFriendDialog then shows "no results").</summary>
-        [Fact]
-        public void AnUnknownFriendCodeFindsNobody()
-        {
-            var state = new GameServerState();
-            state.CreateAccount("Someone");
-            Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs answer = null;
-            var steps = Steps(
-                (r => { Social.SocialModel.Instance.AddCallback("FindByReferralCode", e => answer = (Assets.Multiplayer.EventArguments.Social.SocialIdsListEventArgs)e, false); MultiplayerController.Instance.FindByReferralCode("NO-SUCH-CODE"); },
-                 () => answer != null));
-
-            var result = Run(state, steps);
-
-            Assert.Equal(1, result.StepsDone);
-            Assert.Empty(answer.Ids);
-        }
-
-        /// <summary>
         /// Job 12: chat with a friend through the controller's calls the chat views are wired to: send, edit, mark the
         /// friend's message read, read the history (its answer as the social model hands it on), delete.
         /// </summary>

@@ -5,7 +5,7 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 13 to 15 (table invites, referral codes and VK, pushes) run from the program's start: the host (`--job NAME`)
+    /// Jobs 11 and 13 to 15 (friends, table invites, referral codes and VK, pushes) run from the program's start: the host (`--job NAME`)
     /// boots to the lobby against the server stand-in, other players are simulated clients of that server, and the host
     /// taps as the player would and prints what the server stand-in and the client hold. Each runs in its own process.
     /// </summary>
@@ -23,6 +23,23 @@ namespace Durak.Tests
         private string RunJob(string job)
         {
             return Jobs16To23Tests.RunJob(_output, job, 3000, 90000);
+        }
+
+        /// <summary>
+        /// Job 11: from the lobby's social button, the friends tab lists the player's friends; the find-friend dialog finds no
+        /// one by an unknown code and another player by his referral code, whose profile sends him a request and reports his
+        /// nickname; on the requests tab one request is accepted and one declined; a friend is removed through the dialog.
+        /// </summary>
+        [Fact]
+        public void Job11_FriendsFoundRequestedAnsweredAndRemovedOnTheSocialScreen()
+        {
+            var line = RunJob("friends");
+            var m = Regex.Match(line, @"^job friends done: friends tab showed Mate, Pal; code NOBODY1 found no one \(no results shown\); code \S+ found Found, request sent: server holds it True; " +
+                                      @"Found's nickname reported: server holds name True; requests tab showed Asker, Other; Asker accepted \(row shows accepted True\), Other declined \(row shows declined True\); " +
+                                      @"Mate removed through the dialog \(""(.*)""\); friends tab then showed Asker, Pal; " +
+                                      @"server friends: the player \[Asker, Pal\], Pal \[the player\], Mate \[\], Found \[\], Asker \[the player\], Other \[\]$");
+            Assert.True(m.Success, line);
+            Assert.NotEmpty(m.Groups[1].Value);
         }
 
         /// <summary>
