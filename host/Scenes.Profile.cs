@@ -82,6 +82,7 @@ namespace Host
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
                 LobbyHolders(),
+                ChatHolders(), MessageHolders(),
                 // The swipe hint the tutorial's swiping page shows over the demonstration table (its helper brings its animator).
                 Category("TablePrefabs", Holder("SwipingTutor", "Assets.Scripts.Extensions.AnimatorMonoBehaviourExtensions", null)),
             };

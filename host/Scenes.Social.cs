@@ -57,11 +57,12 @@ namespace Host
             var vk = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity"))
                 .Fill("_avatarView", "_userInfoContainer", "_nameText", "_gameGroupText", "_developerGroupText", "_loginStatusText");
             AvatarIcon(vk.Component, "_avatarView");
-            // The social screen: its tabs (their lists are built from resource prefabs this repo lacks, so they are left empty).
-            UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.SocialActivity"))
+            // The social screen: its tabs (the chats tab and the open chat: Scenes.Chat.cs; the others' lists are left empty).
+            var social = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.SocialActivity"))
                 .Fill("_friendsList", "_chatsList", "_tabsController", "_validationWaitingObj", "_friendsList._filter", "_friendsList._addFriendButton",
                       "_friendsList._searchInputField", "_friendsList._findFriendButton", "_friendsList._friendEnterCode",
                       "_friendsList._filter._toggleNew", "_friendsList._filter._togglePopular", "_friendsList._filter._toggleOnline");
+            ChatTemplates(preloader, social);
         }
     }
 }

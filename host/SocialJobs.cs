@@ -24,7 +24,7 @@ namespace Host
     /// (simulated players, <see cref="RemotePlayer"/>), frame by frame, and a last line "job NAME done: ..." or
     /// "job NAME failed: ..." telling what the server stand-in and the client hold.
     /// </summary>
-    public static class SocialJobs
+    public static partial class SocialJobs
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string AnswerDialog = "Assets.Scripts.GameTableUI.Views.Views.Shared.AnswerInviteToRoom.AnswerInviteToRoomDialog";
@@ -44,6 +44,9 @@ namespace Host
                     return true;
                 case "push":
                     options.AfterLobby = Steps(Push(options.ServerState, options.Report), "push", options.Report);
+                    return true;
+                case "chat":
+                    options.AfterLobby = Steps(Chat(options.ServerState, options.Report), "chat", options.Report);
                     return true;
                 default:
                     return false;

@@ -178,42 +178,6 @@ namespace Durak.Tests
             Assert.Empty(answer.Ids);
         }
 
-        /// <summary>
-        /// Job 12: chat with a friend through the controller's calls the chat views are wired to: send, edit, mark the
-        /// friend's message read, read the history (its answer as the social model hands it on), delete.
-        /// </summary>
-        [Fact]
-        public void ChatMessageSentEditedReadListedAndDeleted()
-        {
-            var state = new GameServerState();
-            var pal = state.CreateAccount("Pal");
-            ServerAccount me = null;
-            ServerChat chat = null;
-            ServerChatMessage mine = null, his = null;
-            Assets.Multiplayer.EventArguments.Social.SocialChatHistoryEventArgs history = null;
-            var mc = (Func<MultiplayerController>)(() => MultiplayerController.Instance);
-            var steps = Steps(
-                (r => { me = state.Accounts[r.PlayerId]; me.Friends.Add(pal.Id); pal.Friends.Add(me.Id); mc().SendMessage(pal.Id, null, "hello"); },
-                 () => (chat = state.Chats.Values.FirstOrDefault(c => c.Users.Contains(me.Id))) != null && (mine = chat.Messages.FirstOrDefault(m => m.From == me.Id)) != null),
-                (r => mc().EditMessage(chat.Id, mine.Id, "hello, Pal"),
-                 () => mine.Text == "hello, Pal"),
-                // The friend answers, as his own SendMessage would leave it.
-                (r => { his = new ServerChatMessage { Id = "m-of-pal", From = pal.Id, Time = GameServerState.Now, Text = "hi" }; chat.Messages.Add(his); mc().MarkReadMessage(chat.Id, his.Id); },
-                 () => his.IsRead),
-                (r => { Social.SocialModel.Instance.AddCallback("ChatHistory", e => history = (Assets.Multiplayer.EventArguments.Social.SocialChatHistoryEventArgs)e, false); mc().GetChatHistory(chat.Id, 0); },
-                 () => history != null),
-                (r => mc().DeleteMessage(chat.Id, mine.Id),
-                 () => !chat.Messages.Contains(mine)));
-
-            var result = Run(state, steps);
-
-            Assert.Equal(5, result.StepsDone);
-            Assert.True(history.IsSuccess);
-            Assert.Equal(chat.Id, history.ChatId);
-            Assert.Equal(2, history.ChatHistory.MessagesCount);
-            Assert.Equal(new[] { his }, chat.Messages);
-        }
-
         // ---- the player's part in the lobby ----
 
         /// <summary>Acts, then waits (checking the server's state under its lock) until the step's condition holds, in turn.</summary>

@@ -5,7 +5,7 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 13 to 15 (table invites, referral codes and VK, pushes) run from the program's start: the host (`--job NAME`)
+    /// Jobs 12 to 15 (chat, table invites, referral codes and VK, pushes) run from the program's start: the host (`--job NAME`)
     /// boots to the lobby against the server stand-in, other players are simulated clients of that server, and the host
     /// taps as the player would and prints what the server stand-in and the client hold. Each runs in its own process.
     /// </summary>
@@ -58,6 +58,24 @@ namespace Durak.Tests
             Assert.Equal(long.Parse(m.Groups[3].Value) + rules.ReferralSlaveChips, long.Parse(m.Groups[4].Value));
             Assert.Equal(m.Groups[4].Value, m.Groups[5].Value);
             Assert.Equal(long.Parse(m.Groups[6].Value) + rules.ReferralMasterChips, long.Parse(m.Groups[7].Value));
+        }
+
+        /// <summary>
+        /// Job 12: the chats tab lists the friend's chat, its row opens it (history shown, read); an empty message is not sent,
+        /// two typed ones are; the friend's answer shows and is read; his edit and delete show when the chat is opened again.
+        /// </summary>
+        [Fact]
+        public void Job12_ChatOpenedFromTheChatsTabSendsReadsAndReloadsItsHistory()
+        {
+            var line = RunJob("chat");
+            var m = Regex.Match(line, @"^job chat done: chats tab listed Pal: ""hello"" \(1 unread\); chat with Pal showed \[Pal: hello\], server marked read True; " +
+                                      @"an empty message sent nothing \(server 1 message, input """"\); sent \[me: hi Pal \| me: see you\]; " +
+                                      @"Pal's answer shown \[Pal: let's play\], server marked read True, Pal heard read True; " +
+                                      @"the open chat still showed \[Pal: hello \| me: hi Pal \| me: see you \| Pal: let's play\]; " +
+                                      @"reopened it showed \[(.+)\]; server chat \S+: \[(.+)\]$");
+            Assert.True(m.Success, line);
+            Assert.Equal("me: hi Pal | me: see you | Pal: let's play now", m.Groups[1].Value);
+            Assert.Equal("player: hi Pal | player: see you | Pal: let's play now (read)", m.Groups[2].Value);
         }
 
         /// <summary>
