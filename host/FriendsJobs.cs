@@ -27,7 +27,6 @@ namespace Host
         private const string RemoveDialog = Tabs + "FriendsTab.RemoveFriendDialog";
         private const string OpponentHolder = "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder";
         private const string ReportView = "Assets.Scripts.UI.Views.BadNickNameTiket.BadNicknameTiketView";
-        private const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
 
         /// <summary>
         /// Job 11. The player has two friends (Pal, Mate). The lobby's social button opens the social screen, whose friends
@@ -67,8 +66,7 @@ namespace Host
                     otherClient = new RemotePlayer(other, state);
                     return "server: Pal and Mate are the player's friends; others: Asker and Other come online";
                 }),
-                new Step("Asker and Other signed in", r => asker.IsOnline && other.IsOnline && Hands.WireChild(Header, "SocialButton", v => () => UINavigationHelper.ShowUnique("SocialActivity")),
-                    r => Hands.TapChild(Header, "SocialButton") ? "user: presses the lobby's social button" : null),
+                new Step("Asker and Other signed in", r => asker.IsOnline && other.IsOnline && SocialButton(), r => TapSocialButton()),
                 new Step("the friends tab lists Pal and Mate", r => social() != null && Tab(social()) == "Friends" && Names(FriendRows()).Count == 2 && Button(friendsList(), "_findFriendButton") != null, r =>
                 {
                     listed = "friends tab showed " + string.Join(", ", Names(FriendRows()));

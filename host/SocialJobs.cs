@@ -24,10 +24,22 @@ namespace Host
     /// (simulated players, <see cref="RemotePlayer"/>), frame by frame, and a last line "job NAME done: ..." or
     /// "job NAME failed: ..." telling what the server stand-in and the client hold.
     /// </summary>
-    public static class SocialJobs
+    public static partial class SocialJobs
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string AnswerDialog = "Assets.Scripts.GameTableUI.Views.Views.Shared.AnswerInviteToRoom.AnswerInviteToRoomDialog";
+
+        /// <summary>Whether the lobby header's social button is there, its prefab's call (the social screen shown) wired on the shown copy.</summary>
+        internal static bool SocialButton()
+        {
+            return Hands.WireChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SocialButton", view => () => Assets.Scripts.Helpers.UINavigationHelper.ShowUnique("SocialActivity"));
+        }
+
+        /// <summary>Taps the lobby header's social button.</summary>
+        internal static string TapSocialButton()
+        {
+            return Hands.TapChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SocialButton") ? "user: presses the lobby's social button" : null;
+        }
         private static readonly Assembly Game = typeof(MultiplayerController).Assembly;
 
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
@@ -47,6 +59,9 @@ namespace Host
                     return true;
                 case "push":
                     options.AfterLobby = Steps(Push(options.ServerState, options.Report), "push", options.Report);
+                    return true;
+                case "chat":
+                    options.AfterLobby = Steps(Chat(options.ServerState, options.Report), "chat", options.Report);
                     return true;
                 default:
                     return false;

@@ -18,9 +18,9 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Jobs 6, 11 and 12 run from the program's start (Host.Program.Boot): once the lobby is reached the test acts as the
+    /// Jobs 6 and 12 run from the program's start (Host.Program.Boot): once the lobby is reached the test acts as the
     /// player through the lobby's own methods that its views are wired to, and checks the server stand-in's state (job 5,
-    /// a listed table joined, runs through the table list's rows: NotifyTests).
+    /// a listed table joined, runs through the table list's rows: NotifyTests; jobs 11 and 12 through the social screen: SocialTests).
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class Jobs5To15Tests
@@ -86,8 +86,8 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 12: chat with a friend through the controller's calls the chat views are wired to: send, edit, mark the
-        /// friend's message read, read the history (its answer as the social model hands it on), delete.
+        /// Job 12's edit and delete, which no chat view offers (`--job chat` runs the rest through the screens): through the
+        /// controller's calls, the player's message sent, edited, the friend's marked read, the history read, his deleted.
         /// </summary>
         [Fact]
         public void ChatMessageSentEditedReadListedAndDeleted()
