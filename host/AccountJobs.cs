@@ -227,6 +227,10 @@ namespace Host
         {
             const string View = "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView";
             var lobby = typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.UI.LobbyManager");
+            // The client's sign-in (AuthManager.IsAuthorized): off from the server change until the new connection's sign-in,
+            // frames apart, while the server may see the old connection go and the new one sign in between two frames.
+            var auth = typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.UI.AuthManager");
+            Func<bool> signedIn = () => (bool)auth.GetProperty("IsAuthorized").GetValue(auth.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null));
             int step = 0, stepAt = 0;
             bool wentOffline = false;
             string shown = null;
@@ -253,7 +257,7 @@ namespace Host
                     view.GetType().GetMethod("OnCheckButtonButtonClicked").Invoke(view, null);
                     step = 3;
                 }
-                else if (step == 3 && (wentOffline |= !account.IsOnline) && !(Screens.Current() ?? "").Contains("WorksOnServerDialog") && account.IsOnline)
+                else if (step == 3 && (wentOffline |= !signedIn()) && !(Screens.Current() ?? "").Contains("WorksOnServerDialog") && signedIn() && account.IsOnline)
                 {
                     report($"job works-on-server done: {shown}; after the works the check closes it and the player {account.Id} is signed in again");
                     return false;

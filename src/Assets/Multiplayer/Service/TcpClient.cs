@@ -123,6 +123,10 @@ namespace Assets.Multiplayer.Service
         {
             LogWithTime("StopAllCoroutines");
             StopAllCoroutines();
+            // The connection is marked broken before the socket closes, so the read its closing
+            // cancels is taken as this break (OnDisconnected), and so that the Reconnect coroutine
+            // opens a new socket on its next pass.
+            _isConnectionBreak = true;
 
             try{
                 if (_client != null)
@@ -137,9 +141,6 @@ namespace Assets.Multiplayer.Service
 
             _packetProtocol.ClearBuffers();
             _isCheckConnection = false;
-            // The connection is marked broken so that the Reconnect coroutine opens a new socket
-            // on its next pass.
-            _isConnectionBreak = true;
         }
 
         public void SetEnable(bool isEnable)
