@@ -112,7 +112,7 @@ namespace Host
         }
 
         /// <summary>The social screen, while it is on top.</summary>
-        private static Component Social()
+        internal static Component Social()
         {
             var view = NavigationController.IsInitialized ? NavigationController.Instance.CurrentView : null;
             return view != null && view.MapName == "SocialActivity" && IsShown(view) ? view : null;

@@ -9,7 +9,6 @@ using Assets.Scripts.UI.Views.Lobby.Profile;
 using Assets.Scripts.UI.Views.Shared.SocialActivity;
 using Newtonsoft.Json.Linq;
 using StandIns;
-using UINavigator.Core;
 using UnityEngine;
 using static Host.SocialJobs;
 
@@ -46,7 +45,7 @@ namespace Host
             RemotePlayer askerClient = null, otherClient = null;
             ServerAccount me = null;
             string listed = null, nobody = null, request = null, reported = null, requests = null, answered = null, removed = null;
-            Func<Component> social = () => NavigationController.Instance.CurrentView?.MapName == "SocialActivity" ? NavigationController.Instance.CurrentView : null;
+            Func<Component> social = Social;
             Func<Component> friendsList = () => (Component)social().GetType().GetField("_friendsList", Members).GetValue(social());
             Func<Component> find = () => IsShown(Hands.Find(FindDialog)) ? Hands.Find(FindDialog) : null;
             Func<string, object> result = name => Get(Get(find(), "_resultBlock"), name);

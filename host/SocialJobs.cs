@@ -28,19 +28,20 @@ namespace Host
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string AnswerDialog = "Assets.Scripts.GameTableUI.Views.Views.Shared.AnswerInviteToRoom.AnswerInviteToRoomDialog";
+        private const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
+        private static readonly Assembly Game = typeof(MultiplayerController).Assembly;
 
         /// <summary>Whether the lobby header's social button is there, its prefab's call (the social screen shown) wired on the shown copy.</summary>
         internal static bool SocialButton()
         {
-            return Hands.WireChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SocialButton", view => () => Assets.Scripts.Helpers.UINavigationHelper.ShowUnique("SocialActivity"));
+            return Hands.WireChild(Header, "SocialButton", view => () => Assets.Scripts.Helpers.UINavigationHelper.ShowUnique("SocialActivity"));
         }
 
         /// <summary>Taps the lobby header's social button.</summary>
         internal static string TapSocialButton()
         {
-            return Hands.TapChild("Assets.Scripts.UI.Views.Lobby.Header.HeaderView", "SocialButton") ? "user: presses the lobby's social button" : null;
+            return Hands.TapChild(Header, "SocialButton") ? "user: presses the lobby's social button" : null;
         }
-        private static readonly Assembly Game = typeof(MultiplayerController).Assembly;
 
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
         public static bool Select(string name, BootOptions options)
@@ -268,7 +269,6 @@ namespace Host
             const string CodeDialog = "Assets.Scripts.UI.Views.Lobby.Referal.EnterCodeFromMessageDialog";
             const string InviteDialog = "Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab.InviteFriendsDialog";
             const string VkSettings = "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity";
-            const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
             if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
                 Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
             var mentor = state.CreateAccount("Mentor");
