@@ -18,6 +18,7 @@ namespace Host
         private const string DailyBonusView = "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity";
         private const string BindResultDialog = "Assets.Scripts.Authentication.AccountBindResultDialog";
         private const string ConfirmDialog = "Assets.Scripts.Authentication.AccountChangeConfirmDialog";
+        private const string FailedDialog = "Assets.Scripts.LobbyUI.Authentication.AuthenticationFailedDialog";
 
         /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
         public static bool Select(string name, BootOptions options)
@@ -29,12 +30,17 @@ namespace Host
                 "remove-provider" => RemoveProvider(state, options.Report),
                 "works-on-server" => WorksOnServer(state, options.Report),
                 "relogin" => Relogin(state, options.Report),
+                "sign-in-refused" => SignInRefused(state, options.Report),
                 _ => null
             };
-            if (step == null)
+            var fromStart = name == "version" || name == "maintenance" ? PreloaderCheck(name == "version", state, options.Report) : null;
+            if (step == null && fromStart == null)
                 return false;
             options.ServerState = state;
-            options.AfterLobby = InLobby(step);
+            if (fromStart != null)
+                options.FromStart = InLobby(fromStart);
+            else
+                options.AfterLobby = InLobby(step);
             return true;
         }
 
@@ -47,6 +53,79 @@ namespace Host
         private static bool Shown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
+        }
+
+        /// <summary>"MAP with its content CLASS" while the content view of the class is shown in a content dialog, else null.</summary>
+        internal static string DialogWithContent(string contentType)
+        {
+            var content = Hands.Find(contentType);
+            var dialog = Shown(content) ? content.GetComponentInParent(typeof(Assets.Scripts.UI.Dialogs.ContentDialog)) as UIView : null;
+            return Shown(dialog) ? $"{dialog.MapName} with its content {content.GetType().Name}" : null;
+        }
+
+        /// <summary>
+        /// Job 1's checks from the start: the job ships its own settings asset (Config/ConnectSettings, a Resources
+        /// placeholder, as a build with other settings holds it), with a minimum version above the app's ("version") or
+        /// the maintenance flag set ("maintenance"). The preloader then stops with its dialog: MinimumVersionDialog, whose
+        /// content shows its text and button text and whose store button (its prefab's call, OnToStoreButtonClicked) the
+        /// player presses, or WorksOnServerDialog with its message. The preloader goes no further: no client connects.
+        /// </summary>
+        private static Func<int, bool> PreloaderCheck(bool version, StandIns.GameServerState state, Action<string> report)
+        {
+            const string View = "Assets.Scripts.UI.Views.Lobby.MinimumVersion.MinimumVersionView";
+            const string Message = "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView";
+            var settings = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("Config/ConnectSettings").text);
+            var app = Application.version.Split('.');
+            var minimum = $"{app[0]}.{int.Parse(app[1]) + 1}.0";
+            foreach (Newtonsoft.Json.Linq.JObject server in settings.PropertyValues())
+            {
+                if (version)
+                    server["MinimumVersion"] = minimum;
+                else
+                    server["IsWorkOnServer"] = true;
+            }
+            Resources.AddPlaceholder("Config/ConnectSettings", new TextAsset(settings.ToString()));
+            report(version ? $"settings: MinimumVersion {minimum}, app version {Application.version}" : "settings: IsWorkOnServer true");
+            string shown = null, opened = null;
+            Application.LogCallback onLog = (message, stack, type) =>
+            {
+                if (message.StartsWith("Application.OpenURL"))
+                    opened = message;
+            };
+            int shownAt = 0;
+            return frame =>
+            {
+                var name = version ? "version" : "maintenance";
+                if (shown == null && (shown = DialogWithContent(version ? View : Message)) != null)
+                {
+                    var content = Hands.Find(version ? View : Message);
+                    Func<string, string> text = field => ((UnityEngine.UI.Text)content.GetType().GetField(field, Members).GetValue(content)).text;
+                    shown += version ? $" (text \"{text("_text")}\", button \"{text("_buttonText")}\")" : $" (\"{text("_text")}\")";
+                    shownAt = frame;
+                }
+                else if (shown != null && frame - shownAt == 30)
+                {
+                    if (!version)
+                    {
+                        report($"job maintenance done: {shown}; no client connected (server accounts {state.Accounts.Count})");
+                        return false;
+                    }
+                    Hands.WireChild(View, "ToStoreButton", view => (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, "OnToStoreButtonClicked"));
+                    Application.logMessageReceived += onLog;
+                    report("user: presses the store button in MinimumVersionDialog");
+                    Hands.TapChild(View, "ToStoreButton");
+                    Application.logMessageReceived -= onLog;
+                }
+                else if (shown != null && frame - shownAt == 60)
+                {
+                    report($"job version done: {shown}; the store button opens {opened ?? "nothing (no Application.OpenURL)"}, the dialog stays ({Screens.Current()}); no client connected (server accounts {state.Accounts.Count})");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job {name} failed: shown {shown ?? "nothing"}, screen {Screens.Current()}");
+                return false;
+            };
         }
 
         /// <summary>
@@ -96,6 +175,53 @@ namespace Host
             return top == "AuthenticationActivity" && Shown(Hands.Find(AuthenticationActivity));
         }
 
+        /// <summary>Half a second after the lobby's sign-in activity is on top, the player presses its VK button; true on the frame he does.</summary>
+        private static Func<bool> PressVk(Action<string> report)
+        {
+            int onTop = 0;
+            return () =>
+            {
+                if (!SignInActivityOnTop(report) || ++onTop <= 30 || !Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                    return false;
+                report("user: presses _vkButton in AuthenticationActivity");
+                return true;
+            };
+        }
+
+        /// <summary>
+        /// Job 2's refused sign-in: VK refuses the player (the sign-in stand-in's Refuse, which DURAK_SIGNIN_REFUSE=1 sets);
+        /// the lobby's sign-in activity shows AuthenticationFailedDialog with its content, whose OK button (wired by its
+        /// code) closes it; nothing is bound.
+        /// </summary>
+        private static Func<int, bool> SignInRefused(StandIns.GameServerState state, Action<string> report)
+        {
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            StandIns.LocalSignIn.Refuse = true;
+            var pressVk = PressVk(report);
+            int step = 0;
+            string shown = null;
+            return frame =>
+            {
+                if (step == 0 && pressVk())
+                    step = 1;
+                else if (step == 1 && (shown = DialogWithContent(FailedDialog)) != null && Tap(Hands.Find(FailedDialog), "_okButton"))
+                {
+                    report("user: presses OK in AuthenticationFailedDialog");
+                    step = 2;
+                }
+                else if (step == 2 && SignInActivityOnTop(report))
+                {
+                    report($"job sign-in-refused done: {shown}; its OK button closes it ({Screens.Current()}); server VK id {state.Accounts.Values.Single().VkId ?? "none"}, client VK {VkStatus()}");
+                    return false;
+                }
+                if (frame < 900)
+                    return true;
+                report($"job sign-in-refused failed at step {step}: screen {Screens.Current()}");
+                return false;
+            };
+        }
+
         /// <summary>
         /// Job 3, switching accounts: the VK user is already bound to another account; signing in with VK from the lobby's
         /// sign-in activity offers the switch (SwitchAccount: AccountSelectionDialog with both accounts); the player enters
@@ -109,15 +235,15 @@ namespace Host
             other.VkId = StandIns.LocalSignIn.Id;
             state.StartChips = state.LeagueBets[0];
             state.DailyBonusChips = 0;
-            int step = 0, onTop = 0, stepAt = 0;
+            int step = 0, stepAt = 0;
             string before = null;
+            var pressVk = PressVk(report);
             return frame =>
             {
                 var player = (string)EconomyJobs.Stored("PlayerId");
-                if (step == 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
+                if (step == 0 && pressVk())
                 {
                     before = player;
-                    report("user: presses _vkButton in AuthenticationActivity");
                     step = 1; stepAt = frame;
                 }
                 else if (step == 1 && frame - stepAt > 30 && Tap(Hands.Find(SelectionDialog), "_newAccountView._enterButton"))
@@ -190,15 +316,13 @@ namespace Host
         /// </summary>
         internal static Func<int, bool> BindVk(StandIns.GameServerState state, Action<string> report)
         {
-            int onTop = 0, pressedAt = -1;
+            int pressedAt = -1;
+            var pressVk = PressVk(report);
             return frame =>
             {
                 var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
-                if (pressedAt < 0 && SignInActivityOnTop(report) && ++onTop > 30 && Tap(Hands.Find(AuthenticationActivity), "_vkButton"))
-                {
-                    report("user: presses _vkButton in AuthenticationActivity");
+                if (pressedAt < 0 && pressVk())
                     pressedAt = frame;
-                }
                 else if (pressedAt >= 0 && account?.VkId != null && VkStatus() && frame - pressedAt > 30 && Tap(Hands.Find(BindResultDialog), "_okButton"))
                 {
                     report("user: presses OK in AccountBindResultDialog");
@@ -271,12 +395,17 @@ namespace Host
     
         /// <summary>
         /// Job 8's relogin screen: the player presses logout in the profile's account rows, which clears the stored tokens,
-        /// signs out and reconnects (the server ends the session); the relogin screen (ReloginActivity) shows.
+        /// signs out and reconnects (the server ends the session); the relogin screen (ReloginActivity) shows. Its new game
+        /// button shows NewGameDialog with its content, whose OK button quits the application (Application.Quit).
         /// </summary>
         private static Func<int, bool> Relogin(StandIns.GameServerState state, Action<string> report)
         {
+            const string Relogin = "Assets.Scripts.LobbyUI.Relogin.ReloginActivity";
+            const string NewGame = "Assets.Scripts.LobbyUI.Authentication.NewGameDialog";
             Component rows = null;
             bool pressed = false, wentOffline = false;
+            string signedOut = null, newGame = null;
+            int shownAt = 0;
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
@@ -287,17 +416,28 @@ namespace Host
                     report("user: presses logout in the profile");
                     pressed = true;
                 }
-                else if (pressed && (wentOffline |= !account.IsOnline) && (Screens.Current() ?? "").StartsWith("ReloginActivity"))
+                else if (signedOut == null && pressed && (wentOffline |= !account.IsOnline) && (Screens.Current() ?? "").StartsWith("ReloginActivity"))
                 {
                     var saver = Hands.Find("Zentenex.Helper.ClientOnlySaver");
                     var table = saver.GetType().GetProperty("SmartHashtable").GetValue(saver);
                     var access = (string)table.GetType().GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(table, new object[] { "access", "none" });
-                    report($"job relogin done: {Screens.Current().Split(' ')[0]} shown; player {account.Id} signed out (online {account.IsOnline}), stored token \"{access}\"");
+                    signedOut = $"{Screens.Current().Split(' ')[0]} shown; player {account.Id} signed out (online {account.IsOnline}), stored token \"{access}\"";
+                    shownAt = frame;
+                }
+                else if (signedOut != null && newGame == null && frame - shownAt > 30 && Shown(Hands.Find(Relogin)) && Tap(Hands.Find(Relogin), "_newGameButton"))
+                {
+                    report("user: presses the new game button in ReloginActivity");
+                    newGame = "";
+                }
+                else if (newGame == "" && DialogWithContent(NewGame) is string dialog && Tap(Hands.Find(NewGame), "_okButton"))
+                {
+                    report("user: presses OK in NewGameDialog");
+                    report($"job relogin done: {signedOut}; its new game button shows {dialog}, whose OK button quits (Application.Quit: quit requested {Application.quitRequested})");
                     return false;
                 }
                 if (frame < 900)
                     return true;
-                report($"job relogin failed: pressed {pressed}, screen {Screens.Current()}, online {account.IsOnline}");
+                report($"job relogin failed: pressed {pressed}, shown {signedOut ?? "nothing"}, new game {newGame ?? "not pressed"}, screen {Screens.Current()}, online {account.IsOnline}");
                 return false;
             };
         }

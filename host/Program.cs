@@ -26,6 +26,9 @@ namespace Host
         /// <summary>The player's part once the lobby is reached, called each frame; the start goes on (up to Frames) while it returns true.</summary>
         public Func<BootResult, bool> AfterLobby;
 
+        /// <summary>The player's part from the first frame, for a job whose screens show before the lobby: called each frame; the start goes on while it returns true, and ends well once it returned false.</summary>
+        public Func<BootResult, bool> FromStart;
+
         /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
         public Func<bool> Job;
     }
@@ -88,7 +91,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|version|maintenance]");
                         return 2;
                 }
             }
@@ -97,7 +100,7 @@ namespace Host
             options.Report($"stopped after {result.Frames} frames: scene {result.Scene ?? "none"}, screen {result.Screen ?? "none"}, " +
                            (result.LobbyReached ? $"lobby reached as player {result.PlayerId} with {result.Rooms.Count} rooms" : "lobby not reached") +
                            $", {result.Exceptions.Count} exceptions logged");
-            return result.LobbyReached && result.Exceptions.Count == 0 ? 0 : 1;
+            return (result.LobbyReached || result.Frames < options.Frames && options.FromStart != null) && result.Exceptions.Count == 0 ? 0 : 1;
         }
 
         /// <summary>Runs the start once, in this process, and tells what it reached.</summary>
@@ -151,7 +154,9 @@ namespace Host
                     // Once the lobby lists its rooms, one more second lets what it opens on entry (the daily bonus) show.
                     if (!result.LobbyReached && screens.LobbyShown())
                         result.LobbyReached = true;
-                    if (result.LobbyReached && options.AfterLobby != null)
+                    if (options.FromStart != null && !options.FromStart(result))
+                        limit = frame;
+                    else if (result.LobbyReached && options.AfterLobby != null)
                         limit = options.AfterLobby(result) ? options.Frames : frame;
                     else if (result.LobbyReached && limit == options.Frames && (options.Job == null || options.Job()))
                         limit = Math.Min(limit, frame + SettleFrames);

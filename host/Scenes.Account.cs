@@ -15,6 +15,11 @@ namespace Host
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Relogin.ReloginActivity").Fill("_newGameButton", "_loadingObj");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.MultipleConnect.WorksOnServerView")).Fill("_text", "_buttonText");
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.Authentication.AccountBindResultDialog")).Fill("_okButton", "_bindedObj", "_unbindedObj", "_providerIconsList");
+            foreach (var dialog in new[] { "Assets.Scripts.LobbyUI.Authentication.AuthenticationFailedDialog", "Assets.Scripts.Authentication.AccountNotFoundDialog", "Assets.Scripts.LobbyUI.Authentication.NewGameDialog" })
+                UIObject(preloader.Template("_viewsHolder._views", dialog)).Fill("_okButton");
+            // The version dialog's content; its store button calls OnToStoreButtonClicked (the prefab's call, wired by the version job).
+            var version = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.MinimumVersion.MinimumVersionView")).Fill("_text", "_buttonText");
+            Control<UnityEngine.UI.Button>(version.GameObject, "ToStoreButton");
         }
     }
 }

@@ -113,6 +113,8 @@ namespace Host
             UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView")).Fill("_spinner", "_text");
             SocialTemplates(preloader);
             AccountViews(s, preloader);
+            // The preloader's UI root with the navigator's layers: PreloaderNavigationMap's dialogs open in them.
+            Layers(s.Add("UnityEngine.Canvas"));
             preloader.Template("_viewsHolder._views", "Assets.Scripts.LobbyUI.Authentication.AuthenticationActivity")
                 .Fill("_continueButton", "_vkButton", "_closeButton", "_appearanceTimelineAsset", "_disappearanceTimelineAsset",
                       "_playableDirector", "_playableDirectorStateListener", "_loadingObj")

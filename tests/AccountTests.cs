@@ -84,13 +84,27 @@ namespace Durak.Tests
             Assert.Matches(@"^job works-on-server done: WorksOnServerDialog shows ""Works on the server""; after the works the check closes it and the player \d+ is signed in again$", line);
         }
 
-        /// <summary>Job 8's relogin screen: logging out in the profile signs the player out, clears the stored token and shows ReloginActivity.</summary>
+        /// <summary>
+        /// Job 8's relogin screen: logging out in the profile signs the player out, clears the stored token and shows
+        /// ReloginActivity; its new game button shows NewGameDialog with its content, whose OK button quits.
+        /// </summary>
         [Fact]
         public void LoggingOutShowsTheReloginScreen()
         {
             var line = Job("relogin");
 
-            Assert.Matches(@"^job relogin done: ReloginActivity shown; player \d+ signed out \(online False\), stored token """"$", line);
+            Assert.Matches(@"^job relogin done: ReloginActivity shown; player \d+ signed out \(online False\), stored token """"; " +
+                           @"its new game button shows NewGameDialog with its content NewGameDialog, whose OK button quits \(Application.Quit: quit requested True\)$", line);
+        }
+
+        /// <summary>Job 2's refused sign-in: VK refuses, the sign-in activity shows AuthenticationFailedDialog with its content, its OK button closes it; nothing is bound.</summary>
+        [Fact]
+        public void ARefusedSignInShowsTheFailedDialog()
+        {
+            var line = Job("sign-in-refused");
+
+            Assert.Equal("job sign-in-refused done: AuthenticationFailedDialog with its content AuthenticationFailedDialog; its OK button closes it " +
+                         "(AuthenticationActivity over SelectTableActivity); server VK id none, client VK False", line);
         }
 
         /// <summary>Runs the host with the job in a process of its own and returns its last "job NAME ..." line; the start must end well.</summary>

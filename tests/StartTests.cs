@@ -50,5 +50,24 @@ namespace Durak.Tests
             Assert.Equal(signedUp[0].Id, result.PlayerId);
             Assert.Contains(room.Id, result.Rooms);
         }
+
+        /// <summary>Job 1's version check: settings with a minimum version above the app's stop the start at MinimumVersionDialog, whose store button is pressed.</summary>
+        [Fact]
+        public void AMinimumVersionAboveTheAppsShowsTheVersionDialog()
+        {
+            var line = Jobs16To23Tests.RunJob(_output, "version", 900);
+
+            Assert.Matches(@"^job version done: MinimumVersionDialog with its content MinimumVersionView \(text ""MESSAGE_MINIMUM_VERSION_TEXT"", button ""MESSAGE_MINIMUM_VERSION_BUTTON_TEXT""\); " +
+                           @"the store button opens nothing \(no Application.OpenURL\), the dialog stays \(MinimumVersionDialog\); no client connected \(server accounts 0\)$", line);
+        }
+
+        /// <summary>Job 1's maintenance flag: settings with IsWorkOnServer stop the start at WorksOnServerDialog with its message.</summary>
+        [Fact]
+        public void TheMaintenanceFlagShowsWorksOnServerDialog()
+        {
+            var line = Jobs16To23Tests.RunJob(_output, "maintenance", 900);
+
+            Assert.Equal(@"job maintenance done: WorksOnServerDialog with its content CommonMessageView (""MESSAGE_WORK_ON_SERVER""); no client connected (server accounts 0)", line);
+        }
     }
 }
