@@ -6,7 +6,6 @@ using Assets.Multiplayer.Social;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using StandIns;
-using UINavigator.Core;
 using UnityEngine;
 
 namespace Host
@@ -114,8 +113,7 @@ namespace Host
         /// <summary>The social screen, while it is on top.</summary>
         internal static Component Social()
         {
-            var view = NavigationController.IsInitialized ? NavigationController.Instance.CurrentView : null;
-            return view != null && view.MapName == "SocialActivity" && IsShown(view) ? view : null;
+            return Current("SocialActivity");
         }
 
         private static bool Open(Component view)

@@ -95,7 +95,7 @@ namespace Host
             public Root Set(string field, object value)
             {
                 if (Component != null)
-                    Component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(Component, value);
+                    FieldOf(Component, field).SetValue(Component, value);
                 return this;
             }
 
@@ -103,8 +103,17 @@ namespace Host
             public Root Link(string field, Root other)
             {
                 if (Component != null && other.Component != null)
-                    Component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(Component, other.Component);
+                    FieldOf(Component, field).SetValue(Component, other.Component);
                 return this;
+            }
+
+            /// <summary>The component's field, declared by its class or a base class.</summary>
+            private static FieldInfo FieldOf(Component component, string field)
+            {
+                var type = component.GetType();
+                while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+                    type = type.BaseType;
+                return type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             }
 
             /// <summary>A blank prefab of the named class appended to the list at the path (a template the code asks for by type).</summary>

@@ -45,12 +45,21 @@ namespace Host
         /// <summary>A row's friend cells (FriendsListItem: fade, chat button, avatar), as many as the row's prefab holds.</summary>
         private static void FriendItems(Component row, int count)
         {
+            RowItems(row, count, SocialTab + "FriendsListItem", item =>
+            {
+                Placeholders.Fill(item, "_canvasGroup", "_chatButton");
+                FriendAvatar(item, "_avatarInfo");
+            });
+        }
+
+        /// <summary>A row's cells (its "_items" list) of the named class, as many as the row's prefab holds, each filled.</summary>
+        private static void RowItems(Component row, int count, string typeName, System.Action<Component> fill)
+        {
             var items = (System.Collections.IList)System.Activator.CreateInstance(row.GetType().GetField("_items", Members).FieldType);
             for (int i = 0; i < count; i++)
             {
-                var item = (Component)Placeholders.Make(Game(SocialTab + "FriendsListItem"), "FriendsListItem" + i, row.transform);
-                Placeholders.Fill(item, "_canvasGroup", "_chatButton");
-                FriendAvatar(item, "_avatarInfo");
+                var item = (Component)Placeholders.Make(Game(typeName), typeName.Substring(typeName.LastIndexOf('.') + 1) + i, row.transform);
+                fill(item);
                 items.Add(item);
             }
             Set(row, "_items", items);

@@ -57,6 +57,7 @@ namespace Host
             var vk = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity"))
                 .Fill("_avatarView", "_userInfoContainer", "_nameText", "_gameGroupText", "_developerGroupText", "_loginStatusText");
             AvatarIcon(vk.Component, "_avatarView");
+            ReferralTemplates(preloader, vk);
             // The social screen: its tabs (the friends and requests tabs: Scenes.Friends.cs; the chats tab and the open chat: Scenes.Chat.cs).
             var social = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Shared.SocialActivity.SocialActivity"))
                 .Fill("_friendsList", "_chatsList", "_tabsController", "_validationWaitingObj", "_friendsList._filter", "_friendsList._addFriendButton",

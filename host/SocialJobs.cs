@@ -148,6 +148,13 @@ namespace Host
             return atLobby;
         }
 
+        /// <summary>The navigator's screen on top, while it is the one of this name and shown; else null.</summary>
+        internal static UIView Current(string mapName)
+        {
+            var view = NavigationController.IsInitialized ? NavigationController.Instance.CurrentView : null;
+            return view != null && view.MapName == mapName && IsShown(view) ? view : null;
+        }
+
         internal static bool IsShown(Component view)
         {
             return view is UIView v && v.ViewState == UIView.State.Shown;
@@ -256,35 +263,47 @@ namespace Host
 
         /// <summary>
         /// Job 14. The header's referral button opens the referral dialog with the player's code; its "enter the code from a
-        /// message" button opens the code dialog, where the player types another player's (Mentor's) code, keeps "add to
-        /// friends" on and sends it (ReferralCode): Mentor becomes his referrer and friend, and both get the referral chips.
-        /// The invite-friends dialog's share button shares the player's code through the share sheet. The header's VK button
-        /// opens the VK settings: the player signs in to VK, the game's group shows "join", he joins it (through the VK API
-        /// stand-in) and it shows "go to the group"; inviting a VK friend (his row's button) sends the VK invitation and
-        /// tells the server (AddInvitedProviderId).
+        /// message" button opens the code dialog, where the player types another player's (Mentor's, a simulated player
+        /// online) code, keeps "add to friends" on and sends it (ReferralCode): Mentor becomes his referrer and friend, both
+        /// are credited the referral chips and get the server's "Referral" notice: the player's (MasterAdded) shows the
+        /// reward dialog (ReferralNofitications), whose take button adds the reward to the client's chips and completes the
+        /// notice; Mentor hears his (SlaveAdded). The invite-friends dialog's share button shares the player's code through
+        /// the share sheet. The header's VK button opens the VK settings: its invite button, while VK is not signed in, shows
+        /// the VK friends error, which the player closes; he signs in to VK, the game's group shows "join", he joins it
+        /// (through the VK API stand-in) and it shows "go to the group"; the invite button then opens the VK friends screen
+        /// listing his VK friends, and a friend's button sends the VK invitation and tells the server (AddInvitedProviderId).
         /// </summary>
         private static List<Step> Referral(GameServerState state, Action<string> report)
         {
             const string ReferralView = "Assets.Scripts.UI.Views.Lobby.Referal.ReferralView";
             const string CodeDialog = "Assets.Scripts.UI.Views.Lobby.Referal.EnterCodeFromMessageDialog";
+            const string RewardView = "Assets.Scripts.UI.Views.Lobby.Referal.ReferralRewardView";
             const string InviteDialog = "Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab.InviteFriendsDialog";
             const string VkSettings = "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity";
+            const string MessageView = "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView";
             if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
                 Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
             var mentor = state.CreateAccount("Mentor");
             long mentorChips = mentor.Chips, myChips = 0;
             ServerAccount me = null;
-            Component vkFriend = null;
-            string shown = null, refused = null, taken = null, shared = null, group = null;
+            RemotePlayer mentorClient = null;
+            string shown = null, refused = null, taken = null, notice = null, shared = null, error = null, group = null, listed = null;
             Func<string, string> field = name => (Hands.Find(VkSettings)?.GetType().GetField(name, Members).GetValue(Hands.Find(VkSettings)) as UnityEngine.UI.Text)?.text;
             Func<Assets.VkApiForMobile.Scripts.VkSocialPlatform> vk = () => Assets.Scripts.Social.SocialManager.UnsafeGetPlatform<Assets.VkApiForMobile.Scripts.VkSocialPlatform>("VkSocialPlatform");
+            Func<bool> inviteButton = () => Hands.WireChild(VkSettings, "InviteButton", view => () => view.GetType().GetMethod("OnInviteButtonClicked").Invoke(view, null));
+            Func<JToken> mentorNotice = () => mentorClient.Received("PlayerNotifications").SelectMany(m => m["Notifications"]).FirstOrDefault(n => (string)n["type"] == GameServer.ReferralNotification);
+            // The VK friends screen's cells on show (a row's unused cells are faded out).
+            Func<List<Component>> vkFriends = () => Current("FriendsActivity") == null ? new List<Component>() : Current("FriendsActivity").GetComponentsInChildren(Game.GetType("Assets.Scripts.GameTableUI.Views.Views.Shared.VKFriendsList.FriendsListVKItem"))
+                .Where(item => ((CanvasGroup)Get(item, "_canvasGroup")).alpha > 0f).ToList();
             return new List<Step>
             {
                 new Step("the lobby's entry dialogs closed", r => (me = Me(state, r)) != null && BackToLobby(), r =>
                 {
                     myChips = me.Chips;
-                    return Hands.TapChild(Header, "ReferalButton") ? "user: presses the header's referral button" : null;
+                    mentorClient = new RemotePlayer(mentor, state);
+                    return "others: Mentor comes online";
                 }),
+                new Step("Mentor signed in", r => mentor.IsOnline, r => Hands.TapChild(Header, "ReferalButton") ? "user: presses the header's referral button" : null),
                 new Step("the referral dialog shown", r => IsShown(Hands.Find(ReferralView)), r =>
                 {
                     var view = Hands.Find(ReferralView);
@@ -298,9 +317,19 @@ namespace Host
                     refused = $"own code refused: referrer {me.ReferralMaster ?? "none"}, chips {me.Chips}";
                     return SendCode(CodeDialog, mentor.ReferralCode);
                 }),
-                new Step("the code taken", r => me.ReferralMaster != null && (long)EconomyJobs.Stored("Chips") == me.Chips, r =>
+                new Step("the code taken, its notice's reward dialog shown and Mentor's notice heard",
+                    r => me.ReferralMaster != null && IsShown(Hands.Find(RewardView)) && Hands.WireChild(RewardView, "TakeButton", view => () => view.GetType().GetMethod("OnTakeClicked").Invoke(view, null)) && mentorNotice() != null, r =>
                 {
                     taken = $"code taken: referrer {state.Accounts[me.ReferralMaster].Name}, friends {me.Friends.Contains(mentor.Id)}, player chips {myChips} -> {me.Chips} (client {EconomyJobs.Stored("Chips")}), Mentor's {mentorChips} -> {mentor.Chips}";
+                    var heard = mentorNotice()["data"];
+                    notice = $"reward dialog {Current("ReferralRewardDialog")?.MapName} showed \"{Text(Hands.Find(RewardView), "_message")}\" {Text(Hands.Find(RewardView), "_reward")}; " +
+                             $"Mentor heard {heard["info"]} (slaves {heard["slaves"]}, chips {heard["reward"]?["chips"]})";
+                    return Hands.TapChild(RewardView, "TakeButton") ? "user: presses the reward dialog's take button" : null;
+                }),
+                new Step("the reward taken", r => Current("ReferralRewardDialog") == null && (long)EconomyJobs.Stored("Chips") == me.Chips && me.Notifications.Count == 0, r =>
+                {
+                    var master = ((Assets.Scripts.PlayerData.ReferalData)EconomyJobs.Stored("Referal")).Master;
+                    notice += $"; reward taken: client chips {EconomyJobs.Stored("Chips")}, client's referrer {state.Accounts[master].Name}, notices left on the server {me.Notifications.Count}";
                     // As the friends list's add-friend button opens it.
                     var show = Game.GetType("Assets.Scripts.UI.Views.Shared.ShowViewHandler").GetMethod("ShowContentDialog").MakeGenericMethod(Game.GetType(InviteDialog));
                     show.Invoke(null, new object[] { "InviteFriendsDialog", "SOCIAL_INVITE_FRIEND_DIALOG_TITLE", null, true, null, false });
@@ -314,7 +343,16 @@ namespace Host
                     NavigationController.Instance.Hide("InviteFriendsDialog");
                     return Hands.TapChild(Header, "VkLoginButton") ? "user: presses the header's VK button" : null;
                 }),
-                new Step("the VK settings shown", r => IsShown(Hands.Find(VkSettings)), r =>
+                new Step("the VK settings shown", r => IsShown(Hands.Find(VkSettings)) && inviteButton(),
+                    r => Hands.TapChild(VkSettings, "InviteButton") ? "user: presses the VK settings' invite button, not signed in to VK" : null),
+                new Step("the VK friends error shown", r => Current("VkFriendsErrorDialog")?.GetComponentInChildren(Game.GetType(MessageView)) != null, r =>
+                {
+                    var content = Current("VkFriendsErrorDialog").GetComponentInChildren(Game.GetType(MessageView));
+                    error = $"invite while signed out showed VkFriendsErrorDialog \"{Text(content, "_text")}\"";
+                    ProfileJobs.CloseDialog(content);
+                    return "user: closes the error dialog";
+                }),
+                new Step("the VK settings on top again", r => Current("VkSettingsActivity") != null, r =>
                 {
                     Hands.Find(VkSettings).GetType().GetMethod("OnVKLoginLogoutButtonClicked").Invoke(Hands.Find(VkSettings), null);
                     return "user: presses the VK settings' sign-in button";
@@ -325,20 +363,21 @@ namespace Host
                     Hands.Find(VkSettings).GetType().GetMethod("OnGameGroupButtonClicked").Invoke(Hands.Find(VkSettings), null);
                     return "user: presses the game's group button";
                 }),
-                new Step("the game's group joined", r => field("_gameGroupText") == "VK_GROUP_GAME" && vk().LocalUser.friends.Length > 0, r =>
+                new Step("the game's group joined", r => field("_gameGroupText") == "VK_GROUP_GAME" && vk().LocalUser.friends.Length > 0 && inviteButton(), r =>
                 {
                     group += $", then {field("_gameGroupText")} (joined {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.JoinedGroups)})";
-                    // A VK friend's row, as the friends screen's VK list shows it.
-                    vkFriend = Build("Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListItemVK", null,
-                        "_canvasGroup", "_nameLabel", "_button", "_avatarRawImage", "_defaultAvatar", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj");
-                    vkFriend.GetType().GetMethod("Repaint").Invoke(vkFriend, new object[] { vk().LocalUser.friends[0] });
-                    return null;
+                    return Hands.TapChild(VkSettings, "InviteButton") ? "user: presses the VK settings' invite button" : null;
                 }),
-                new Step("the VK friend's row ready", r => Button(vkFriend, "_button") != null, r => Tap(vkFriend, "_button") ? "user: presses the invite button of VK friend " + vk().LocalUser.friends[0].userName : null),
+                new Step("the VK friends screen lists the friends", r => vkFriends().Count == vk().LocalUser.friends.Length && Button(vkFriends()[0], "_button") != null, r =>
+                {
+                    listed = "VK friends screen listed " + string.Join(", ", vkFriends().Select(item => Text(item, "_nameLabel")));
+                    return Tap(vkFriends()[0], "_button") ? "user: presses the invite button of VK friend " + Text(vkFriends()[0], "_nameLabel") : null;
+                }),
                 new Step("the server told of the invitation", r => me.InvitedProviderIds.Count == 1, r =>
                 {
-                    report($"job referral done: {shown}; {refused}; {taken}; {shared}; {group}; VK invitations sent to {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.InvitedUsers)}, " +
+                    report($"job referral done: {shown}; {refused}; {taken}; {notice}; {shared}; {error}; {group}; {listed}; VK invitations sent to {string.Join(", ", Assets.VkApiForMobile.Scripts.VkApi.InvitedUsers)}, " +
                            $"server holds invited {string.Join(", ", me.InvitedProviderIds.Select(p => p.Item1 + ":" + p.Item2))}");
+                    mentorClient.Dispose();
                     return null;
                 }),
             };

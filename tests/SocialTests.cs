@@ -58,23 +58,32 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 14: the player's own referral code is refused, another's taken (referrer, friend, both rewarded); the share
-        /// sheet gets the invitation; VK sign-in, the game's group joined, a VK friend invited and the server told.
+        /// Job 14: the player's own referral code is refused, another's taken (referrer, friend, both credited); the server's
+        /// referral notice shows the reward dialog, whose take adds the reward on the client, and the referrer hears his; the
+        /// share sheet gets the invitation; the VK settings' invite button shows the VK friends error while signed out; VK
+        /// sign-in, the game's group joined; the invite button opens the VK friends screen, whose friend's button invites him
+        /// and tells the server.
         /// </summary>
         [Fact]
-        public void Job14_ReferralCodeShareAndVkGroupAndFriendInvitation()
+        public void Job14_ReferralCodeRewardNoticesShareAndVkGroupAndFriendsScreen()
         {
             var line = RunJob("referral");
             var m = Regex.Match(line, @"^job referral done: referral dialog shows code (\S+); own code refused: referrer none, chips (\d+); " +
-                                      @"code taken: referrer Mentor, friends True, player chips (\d+) -> (\d+) \(client (\d+)\), Mentor's (\d+) -> (\d+); shared: ""(.+)""; " +
+                                      @"code taken: referrer Mentor, friends True, player chips (\d+) -> (\d+) \(client (\d+)\), Mentor's (\d+) -> (\d+); " +
+                                      @"reward dialog ReferralRewardDialog showed ""REFERRAL_REWARD_VIEW_MASTER_ADDED"" <sprite=0>(\d+); Mentor heard SlaveAdded \(slaves 1, chips (\d+)\); " +
+                                      @"reward taken: client chips (\d+), client's referrer Mentor, notices left on the server 0; shared: ""(.+)""; " +
+                                      @"invite while signed out showed VkFriendsErrorDialog ""VK_FRIENDS_ERROR_DIALOG_MESSAGE""; " +
                                       @"VK user \S+ signed in, the game's group showed VK_GROUP_JOIN_GAME, then VK_GROUP_GAME \(joined 140415383\); " +
-                                      @"VK invitations sent to 7001, server holds invited vk:7001$");
+                                      @"VK friends screen listed Vera, Ivan; VK invitations sent to 7001, server holds invited vk:7001$");
             Assert.True(m.Success, line);
             var rules = new StandIns.GameServerState();
             Assert.Equal(rules.StartChips.ToString(), m.Groups[2].Value);
             Assert.Equal(long.Parse(m.Groups[3].Value) + rules.ReferralSlaveChips, long.Parse(m.Groups[4].Value));
-            Assert.Equal(m.Groups[4].Value, m.Groups[5].Value);
+            Assert.Equal(m.Groups[3].Value, m.Groups[5].Value);
             Assert.Equal(long.Parse(m.Groups[6].Value) + rules.ReferralMasterChips, long.Parse(m.Groups[7].Value));
+            Assert.Equal(rules.ReferralSlaveChips.ToString(), m.Groups[8].Value);
+            Assert.Equal(rules.ReferralMasterChips.ToString(), m.Groups[9].Value);
+            Assert.Equal(m.Groups[4].Value, m.Groups[10].Value);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 // Stand-in for the game server: the ladder season's end, which hands each player the result of his league group as a "LadderReward" notification.
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using MessageType = Assets.Multiplayer.MessageType;
 
 namespace StandIns
 {
@@ -29,18 +28,10 @@ namespace StandIns
                 var league = _state.LeagueIndex(account.Chips);
                 int rank = 1 + _state.Accounts.Values.Count(a => _state.LeagueIndex(a.Chips) == league &&
                                                                  (a.MoneyWin > account.MoneyWin || a.MoneyWin == account.MoneyWin && string.CompareOrdinal(a.Id, account.Id) < 0));
-                account.Notifications.Add(new ServerNotification
+                Notify(account, LadderRewardNotification, new JObject
                 {
-                    Id = _state.NextId(), Type = LadderRewardNotification, Created = GameServerState.Now,
-                    Data = new JObject
-                    {
-                        { "league", LeagueName(league) }, { "score", account.MoneyWin }, { "rank", rank },
-                        { "reward", rank == 1 ? new JObject { { "leagueUp", true } } : new JObject() }
-                    }
-                });
-                account.Session?.Send(MessageType.PlayerNotificationsReceived, new JObject
-                {
-                    { "Notifications", new JArray(account.Notifications.Select(n => new JObject { { "noteId", n.Id }, { "type", n.Type }, { "created", n.Created }, { "data", n.Data ?? new JObject() } })) }
+                    { "league", LeagueName(league) }, { "score", account.MoneyWin }, { "rank", rank },
+                    { "reward", rank == 1 ? new JObject { { "leagueUp", true } } : new JObject() }
                 });
             }
         }

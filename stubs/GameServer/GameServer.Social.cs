@@ -12,6 +12,9 @@ namespace StandIns
     {
         private const int ChatPageSize = 100;
 
+        /// <summary>The notification type of a referral code taken (the client's ReferralNofitications.Key).</summary>
+        public const string ReferralNotification = "Referral";
+
         /// <summary>The address the running server listens at (another client, such as a second player, connects there).</summary>
         public static System.Net.IPAddress Address { get { return _running == null ? null : ((System.Net.IPEndPoint)_running._listener.LocalEndpoint).Address; } }
 
@@ -66,11 +69,24 @@ namespace StandIns
             OnSignedIn(MessageType.Abuse, SendAbuse);
             OnSignedIn(MessageType.IsAbused, IsAbused);
 
-            OnSignedIn(MessageType.GetNotifications, (s, m) => s.Send(MessageType.PlayerNotificationsReceived, new JObject
-            {
-                { "Notifications", new JArray(s.Account.Notifications.Select(n => new JObject { { "noteId", n.Id }, { "type", n.Type }, { "created", n.Created }, { "data", n.Data ?? new JObject() } })) }
-            }));
+            OnSignedIn(MessageType.GetNotifications, (s, m) => SendNotifications(s.Account));
             OnSignedIn(MessageType.RemoveNotification, (s, m) => s.Send(MessageType.RemoveNotification, new JObject { { "success", s.Account.Notifications.RemoveAll(n => n.Id == (string)m["Id"]) > 0 } }));
+        }
+
+        /// <summary>Sends the player, when online, all the notifications the server keeps for him (PlayerNotifications).</summary>
+        private static void SendNotifications(ServerAccount account)
+        {
+            account.Session?.Send(MessageType.PlayerNotificationsReceived, new JObject
+            {
+                { "Notifications", new JArray(account.Notifications.Select(n => new JObject { { "noteId", n.Id }, { "type", n.Type }, { "created", n.Created }, { "data", n.Data ?? new JObject() } })) }
+            });
+        }
+
+        /// <summary>Adds a notification for the player and sends him his notifications.</summary>
+        private void Notify(ServerAccount account, string type, JObject data)
+        {
+            account.Notifications.Add(new ServerNotification { Id = _state.NextId(), Type = type, Created = GameServerState.Now, Data = data });
+            SendNotifications(account);
         }
 
         private static string Mid(ServerAccount account) { return account.Mid.ToString(); }
@@ -250,7 +266,12 @@ namespace StandIns
             });
         }
 
-        /// <summary>Takes another player's referral code once (never one's own); with addToFriends the two become friends.</summary>
+        /// <summary>
+        /// Takes another player's referral code once (never one's own); with addToFriends the two become friends. Both are
+        /// credited their referral chips (the referrer up to the configs' maxRewards referrals) and get a "Referral" notice
+        /// with them, which their clients add when the notice is taken: "MasterAdded" (the referrer's id) for the player,
+        /// "SlaveAdded" (his referrals' count) for the referrer.
+        /// </summary>
         private void ReferralCode(Session session, JObject message)
         {
             var me = session.Account;
@@ -262,12 +283,14 @@ namespace StandIns
                 me.ReferralMaster = master.Id;
                 master.Referrals.Add(me.Id);
                 me.Chips += _state.ReferralSlaveChips;
-                SendChips(me);
+                Notify(me, ReferralNotification, new JObject { { "info", "MasterAdded" }, { "id", master.Id }, { "reward", new JObject { { "chips", _state.ReferralSlaveChips } } } });
+                var slaveAdded = new JObject { { "info", "SlaveAdded" }, { "slaves", master.Referrals.Count } };
                 if (master.Referrals.Count <= _state.ReferralMaxRewards)
                 {
                     master.Chips += _state.ReferralMasterChips;
-                    SendChips(master);
+                    slaveAdded["reward"] = new JObject { { "chips", _state.ReferralMasterChips } };
                 }
+                Notify(master, ReferralNotification, slaveAdded);
                 if (IsTrue(message["addToFriends"]) && !me.Friends.Contains(master.Id))
                 {
                     me.Friends.Add(master.Id);

@@ -28,6 +28,7 @@ namespace Services.ServerNotifications
                 MultiplayerModel.Instance.AddCallback(MultiplayerCallbackType.PlayerNotificationsReceived, OnNotificationsReceived, false));
             SceneSwitcher.Execute(() => SceneSwitcher.Instance.SceneSwitched += scene => OfferAll());
             AuthManager.Execute(() => AuthManager.Instance.AuthenticationCompleted += RequestNotifications);
+            RegisterNotifications(new Assets.Scripts.UI.Views.Lobby.Referal.ReferralNofitications());
         }
 
         /// <summary>
