@@ -14,6 +14,7 @@ namespace Host
     public static partial class SocialJobs
     {
         private const string ChatsRow = "Assets.Scripts.UI.Views.Shared.SocialActivity.ChatsTab.ChatsListItem";
+        private const string FailDialog = "Assets.Scripts.UI.Views.Shared.SocialActivity.Messages.MessageSendFailDialog";
 
         /// <summary>
         /// Job 12. The player has a friend (Pal, a simulated player: friends in the server's state), who writes to him. The
@@ -22,7 +23,9 @@ namespace Host
         /// sent and shown. Pal's answer shows in the list and is marked read. The message rows offer no edit or delete
         /// control, so Pal's client edits his answer and deletes his first message (EditMessage, DeleteMessage, which the
         /// client learns of only from the history); the chat's back button leads to the chats tab, and the chat opened
-        /// again loads its history with the changes.
+        /// again loads its history with the changes. Then Pal is no longer the player's friend (in the server's state, not
+        /// told to the client): a message to him is refused (the text stays in the input); the error button of the
+        /// player's last message row shows MessageSendFailDialog, whose delete button closes it.
         /// </summary>
         private static List<Step> Chat(GameServerState state, Action<string> report)
         {
@@ -31,12 +34,12 @@ namespace Host
             ServerAccount me = null;
             ServerChat chat = null;
             Component social = null, block = null;
-            string listed = null, opened = null, empty = null, sent = null, answered = null, changed = null;
+            string listed = null, opened = null, empty = null, sent = null, answered = null, changed = null, reopened = null, refused = null, failed = null;
             Func<ServerChatMessage> answer = () => chat.Messages.LastOrDefault(m => m.From == pal.Id);
+            Func<AdvancedInputFieldPlugin.AdvancedInputField> input = () => (AdvancedInputFieldPlugin.AdvancedInputField)Get(block, "_inputField");
             Func<string, Func<BootResult, string>> type = text => r =>
             {
-                var input = (AdvancedInputFieldPlugin.AdvancedInputField)Get(block, "_inputField");
-                input.Text = text;
+                input().Text = text;
                 return Tap(block, "_sendButton") ? $"user: types \"{text}\" and taps send" : null;
             };
             Func<string, string> message = text => new JObject { { "text", text } }.ToString(Formatting.None);
@@ -77,7 +80,7 @@ namespace Host
                 }),
                 new Step("nothing sent", r => chat.Messages.Count == 1 && Button(block, "_sendButton") != null, r =>
                 {
-                    empty = $"an empty message sent nothing (server {chat.Messages.Count} message, input \"{((AdvancedInputFieldPlugin.AdvancedInputField)Get(block, "_inputField")).Text}\")";
+                    empty = $"an empty message sent nothing (server {chat.Messages.Count} message, input \"{input().Text}\")";
                     return type("hi Pal")(r);
                 }),
                 new Step("the message sent and shown", r => chat.Messages.Count == 2 && Rows(block).Count == 2 && Button(block, "_sendButton") != null, type("see you")),
@@ -101,10 +104,33 @@ namespace Host
                 }),
                 new Step("the chats tab shown again", r => Tab(social) == "Chats" && !Open(block) && Row(pal) != null && Button(Row(pal), "_openButton") != null,
                     r => Tap(Row(pal), "_openButton") ? "user: taps Pal's chat again" : null),
-                new Step("the chat's history loaded again", r => Open(block) && Rows(block).Count == 3 && Rows(block).Last().EndsWith("let's play now"), r =>
+                new Step("the chat's history loaded again", r => Open(block) && Rows(block).Count == 3 && Rows(block).Last().EndsWith("let's play now") && Button(block, "_sendButton") != null, r =>
                 {
-                    report($"job chat done: {listed}; {opened}; {empty}; {sent}; {answered}; {changed}; reopened it showed [{string.Join(" | ", Rows(block))}]; " +
-                           $"server chat {chat.Id}: [{string.Join(" | ", chat.Messages.Select(m => (m.From == me.Id ? "player" : state.Accounts[m.From].Name) + ": " + m.Text + (m.IsRead ? " (read)" : "")))}]");
+                    reopened = $"reopened it showed [{string.Join(" | ", Rows(block))}]; " +
+                               $"server chat {chat.Id}: [{string.Join(" | ", chat.Messages.Select(m => (m.From == me.Id ? "player" : state.Accounts[m.From].Name) + ": " + m.Text + (m.IsRead ? " (read)" : "")))}]";
+                    // Undone in the server's state as it was made: the client is not told.
+                    me.Friends.Remove(pal.Id);
+                    pal.Friends.Remove(me.Id);
+                    report("others: Pal is no longer the player's friend (in the server's state)");
+                    return type("are you there")(r);
+                }),
+                new Step("the message refused", r => input().interactable && chat.Messages.Count == 3, r =>
+                {
+                    Func<string, bool> mark = name => ((GameObject)SentBubbles(block).Last().GetType().GetField(name, Members).GetValue(SentBubbles(block).Last())).activeSelf;
+                    refused = $"to a former friend: server {chat.Messages.Count} messages, the chat showed [{string.Join(" | ", Rows(block))}] (last marked sent {mark("_sentObj")}, failed {mark("_failObj")}), " +
+                              $"input kept \"{input().Text}\"";
+                    return Tap(SentBubbles(block).Last(), "_errorButton") ? "user: taps the error button of his last message" : null;
+                }),
+                new Step("the send failure's dialog shown", r => (Screens.Current() ?? "").StartsWith("MessageSendFailDialog") && IsShown(Hands.Find(FailDialog))
+                    && Button(Hands.Find(FailDialog), "_deleteButton") != null, r =>
+                {
+                    var dialog = Hands.Find(FailDialog);
+                    failed = $"MessageSendFailDialog showed \"{Text(dialog.GetComponentInParent<Assets.Scripts.UI.Dialogs.ContentDialog>(), "_title")}\" with its content ({dialog.GetType().Name}, send again and delete)";
+                    return Tap(dialog, "_deleteButton") ? "user: taps its delete button" : null;
+                }),
+                new Step("the dialog closed", r => (Screens.Current() ?? "").StartsWith("SocialActivity"), r =>
+                {
+                    report($"job chat done: {listed}; {opened}; {empty}; {sent}; {answered}; {changed}; {reopened}; {refused}; {failed}, the delete closed it");
                     palClient.Dispose();
                     return null;
                 }),
@@ -149,10 +175,20 @@ namespace Host
         /// <summary>The open chat's message rows in its list's content (not its pool), in order: "me: text" for a sent bubble, "Pal: text" for a received one.</summary>
         private static List<string> Rows(Component block)
         {
-            var content = ((Zentenex.Modules.InfiniteScroll.InfiniteScrollRect)Get(Get(block, "_messagesList"), "_scroll")).Content.RectTransform;
-            return content.GetComponentsInChildren<Zentenex.Modules.InfiniteScroll.ViewHolder>().Where(row => row.transform.parent == content).OrderBy(row => row.Position)
-                .Select(row => Get(row, "_messageSent").gameObject.activeSelf ? "me: " + Text(row, "_messageSent._messageLabel") : "Pal: " + Text(row, "_messageReceived._messageLabel"))
+            return MessageRows(block).Select(row => Get(row, "_messageSent").gameObject.activeSelf ? "me: " + Text(row, "_messageSent._messageLabel") : "Pal: " + Text(row, "_messageReceived._messageLabel"))
                 .ToList();
+        }
+
+        /// <summary>The sent bubbles (MessageSent) of the open chat's rows, in order.</summary>
+        private static List<Component> SentBubbles(Component block)
+        {
+            return MessageRows(block).Select(row => Get(row, "_messageSent")).Where(bubble => bubble.gameObject.activeSelf).ToList();
+        }
+
+        private static IEnumerable<Zentenex.Modules.InfiniteScroll.ViewHolder> MessageRows(Component block)
+        {
+            var content = ((Zentenex.Modules.InfiniteScroll.InfiniteScrollRect)Get(Get(block, "_messagesList"), "_scroll")).Content.RectTransform;
+            return content.GetComponentsInChildren<Zentenex.Modules.InfiniteScroll.ViewHolder>().Where(row => row.transform.parent == content).OrderBy(row => row.Position);
         }
     }
 }

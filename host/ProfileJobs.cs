@@ -254,18 +254,21 @@ namespace Host
 
         private const string SeasonView = "UI.Views.Lobby.Ladder.LadderCompletedDialog";
         private const string LadderView = "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity";
+        private const string HelpView = "Assets.Scripts.UI.Dialogs.LongTextView";
 
         /// <summary>
         /// Job 21: two more players are on the server (one in the player's league); the lobby's league rating asks for the
         /// current league's leaderboard (GetLeaderboard, as its rating strip does when shown) and the league model holds
         /// it; the ladder button opens LadderActivity, whose request (GetLadderLeaderboard) fills the ladder manager and
-        /// its list of rows; the NextLeagueDialog the lobby opened on the chips' answer shows the new league's bet.
+        /// its list of rows; the NextLeagueDialog the lobby opened on the chips' answer shows the new league's bet; the
+        /// help button of the ladder's league widget (its prefab's call, ShowHelpMessage) shows the ladder's help text
+        /// (HelpDialog: a ContentDialog holding a LongTextView), which the dialog's close button closes.
         /// </summary>
         private static Func<int, bool> Leagues(StandIns.GameServerState state, Action<string> report)
         {
             int step = 0, at = 0;
             object league = null;
-            string leaderboard = null, ladder = null, completed = null;
+            string leaderboard = null, ladder = null, help = null, completed = null;
             return frame =>
             {
                 // The ladder's first opening shows the tutorial's ladder page, which holds the season's dialog back.
@@ -302,28 +305,42 @@ namespace Host
                     ladder = $"ladder: server league {state.LeagueIndex(account.Chips)}, client league {Stored("CurrentLeagueIndex")}, " +
                              $"rank {Stored("LadderRank")}, score {Stored("LadderScore")}, rows {string.Join(", ", Rows())}; " +
                              $"NextLeagueDialog shows bet {Text(next, "_newBetLabel")}, rating {Text(next, "_ratingLabel")}";
+                    report("user: presses the help button of the ladder's league widget");
+                    var widget = Find("Assets.Scripts.UI.Views.Lobby.Ladder.LadderPositionWigget");
+                    widget.GetType().GetMethod("ShowHelpMessage").Invoke(widget, null);
+                    step = 3; at = frame;
+                }
+                else if (step == 3 && Find(HelpView) is Component text && (Screens.Current() ?? "").StartsWith("HelpDialog") && !wait)
+                {
+                    help = $"HelpDialog shows \"{Text(text, "_textMessage")}\"";
+                    report("user: closes the help");
+                    CloseDialog(text);
+                    step = 4; at = frame;
+                }
+                else if (step == 4 && (Screens.Current() ?? "").StartsWith("LadderActivity") && !wait)
+                {
                     report("user: closes the ladder");
                     var view = Find(LadderView);
                     view.GetType().GetMethod("OnCloseButtonClicked").Invoke(view, null);
-                    step = 3; at = frame;
+                    step = 5; at = frame;
                 }
-                else if (step == 3 && !(Screens.Current() ?? "").Contains("LadderActivity"))
+                else if (step == 5 && !(Screens.Current() ?? "").Contains("LadderActivity"))
                 {
                     report("server: the ladder season ends");
                     StandIns.GameServer.EndLadderSeason();
-                    step = 4; at = frame;
+                    step = 6; at = frame;
                 }
-                else if (step == 4 && Find(SeasonView) is Component season && (Screens.Current() ?? "").StartsWith("LadderCompletedDialog") && !wait)
+                else if (step == 6 && Find(SeasonView) is Component season && (Screens.Current() ?? "").StartsWith("LadderCompletedDialog") && !wait)
                 {
                     completed = $"LadderCompletedDialog: {Text(season, "_leagueTitleLabel")}, {Text(season, "_leagueNameLabel")}, place {Text(season, "_placeLabel")}, " +
                                 $"server notifications {account.Notifications.Count}";
                     report("user: presses the dialog's reward button");
                     season.GetType().GetMethod("OnGetRewardButtonClicked").Invoke(season, null);
-                    step = 5; at = frame;
+                    step = 7; at = frame;
                 }
-                else if (step == 5 && !(Screens.Current() ?? "").Contains("LadderCompletedDialog") && account.Notifications.Count == 0 && !wait)
+                else if (step == 7 && !(Screens.Current() ?? "").Contains("LadderCompletedDialog") && account.Notifications.Count == 0 && !wait)
                 {
-                    report($"job leagues done: {leaderboard}; {ladder}; {completed}, then {account.Notifications.Count}");
+                    report($"job leagues done: {leaderboard}; {ladder}; {help}; {completed}, then {account.Notifications.Count}");
                     return false;
                 }
                 if (frame < 1200)

@@ -33,16 +33,20 @@ namespace Host
         }
 
         /// <summary>
-        /// The ads manager with its one mediator, Unity Ads (the rewarded videos the free chips and the prize increase ask
-        /// for), and the server's clock that the chips it gives set.
+        /// The ads manager with its mediators, Unity Ads (the rewarded videos the free chips and the prize increase ask
+        /// for) and the house ads' fallback, and the server's clock that the chips it gives set.
         /// </summary>
         private static void Ads(SceneBuilder s)
         {
             s.Add("Assets.ServerTimeService.ServerTimeTimer");
             var ads = s.Add("Assets.Scripts.Advertisements.AdsManager");
-            var unityAds = ads.Child("Assets.Scripts.Advertisements.Mediators.UnityAds");
-            if (unityAds.Component != null)
-                ((System.Collections.IList)Get(ads.Component, "_mediators")).Add(unityAds.Component);
+            // The list's order is the priority: the house ads' fallback (ZentenexAds, its dialog ZentenexAdsDialog) last.
+            foreach (var name in new[] { "UnityAds", "ZentenexAds" })
+            {
+                var mediator = ads.Child("Assets.Scripts.Advertisements.Mediators." + name);
+                if (mediator.Component != null)
+                    ((System.Collections.IList)Get(ads.Component, "_mediators")).Add(mediator.Component);
+            }
         }
 
         /// <summary>The lobby's countdown of the current personal offer (it follows the offers the server sends).</summary>

@@ -40,7 +40,12 @@ namespace Host
                     return true;
                 case "free-chips":
                     Sell(options.ServerState);
-                    options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report));
+                    options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report, false));
+                    return true;
+                case "house-ad":
+                    Environment.SetEnvironmentVariable("DURAK_ADS_NO_FILL", "1");
+                    Sell(options.ServerState);
+                    options.AfterLobby = InLobby(FreeChips(options.ServerState, options.Report, true));
                     return true;
                 case "offers":
                     Sell(options.ServerState);
@@ -125,16 +130,22 @@ namespace Host
         /// Job 17, free chips for a rewarded ad: the header's free-chips button opens the shop at the end of its list,
         /// where the ad row offers the chips; the player presses its take button, the ad (the ads stand-in) plays to
         /// its end, and the client asks the server for them (ActivateFreeAdvChips), which gives them; the client shows
-        /// what it got and the row waits out the cooldown (its take button hidden).
+        /// what it got and the row waits out the cooldown (its take button hidden). With <paramref name="houseAd"/> (`house-ad`)
+        /// the Unity Ads network has no fill (`DURAK_ADS_NO_FILL`), so the ad goes to the fallback mediator, ZentenexAds:
+        /// after its search for another ready mediator (about 5 s) its dialog (ZentenexAdsDialog) shows, and once its close
+        /// button can be pressed the player presses it (the prefab's call, CompleteAds), which hands the ad's result to the row.
         /// </summary>
-        private static Func<int, bool> FreeChips(StandIns.GameServerState state, Action<string> report)
+        private static Func<int, bool> FreeChips(StandIns.GameServerState state, Action<string> report, bool houseAd)
         {
+            const string HouseAdView = "Assets.Scripts.UI.Dialogs.ZentenexAdsDialog";
+            string job = houseAd ? "house-ad" : "free-chips", shown = null;
             int step = 0, asked = -1;
             long before = 0;
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
                 var row = Shown(AdRow);
+                var dialog = Hands.Find(HouseAdView) is UINavigator.Core.UIViewComponents.UIView ad && ad.ViewState == UINavigator.Core.UIViewComponents.UIView.State.Shown ? ad : null;
                 if (step == 0 && frame > 30 && Hands.TapChild(HeaderView, "FreeChips"))
                 {
                     report("user: presses the header's free chips button");
@@ -145,17 +156,25 @@ namespace Host
                     before = account.Chips;
                     report($"the shop's ad row offers {Text(row, "_chipsCount")} chips; user: presses its take button");
                     Tap(row, "TakeButton", "TakeNow");
-                    asked = frame; step = 2;
+                    asked = frame; step = houseAd ? 2 : 3;
                 }
-                else if (step == 2 && (long)EconomyJobs.Stored("Chips") != before && Screens.Current().StartsWith("PurchaseResultDialog"))
+                else if (step == 2 && dialog != null && Screens.Current().StartsWith("ZentenexAdsDialog") && ((CanvasGroup)dialog.GetType().GetField("_closeBtn", Members).GetValue(dialog)).blocksRaycasts)
                 {
-                    report($"job free-chips done: server chips {before} -> {account.Chips}; client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current().Split(' ')[0]}; " +
-                           $"the row waits ({State(row)}), next ad chips in {Timer("Banner") / 1000} s");
+                    shown = $"Unity Ads ready {UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo")}, ZentenexAdsDialog shown {(frame - asked) / 60} s after the take, " +
+                            $"server chips then {account.Chips}; ";
+                    report("user: presses the house ad's close button");
+                    Tap(dialog, "_closeBtn", "CompleteAds");
+                    step = 3;
+                }
+                else if (step == 3 && (long)EconomyJobs.Stored("Chips") != before && Screens.Current().StartsWith("PurchaseResultDialog"))
+                {
+                    report($"job {job} done: {shown}server chips {before} -> {account.Chips}; client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current().Split(' ')[0]}; " +
+                           $"the row waits ({State(row)}), next ad chips in {Timer("Banner") / 1000} s" + (houseAd ? $"; ZentenexAdsDialog still shown under it {dialog != null}" : ""));
                     return false;
                 }
                 if (frame < 900)
                     return true;
-                report($"job free-chips failed at step {step}: server chips {account.Chips}, client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current()}");
+                report($"job {job} failed at step {step}: server chips {account.Chips}, client chips {EconomyJobs.Stored("Chips")}, showing {Screens.Current()}");
                 return false;
             };
         }

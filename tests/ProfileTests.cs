@@ -26,7 +26,8 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 21: the current league's leaderboard ranks the server's players by chips won, the ladder screen lists the
-        /// player's league group and the client keeps its rank and score, and the next league's dialog shows its bet; at the
+        /// player's league group and the client keeps its rank and score, and the next league's dialog shows its bet; the
+        /// ladder's league widget's help button shows its text in the help dialog; at the
         /// season's end the second place keeps its league in the season's dialog, whose button completes the notification.
         /// </summary>
         [Fact]
@@ -35,7 +36,7 @@ namespace Durak.Tests
             var line = RunJob("leagues");
             var m = Regex.Match(line, @"^job leagues done: leaderboard of bet (\d+): 1\. Bob 700, 2\. (.+) 300, 3\. Eve 50, my rank 2; " +
                                       @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300; " +
-                                      @"NextLeagueDialog shows bet (\d+), rating 0; " +
+                                      @"NextLeagueDialog shows bet (\d+), rating 0; HelpDialog shows ""LADDER_TIPS_TEXT""; " +
                                       @"LadderCompletedDialog: LADDER_COMPLETE_SAME_LEAGUE, LADDER_(\w+)_SHORT, place 2, server notifications 1, then 0$");
             Assert.True(m.Success, line);
             Assert.Equal(m.Groups[3].Value, m.Groups[4].Value);

@@ -80,6 +80,24 @@ namespace Durak.Tests
         }
 
         /// <summary>
+        /// Job 17 with no ad from Unity Ads (no fill): the free chips' ad goes to the house ads' mediator, ZentenexAds, which
+        /// after its search for another ready mediator shows its dialog; its close button hands the ad's result to the
+        /// shop's ad row, which asks the server for the ad chips (the dialog stays under the purchase's result).
+        /// </summary>
+        [Fact]
+        public void Job17_WithNoFillTheHouseAdShowsAndItsResultGivesTheFreeChips()
+        {
+            var line = RunHost("house-ad");
+            var m = Regex.Match(line, @"^job house-ad done: Unity Ads ready False, ZentenexAdsDialog shown (\d+) s after the take, server chips then (\d+); " +
+                                      @"server chips (\d+) -> (\d+); client chips (\d+), showing PurchaseResultDialog; the row waits \(Wait\), next ad chips in (\d+) s; ZentenexAdsDialog still shown under it True$");
+            Assert.True(m.Success, line);
+            Assert.InRange(int.Parse(m.Groups[1].Value), 5, 7);
+            Assert.Equal(m.Groups[2].Value, m.Groups[3].Value);
+            Assert.Equal(long.Parse(m.Groups[3].Value) + new StandIns.GameServerState().FreeAdvChips, long.Parse(m.Groups[4].Value));
+            Assert.Equal(m.Groups[4].Value, m.Groups[5].Value);
+        }
+
+        /// <summary>
         /// Job 17: the prize increase the configs offer opens after the lobby's timeout; its watched ad activates it on
         /// the server and the client, both holding the same next time a cooldown later, and the offer closes.
         /// </summary>

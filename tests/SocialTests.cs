@@ -79,7 +79,8 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 12: the chats tab lists the friend's chat, its row opens it (history shown, read); an empty message is not sent,
-        /// two typed ones are; the friend's answer shows and is read; his edit and delete show when the chat is opened again.
+        /// two typed ones are; the friend's answer shows and is read; his edit and delete show when the chat is opened again;
+        /// once he is no longer a friend a message to him is refused, and the error button shows the send failure's dialog.
         /// </summary>
         [Fact]
         public void Job12_ChatOpenedFromTheChatsTabSendsReadsAndReloadsItsHistory()
@@ -89,8 +90,11 @@ namespace Durak.Tests
                                       @"an empty message sent nothing \(server 1 message, input """"\); sent \[me: hi Pal \| me: see you\]; " +
                                       @"Pal's answer shown \[Pal: let's play\], server marked read True, Pal heard read True; " +
                                       @"the open chat still showed \[Pal: hello \| me: hi Pal \| me: see you \| Pal: let's play\]; " +
-                                      @"reopened it showed \[(.+)\]; server chat \S+: \[(.+)\]$");
+                                      @"reopened it showed \[(.+)\]; server chat \S+: \[(.+)\]; " +
+                                      @"to a former friend: server 3 messages, the chat showed \[(.+)\] \(last marked sent True, failed False\), input kept ""are you there""; " +
+                                      @"MessageSendFailDialog showed ""MESSAGES_SEND_FAIL_POPUP_TITLE"" with its content \(MessageSendFailDialog, send again and delete\), the delete closed it$");
             Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[3].Value);
             Assert.Equal("me: hi Pal | me: see you | Pal: let's play now", m.Groups[1].Value);
             Assert.Equal("player: hi Pal | player: see you | Pal: let's play now (read)", m.Groups[2].Value);
         }

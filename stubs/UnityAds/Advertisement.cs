@@ -14,8 +14,9 @@ namespace UnityEngine.Advertisements
     }
 
     /// <summary>
-    /// Every placement is ready once Initialize has been called. An ad shown plays nothing and reports Finished
-    /// through the options' callback on the next frame (Failed when Ads is not initialized).
+    /// Every placement is ready once Initialize has been called, unless the ad network has no fill
+    /// (`DURAK_ADS_NO_FILL=1`): then none is ever ready. An ad shown plays nothing and reports Finished through the
+    /// options' callback on the next frame (Failed when Ads is not initialized or has no fill).
     /// </summary>
     public static class Advertisement
     {
@@ -26,13 +27,16 @@ namespace UnityEngine.Advertisements
         /// <summary>No ad service is reached, so the game id and test mode are not used.</summary>
         public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 
-        public static bool IsReady(string placementId) { return isInitialized; }
+        /// <summary>The ad network has no ad for any placement (`DURAK_ADS_NO_FILL=1`).</summary>
+        static bool NoFill { get { return Environment.GetEnvironmentVariable("DURAK_ADS_NO_FILL") == "1"; } }
 
-        public static PlacementState GetPlacementState(string placementId) { return isInitialized ? PlacementState.Ready : PlacementState.NotAvailable; }
+        public static bool IsReady(string placementId) { return isInitialized && !NoFill; }
+
+        public static PlacementState GetPlacementState(string placementId) { return !isInitialized ? PlacementState.NotAvailable : NoFill ? PlacementState.NoFill : PlacementState.Ready; }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            var result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            var result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
             var callback = showOptions == null ? null : showOptions.resultCallback;
             if (callback == null) return;
             Action run = null;

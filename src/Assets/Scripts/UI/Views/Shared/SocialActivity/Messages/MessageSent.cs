@@ -104,8 +104,8 @@ namespace Assets.Scripts.UI.Views.Shared.SocialActivity.Messages
 		{
 			SocialSendMessageEventArgs socialSendMessageEventArgs = (SocialSendMessageEventArgs)obj;
 			// This matches on message id, so a send result updates only the bubble for that
-			// message.
-			if (socialSendMessageEventArgs.ChatMessage.Id == _messageId)
+			// message; a refused send carries no message.
+			if (socialSendMessageEventArgs.ChatMessage?.Id == _messageId)
 			{
 				RepaintMessageStatus(isRead: false, socialSendMessageEventArgs.IsSuccess);
 			}
