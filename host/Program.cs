@@ -82,6 +82,7 @@ namespace Host
                     case "--job" when i + 1 < args.Length && TutorialJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && BannerJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && RecorderJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && LobbyJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length:
@@ -91,7 +92,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|version|maintenance|sign-in-refused]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|version|maintenance|sign-in-refused|exit|house-ad]");
                         return 2;
                 }
             }

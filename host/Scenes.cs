@@ -122,6 +122,7 @@ namespace Host
             Profile(s, preloader);
             Shop(preloader);
             NoChips(preloader);
+            DialogTemplates(preloader);
         }
     }
 }
