@@ -32,7 +32,8 @@ namespace Host
         /// tab lists them. Its find-friend button opens FindFriendDialog: a code nobody has shows "no results", another
         /// player's (Found's) referral code shows him; his card opens his profile, whose social panel (ReportPlayerViewHolder)
         /// sends him a request and reports his nickname. Two players (simulated clients) ask to be friends: the requests
-        /// tab lists them, one is accepted and one declined on his row. Mate's profile removes him through RemoveFriendDialog,
+        /// tab's badge (InvitesCount) counts them, the tab lists them, one is accepted and one declined on his row, and the
+        /// badge hides. Mate's profile removes him through RemoveFriendDialog,
         /// and the friends tab lists the player's friends again. (No screen offers the blacklist.)
         /// </summary>
         internal static List<Step> Friends(GameServerState state, Action<string> report)
@@ -44,7 +45,7 @@ namespace Host
             var other = state.CreateAccount("Other");
             RemotePlayer askerClient = null, otherClient = null;
             ServerAccount me = null;
-            string listed = null, nobody = null, request = null, reported = null, requests = null, answered = null, removed = null;
+            string listed = null, nobody = null, request = null, reported = null, badge = null, requests = null, answered = null, removed = null;
             Func<Component> social = Social;
             Func<Component> friendsList = () => (Component)social().GetType().GetField("_friendsList", Members).GetValue(social());
             Func<Component> find = () => IsShown(Hands.Find(FindDialog)) ? Hands.Find(FindDialog) : null;
@@ -116,7 +117,10 @@ namespace Host
                     return "user: closes the profile; others: Asker and Other ask the player to be friends";
                 }),
                 new Step("both requests reached the client", r => social() != null && SocialModel.Instance.InvitesIn.Count == 2 && Tab(social()) == "Friends", r =>
-                    Tap(Get(social(), "_tabsController") as Component, "_notificationsButton") ? "user: presses the requests tab" : null),
+                {
+                    badge = "requests badge " + Badge(social());
+                    return Tap(Get(social(), "_tabsController") as Component, "_notificationsButton") ? "user: presses the requests tab" : null;
+                }),
                 new Step("the requests tab lists Asker and Other", r => Tab(social()) == "Notifications" && invite(asker) != null && invite(other) != null && Button(invite(asker), "_acceptButton") != null, r =>
                 {
                     requests = "requests tab showed " + string.Join(", ", Names(Rows(Tabs + "InvitesTab.InvitesListItem", "_avatar"), "_avatar"));
@@ -130,6 +134,7 @@ namespace Host
                 new Step("Other declined", r => !me.InvitesIn.Contains(other.Id) && ((GameObject)Get(invite(other), "_inviteDeclinedObj")).activeSelf, r =>
                 {
                     answered += $", Other declined (row shows declined {((GameObject)Get(invite(other), "_inviteDeclinedObj")).activeSelf})";
+                    badge += ", then " + Badge(social());
                     Profile(mate);
                     return "user: opens Mate's profile (as a ladder row does)";
                 }),
@@ -154,7 +159,7 @@ namespace Host
                 {
                     Func<ServerAccount, string> name = a => a.Name ?? "the player";
                     Func<ServerAccount, string> friendsOf = a => $"{name(a)} [{string.Join(", ", a.Friends.Select(id => name(state.Accounts[id])).OrderBy(n => n))}]";
-                    report($"job friends done: {listed}; {nobody}; {request}; {reported}; {requests}; {answered}; {removed}; friends tab then showed {string.Join(", ", Names(FriendRows()))}; " +
+                    report($"job friends done: {listed}; {nobody}; {request}; {reported}; {badge}; {requests}; {answered}; {removed}; friends tab then showed {string.Join(", ", Names(FriendRows()))}; " +
                            $"server friends: {string.Join(", ", new[] { me, pal, mate, found, asker, other }.Select(friendsOf))}");
                     askerClient.Dispose();
                     otherClient.Dispose();
@@ -166,6 +171,14 @@ namespace Host
         private static object Get(object owner, string field)
         {
             return owner.GetType().GetField(field, Members).GetValue(owner);
+        }
+
+        /// <summary>The number the requests tab's badge (InvitesCount) shows, or "hidden" while its root is off.</summary>
+        private static string Badge(Component social)
+        {
+            var badge = social.GetComponentInChildren(typeof(SocialModel).Assembly.GetType(Tabs + "InvitesCount"), true);
+            var root = (GameObject)Get(badge, "_root");
+            return root.activeSelf ? ((UnityEngine.UI.Text)Get(badge, "_invitesCountLabel")).text : "hidden";
         }
 
         /// <summary>Types into the find-friend dialog's field, as the keyboard leaves it.</summary>

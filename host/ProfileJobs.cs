@@ -26,7 +26,12 @@ namespace Host
                     return true;
                 case "leagues":
                     options.ServerState = options.ServerState ?? new StandIns.GameServerState();
-                    options.AfterLobby = InLobby(Leagues(options.ServerState, options.Report));
+                    // Two more players before the player's start, one in his league: the lobby's strip asks on entry.
+                    var rival = options.ServerState.CreateAccount("Bob");
+                    rival.MoneyWin = 700;
+                    var poor = options.ServerState.CreateAccount("Eve");
+                    poor.Chips = options.ServerState.LeagueBets[0]; poor.MoneyWin = 50;
+                    options.AfterLobby = InLobby(Leagues(options.ServerState, new[] { rival, poor }, options.Report));
                     return true;
                 default:
                     return false;
@@ -256,42 +261,32 @@ namespace Host
         private const string LadderView = "Assets.Scripts.UI.Views.Lobby.Ladder.LadderActivity";
 
         /// <summary>
-        /// Job 21: two more players are on the server (one in the player's league); the lobby's league rating asks for the
-        /// current league's leaderboard (GetLeaderboard, as its rating strip does when shown) and the league model holds
-        /// it; the ladder button opens LadderActivity, whose request (GetLadderLeaderboard) fills the ladder manager and
-        /// its list of rows; the NextLeagueDialog the lobby opened on the chips' answer shows the new league's bet.
+        /// Job 21: two more players are on the server (one in the player's league); the lobby's leaderboard strip
+        /// (RaitingScroll) asks for the current league's leaderboard on entry (GetLeaderboard) and shows its rows; the
+        /// ladder button opens LadderActivity, whose request (GetLadderLeaderboard) fills the ladder manager and its list of
+        /// rows, the group's row with its reward tiles; the NextLeagueDialog the lobby opened on the chips' answer shows the
+        /// new league's bet. The season's end shows LadderCompletedDialog with the reward tiles of the server's reward.
         /// </summary>
-        private static Func<int, bool> Leagues(StandIns.GameServerState state, Action<string> report)
+        private static Func<int, bool> Leagues(StandIns.GameServerState state, StandIns.ServerAccount[] others, Action<string> report)
         {
             int step = 0, at = 0;
-            object league = null;
             string leaderboard = null, ladder = null, completed = null;
             return frame =>
             {
                 // The ladder's first opening shows the tutorial's ladder page, which holds the season's dialog back.
                 TutorialJobs.PassShownPage(frame, report);
-                var account = state.Accounts.Values.First();
+                var account = state.Accounts.Values.First(a => !others.Contains(a));
                 bool wait = frame - at < 30;
-                if (step == 0 && frame > 240)
+                if (step == 0 && frame > 240 && StripRows().Count > 0)
                 {
+                    var league = Get(Call("Assets.Scripts.Leagues.LeaguesManager", "get_Instance"), "CurrentLeague");
+                    leaderboard = $"the lobby's strip of league {Get(league, "Name")} (bet {Get(league, "Bet")}): {string.Join(", ", StripRows())}";
                     lock (StandIns.GameServer.Sync)
                     {
-                        var rival = state.CreateAccount("Bob");
-                        rival.Chips = account.Chips; rival.MoneyWin = 700;
-                        var poor = state.CreateAccount("Eve");
-                        poor.Chips = state.LeagueBets[0]; poor.MoneyWin = 50;
+                        others[0].Chips = account.Chips;
                         account.MoneyWin = 300;
                     }
-                    league = Get(Call("Assets.Scripts.Leagues.LeaguesManager", "get_Instance"), "CurrentLeague");
-                    report($"user: the lobby's rating shows league {Get(league, "Name")} (bet {Get(league, "Bet")})");
-                    league.GetType().GetMethod("CallUpdateRaiting").Invoke(league, null);
-                    step = 1; at = frame;
-                }
-                else if (step == 1 && Get(league, "Raiting") is System.Collections.IList rating && rating.Count > 0)
-                {
-                    var names = rating.Cast<object>().Select(u => $"{Get(u, "Rank")}. {Get(u, "Name") ?? Get(u, "Id")} {Get(u, "Score")}");
-                    leaderboard = $"leaderboard of bet {Get(league, "Bet")}: {string.Join(", ", names)}, my rank {Get(league, "MyRank")}";
-                    report("user: presses the lobby's ladder button");
+                    report($"server: the player has won 300; user: presses the lobby's ladder button");
                     var view = Call("Assets.Scripts.UI.Views.UIPool.UINavigatorData", "GetViewByType", Game.GetType(LadderView));
                     Call("UINavigator.Core.NavigationController", "Show", view, null, false);
                     step = 2; at = frame;
@@ -299,8 +294,9 @@ namespace Host
                 else if (step == 2 && Rows().Any(r => r.Contains("Bob")) && frame - at > 30)
                 {
                     var next = Find("Assets.Scripts.UI.Views.Lobby.NextLeague.NextLeagueDialog");
+                    var group = Component.FindObjectsOfType(Game.GetType("UI.Views.Lobby.Ladder.Holders.GroupHolder")).Cast<Component>().First(h => h.gameObject.activeInHierarchy);
                     ladder = $"ladder: server league {state.LeagueIndex(account.Chips)}, client league {Stored("CurrentLeagueIndex")}, " +
-                             $"rank {Stored("LadderRank")}, score {Stored("LadderScore")}, rows {string.Join(", ", Rows())}; " +
+                             $"rank {Stored("LadderRank")}, score {Stored("LadderScore")}, rows {string.Join(", ", Rows())}, group rewards {Tiles(((Component)Get(group, "_rewardContent")).transform)}; " +
                              $"NextLeagueDialog shows bet {Text(next, "_newBetLabel")}, rating {Text(next, "_ratingLabel")}";
                     report("user: closes the ladder");
                     var view = Find(LadderView);
@@ -316,6 +312,7 @@ namespace Host
                 else if (step == 4 && Find(SeasonView) is Component season && (Screens.Current() ?? "").StartsWith("LadderCompletedDialog") && !wait)
                 {
                     completed = $"LadderCompletedDialog: {Text(season, "_leagueTitleLabel")}, {Text(season, "_leagueNameLabel")}, place {Text(season, "_placeLabel")}, " +
+                                $"rewards {Tiles((Transform)Get(season, "_content"))} (server: {account.Notifications.Last().Data["reward"].ToString(Newtonsoft.Json.Formatting.None)}), " +
                                 $"server notifications {account.Notifications.Count}";
                     report("user: presses the dialog's reward button");
                     season.GetType().GetMethod("OnGetRewardButtonClicked").Invoke(season, null);
@@ -328,9 +325,32 @@ namespace Host
                 }
                 if (frame < 1200)
                     return true;
-                report($"job leagues failed at step {step}: screen {Screens.Current()}, rank {Stored("LadderRank")}");
+                report($"job leagues failed at step {step}: screen {Screens.Current()}, rank {Stored("LadderRank")}, strip {string.Join(", ", StripRows())}");
                 return false;
             };
+        }
+
+        /// <summary>The lobby strip's rows on screen, left first: "rank. name chips" (the chips' text before its sprite).</summary>
+        private static System.Collections.Generic.List<string> StripRows()
+        {
+            return Component.FindObjectsOfType(Game.GetType("UserRaitingPositionView")).Cast<Component>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.transform.GetSiblingIndex())
+                .Select(r => $"{r.transform.Find("Position").GetComponent<UnityEngine.UI.Text>().text}. {r.transform.Find("UserName").GetComponent<UnityEngine.UI.Text>().text} " +
+                             r.transform.Find("Chips").GetComponent<TMPro.TMP_Text>().text.Split(new[] { "  <sprite" }, StringSplitOptions.None)[0]).ToList();
+        }
+
+        /// <summary>
+        /// The reward tiles shown under the content, in order and not faded out: chips as their text, a league move as the
+        /// league whose icon it shows, chests as each chest's picture and count.
+        /// </summary>
+        private static string Tiles(Transform content)
+        {
+            var tiles = content.Cast<Transform>().Where(t => t.gameObject.activeSelf && (t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f)
+                .Select(t => t.GetComponents<Component>().FirstOrDefault(c => c is Services.Rewards.DrawElementsLogic.IDrawLogic)).Where(c => c != null)
+                .Select(tile => Get(tile, "_textComponent") != null ? "chips " + Text(tile, "_textComponent")
+                    : Get(tile, "_icon") is UnityEngine.UI.Image icon ? "league " + (icon.sprite != null ? icon.sprite.name : "none")
+                    : "chests " + string.Join(" ", tile.GetComponentsInChildren(Game.GetType("Assets.Scripts.Services.Rewards.RewardChest")).Select(c =>
+                        $"{((UnityEngine.UI.Image)Get(c, "_chestImage")).sprite?.name} {Text(c, "_amountText")}")));
+            return "[" + string.Join(", ", tiles) + "]";
         }
 
         /// <summary>The ladder list's player rows on screen, top first: "rank. name score".</summary>

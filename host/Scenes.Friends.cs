@@ -78,6 +78,7 @@ namespace Host
                       "_tabsController._invitesList._emptyBkg", "_tabsController._invitesList._toolsPanel", "_tabsController._invitesList._acceptAllButton",
                       "_tabsController._invitesList._declineAllButton", "_tabsController._friendsButton", "_tabsController._notificationsButton");
             var tabs = Field(social.Component, "_tabsController");
+            RequestsBadge(tabs);
             foreach (var list in new[] { Field(social.Component, "_friendsList"), Field(tabs, "_invitesList") })
                 Scroll(new SceneBuilder.Root(null, list.gameObject, list), "_scroll");
             var find = UIObject(preloader.Template("_viewsHolder._views", SocialTab + "FriendsTab.FindFriendDialog"))

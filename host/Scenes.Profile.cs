@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ namespace Host
         {
             DialogTemplate(preloader);
             s.Add("Services.ServerNotifications.ServerNotificationsManager");
-            s.Add("Services.Rewards.RewardManager");
+            RewardViews(s.Add("Services.Rewards.RewardManager"));
             var season = UIObject(preloader.Template("_viewsHolder._views", "UI.Views.Lobby.Ladder.LadderCompletedDialog"))
                 .Fill("_curtainObj", "_particlesObj", "_subTitleLabel", "_placeLabel", "_leagueTitleLabel", "_leagueNameLabel", "_playableDirector", "_leagueImage", "_content");
             foreach (var animation in new[] { "_leagueUpAnimation", "_leagueDownAnimation", "_noLeagueChangeAnimation" })
@@ -77,7 +78,7 @@ namespace Host
                     Holder("Space", "UI.Views.Lobby.Ladder.Holders.SpaceHolder", null),
                     Holder("UserItem", "UI.Views.Lobby.Ladder.Holders.UserHolder", h => Placeholders.Fill(h, "_positionBlock", "_points", "_position", "_userName", "_avatar._avatarImage", "_avatar._hatComponent", "_backgrounds")),
                     Holder("ProgressWigget", "Assets.Scripts.UI.Views.Lobby.Ladder.LadderPositionWigget", LadderLeagues)),
-                DefaultAvatars(),
+                DefaultAvatars(), LeagueIcons(), ChestIcons(), RaitingHolders(),
                 ShopHolderCategory(),
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
@@ -102,15 +103,7 @@ namespace Host
         /// <summary>The six stock avatars (DefaultAvatarsCache reads "profile_avatars" 1 to 6): blank 256x256 pictures.</summary>
         private static Zentenex.Helper.PrefabsManager.CategoryBase DefaultAvatars()
         {
-            var category = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.SpriteCategory>();
-            category.name = "profile_avatars";
-            for (int i = 1; i <= 6; i++)
-            {
-                var sprite = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
-                sprite.name = "avatar_" + i;
-                category.Dictionary[i.ToString()] = sprite;
-            }
-            return category;
+            return Sprites("profile_avatars", Enumerable.Range(1, 6).Select(i => (i.ToString(), "avatar_" + i)).ToArray());
         }
 
         private static GameObject _holders;

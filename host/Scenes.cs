@@ -102,7 +102,7 @@ namespace Host
                 .Share("_authView._playableDirectorStateListener._playableDirector", "_authView._playableDirector");
 
             // The view templates the code asks the navigator data for by type.
-            TutorialControls(preloader, preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity"));
+            TutorialControls(preloader, LobbyControls(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity")));
             TableScenes.Templates(preloader);
             preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.DailyBonus.DailyBonusActivity").Fill("_dayLabel", "_daysLeftLabel", "_takeButton");
             ChestTemplates(preloader);

@@ -21,6 +21,7 @@ namespace Host
         private const string AdRow = "Assets.Scripts.UI.Views.Lobby.Shop.AdShopHolder";
         private const string OfferView = "Assets.Scripts.Offers.UI.OfferSaleDialog";
         private const string PrizeView = "Assets.Scripts.UI.Views.Lobby.IncreasePrize.IncreasePrizeActivity";
+        private const string PrizeButton = "Assets.Scripts.UI.Views.Lobby.IncreasePrize.IncreasePrizeOfferView";
 
         /// <summary>The chips packs the store sells: id, its listed title (which names the chips) and price.</summary>
         private static readonly (string Id, string Title, decimal Price)[] Packs =
@@ -165,17 +166,19 @@ namespace Host
         /// has stayed on the lobby for the configs' timeout (IncreasePrizeController's timer, built by LobbyManager's
         /// start and started by each lobby activation, OnTableActivityLoaded). Any view change stops it, so the dialogs
         /// this first entry opens (daily bonus, league) stop it: the host builds and starts it again as a lobby start
-        /// with no dialog does. The player presses the offer's ad button, the ad plays to its end, and the client asks
-        /// the server (IncreasePrize), which activates it until its next time.
+        /// with no dialog does. The player closes the offer and the dialogs of the lobby's entry (the back key), and the
+        /// lobby's "+N%" button (IncreasePrizeOfferView) opens the offer again; he presses its ad button, the ad plays to its end, and the client asks the server (IncreasePrize),
+        /// which activates it until its next time.
         /// </summary>
         private static Func<int, bool> IncreasePrize(StandIns.GameServerState state, Action<string> report)
         {
             int step = 0;
-            string offered = null;
+            string offered = null, button = null;
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
                 var view = Hands.Find(PrizeView);
+                bool shown = view != null && view.gameObject.activeInHierarchy && Screens.Current().StartsWith("IncreasePrizeActivity");
                 if (step == 0 && frame == 30)
                 {
                     report("the lobby builds and starts the prize increase's timer (IncreasePrizeController.ConstructTimer, CheckLobbyTimer)");
@@ -183,16 +186,31 @@ namespace Host
                     controller.GetMethod("ConstructTimer").Invoke(null, null);
                     controller.GetMethod("CheckLobbyTimer").Invoke(null, null);
                 }
-                else if (step == 0 && view != null && view.gameObject.activeInHierarchy && Screens.Current().StartsWith("IncreasePrizeActivity"))
+                else if (step == 0 && shown)
                 {
                     offered = ((Text)view.GetType().GetField("_percentsText", Members).GetValue(view)).text;
-                    report($"the prize increase offers {offered}; user: presses its ad button");
-                    Tap(view, "_adButtonPanel/ShowAdButton", "OnShowAdButtonClicked");
+                    report($"the prize increase offers {offered}; user: closes it");
+                    view.GetType().GetMethod("OnCloseButtonClicked").Invoke(view, null);
                     step = 1;
                 }
-                else if (step == 1 && (bool)EconomyJobs.Stored("IsPrizeIncreased") && !Screens.Current().StartsWith("IncreasePrizeActivity"))
+                else if (step == 1 && SocialJobs.BackToLobby() && Hands.Find(PrizeButton) is Component lobbyButton && lobbyButton.gameObject.activeInHierarchy)
                 {
-                    report($"job increase-prize done: offered {offered}; server: increased {account.IsPrizeIncreased}, next at {account.NextPrizeIncreaseTime}; " +
+                    // Its percents and glow: the glow is on only while the prize is increased and the lobby's root screen is on top.
+                    var glow = lobbyButton.transform.Find("IncreasePrizeGlow").gameObject.activeSelf ? "on" : "off";
+                    button = $"the lobby's button \"{lobbyButton.transform.Find("PercentsText").GetComponent<TMPro.TMP_Text>().text}\" (glow {glow})";
+                    report($"{button}; user: presses it");
+                    User.Tap(lobbyButton.transform.Find("Button").gameObject);
+                    step = 2;
+                }
+                else if (step == 2 && shown)
+                {
+                    report("the offer is open again; user: presses its ad button");
+                    Tap(view, "_adButtonPanel/ShowAdButton", "OnShowAdButtonClicked");
+                    step = 3;
+                }
+                else if (step == 3 && (bool)EconomyJobs.Stored("IsPrizeIncreased") && !Screens.Current().StartsWith("IncreasePrizeActivity"))
+                {
+                    report($"job increase-prize done: offered {offered}, closed; {button} opened it again; server: increased {account.IsPrizeIncreased}, next at {account.NextPrizeIncreaseTime}; " +
                            $"client: increased {EconomyJobs.Stored("IsPrizeIncreased")}, next at {EconomyJobs.Stored("NextPrizeIncreaseActivationTime")}; showing {Screens.Current().Split(' ')[0]}");
                     return false;
                 }

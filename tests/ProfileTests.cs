@@ -25,22 +25,31 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 21: the current league's leaderboard ranks the server's players by chips won, the ladder screen lists the
-        /// player's league group and the client keeps its rank and score, and the next league's dialog shows its bet; at the
-        /// season's end the second place keeps its league in the season's dialog, whose button completes the notification.
+        /// Job 21: the lobby's leaderboard strip ranks the server's players by chips won (the player had won nothing on
+        /// entry), the ladder screen lists the player's league group with the group's reward tiles and the client keeps its
+        /// rank and score, and the next league's dialog shows its bet; at the season's end the second place keeps his league
+        /// in the season's dialog, which shows the server's reward as tiles (chips, the league kept, the chest), and whose
+        /// button completes the notification.
         /// </summary>
         [Fact]
         public void Job21_LeaderboardAndLadderRankThePlayersByChipsWon()
         {
             var line = RunJob("leagues");
-            var m = Regex.Match(line, @"^job leagues done: leaderboard of bet (\d+): 1\. Bob 700, 2\. (.+) 300, 3\. Eve 50, my rank 2; " +
-                                      @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300; " +
+            var m = Regex.Match(line, @"^job leagues done: the lobby's strip of league .+ \(bet (\d+)\): 1\. Bob 700, 2\. Eve 50, 3\. (.+) 0; " +
+                                      @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300, group rewards \[chips 200, league league_(\d+), chests wooden x1\]; " +
                                       @"NextLeagueDialog shows bet (\d+), rating 0; " +
-                                      @"LadderCompletedDialog: LADDER_COMPLETE_SAME_LEAGUE, LADDER_(\w+)_SHORT, place 2, server notifications 1, then 0$");
+                                      @"LadderCompletedDialog: LADDER_COMPLETE_SAME_LEAGUE, LADDER_(\w+)_SHORT, place 2, rewards \[chips 200, league (\w+), chests wooden x1\] " +
+                                      @"\(server: \{""chips"":200,""leagueUp"":false,""chests"":\[\{""alias"":""wooden"",""amount"":1\}\]\}\), server notifications 1, then 0$");
             Assert.True(m.Success, line);
+            var state = new StandIns.GameServerState();
+            Assert.Equal(state.LeagueBets[0].ToString(), m.Groups[1].Value);
+            Assert.Equal(m.Groups[2].Value, m.Groups[5].Value);
             Assert.Equal(m.Groups[3].Value, m.Groups[4].Value);
-            Assert.Equal(new StandIns.GameServerState().LeagueBets[int.Parse(m.Groups[3].Value)].ToString(), m.Groups[6].Value);
-            Assert.Equal("league_" + (int.Parse(m.Groups[3].Value) + 1), m.Groups[7].Value);
+            var league = "league_" + (int.Parse(m.Groups[3].Value) + 1);
+            Assert.Equal(league, "league_" + m.Groups[6].Value);
+            Assert.Equal(state.LeagueBets[int.Parse(m.Groups[3].Value)].ToString(), m.Groups[7].Value);
+            Assert.Equal(league, m.Groups[8].Value);
+            Assert.Equal(league, m.Groups[9].Value);
         }
 
         /// <summary>

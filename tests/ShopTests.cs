@@ -80,21 +80,22 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 17: the prize increase the configs offer opens after the lobby's timeout; its watched ad activates it on
-        /// the server and the client, both holding the same next time a cooldown later, and the offer closes.
+        /// Job 17: the prize increase the configs offer opens after the lobby's timeout; closed, it opens again from the
+        /// lobby's "+N%" button; its watched ad activates it on the server and the client, both holding the same next time a
+        /// cooldown later, and the offer closes.
         /// </summary>
         [Fact]
         public void Job17_AWatchedAdActivatesThePrizeIncrease()
         {
             var line = RunHost("increase-prize");
-            var m = Regex.Match(line, @"^job increase-prize done: offered \+(\d+)%; server: increased (\w+), next at (\d+); client: increased (\w+), next at (\d+); showing (\w+)$");
+            var m = Regex.Match(line, @"^job increase-prize done: offered \+(\d+)%, closed; the lobby's button ""(.*)"" \(glow off\) opened it again; server: increased (\w+), next at (\d+); client: increased (\w+), next at (\d+); showing (\w+)$");
             Assert.True(m.Success, line);
             Assert.Equal("50", m.Groups[1].Value);
-            Assert.Equal("True", m.Groups[2].Value);
-            Assert.Equal("True", m.Groups[4].Value);
-            Assert.Equal(m.Groups[3].Value, m.Groups[5].Value);
-            Assert.InRange(long.Parse(m.Groups[3].Value) - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), 0, new StandIns.GameServerState().IncreasePrizeCooldown);
-            Assert.NotEqual("IncreasePrizeActivity", m.Groups[6].Value);
+            Assert.Equal("True", m.Groups[3].Value);
+            Assert.Equal("True", m.Groups[5].Value);
+            Assert.Equal(m.Groups[4].Value, m.Groups[6].Value);
+            Assert.InRange(long.Parse(m.Groups[4].Value) - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), 0, new StandIns.GameServerState().IncreasePrizeCooldown);
+            Assert.NotEqual("IncreasePrizeActivity", m.Groups[7].Value);
         }
 
         /// <summary>

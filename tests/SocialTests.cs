@@ -28,14 +28,15 @@ namespace Durak.Tests
         /// <summary>
         /// Job 11: from the lobby's social button, the friends tab lists the player's friends; the find-friend dialog finds no
         /// one by an unknown code and another player by his referral code, whose profile sends him a request and reports his
-        /// nickname; on the requests tab one request is accepted and one declined; a friend is removed through the dialog.
+        /// nickname; the requests tab's badge counts two requests, on the requests tab one is accepted and one declined and the
+        /// badge hides; a friend is removed through the dialog.
         /// </summary>
         [Fact]
         public void Job11_FriendsFoundRequestedAnsweredAndRemovedOnTheSocialScreen()
         {
             var line = RunJob("friends");
             var m = Regex.Match(line, @"^job friends done: friends tab showed Mate, Pal; code NOBODY1 found no one \(no results shown\); code \S+ found Found, request sent: server holds it True; " +
-                                      @"Found's nickname reported: server holds name True; requests tab showed Asker, Other; Asker accepted \(row shows accepted True\), Other declined \(row shows declined True\); " +
+                                      @"Found's nickname reported: server holds name True; requests badge 2, then hidden; requests tab showed Asker, Other; Asker accepted \(row shows accepted True\), Other declined \(row shows declined True\); " +
                                       @"Mate removed through the dialog \(""(.*)""\); friends tab then showed Asker, Pal; " +
                                       @"server friends: the player \[Asker, Pal\], Pal \[the player\], Mate \[\], Found \[\], Asker \[the player\], Other \[\]$");
             Assert.True(m.Success, line);

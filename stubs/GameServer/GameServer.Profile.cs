@@ -12,14 +12,27 @@ namespace StandIns
 
         /// <summary>
         /// Ends the running server's ladder season: each player gets a "LadderReward" notification with his league, the
-        /// chips he won and his rank in his league's group (as GetLadderLeaderboard ranks it), with "leagueUp" set when
-        /// he ranks first; the players online are sent their notifications at once.
+        /// chips he won and his rank in his league's group (as GetLadderLeaderboard ranks it), and his reward
+        /// (<see cref="SeasonReward"/>); the players online are sent their notifications at once.
         /// </summary>
         public static void EndLadderSeason()
         {
             var server = _running;
             if (server == null) return;
             lock (server._state) server.EndSeason();
+        }
+
+        /// <summary>
+        /// A league group's season reward, as the client's RewardObject reads it: chips and a chest (by its alias) for every
+        /// place, more for the first, who also moves up a league.
+        /// </summary>
+        private static JObject SeasonReward(bool first)
+        {
+            return new JObject
+            {
+                { "chips", first ? 1000 : 200 }, { "leagueUp", first },
+                { "chests", new JArray(new JObject { { "alias", first ? "golden" : "wooden" }, { "amount", 1 } }) }
+            };
         }
 
         private void EndSeason()
@@ -35,7 +48,7 @@ namespace StandIns
                     Data = new JObject
                     {
                         { "league", LeagueName(league) }, { "score", account.MoneyWin }, { "rank", rank },
-                        { "reward", rank == 1 ? new JObject { { "leagueUp", true } } : new JObject() }
+                        { "reward", SeasonReward(rank == 1) }
                     }
                 });
                 account.Session?.Send(MessageType.PlayerNotificationsReceived, new JObject
