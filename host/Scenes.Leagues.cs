@@ -45,8 +45,9 @@ namespace Host
         /// <summary>
         /// The reward tiles of RewardManager's list, by the reward element each draws (job 21), one prefab per place: the ladder
         /// screen's group rows (LadderTable) and the season's dialog (LadderCompleted). Chips are a text (uGUI in the rows, TMP in
-        /// the dialog), a league move the league it leads to (MoveLeagueElement, one league up or down), chests a chest per entry
-        /// (RewardChest: its picture and count).
+        /// the dialog), chests a chest per entry (RewardChest: its picture and count); a league move, the league it leads to
+        /// (MoveLeagueElement, one league up or down), shows in the dialog only: a group's row carries both moves' flags (the
+        /// lobby's rating panel reads them), which would show the player's own league twice.
         /// </summary>
         private static void RewardViews(SceneBuilder.Root manager)
         {
@@ -59,14 +60,15 @@ namespace Host
             var tiles = new (string Name, GameObject Table, GameObject Completed)[]
             {
                 ("chips", Tile(Draw + "TextValueElement", "_textComponent", ("_textKey", "chips")), Tile(Draw + "UguiTextValueElement", "_textComponent", ("_textKey", "chips"))),
-                ("leagueUp", Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 1)), Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 1))),
-                ("leagueDown", Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", -1)), Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", -1))),
+                ("leagueUp", null, Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 1))),
+                ("leagueDown", null, Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", -1))),
                 ("chests", ChestTile(), ChestTile()),
             };
             foreach (var tile in tiles)
             {
                 var links = new Services.Rewards.RewardLinksObject();
-                links.Links[Services.Rewards.PositionUsed.LadderTable] = tile.Table;
+                if (tile.Table != null)
+                    links.Links[Services.Rewards.PositionUsed.LadderTable] = tile.Table;
                 links.Links[Services.Rewards.PositionUsed.LadderCompleted] = tile.Completed;
                 var views = System.Activator.CreateInstance(entry);
                 entry.GetField("Name").SetValue(views, tile.Name);

@@ -35,6 +35,14 @@ namespace StandIns
             };
         }
 
+        /// <summary>A ladder group's reward as GetLadderLeaderboard lists it: its places' season reward, with both league moves' flags (it moves no one down).</summary>
+        private static JObject GroupReward()
+        {
+            var reward = SeasonReward(false);
+            reward["leagueDown"] = false;
+            return reward;
+        }
+
         private void EndSeason()
         {
             foreach (var account in _state.Accounts.Values.ToList())

@@ -502,14 +502,14 @@ namespace StandIns
             session.Send(MessageType.GetLeaderboard, new JObject { { "Bet", bet }, { "Rank", ranked.IndexOf(session.Account) + 1 }, { "List", list } });
         }
 
-        /// <summary>The ladder of the player's league: one group of its players ranked by chips won, with the season reward of its places after the first.</summary>
+        /// <summary>The ladder of the player's league: one group of its players ranked by chips won, with the season reward of its places after the first (GroupReward).</summary>
         private void GetLadderLeaderboard(Session session, JObject message)
         {
             var league = _state.LeagueIndex(session.Account.Chips);
             var players = _state.Accounts.Values.Where(a => _state.LeagueIndex(a.Chips) == league).OrderByDescending(a => a.MoneyWin).ThenBy(a => a.Id).ToList();
             var group = new JObject
             {
-                { "groupType", LeagueName(league) }, { "playersNumber", players.Count }, { "playersPercent", 100 }, { "reward", SeasonReward(false) },
+                { "groupType", LeagueName(league) }, { "playersNumber", players.Count }, { "playersPercent", 100 }, { "reward", GroupReward() },
                 { "players", new JArray(players.Select((a, i) =>
                     {
                         var entry = new JObject { { "id", a.Id }, { "score", a.MoneyWin }, { "rank", i + 1 }, { "avatars", new JObject() } };
