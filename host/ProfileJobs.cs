@@ -339,15 +339,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The reward tiles shown under the content, in order and not faded out: chips as their text, a league move as the
-        /// league whose icon it shows, chests as each chest's picture and count.
+        /// The reward tiles shown under the content, in order and not faded out: chips as their text, a league move as its
+        /// kind and the league whose icon it shows, chests as each chest's picture and count.
         /// </summary>
         private static string Tiles(Transform content)
         {
             var tiles = content.Cast<Transform>().Where(t => t.gameObject.activeSelf && (t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f)
                 .Select(t => t.GetComponents<Component>().FirstOrDefault(c => c is Services.Rewards.DrawElementsLogic.IDrawLogic)).Where(c => c != null)
                 .Select(tile => Get(tile, "_textComponent") != null ? "chips " + Text(tile, "_textComponent")
-                    : Get(tile, "_icon") is UnityEngine.UI.Image icon ? "league " + (icon.sprite != null ? icon.sprite.name : "none")
+                    : Get(tile, "_icon") is UnityEngine.UI.Image icon ? $"{Get(tile, "_type")} {(icon.sprite != null ? icon.sprite.name : "none")}"
                     : "chests " + string.Join(" ", tile.GetComponentsInChildren(Game.GetType("Assets.Scripts.Services.Rewards.RewardChest")).Select(c =>
                         $"{((UnityEngine.UI.Image)Get(c, "_chestImage")).sprite?.name} {Text(c, "_amountText")}")));
             return "[" + string.Join(", ", tiles) + "]";

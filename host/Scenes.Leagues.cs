@@ -45,9 +45,9 @@ namespace Host
         /// <summary>
         /// The reward tiles of RewardManager's list, by the reward element each draws (job 21), one prefab per place: the ladder
         /// screen's group rows (LadderTable) and the season's dialog (LadderCompleted). Chips are a text (uGUI in the rows, TMP in
-        /// the dialog), chests a chest per entry (RewardChest: its picture and count); a league move, the league it leads to
-        /// (MoveLeagueElement, one league up or down), shows in the dialog only: a group's row carries both moves' flags (the
-        /// lobby's rating panel reads them), which would show the player's own league twice.
+        /// the dialog), chests a chest per entry (RewardChest: its picture and count), a league move the icon of the league it
+        /// leads to (MoveLeagueElement): in the rows, one league up or down from the player's; in the dialog, the player's
+        /// league, which the season's result has already set to the new one.
         /// </summary>
         private static void RewardViews(SceneBuilder.Root manager)
         {
@@ -60,15 +60,14 @@ namespace Host
             var tiles = new (string Name, GameObject Table, GameObject Completed)[]
             {
                 ("chips", Tile(Draw + "TextValueElement", "_textComponent", ("_textKey", "chips")), Tile(Draw + "UguiTextValueElement", "_textComponent", ("_textKey", "chips"))),
-                ("leagueUp", null, Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 1))),
-                ("leagueDown", null, Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", -1))),
+                ("leagueUp", Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 1)), Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueUp"), ("_offset", 0))),
+                ("leagueDown", Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", -1)), Tile(Draw + "MoveLeagueElement", "_icon", ("_type", "leagueDown"), ("_offset", 0))),
                 ("chests", ChestTile(), ChestTile()),
             };
             foreach (var tile in tiles)
             {
                 var links = new Services.Rewards.RewardLinksObject();
-                if (tile.Table != null)
-                    links.Links[Services.Rewards.PositionUsed.LadderTable] = tile.Table;
+                links.Links[Services.Rewards.PositionUsed.LadderTable] = tile.Table;
                 links.Links[Services.Rewards.PositionUsed.LadderCompleted] = tile.Completed;
                 var views = System.Activator.CreateInstance(entry);
                 entry.GetField("Name").SetValue(views, tile.Name);
@@ -100,8 +99,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Blank 256x256 pictures in a sprite category, by key and name: the leagues' icons ("league_icons", by the server's
-        /// league names), the chests' shop pictures ("shop_icons", by the server's chest aliases).
+        /// Blank 256x256 pictures in a sprite category, by key and name: the stock avatars, the leagues' icons ("league_icons", by
+        /// the server's league names), the chests' shop pictures ("shop_icons", by the server's chest aliases).
         /// </summary>
         private static Zentenex.Helper.PrefabsManager.CategoryBase Sprites(string name, params (string Key, string Name)[] sprites)
         {

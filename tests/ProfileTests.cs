@@ -36,19 +36,22 @@ namespace Durak.Tests
         {
             var line = RunJob("leagues");
             var m = Regex.Match(line, @"^job leagues done: the lobby's strip of league .+ \(bet (\d+)\): 1\. Bob 700, 2\. Eve 50, 3\. (.+) 0; " +
-                                      @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300, group rewards \[chips 200, chests wooden x1\]; " +
+                                      @"ladder: server league (\d+), client league (\d+), rank 2, score 300, rows 1\. Bob 700, 2\. (.+) 300, group rewards \[chips 200, leagueUp (\w+), chests wooden x1, leagueDown (\w+)\]; " +
                                       @"NextLeagueDialog shows bet (\d+), rating 0; " +
-                                      @"LadderCompletedDialog: LADDER_COMPLETE_SAME_LEAGUE, LADDER_(\w+)_SHORT, place 2, rewards \[chips 200, league (\w+), chests wooden x1\] " +
+                                      @"LadderCompletedDialog: LADDER_COMPLETE_SAME_LEAGUE, LADDER_(\w+)_SHORT, place 2, rewards \[chips 200, leagueUp (\w+), chests wooden x1\] " +
                                       @"\(server: \{""chips"":200,""leagueUp"":false,""chests"":\[\{""alias"":""wooden"",""amount"":1\}\]\}\), server notifications 1, then 0$");
             Assert.True(m.Success, line);
             var state = new StandIns.GameServerState();
             Assert.Equal(state.LeagueBets[0].ToString(), m.Groups[1].Value);
             Assert.Equal(m.Groups[2].Value, m.Groups[5].Value);
             Assert.Equal(m.Groups[3].Value, m.Groups[4].Value);
+            // The player's league (no move either way) in the group's row and in the dialog.
             var league = "league_" + (int.Parse(m.Groups[3].Value) + 1);
-            Assert.Equal(state.LeagueBets[int.Parse(m.Groups[3].Value)].ToString(), m.Groups[6].Value);
+            Assert.Equal(league, m.Groups[6].Value);
             Assert.Equal(league, m.Groups[7].Value);
-            Assert.Equal(league, m.Groups[8].Value);
+            Assert.Equal(state.LeagueBets[int.Parse(m.Groups[3].Value)].ToString(), m.Groups[8].Value);
+            Assert.Equal(league, m.Groups[9].Value);
+            Assert.Equal(league, m.Groups[10].Value);
         }
 
         /// <summary>
