@@ -286,7 +286,7 @@ namespace Host
                         others[0].Chips = account.Chips;
                         account.MoneyWin = 300;
                     }
-                    report($"server: the player has won 300; user: presses the lobby's ladder button");
+                    report("server: the player has won 300; user: presses the lobby's ladder button");
                     var view = Call("Assets.Scripts.UI.Views.UIPool.UINavigatorData", "GetViewByType", Game.GetType(LadderView));
                     Call("UINavigator.Core.NavigationController", "Show", view, null, false);
                     step = 2; at = frame;
