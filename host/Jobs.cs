@@ -112,7 +112,7 @@ namespace Host
                 finished.Add(Ended.PlayersInfo[i].Name);
             _report("table: game ended (" + Ended.Reason + "), finished in order: " + string.Join(", ", finished));
             _report("job " + _name + " done: " + Rounds.Count + " rounds, fool " + finished.LastOrDefault() + ", finished "
-                    + string.Join(", ", finished.Take(finished.Count - 1)) + ", " + _player.Moves + " moves by the player" + (_player.RefusedBack ? ", a refused card back in the hand" : ""));
+                    + string.Join(", ", finished.Take(finished.Count - 1)) + ", " + _player.Moves + " moves by the player" + (_player.RefusedBack ? ", a refused card back in the hand" : "") + "; own seat: " + _player.Seat());
         }
     }
 }

@@ -182,7 +182,7 @@ namespace Host
         }
 
         /// <summary>Another player's public room, still filling, of the quick game filter's seats and kind (the deck as given).</summary>
-        private static StandIns.ServerRoom OpenRoom(StandIns.GameServerState state, string owner, int cards)
+        internal static StandIns.ServerRoom OpenRoom(StandIns.GameServerState state, string owner, int cards)
         {
             var account = state.CreateAccount(owner);
             var room = new StandIns.ServerRoom("room-of-" + account.Id) { PlayersExpected = 2, CardsCount = cards, GameKind = "Transfer", Bet = state.LeagueBets[0] };
@@ -193,7 +193,7 @@ namespace Host
         }
 
         /// <summary>Who holds the room's seats, in turn ("the player" for the local one).</summary>
-        private static string Seats(StandIns.ServerRoom room, string playerId)
+        internal static string Seats(StandIns.ServerRoom room, string playerId)
         {
             return string.Join(", ", room.Seats.Select(x => x.PlayerId == playerId ? "the player" : x.Name));
         }

@@ -57,6 +57,7 @@ namespace Host
             private readonly bool _reconnect;
             private string _cut;
             private int _continued;
+            private string _bar, _overlay;
 
             public Table(StandIns.GameServerState state, Action<string> report, bool reconnect)
             {
@@ -70,6 +71,7 @@ namespace Host
             {
                 _frame++;
                 var scene = SceneManager.GetActiveScene().name;
+                _player.Observe();
                 switch (_step)
                 {
                     case "lobby" when _frame > 30:
@@ -92,7 +94,9 @@ namespace Host
                         TcpClient.IsConnectionManuallyBreak = true;
                         _cut = "cut";
                         break;
-                    case "play" when _cut == "cut" && !MultiplayerController.Instance.IsConnected:
+                    case "play" when _cut == "cut" && !MultiplayerController.Instance.IsConnected && Overlay() == 1:
+                        // Once the table shows the connection's loss (ConnectionStatusView's overlay faded in).
+                        _overlay = "shown while cut";
                         _report("network: the connection is back");
                         TcpClient.IsConnectionManuallyBreak = false;
                         _cut = "back";
@@ -106,6 +110,8 @@ namespace Host
                         }
                         break;
                     case "play" when _moves >= MovesBeforeSurrender && CardsSystem.IsCardDontMove:
+                        _bar = Bar();
+                        _overlay += Overlay() == 0 ? ", hidden once back" : ", still shown once back";
                         _report("user: presses the back button during the game");
                         GameActivity("OnCloseButtonClicked");
                         _step = "confirm";
@@ -129,10 +135,10 @@ namespace Host
                         var account = _state.Accounts.Values.Single();
                         if (_reconnect)
                             _report($"job reconnect done: connection cut during the game and back, game continued ({_continued} ContinueGame), {_moves} moves by the local seat after it, result {_result}, left; " +
-                                    $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                                    $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}; connection lost overlay {_overlay}; own seat: {_player.Seat()}");
                         else
                             _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
-                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}");
+                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}; signal bar {_bar}; own seat: {_player.Seat()}");
                         return false;
                 }
                 if (_frame < Limit - 60)
@@ -155,6 +161,21 @@ namespace Host
                     _result = ended.Reason + ": " + string.Join(", ", ended.PlayersInfo.Select(p => p.Position + " " + p.Name + " " + p.Prize));
                     _report("table: game ended, " + _result);
                 }, false);
+            }
+
+            /// <summary>The connection-lost overlay's opacity on the table's screen (ConnectionStatusView fades it in and out).</summary>
+            private static float Overlay()
+            {
+                var view = Shown()?.GetComponentInChildren<UI.GameTable.ConnectionStatusView>();
+                return view == null ? -1 : view.GetComponent<CanvasGroup>().alpha;
+            }
+
+            /// <summary>The table's signal bar (ConnectionSystem's status bar): its bars shown of all, and its state.</summary>
+            private static string Bar()
+            {
+                var bar = Shown().GetComponentInChildren<Assets.Scripts.GameTableUI.Components.Connection.ConnectionStatusBarComponent>();
+                var bars = (Image[])bar.GetType().GetField("_bars", Members).GetValue(bar);
+                return $"{bars.Count(b => b.gameObject.activeSelf)} of {bars.Length} bars, {bar.GetType().GetField("_currentStatus", Members).GetValue(bar)}";
             }
 
             private static void GameActivity(string method)

@@ -97,13 +97,14 @@ namespace Host
             Resources.AddPlaceholder("PrefabsData/" + category, art);
         }
 
-        private static void Sprites(string category, params string[] names)
+        private static SpriteCategory Sprites(string category, params string[] names)
         {
             var art = ScriptableObject.CreateInstance<SpriteCategory>();
             art.name = category;
             foreach (var name in names)
                 art.Dictionary[name] = (Sprite)Placeholders.Make(typeof(Sprite), name, null);
             Resources.AddPlaceholder("PrefabsData/" + category, art);
+            return art;
         }
     }
 }

@@ -85,6 +85,7 @@ namespace Host
                 FriendHolders(), InviteHolders(), ChatHolders(), MessageHolders(),
                 // The swipe hint the tutorial's swiping page shows over the demonstration table (its helper brings its animator).
                 Category("TablePrefabs", Holder("SwipingTutor", "Assets.Scripts.Extensions.AnimatorMonoBehaviourExtensions", null)),
+                FilterColors(),
             };
             s.Add("Zentenex.Modules.ResourcesSystem.LocalResourcesManager").Set("_preloadLocalCategories", categories);
         }

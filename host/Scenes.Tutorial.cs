@@ -43,7 +43,7 @@ namespace Host
         /// <summary>
         /// The controls the tutorial's lobby pages point at, as the screens' prefabs hold them: the root screen's play
         /// button ("BodyPlayBtn") and its chips ("SoftCurrency", holding "SoftCurrencyButton"), and the new game screen
-        /// (BeginGameActivity) with its choices, its two-players button and its create-game button. The host wires their
+        /// (BeginGameActivity) with its choices (among them the two-players button) and its create-game button. The host wires their
         /// clicks on the shown copies (TutorialJobs).
         /// </summary>
         internal static void TutorialControls(SceneBuilder.Root preloader, SceneBuilder.Root selectTable)
@@ -52,12 +52,10 @@ namespace Host
                 return;
             Control<Button>(selectTable.GameObject, "BodyPlayBtn");
             Control<Button>(TutorialChild(selectTable.GameObject, "SoftCurrency").gameObject, "SoftCurrencyButton");
-            var containers = new[] { "_playersCountButtonsContainer", "_cardsCountButtonsContainer", "_gameKindButtonsContainer" };
-            var begin = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity"))
-                .Fill(containers.Select(c => c + "._buttons").Append("_privateTableTumbler").ToArray());
+            var begin = UIObject(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity"));
             if (begin.GameObject == null)
                 return;
-            Control<Button>(TutorialChild(begin.GameObject, "PlayersCountContainer").gameObject, "TwoPlayersContainer");
+            NewGameChoices(begin);
             Control<Button>(begin.GameObject, "CreateGameButton");
         }
 

@@ -32,6 +32,21 @@ namespace Host
         /// <summary>The moves made (cards and buttons).</summary>
         public int Moves { get; private set; }
 
+        /// <summary>The roles the player's own seat showed on its ring (GameActivity's avatar, kept by PlayerAvatarSystem), in the order first shown.</summary>
+        public readonly List<string> Roles = new List<string>();
+
+        /// <summary>The highest and lowest seconds the own seat's turn timer showed (-1: never shown).</summary>
+        private int _timerFrom = -1, _timerTo = -1;
+
+        /// <summary>The first action hint shown (PlayerActionHint, as it fades in), or null.</summary>
+        public string Hint { get; private set; }
+
+        /// <summary>Whether the own seat's avatar showed the disconnected stub (the "avatar_data" sprite "disconnected_avatar").</summary>
+        private bool _stub;
+
+        /// <summary>Frames the player has looked for the hint while only the action button is offered (he reads it once).</summary>
+        private int _hintWait;
+
         public TablePlayer(Action<string> report)
         {
             _report = report;
@@ -40,6 +55,7 @@ namespace Host
         /// <summary>Called once a frame while the game runs.</summary>
         public void Act()
         {
+            Observe();
             if (_touches.Count > 0)
             {
                 Input.SimulateTouches(_touches.Dequeue());
@@ -108,7 +124,8 @@ namespace Host
             else
             {
                 var button = activity?.GetComponentInChildren<Assets.Scripts.UI.Views.Table.PlayerActionButton>(true);
-                if (button == null || button.ActionType == null)
+                // No card can be played: the first time, the player waits (up to a second) for the hint to show what he does.
+                if (button == null || button.ActionType == null || Hint == null && ++_hintWait < 60)
                     return;
                 _report("table: player presses " + button.ActionType);
                 // What the button's tap calls.
@@ -116,6 +133,42 @@ namespace Host
             }
             Moves++;
             _wait = 30;
+        }
+
+        /// <summary>What the table's screen shows of the player's own seat this frame: its ring's role, its turn timer, the action hint.</summary>
+        public void Observe()
+        {
+            var activity = UnityEngine.Object.FindObjectOfType(GameActivity) as Component;
+            if (activity == null)
+                return;
+            var avatar = Field(activity, "_avatarView");
+            var ring = (Component)Field(avatar, "_roleIndicator");
+            var role = (string)Field(ring, "_lastRole");
+            if (ring.gameObject.activeInHierarchy && role != null && !Roles.Contains(role))
+                Roles.Add(role);
+            var icon = (UnityEngine.UI.Image)typeof(Assets.Scripts.UI.Views.Lobby.Header.AvatarView).GetField("_avatarImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(avatar);
+            _stub |= icon != null && icon.sprite != null && icon.sprite.name == "disconnected_avatar";
+            var timer = (Component)Field(avatar, "_timer");
+            if (timer.gameObject.activeInHierarchy && int.TryParse(((UnityEngine.UI.Text)Field(timer, "_timeLabel")).text, out var seconds))
+            {
+                _timerFrom = Math.Max(_timerFrom, seconds);
+                _timerTo = _timerTo < 0 ? seconds : Math.Min(_timerTo, seconds);
+            }
+            var hint = activity.GetComponentInChildren<Assets.Scripts.UI.Messages.SystemMessages.PlayerActionHint>();
+            if (Hint == null && hint != null && hint.GetComponent<CanvasGroup>().alpha > 0)
+                Hint = ((TMPro.TMP_Text)Field(hint, "_stateText")).text;
+        }
+
+        /// <summary>The own seat as the table showed it: "ring ROLES, timer FROM to TO s, hint "TEXT"".</summary>
+        public string Seat()
+        {
+            return $"ring {(Roles.Count == 0 ? "never shown" : string.Join(" ", Roles))}, timer {(_timerFrom < 0 ? "never shown" : _timerFrom + " to " + _timerTo + " s")}, " +
+                   $"hint {(Hint == null ? "never shown" : "\"" + Hint + "\"")}" + (_stub ? ", disconnected stub shown" : "");
+        }
+
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
         }
 
         /// <summary>A touch on the card in the hand, held a frame, lifted over the zone's collider.</summary>

@@ -86,6 +86,7 @@ namespace Host
             Set(action, "_canvasGroup", action.gameObject.AddComponent<CanvasGroup>());
             var avatar = ((Component)game.Component.GetType().GetField("_avatarView", Members).GetValue(game.Component)).gameObject;
             Named(avatar, "AvatarIcon").AddComponent<Image>();
+            Scenes.TableStatus(game);
         }
 
         /// <summary>

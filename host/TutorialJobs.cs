@@ -145,22 +145,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The calls the screens' prefabs set on the controls the pages point at: the play button opens the new game screen
-        /// (LobbyManager.ShowNewGameActivity), its two-players button picks two players, its create-game button starts the
-        /// game; the table's ready button calls its panel (OnlineJobs.WireReady); the table list's chips button opens the
+        /// The calls the screens' prefabs set on the controls the pages point at: the play button opens the new game screen,
+        /// whose two-players button picks two players and whose create-game button starts the game (CreateJobs.WireNewGameScreen);
+        /// the table's ready button calls its panel (OnlineJobs.WireReady); the table list's chips button opens the
         /// shop, as the header's does.
         /// </summary>
         private static void WirePrefabCalls(System.Collections.Generic.HashSet<UnityEngine.UI.Button> readyWired)
         {
-            const string beginGame = "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity", selectTable = "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity";
-            Hands.WireChild(selectTable, "BodyPlayBtn", view => () => LobbyManager.GetMethod("ShowNewGameActivity").Invoke(Lobby(), null));
-            Hands.WireChild(selectTable, "SoftCurrencyButton", view => () => Game.GetType("Assets.Scripts.UI.Views.Lobby.Activity.LobbyShowViewHandler").GetMethod("ShowShopActivity").Invoke(null, new object[] { null }));
-            Hands.WireChild(beginGame, "CreateGameButton", view => () => view.GetType().GetMethod("OnCreateGameButtonClick").Invoke(view, null));
-            Hands.WireChild(beginGame, "TwoPlayersContainer", view =>
-            {
-                var players = view.GetType().GetField("_playersCountButtonsContainer", Members).GetValue(view);
-                return () => players.GetType().GetMethod("OnButtonClick").Invoke(players, new object[] { "2" });
-            });
+            CreateJobs.WireNewGameScreen();
+            Hands.WireChild("Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity", "SoftCurrencyButton", view => () => Game.GetType("Assets.Scripts.UI.Views.Lobby.Activity.LobbyShowViewHandler").GetMethod("ShowShopActivity").Invoke(null, new object[] { null }));
             OnlineJobs.WireReady(readyWired);
         }
 

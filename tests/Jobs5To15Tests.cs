@@ -20,7 +20,8 @@ namespace Durak.Tests
     /// <summary>
     /// Jobs 6 and 12 run from the program's start (Host.Program.Boot): once the lobby is reached the test acts as the
     /// player through the lobby's own methods that its views are wired to, and checks the server stand-in's state (job 5,
-    /// a listed table joined, runs through the table list's rows: NotifyTests; jobs 11 and 12 through the social screen: SocialTests).
+    /// a listed table joined, runs through the table list's rows, and job 6's table created through the new game screen:
+    /// NotifyTests; jobs 11 and 12 through the social screen: SocialTests).
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class Jobs5To15Tests
@@ -30,37 +31,6 @@ namespace Durak.Tests
         public Jobs5To15Tests(ITestOutputHelper output)
         {
             _output = output;
-        }
-
-        /// <summary>Job 6: with no room to join, quick game creates a public room of the filter's rules and seats the player.</summary>
-        [Fact]
-        public void QuickGameCreatesARoomOfTheFilterRules()
-        {
-            var state = new GameServerState();
-            var room = Run(state, Once(() => Lobby("BeginQuickGame"), state)).Room;
-
-            Assert.NotNull(room);
-            Assert.False(room.IsPrivate);
-            Assert.Equal(2, room.PlayersExpected);
-            Assert.Equal(36, room.CardsCount);
-            Assert.Equal("Transfer", room.GameKind);
-            Assert.Equal(state.LeagueBets[0], room.Bet);
-        }
-
-        /// <summary>Job 6: the private-table filter makes quick game create a private room, which the lobby does not list.</summary>
-        [Fact]
-        public void QuickGameWithThePrivateFilterCreatesAPrivateTable()
-        {
-            var state = new GameServerState();
-            var room = Run(state, Once(() =>
-            {
-                RoomFilterRules.ResetValues(RoomFilterRules.TypeFilter.Accessibility, "Private");
-                Lobby("BeginQuickGame");
-            }, state)).Room;
-            RoomFilterRules.ResetValues(RoomFilterRules.TypeFilter.Accessibility, "Public");
-
-            Assert.NotNull(room);
-            Assert.True(room.IsPrivate);
         }
 
         /// <summary>Job 6: a manual deal setup is sent with NewRoom and kept by the room.</summary>

@@ -5,8 +5,9 @@ using Xunit.Abstractions;
 namespace Durak.Tests
 {
     /// <summary>
-    /// Job 15's local notifications, job 6's quick game joining a listed room and job 5's listed table joined, run from
-    /// the program's start: the host (`--job NAME`, host/NotifyJobs.cs) boots to the lobby against the server stand-in,
+    /// Job 15's local notifications, job 6's quick game joining a listed room and its table created through the new game
+    /// screen, and job 5's listed table joined, run from the program's start: the host (`--job NAME`, host/NotifyJobs.cs,
+    /// host/CreateJobs.cs) boots to the lobby against the server stand-in,
     /// acts as the player and prints what the client and the server stand-in hold. Each runs in its own process.
     /// </summary>
     [Collection("UnityEngine player loop")]
@@ -42,6 +43,24 @@ namespace Durak.Tests
         {
             var line = Jobs16To23Tests.RunJob(_output, "quick-join", 3000, 90000);
             Assert.Matches(@"^job quick-join done: the table list holds rows 1; quick game seated the player in (\S+) \(2 players: Owner, the player\); server rooms 1, player's room \1$", line);
+        }
+
+        /// <summary>
+        /// Job 6, a table created through the new game screen: the table list's play button opens it; 24 cards picked with
+        /// 5 players set the players back to 2 (the screen's own rule); 4 players, 24 cards, the throwing variant and the
+        /// private tumbler create a private room of exactly those rules with the player seated, which another player's
+        /// table list leaves out (it lists the open public table).
+        /// </summary>
+        [Fact]
+        public void Job6_ThePrivateTableCreatedOnTheNewGameScreenHasItsRulesAndIsNotListed()
+        {
+            var line = Jobs16To23Tests.RunJob(_output, "create", 3000, 90000);
+            var m = Regex.Match(line, @"^job create done: the new game screen showed 2 players, 36 cards, Transfer; 5 players, then 24 cards showed 2 players, 24 cards, Transfer; " +
+                                      @"picked 4 players, 24 cards, Throwing, private; server room (\S+): 4 players, 24 cards, Throwing, private True, bet (\d+), seats: the player; " +
+                                      @"Guest's table list: (\S+) \(the open table (\S+)\)$");
+            Assert.True(m.Success, line);
+            Assert.Equal(new StandIns.GameServerState().LeagueBets[0].ToString(), m.Groups[2].Value);
+            Assert.Equal(m.Groups[4].Value, m.Groups[3].Value);
         }
 
         /// <summary>

@@ -21,13 +21,16 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 7: quick game, ready at the table, the local seat's moves taken by the server, the game surrendered through
-        /// the back button's dialog (the bet lost on the server), back in the lobby with no room.
+        /// the back button's dialog (the bet lost on the server), back in the lobby with no room. The table showed the
+        /// signal bar (ConnectionSystem; the TCP client keeps no ping or pong times, so it falls to Bad) and the player's
+        /// own seat with his role on its ring (PlayerAvatarSystem; the server stand-in runs no turn timers).
         /// </summary>
         [Fact]
         public void Job7_OnlineGameIsReadiedPlayedSurrenderedAndLeft()
         {
             var line = Jobs16To23Tests.RunJob(_output, "online", waitMs: 300000);
-            var m = Regex.Match(line, @"^job online done: ready, (\d+) moves by the local seat, (\d+) rounds, result surrendered, left; server chips (\d+) -> (\d+), games 1, room none$");
+            var m = Regex.Match(line, @"^job online done: ready, (\d+) moves by the local seat, (\d+) rounds, result surrendered, left; server chips (\d+) -> (\d+), games 1, room none; " +
+                                      @"signal bar [1-4] of 4 bars, Bad; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer never shown, hint (never shown|""STATE_\w+"")$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[1].Value) >= 3);
             Assert.Equal(long.Parse(m.Groups[3].Value) - new StandIns.GameServerState().LeagueBets[0], long.Parse(m.Groups[4].Value));
@@ -35,13 +38,15 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 8: the connection drops during the game and comes back; the client signs in again and continues the game
-        /// (ContinueGame), whose moves the server takes again.
+        /// (ContinueGame), whose moves the server takes again. While the connection is cut the table shows its overlay
+        /// (ConnectionStatusView) and the own seat's disconnected stub (PlayerAvatarSystem); once it is back the overlay is gone.
         /// </summary>
         [Fact]
         public void Job8_AGameInProgressContinuesAfterAReconnect()
         {
             var line = Jobs16To23Tests.RunJob(_output, "reconnect", waitMs: 300000);
-            var m = Regex.Match(line, @"^job reconnect done: connection cut during the game and back, game continued \((\d+) ContinueGame\), (\d+) moves by the local seat after it, result surrendered, left; server chips \d+ -> \d+, games 1, room none$");
+            var m = Regex.Match(line, @"^job reconnect done: connection cut during the game and back, game continued \((\d+) ContinueGame\), (\d+) moves by the local seat after it, result surrendered, left; server chips \d+ -> \d+, games 1, room none; " +
+                                      @"connection lost overlay shown while cut, hidden once back; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer .+, hint .+, disconnected stub shown$");
             Assert.True(m.Success, line);
             Assert.Equal("1", m.Groups[1].Value);
             Assert.True(int.Parse(m.Groups[2].Value) >= 3);

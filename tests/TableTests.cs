@@ -19,12 +19,17 @@ namespace Durak.Tests
             _output = output;
         }
 
-        /// <summary>A whole game against bots; on its way the player drops a card where the rules refuse it, which comes back to the hand.</summary>
+        /// <summary>
+        /// A whole game against bots; on its way the player drops a card where the rules refuse it, which comes back to the
+        /// hand; his own seat shows his roles on its ring (PlayerAvatarSystem; the offline game runs no turn timer), and once
+        /// no card can be played the action hint (PlayerActionHint) shows his role, by its text key (no translations here).
+        /// </summary>
         [Fact]
         public void Job4_AGameAgainstBotsIsPlayedToItsEndAtTheTable()
         {
             var line = Jobs16To23Tests.RunJob(_output, "bots", 12000, 300000);
-            var m = Regex.Match(line, @"^job bots done: (\d+) rounds, fool (.+), finished (.+), (\d+) moves by the player, a refused card back in the hand$");
+            var m = Regex.Match(line, @"^job bots done: (\d+) rounds, fool (.+), finished (.+), (\d+) moves by the player, a refused card back in the hand; " +
+                                      @"own seat: ring (Attacker Defender|Defender Attacker), timer never shown, hint ""STATE_(ATTAKER|DEFENDER|THROW_UP)""$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[1].Value) > 0, line);
             Assert.True(int.Parse(m.Groups[4].Value) > 0, line);
@@ -36,7 +41,7 @@ namespace Durak.Tests
         public void Job4_TheDemonstrationGameIsPlayedToItsEnd()
         {
             var line = Jobs16To23Tests.RunJob(_output, "demo", 12000, 300000);
-            var m = Regex.Match(line, @"^job demo done: (\d+) rounds, fool (.+), finished (.+), (\d+) moves by the player(, a refused card back in the hand)?$");
+            var m = Regex.Match(line, @"^job demo done: (\d+) rounds, fool (.+), finished (.+), (\d+) moves by the player(, a refused card back in the hand)?; own seat: .+$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[4].Value) > 0, line);
             Assert.NotEqual(m.Groups[2].Value, m.Groups[3].Value);
