@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,8 +42,8 @@ namespace Host
         /// <summary>
         /// The controls the tutorial's lobby pages point at, as the screens' prefabs hold them: the root screen's play
         /// button ("BodyPlayBtn") and its chips ("SoftCurrency", holding "SoftCurrencyButton"), and the new game screen
-        /// (BeginGameActivity) with its choices (among them the two-players button) and its create-game button. The host wires their
-        /// clicks on the shown copies (TutorialJobs).
+        /// (BeginGameActivity) with its choices (among them the two-players button) and its create-game button. The host
+        /// wires their clicks on the shown copies (TutorialJobs).
         /// </summary>
         internal static void TutorialControls(SceneBuilder.Root preloader, SceneBuilder.Root selectTable)
         {

@@ -23,16 +23,17 @@ namespace Durak.Tests
         /// Job 7: quick game, ready at the table, the local seat's moves taken by the server, the game surrendered through
         /// the back button's dialog (the bet lost on the server), back in the lobby with no room. The table showed the
         /// signal bar (ConnectionSystem; the TCP client keeps no ping or pong times, so it falls to Bad) and the player's
-        /// own seat with his role on its ring (PlayerAvatarSystem; the server stand-in runs no turn timers).
+        /// own seat with his role on its ring and his turn timer counting down from the server's turn time (PlayerAvatarSystem).
         /// </summary>
         [Fact]
         public void Job7_OnlineGameIsReadiedPlayedSurrenderedAndLeft()
         {
             var line = Jobs16To23Tests.RunJob(_output, "online", waitMs: 300000);
             var m = Regex.Match(line, @"^job online done: ready, (\d+) moves by the local seat, (\d+) rounds, result surrendered, left; server chips (\d+) -> (\d+), games 1, room none; " +
-                                      @"signal bar [1-4] of 4 bars, Bad; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer never shown, hint (never shown|""STATE_\w+"")$");
+                                      @"signal bar [1-4] of 4 bars, Bad; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer 30 to (\d+) s, hint (never shown|""STATE_\w+"")$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[1].Value) >= 3);
+            Assert.InRange(int.Parse(m.Groups[7].Value), 1, 30);
             Assert.Equal(long.Parse(m.Groups[3].Value) - new StandIns.GameServerState().LeagueBets[0], long.Parse(m.Groups[4].Value));
         }
 
@@ -46,7 +47,7 @@ namespace Durak.Tests
         {
             var line = Jobs16To23Tests.RunJob(_output, "reconnect", waitMs: 300000);
             var m = Regex.Match(line, @"^job reconnect done: connection cut during the game and back, game continued \((\d+) ContinueGame\), (\d+) moves by the local seat after it, result surrendered, left; server chips \d+ -> \d+, games 1, room none; " +
-                                      @"connection lost overlay shown while cut, hidden once back; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer .+, hint .+, disconnected stub shown$");
+                                      @"connection lost overlay shown while cut, hidden once back; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer 30 to \d+ s, hint .+, disconnected stub shown$");
             Assert.True(m.Success, line);
             Assert.Equal("1", m.Groups[1].Value);
             Assert.True(int.Parse(m.Groups[2].Value) >= 3);

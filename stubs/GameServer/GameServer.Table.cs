@@ -41,6 +41,12 @@ namespace StandIns
         /// <summary>How long a public room waits for players before bots take its free seats.</summary>
         public static TimeSpan BotsJoinAfter { get; set; } = TimeSpan.FromSeconds(3);
 
+        /// <summary>
+        /// The seconds of a turn: the table's state tells them, and each seat offered moves has its turn timer restarted
+        /// (ResetTurnTimer, StartTurnTimer), stopped once it is offered none (StopTurnTimer); nothing happens when it runs out.
+        /// </summary>
+        public static int TurnTimeout { get; set; } = 30;
+
         // The deal's sizes: the values the client's own offline game is set up with (ModelAdapter).
         private const int PlayerCardsCount = 6, MaxCardsInFirstBeat = 5, MaxCardsOnTable = 6, MaxPlayersCount = 6;
         private const string BotName = "Bot";
@@ -112,7 +118,7 @@ namespace StandIns
                 MaxCardsOnTable = MaxCardsOnTable, MaxPlayersCount = MaxPlayersCount
             };
             table.Model = new model.Model(parameters);
-            table.Controller = new controller.Controller(0, table.GameId, table.Model);
+            table.Controller = new controller.Controller(TurnTimeout, table.GameId, table.Model);
             room.Table = table;
             foreach (var seat in room.Seats) seat.IsReady = seat.IsBot;
             Listen(room, table);
@@ -205,6 +211,9 @@ namespace StandIns
                     var actions = ((PlayerActionsEventArgs)args).Actions ?? new logic.List<ActionDescription>();
                     var current = room.Seat(playerId);
                     if (current == null || table.Leavers.Contains(playerId)) return;
+                    var timer = new JObject { { "PlayerId", playerId } };
+                    if (actions.Count > 0) ToTable(room, MessageType.ServerResetTurnTimer, timer);
+                    ToTable(room, actions.Count > 0 ? MessageType.ServerStartTurnTimer : MessageType.ServerStopTurnTimer, timer);
                     if (current.IsBot)
                     {
                         table.BotOffers[playerId] = actions.ToList();
