@@ -252,7 +252,7 @@ namespace GameTableUI.Systems {
             GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsSetupCompleted, false);
             GameLogicSelector.Model.AddCallback(CallbackType.TableSetupFinished, OnTableSetupFinished, false);
             GameLogicSelector.Model.AddCallback("PlayerContinueGame", OnPlayerContinueGame);
-            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded);
+            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded, false);
             GameLogicSelector.Model.AddCallback("UpdateChipsAmount", OnChipsAmountUpdated);
             // RoomError and RoomOutdated are registered with an extra true flag, unlike the other
             // callbacks.
