@@ -26,6 +26,8 @@ namespace Host
 
         /// <summary>The game's end as the model told it: the reason and the finished players (the fool last).</summary>
         public GameEndedEventArgs Ended { get; private set; }
+        /// <summary>The finished players' names in order (the fool last), as the game's end told them.</summary>
+        public List<string> Finished { get; private set; }
         public readonly List<string> Rounds = new List<string>();
 
         public Jobs(string name, Action<string> report)
@@ -42,7 +44,13 @@ namespace Host
             if (name != "bots" && name != "demo")
                 throw new ArgumentException("unknown job " + name + " (bots, demo, vk, google)");
             var job = new Jobs(name, line => options.Report(line));
-            return job.Step;
+            return () =>
+            {
+                if (!job.Step())
+                    return false;
+                options.Report("job " + name + " done: " + job.Summary());
+                return true;
+            };
         }
 
         /// <summary>
@@ -107,12 +115,15 @@ namespace Host
         private void OnGameEnded(EventArgs args)
         {
             Ended = (GameEndedEventArgs)args;
-            var finished = new List<string>();
-            for (int i = 0; i < Ended.PlayersInfo.Count; i++)
-                finished.Add(Ended.PlayersInfo[i].Name);
-            _report("table: game ended (" + Ended.Reason + "), finished in order: " + string.Join(", ", finished));
-            _report("job " + _name + " done: " + Rounds.Count + " rounds, fool " + finished.LastOrDefault() + ", finished "
-                    + string.Join(", ", finished.Take(finished.Count - 1)) + ", " + _player.Moves + " moves by the player" + (_player.RefusedBack ? ", a refused card back in the hand" : ""));
+            Finished = Ended.PlayersInfo.Select(p => p.Name).ToList();
+            _report("table: game ended (" + Ended.Reason + "), finished in order: " + string.Join(", ", Finished));
+        }
+
+        /// <summary>What the game came to, once it ended: its rounds, the fool, the others in the order they finished, the player's moves.</summary>
+        public string Summary()
+        {
+            return Rounds.Count + " rounds, fool " + Finished.LastOrDefault() + ", finished " + string.Join(", ", Finished.Take(Finished.Count - 1))
+                   + ", " + _player.Moves + " moves by the player" + (_player.RefusedBack ? ", a refused card back in the hand" : "");
         }
     }
 }

@@ -79,6 +79,7 @@ namespace Host
                     case "--job" when i + 1 < args.Length && TutorialJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && BannerJobs.Select(args[i + 1], options):
                     case "--job" when i + 1 < args.Length && RecorderJobs.Select(args[i + 1], options):
+                    case "--job" when i + 1 < args.Length && RateJobs.Select(args[i + 1], options):
                         i++;
                         break;
                     case "--job" when i + 1 < args.Length:
@@ -88,7 +89,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|rate|rate-like]");
                         return 2;
                 }
             }

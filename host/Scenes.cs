@@ -120,6 +120,7 @@ namespace Host
             Profile(s, preloader);
             Shop(preloader);
             NoChips(preloader);
+            RateTemplates(preloader);
         }
     }
 }
