@@ -123,6 +123,7 @@ namespace Host
             Shop(preloader);
             NoChips(preloader);
             DialogTemplates(preloader);
+            RateTemplates(preloader);
         }
     }
 }
