@@ -174,6 +174,7 @@ namespace Host
         {
             int step = 0;
             string offered = null, button = null;
+            Component lobby = null;
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
@@ -200,6 +201,7 @@ namespace Host
                     button = $"the lobby's button \"{lobbyButton.transform.Find("PercentsText").GetComponent<TMPro.TMP_Text>().text}\" (glow {glow})";
                     report($"{button}; user: presses it");
                     User.Tap(lobbyButton.transform.Find("Button").gameObject);
+                    lobby = lobbyButton;
                     step = 2;
                 }
                 else if (step == 2 && shown)
@@ -210,8 +212,11 @@ namespace Host
                 }
                 else if (step == 3 && (bool)EconomyJobs.Stored("IsPrizeIncreased") && !Screens.Current().StartsWith("IncreasePrizeActivity"))
                 {
+                    // The lobby's button after the server's answer (IncreasePrizeOfferView.UpdateLayout): hidden and waiting on the next offer's timer.
+                    var after = lobby.gameObject.activeSelf ? "stays shown" : "hides until the next offer";
                     report($"job increase-prize done: offered {offered}, closed; {button} opened it again; server: increased {account.IsPrizeIncreased}, next at {account.NextPrizeIncreaseTime}; " +
-                           $"client: increased {EconomyJobs.Stored("IsPrizeIncreased")}, next at {EconomyJobs.Stored("NextPrizeIncreaseActivationTime")}; showing {Screens.Current().Split(' ')[0]}");
+                           $"client: increased {EconomyJobs.Stored("IsPrizeIncreased")}, next at {EconomyJobs.Stored("NextPrizeIncreaseActivationTime")}; showing {Screens.Current().Split(' ')[0]}; " +
+                           $"after the ad the button {after} (timer {(Subscribed("IncreasePrizeNextOffer", lobby) ? "subscribed" : "not subscribed")})");
                     return false;
                 }
                 if (frame < 900)
@@ -270,10 +275,25 @@ namespace Host
         /// <summary>The time left on one of the client's timers (TimersManager), in ms.</summary>
         private static long Timer(string name)
         {
+            return (long)Timers().GetType().GetMethod("GetTimerTimeLeft").Invoke(Timers(), new[] { TimerType(name) });
+        }
+
+        /// <summary>Whether the view is among the subscribers of one of the client's timers (TimersManager).</summary>
+        private static bool Subscribed(string name, Component view)
+        {
+            var subscribers = (System.Collections.IDictionary)Timers().GetType().GetField("_timersSubscribers", Members).GetValue(Timers());
+            return subscribers[TimerType(name)] is System.Collections.IList list && list.Contains(view);
+        }
+
+        private static object Timers()
+        {
             var timers = typeof(Object).Assembly.GetType("Assets.Scripts.Timers.TimersManager");
-            var manager = timers.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
-            var type = typeof(Object).Assembly.GetType("Assets.Scripts.Timers.TimerType");
-            return (long)timers.GetMethod("GetTimerTimeLeft").Invoke(manager, new[] { Enum.Parse(type, name) });
+            return timers.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).GetValue(null);
+        }
+
+        private static object TimerType(string name)
+        {
+            return Enum.Parse(typeof(Object).Assembly.GetType("Assets.Scripts.Timers.TimerType"), name);
         }
 
         /// <summary>The first row of the named class that the shop's list shows, or null.</summary>

@@ -82,13 +82,13 @@ namespace Durak.Tests
         /// <summary>
         /// Job 17: the prize increase the configs offer opens after the lobby's timeout; closed, it opens again from the
         /// lobby's "+N%" button; its watched ad activates it on the server and the client, both holding the same next time a
-        /// cooldown later, and the offer closes.
+        /// cooldown later, and the offer closes; the lobby's button then hides until the next offer, on its timer.
         /// </summary>
         [Fact]
         public void Job17_AWatchedAdActivatesThePrizeIncrease()
         {
             var line = RunHost("increase-prize");
-            var m = Regex.Match(line, @"^job increase-prize done: offered \+(\d+)%, closed; the lobby's button ""(.*)"" \(glow off\) opened it again; server: increased (\w+), next at (\d+); client: increased (\w+), next at (\d+); showing (\w+)$");
+            var m = Regex.Match(line, @"^job increase-prize done: offered \+(\d+)%, closed; the lobby's button ""(.*)"" \(glow off\) opened it again; server: increased (\w+), next at (\d+); client: increased (\w+), next at (\d+); showing (\w+); after the ad the button hides until the next offer \(timer subscribed\)$");
             Assert.True(m.Success, line);
             Assert.Equal("50", m.Groups[1].Value);
             Assert.Equal("True", m.Groups[3].Value);

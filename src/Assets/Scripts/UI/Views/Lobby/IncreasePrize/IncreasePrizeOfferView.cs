@@ -59,6 +59,7 @@ namespace Assets.Scripts.UI.Views.Lobby.IncreasePrize
         void OnEnable()
         {
             NavigationController.Instance.ViewChanged += OnViewChanged;
+            InstanceBase<LobbyManager>.Instance.IncreasePrizeTimeUpdated += UpdateLayout;
 
             // Unlike the other calls, this one does not check AvatarIncreasePrize availability.
             SetActive(PlayerDataStorage.IsPrizeIncreased && IsVisible);
@@ -67,6 +68,7 @@ namespace Assets.Scripts.UI.Views.Lobby.IncreasePrize
         void OnDisable()
         {
             NavigationController.Instance.ViewChanged -= OnViewChanged;
+            InstanceBase<LobbyManager>.Instance.IncreasePrizeTimeUpdated -= UpdateLayout;
         }
 
         void OnViewChanged()
