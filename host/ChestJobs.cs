@@ -21,38 +21,65 @@ namespace Host
         {
             if (name != "chest" && name != "hat")
                 return false;
-            options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+            options.ServerState = NextCollection(options.ServerState);
             int frames = 0;
             var step = Chest(options.ServerState, options.Report, name == "hat");
             options.AfterLobby = result => step(frames++);
             return true;
         }
 
-        /// <summary>The client's collections (PlayerDataStorage.Collection) as "name: complete/all items complete, pieces".</summary>
+        /// <summary>The server's state with a second collection (spring, one hat) after winter, the one the player's chests fill.</summary>
+        internal static StandIns.GameServerState NextCollection(StandIns.GameServerState state)
+        {
+            state = state ?? new StandIns.GameServerState();
+            state.Collections.Add(new StandIns.ServerCollection("spring", new StandIns.ServerCollectionItem("hat_spring", "hat", 0)));
+            return state;
+        }
+
+        /// <summary>The client's collections (PlayerDataStorage.Collection) as "name[ (complete)]: complete/all items complete, pieces".</summary>
         public static string Collections()
         {
             var mine = (Assets.Scripts.Collections.ProfileCollections)EconomyJobs.Stored("Collection");
             return string.Join(", ", global::Collections.ItemsCollectionsManager.Instance.CollectionsInfo.Values.Where(c => c.Key != "baseCollection").Select(c =>
             {
-                var items = mine.GetCollection(c.Key)?.Items.Values.ToArray() ?? new Assets.Scripts.UI.Views.Chests.ProfileCollectionItem[0];
-                return $"{c.Key}: {items.Count(i => i.IsComplete)}/{c.Items.Count} items complete, {items.Sum(i => i.OpenedPieces.Length)} pieces";
+                var items = mine.GetCollection(c.Key)?.Items.Values.Where(i => c.Items.ContainsKey(i.Id)).ToArray() ?? new Assets.Scripts.UI.Views.Chests.ProfileCollectionItem[0];
+                return Collection(c.Key, mine.GetCollection(c.Key)?.IsComplete == true, items.Count(i => i.IsComplete), c.Items.Count, items.Sum(i => i.OpenedPieces.Length));
             }));
         }
+
+        /// <summary>The server's collections as the player's pieces make them, in the client's form (<see cref="Collections"/>).</summary>
+        private static string ServerCollections(StandIns.GameServerState state, StandIns.ServerAccount account)
+        {
+            return string.Join(", ", state.Collections.Select(c =>
+            {
+                var pieces = c.Items.Select(i => account.ItemParts.TryGetValue(i.Id, out var owned) ? owned.Count : 0).ToArray();
+                int complete = c.Items.Where((i, n) => pieces[n] >= state.ItemLevels[i.Level].Parts).Count();
+                return Collection(c.Name, complete == c.Items.Count, complete, c.Items.Count, pieces.Sum());
+            }));
+        }
+
+        private static string Collection(string name, bool complete, int itemsComplete, int items, int pieces)
+        {
+            return $"{name}{(complete ? " (complete)" : string.Empty)}: {itemsComplete}/{items} items complete, {pieces} pieces";
+        }
+
+        private const string CompletedDialog = "Assets.Scripts.UI.Dialogs.CollectionCompletedDialog", NextDialog = "Assets.Scripts.UI.Dialogs.NextCollectionDialog";
 
         /// <summary>
         /// First a chest the player does not hold (one opened already) is asked for: the server refuses it, nothing is
         /// given and no chest shows. Then the server gives a wooden chest (GameServer.AddChest, as a won game does); the
         /// lobby shows the chest opening, which asks the server to open it; the player taps the chest for each part it
         /// holds, which enters his collections, and once more to close it; the collections it then asks the server for hold
-        /// them too. For the hat job, the player then picks the completed hat among his profile's items (ProfileItem), which
-        /// puts it on (ChangeHat).
+        /// them too. Then a golden chest gives the collection's last pieces: the collection completed shows its dialog,
+        /// whose button shows the next collection's dialog, whose button lets the chest's other parts play. For the hat job,
+        /// the player then picks the completed hat among his profile's items (ProfileItem), which puts it on (ChangeHat).
         /// </summary>
         private static Func<int, bool> Chest(StandIns.GameServerState state, Action<string> report, bool hat)
         {
-            int step = 0, at = 0, taps = 0;
+            int step = 0, at = 0, taps = 0, after = -1;
             GameObject chestButton = null;
             long chips = 0;
-            string refused = null, received = null, opened = null, pieces = null;
+            string refused = null, received = null, opened = null, pieces = null, first = null, dialogs = null;
             UI.Views.Lobby.Profile.ProfileItem cell = null;
             return frame =>
             {
@@ -80,28 +107,53 @@ namespace Host
                                string.Join(" ", items[0].Items.Select(p => p.ItemId + "#" + p.Index + (p.IsDublicated ? "(duplicate)" : string.Empty)));
                     opened = $"server chests opened {account.Chests.Count(c => c.IsOpened)} of {account.Chests.Count}";
                     chestButton = ChestButton(view);
-                    step = 3;
+                    taps = 0; step = 3;
                 }
                 else if (step == 3)
                 {
                     PlayChestAnimations(view);
+                    var dialog = Hands.Find(after < 0 ? CompletedDialog : NextDialog) as UIView;
+                    if (dialog != null && dialog.ViewState == UIView.State.Shown && frame - at > 30)
+                    {
+                        // The completed collection's dialog, then the next collection's: each closed by its button.
+                        dialogs = after < 0
+                            ? $"{dialogs}CollectionCompletedDialog after {taps} taps ({ProfileJobs.Text(dialog, "_title")}; server collections {ServerCollections(state, account)}; client collections {Collections()})"
+                            : $"{dialogs}, then NextCollectionDialog ({ProfileJobs.Text(dialog, "_title")}, {dialog.GetComponentsInChildren<UI.Views.Lobby.Collections.Holders.CollectionRowHolder>().Length} item row)";
+                        Hands.WireChild(after < 0 ? CompletedDialog : NextDialog, after < 0 ? "CollectButton" : "ContinueButton",
+                            d => after < 0 ? ((Assets.Scripts.UI.Dialogs.CollectionCompletedDialog)d).OnCollectButtonClicked : ((Assets.Scripts.UI.Dialogs.NextCollectionDialog)d).OnContinueButtonClicked);
+                        Hands.TapChild(after < 0 ? CompletedDialog : NextDialog, after < 0 ? "CollectButton" : "ContinueButton");
+                        report($"user: presses the {(after < 0 ? "collect" : "continue")} button of {dialog.MapName}");
+                        after = after < 0 ? 0 : taps;
+                        at = frame;
+                    }
                     // The player taps the chest whenever it waits for him: each tap brings the next piece, the last one closes it.
-                    if (shown && (bool)view.GetType().GetField("_canClick", Members).GetValue(view) && !(bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                    else if (shown && (bool)view.GetType().GetField("_canClick", Members).GetValue(view) && !(bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
                     {
                         taps++;
                         pieces = Collections();
                         User.Tap(chestButton);
                     }
-                    else if (!shown)
+                    else if (Screens.Current()?.Contains("ChestOpenActivity") != true)
                     {
                         report($"user: tapped the chest {taps} times, it closed");
                         opened = $"{opened}; client collections as it closed {pieces}";
                         at = frame; step = 4;
                     }
                 }
-                else if (step == 4 && !shown && frame - at > 60 && !Collections().Contains(" 0 pieces"))
+                else if (step == 4 && !shown && frame - at > 60 && Collections() == ServerCollections(state, account))
                 {
-                    report($"job chest done: {refused}; {received}; {opened}; client collections {Collections()}");
+                    var line = $"{received}; {opened}; client collections {Collections()}";
+                    if (first == null)
+                    {
+                        first = line;
+                        var chest = StandIns.GameServer.AddChest(account, "golden");
+                        report($"server: gives chest {chest.Id} ({chest.Alias})");
+                        chips = account.Chips;
+                        step = 2;
+                        return true;
+                    }
+                    report($"job chest done: {refused}; {first}; {line}; {dialogs}, then {taps - after - 1} more parts played; " +
+                           $"server chips {chips} -> {account.Chips}, client chips {EconomyJobs.Stored("Chips")}; server collections {ServerCollections(state, account)}");
                     if (!hat) return false;
                     cell = ProfileCell();
                     step = 5;
@@ -120,7 +172,7 @@ namespace Host
                     report($"job hat done: server hat {account.Hat}; client hat {EconomyJobs.Stored("SelectedHatId")}, hats available {AvailableHats()}");
                     return false;
                 }
-                if (frame < 2400)
+                if (frame < 3000)
                     return true;
                 report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, chest view {view?.ViewState}, client collections {Collections()}, server hat {account.Hat}");
                 return false;

@@ -54,7 +54,7 @@ namespace Host
             return owner.GetType().GetField(field, Members)?.GetValue(owner) ?? owner.GetType().GetProperty(field, Members)?.GetValue(owner);
         }
 
-        private static string Text(object owner, string path)
+        internal static string Text(object owner, string path)
         {
             foreach (var name in path.Split('.'))
                 owner = owner == null ? null : Get(owner, name);

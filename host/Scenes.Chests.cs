@@ -16,8 +16,14 @@ namespace Host
             var state = StandIns.GameServer.State;
             Art("chests_3d", state.ChestParts.Keys.ToArray());
             Art("hats_sprites", state.Collections.SelectMany(c => c.Items).Where(i => i.Type == "hat").Select(i => i.Id).ToArray());
-            // An item's preview by its type (collections_item_preview), as the profile's cells and the chest show it.
-            Art("collections_item_preview", new[] { "hat" }, "UI.Views.Lobby.Collections.Holders.Preview.HatPreview", "_hatComponent");
+            // An item's preview by its type (collections_item_preview), as the profile's cells and the chest show it; a smile's
+            // picture is found by its emoji and skin in the smiles' previews.
+            var previews = Art("collections_item_preview", new[] { "hat" }, "UI.Views.Lobby.Collections.Holders.Preview.HatPreview", "_hatComponent");
+            var smile = (Component)Placeholders.Make(typeof(Object).Assembly.GetType("UI.Views.Lobby.Collections.Holders.Preview.SmilePreview"), "smile", previews.Dictionary["hat"].transform.parent);
+            Placeholders.Fill(smile, "_image");
+            Set((Component)Field(smile, "_image"), "_categoryResources", "smiles_preview");
+            previews.Dictionary["smile"] = smile.gameObject;
+            CollectionTemplates(preloader);
             var view = preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Table.Chest.ChestOpenActivity")
                 .Fill("_peviewContent", "_gridContent", "_gridLayout", "_currentChestName", "_itemAnimator", "_chestCount", "_itemStateText",
                       "_itemsInChestText", "_itemNameText", "CollectionItemRect", "ItemUnderMaskRect", "MaskOfItem", "GlowImage", "_lockBlock",
@@ -45,7 +51,7 @@ namespace Host
             s.Add("Zentenex.Modules.PoolManger.PoolServices");
         }
 
-        private static void Art(string category, string[] names, string typeName = null, params string[] fields)
+        private static GameObjectCategory Art(string category, string[] names, string typeName = null, params string[] fields)
         {
             // Prefabs: active objects under an inactive holder kept across scenes, so that their copies come out active.
             var holder = new GameObject(category);
@@ -61,6 +67,7 @@ namespace Host
                 art.Dictionary[name] = prefab as GameObject ?? ((Component)prefab).gameObject;
             }
             Resources.AddPlaceholder("PrefabsData/" + category, art);
+            return art;
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Host
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
                 LobbyHolders(),
-                FriendHolders(), InviteHolders(), ChatHolders(), MessageHolders(),
+                FriendHolders(), InviteHolders(), ChatHolders(), MessageHolders(), CollectionHolderCategory(),
                 // The swipe hint the tutorial's swiping page shows over the demonstration table (its helper brings its animator).
                 Category("TablePrefabs", Holder("SwipingTutor", "Assets.Scripts.Extensions.AnimatorMonoBehaviourExtensions", null)),
             };

@@ -21,21 +21,30 @@ namespace Durak.Tests
 
         private string RunJob(string job)
         {
-            return Jobs16To23Tests.RunJob(_output, job);
+            return Jobs16To23Tests.RunJob(_output, job, 3000, 90000);
         }
 
         /// <summary>
         /// Job 19 and its error path: a chest the player does not hold is refused (nothing given, no chest shown); a chest
         /// the server gives opens in the lobby, piece by piece as the player taps it, and its parts (the current collection's
-        /// missing pieces) enter the collections, as the server's collections then tell too.
+        /// missing pieces) enter the collections, as the server's collections then tell too. A second chest gives the
+        /// collection's last pieces: its completed dialog (server and client agreeing it is complete) and the next
+        /// collection's dialog show, each closed by its button, and the chest's other parts (duplicates, paid in chips) play.
         /// </summary>
         [Fact]
-        public void Job19_AGivenChestOpensIntoTheCollectionsAndOneNotHeldIsRefused()
+        public void Job19_AGivenChestOpensIntoTheCollectionsCompletesOneAndOneNotHeldIsRefused()
         {
+            const string spring = ", spring: 0/1 items complete, 0 pieces";
+            const string half = "winter: 1/2 items complete, 4 pieces" + spring, full = "winter \\(complete\\): 2/2 items complete, 8 pieces" + spring;
             var line = RunJob("chest");
-            var m = Regex.Match(line, @"^job chest done: chest0 not held: server chests 0, chips (\d+) -> (\d+), chest view not shown, client collections winter: 0/2 items complete, 0 pieces; " +
+            var m = Regex.Match(line, @"^job chest done: chest0 not held: server chests 0, chips (\d+) -> (\d+), chest view not shown, client collections winter: 0/2 items complete, 0 pieces" + spring + "; " +
                                       @"wooden chest opened, 4 parts: hat_winter#0 hat_winter#1 hat_winter#2 hat_winter#3; server chests opened 1 of 1; " +
-                                      @"client collections as it closed winter: 1/2 items complete, 4 pieces; client collections winter: 1/2 items complete, 4 pieces$");
+                                      $"client collections as it closed {half}; client collections {half}; " +
+                                      @"golden chest opened, 8 parts: smile_snowman#0 smile_snowman#1 smile_snowman#2 smile_snowman#3( hat_winter#0\(duplicate\)){4}; server chests opened 2 of 2; " +
+                                      $"client collections as it closed {full}; client collections {full}; " +
+                                      $"CollectionCompletedDialog after 4 taps \\(COLLECTION_COMLETE_TITLE; server collections {full}; client collections {full}\\), " +
+                                      @"then NextCollectionDialog \(COLLECTION_NEXT_TITLE, 1 item row\), then 4 more parts played; server chips 1000 -> 1200, client chips 1200; " +
+                                      $"server collections {full}$");
             Assert.True(m.Success, line);
             Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
         }
