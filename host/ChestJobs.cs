@@ -19,8 +19,10 @@ namespace Host
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
         public static bool Select(string name, BootOptions options)
         {
+            if (name == "collections")
+                CollectionsJobs.Select(options);
             if (name != "chest" && name != "hat")
-                return false;
+                return name == "collections";
             options.ServerState = NextCollection(options.ServerState);
             int frames = 0;
             var step = Chest(options.ServerState, options.Report, name == "hat");
@@ -48,7 +50,7 @@ namespace Host
         }
 
         /// <summary>The server's collections as the player's pieces make them, in the client's form (<see cref="Collections"/>).</summary>
-        private static string ServerCollections(StandIns.GameServerState state, StandIns.ServerAccount account)
+        internal static string ServerCollections(StandIns.GameServerState state, StandIns.ServerAccount account)
         {
             return string.Join(", ", state.Collections.Select(c =>
             {
@@ -111,7 +113,6 @@ namespace Host
                 }
                 else if (step == 3)
                 {
-                    PlayChestAnimations(view);
                     var dialog = Hands.Find(after < 0 ? CompletedDialog : NextDialog) as UIView;
                     if (dialog != null && dialog.ViewState == UIView.State.Shown && frame - at > 30)
                     {
@@ -126,12 +127,10 @@ namespace Host
                         after = after < 0 ? 0 : taps;
                         at = frame;
                     }
-                    // The player taps the chest whenever it waits for him: each tap brings the next piece, the last one closes it.
-                    else if (shown && (bool)view.GetType().GetField("_canClick", Members).GetValue(view) && !(bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                    else if (TapChest(view, chestButton))
                     {
                         taps++;
                         pieces = Collections();
-                        User.Tap(chestButton);
                     }
                     else if (Screens.Current()?.Contains("ChestOpenActivity") != true)
                     {
@@ -179,6 +178,19 @@ namespace Host
             };
         }
 
+        /// <summary>
+        /// Plays the chest's animations and taps the chest when it waits for the player (each tap brings the next piece, the
+        /// last one closes it); true when it tapped.
+        /// </summary>
+        internal static bool TapChest(UIView view, GameObject chestButton)
+        {
+            PlayChestAnimations(view);
+            if (view.ViewState != UIView.State.Shown || !(bool)view.GetType().GetField("_canClick", Members).GetValue(view) || (bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                return false;
+            User.Tap(chestButton);
+            return true;
+        }
+
         private static readonly int OpenIdle = Animator.StringToHash("base.open_idle"), OpenFragment = Animator.StringToHash("base.open_fragment");
 
         /// <summary>
@@ -208,7 +220,7 @@ namespace Host
         }
 
         /// <summary>The chest the opening shows is a button whose click (set in the view's prefab) calls ChestClicked: the host adds that call to the shown view.</summary>
-        private static GameObject ChestButton(UIView view)
+        internal static GameObject ChestButton(UIView view)
         {
             var go = new GameObject("Chest", typeof(RectTransform), typeof(UnityEngine.UI.Image));
             go.transform.SetParent(view.transform, false);

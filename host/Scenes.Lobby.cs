@@ -7,7 +7,7 @@ namespace Host
     {
         /// <summary>
         /// The lobby's header: its controls are children found by the names its bindings ask for (View binds them in Awake);
-        /// the social button's call (the social screen) is its prefab's, wired by the friends job.
+        /// the social and collections buttons' calls (the social and collections screens) are their prefab's, wired by their jobs.
         /// </summary>
         private static void Header(SceneBuilder s)
         {
@@ -18,7 +18,7 @@ namespace Host
             var more = Control<CanvasGroup>(header.GameObject, "MoreButtonsContent");
             header.Set("_moreButtonContent", more).Set("_moreButtonAnimator", more.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
             Control<TMPro.TextMeshProUGUI>(header.GameObject, "SoftCurrencyText");
-            foreach (var name in new[] { "SoftCurrencyButton", "VkLoginButton", "ReferalButton", "DailyBonusButton", "FreeChips", "MoreButtons", "SocialButton" })
+            foreach (var name in new[] { "SoftCurrencyButton", "VkLoginButton", "ReferalButton", "DailyBonusButton", "FreeChips", "MoreButtons", "SocialButton", "CollectionsButton" })
                 Control<Button>(header.GameObject, name);
         }
 

@@ -28,7 +28,7 @@ namespace Host
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string AnswerDialog = "Assets.Scripts.GameTableUI.Views.Views.Shared.AnswerInviteToRoom.AnswerInviteToRoomDialog";
-        private const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
+        internal const string Header = "Assets.Scripts.UI.Views.Lobby.Header.HeaderView";
         private static readonly Assembly Game = typeof(MultiplayerController).Assembly;
 
         /// <summary>Whether the lobby header's social button is there, its prefab's call (the social screen shown) wired on the shown copy.</summary>

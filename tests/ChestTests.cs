@@ -7,7 +7,7 @@ namespace Durak.Tests
 {
     /// <summary>
     /// Jobs 19 and 20 (chests, collections and hats) run from the program's start, each in its own host process
-    /// (`--job chest`, `--job hat`), as Jobs16To23Tests runs the economy jobs.
+    /// (`--job chest`, `--job hat`, `--job collections`), as Jobs16To23Tests runs the economy jobs.
     /// </summary>
     [Collection("UnityEngine player loop")]
     public class ChestTests
@@ -47,6 +47,22 @@ namespace Durak.Tests
                                       $"server collections {full}$");
             Assert.True(m.Success, line);
             Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>
+        /// Job 20's collections screen: the lobby's button opens it; it lists the collections' items and pieces as the server
+        /// holds them (the next collection under glass) and the store's chests for the current one; a chest bought is
+        /// refused unpaid; a chest given adds its pieces to the list; the close button returns to the lobby.
+        /// </summary>
+        [Fact]
+        public void Job20_TheCollectionsScreenListsThePiecesTheServerHolds()
+        {
+            const string chests = "chests CHEST_TITLE_chest2 for 149.00 RUB, CHEST_TITLE_chest3 for 299.00 RUB; spring: hat_spring 0/4 (under glass)";
+            Assert.Equal("job collections done: lists winter: hat_winter 0/4 smile_snowman 0/4, " + chests +
+                         " (server collections winter: 0/2 items complete, 0 pieces, spring: 0/1 items complete, 0 pieces), the tutorial's collections page passed; " +
+                         "chest purchase durak.chest2 started, answered unpaid: server chests 0, purchases 0, showing CollectionsActivity; " +
+                         "after the chest winter: hat_winter complete smile_snowman 0/4, " + chests +
+                         " (server collections winter: 1/2 items complete, 4 pieces, spring: 0/1 items complete, 0 pieces); closed, showing AuthenticationActivity", RunJob("collections"));
         }
 
         /// <summary>Job 20: the hat the chest completed is available in the collections; picking it in the profile puts it on.</summary>

@@ -123,7 +123,7 @@ namespace StandIns
             else Write("hat refused: " + itemId);
         }
 
-        /// <summary>The collections' configs the client's ItemsCollectionsManager reads (ItemLevels, CollectionOrder, CollectionsInfo, BaseCollection).</summary>
+        /// <summary>The collections' configs the client's ItemsCollectionsManager reads (ItemLevels, CollectionOrder, CollectionsInfo, BaseCollection) and the chests' (ChestTypes).</summary>
         private JObject CollectionConfigs()
         {
             var info = new JObject();
@@ -138,7 +138,9 @@ namespace StandIns
                 { "ItemLevels", new JArray { new JArray(_state.ItemLevels.Select(l => new JObject { { "parts", l.Parts }, { "compensation", l.Compensation } })) } },
                 { "CollectionOrder", new JArray { new JArray(_state.Collections.Select(c => c.Name)) } },
                 { "CollectionsInfo", new JArray(info) },
-                { "BaseCollection", new JArray(new JObject { { "items", BaseCollectionItems() } }) }
+                { "BaseCollection", new JArray(new JObject { { "items", BaseCollectionItems() } }) },
+                // The chests by alias with their parts, as the store's chests (named by their alias) describe themselves.
+                { "ChestTypes", new JArray(new JObject(_state.ChestParts.Select(c => new JProperty(c.Key, new JObject { { "parts", c.Value }, { "type", "common" } })))) }
             };
         }
     }
