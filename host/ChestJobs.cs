@@ -20,9 +20,12 @@ namespace Host
         public static bool Select(string name, BootOptions options)
         {
             if (name == "collections")
+            {
                 CollectionsJobs.Select(options);
+                return true;
+            }
             if (name != "chest" && name != "hat")
-                return name == "collections";
+                return false;
             options.ServerState = NextCollection(options.ServerState);
             int frames = 0;
             var step = Chest(options.ServerState, options.Report, name == "hat");
@@ -113,18 +116,19 @@ namespace Host
                 }
                 else if (step == 3)
                 {
-                    var dialog = Hands.Find(after < 0 ? CompletedDialog : NextDialog) as UIView;
+                    // The completed collection's dialog, then the next collection's: each closed by its button (its prefab's call).
+                    bool completed = after < 0;
+                    var (type, button) = completed ? (CompletedDialog, "CollectButton") : (NextDialog, "ContinueButton");
+                    var dialog = Hands.Find(type) as UIView;
                     if (dialog != null && dialog.ViewState == UIView.State.Shown && frame - at > 30)
                     {
-                        // The completed collection's dialog, then the next collection's: each closed by its button.
-                        dialogs = after < 0
-                            ? $"{dialogs}CollectionCompletedDialog after {taps} taps ({ProfileJobs.Text(dialog, "_title")}; server collections {ServerCollections(state, account)}; client collections {Collections()})"
+                        dialogs = completed
+                            ? $"CollectionCompletedDialog after {taps} taps ({ProfileJobs.Text(dialog, "_title")}; server collections {ServerCollections(state, account)}; client collections {Collections()})"
                             : $"{dialogs}, then NextCollectionDialog ({ProfileJobs.Text(dialog, "_title")}, {dialog.GetComponentsInChildren<UI.Views.Lobby.Collections.Holders.CollectionRowHolder>().Length} item row)";
-                        Hands.WireChild(after < 0 ? CompletedDialog : NextDialog, after < 0 ? "CollectButton" : "ContinueButton",
-                            d => after < 0 ? ((Assets.Scripts.UI.Dialogs.CollectionCompletedDialog)d).OnCollectButtonClicked : ((Assets.Scripts.UI.Dialogs.NextCollectionDialog)d).OnContinueButtonClicked);
-                        Hands.TapChild(after < 0 ? CompletedDialog : NextDialog, after < 0 ? "CollectButton" : "ContinueButton");
-                        report($"user: presses the {(after < 0 ? "collect" : "continue")} button of {dialog.MapName}");
-                        after = after < 0 ? 0 : taps;
+                        Hands.WireChild(type, button, d => completed ? ((Assets.Scripts.UI.Dialogs.CollectionCompletedDialog)d).OnCollectButtonClicked : ((Assets.Scripts.UI.Dialogs.NextCollectionDialog)d).OnContinueButtonClicked);
+                        Hands.TapChild(type, button);
+                        report($"user: presses the {button} of {dialog.MapName}");
+                        after = completed ? 0 : taps;
                         at = frame;
                     }
                     else if (TapChest(view, chestButton))
@@ -171,7 +175,7 @@ namespace Host
                     report($"job hat done: server hat {account.Hat}; client hat {EconomyJobs.Stored("SelectedHatId")}, hats available {AvailableHats()}");
                     return false;
                 }
-                if (frame < 3000)
+                if (frame < 2600)
                     return true;
                 report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, chest view {view?.ViewState}, client collections {Collections()}, server hat {account.Hat}");
                 return false;
