@@ -19,40 +19,72 @@ namespace Host
         /// <summary>Sets the job's steps on the options; false for an unknown job.</summary>
         public static bool Select(string name, BootOptions options)
         {
+            if (name == "collections")
+            {
+                CollectionsJobs.Select(options);
+                return true;
+            }
             if (name != "chest" && name != "hat")
                 return false;
-            options.ServerState = options.ServerState ?? new StandIns.GameServerState();
+            options.ServerState = NextCollection(options.ServerState);
             int frames = 0;
             var step = Chest(options.ServerState, options.Report, name == "hat");
             options.AfterLobby = result => step(frames++);
             return true;
         }
 
-        /// <summary>The client's collections (PlayerDataStorage.Collection) as "name: complete/all items complete, pieces".</summary>
+        /// <summary>The server's state with a second collection (spring, one hat) after winter, the one the player's chests fill.</summary>
+        internal static StandIns.GameServerState NextCollection(StandIns.GameServerState state)
+        {
+            state = state ?? new StandIns.GameServerState();
+            state.Collections.Add(new StandIns.ServerCollection("spring", new StandIns.ServerCollectionItem("hat_spring", "hat", 0)));
+            return state;
+        }
+
+        /// <summary>The client's collections (PlayerDataStorage.Collection) as "name[ (complete)]: complete/all items complete, pieces".</summary>
         public static string Collections()
         {
             var mine = (Assets.Scripts.Collections.ProfileCollections)EconomyJobs.Stored("Collection");
             return string.Join(", ", global::Collections.ItemsCollectionsManager.Instance.CollectionsInfo.Values.Where(c => c.Key != "baseCollection").Select(c =>
             {
-                var items = mine.GetCollection(c.Key)?.Items.Values.ToArray() ?? new Assets.Scripts.UI.Views.Chests.ProfileCollectionItem[0];
-                return $"{c.Key}: {items.Count(i => i.IsComplete)}/{c.Items.Count} items complete, {items.Sum(i => i.OpenedPieces.Length)} pieces";
+                var items = mine.GetCollection(c.Key)?.Items.Values.Where(i => c.Items.ContainsKey(i.Id)).ToArray() ?? new Assets.Scripts.UI.Views.Chests.ProfileCollectionItem[0];
+                return Collection(c.Key, mine.GetCollection(c.Key)?.IsComplete == true, items.Count(i => i.IsComplete), c.Items.Count, items.Sum(i => i.OpenedPieces.Length));
             }));
         }
+
+        /// <summary>The server's collections as the player's pieces make them, in the client's form (<see cref="Collections"/>).</summary>
+        internal static string ServerCollections(StandIns.GameServerState state, StandIns.ServerAccount account)
+        {
+            return string.Join(", ", state.Collections.Select(c =>
+            {
+                var pieces = c.Items.Select(i => account.ItemParts.TryGetValue(i.Id, out var owned) ? owned.Count : 0).ToArray();
+                int complete = c.Items.Where((i, n) => pieces[n] >= state.ItemLevels[i.Level].Parts).Count();
+                return Collection(c.Name, complete == c.Items.Count, complete, c.Items.Count, pieces.Sum());
+            }));
+        }
+
+        private static string Collection(string name, bool complete, int itemsComplete, int items, int pieces)
+        {
+            return $"{name}{(complete ? " (complete)" : string.Empty)}: {itemsComplete}/{items} items complete, {pieces} pieces";
+        }
+
+        private const string CompletedDialog = "Assets.Scripts.UI.Dialogs.CollectionCompletedDialog", NextDialog = "Assets.Scripts.UI.Dialogs.NextCollectionDialog";
 
         /// <summary>
         /// First a chest the player does not hold (one opened already) is asked for: the server refuses it, nothing is
         /// given and no chest shows. Then the server gives a wooden chest (GameServer.AddChest, as a won game does); the
         /// lobby shows the chest opening, which asks the server to open it; the player taps the chest for each part it
         /// holds, which enters his collections, and once more to close it; the collections it then asks the server for hold
-        /// them too. For the hat job, the player then picks the completed hat among his profile's items (ProfileItem), which
-        /// puts it on (ChangeHat).
+        /// them too. Then a golden chest gives the collection's last pieces: the collection completed shows its dialog,
+        /// whose button shows the next collection's dialog, whose button lets the chest's other parts play. For the hat job,
+        /// the player then picks the completed hat among his profile's items (ProfileItem), which puts it on (ChangeHat).
         /// </summary>
         private static Func<int, bool> Chest(StandIns.GameServerState state, Action<string> report, bool hat)
         {
-            int step = 0, at = 0, taps = 0;
+            int step = 0, at = 0, taps = 0, after = -1;
             GameObject chestButton = null;
             long chips = 0;
-            string refused = null, received = null, opened = null, pieces = null;
+            string refused = null, received = null, opened = null, pieces = null, first = null, dialogs = null;
             UI.Views.Lobby.Profile.ProfileItem cell = null;
             return frame =>
             {
@@ -80,28 +112,51 @@ namespace Host
                                string.Join(" ", items[0].Items.Select(p => p.ItemId + "#" + p.Index + (p.IsDublicated ? "(duplicate)" : string.Empty)));
                     opened = $"server chests opened {account.Chests.Count(c => c.IsOpened)} of {account.Chests.Count}";
                     chestButton = ChestButton(view);
-                    step = 3;
+                    taps = 0; step = 3;
                 }
                 else if (step == 3)
                 {
-                    PlayChestAnimations(view);
-                    // The player taps the chest whenever it waits for him: each tap brings the next piece, the last one closes it.
-                    if (shown && (bool)view.GetType().GetField("_canClick", Members).GetValue(view) && !(bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                    // The completed collection's dialog, then the next collection's: each closed by its button (its prefab's call).
+                    bool completed = after < 0;
+                    var (type, button) = completed ? (CompletedDialog, "CollectButton") : (NextDialog, "ContinueButton");
+                    var dialog = Hands.Find(type) as UIView;
+                    if (dialog != null && dialog.ViewState == UIView.State.Shown && frame - at > 30)
+                    {
+                        dialogs = completed
+                            ? $"CollectionCompletedDialog after {taps} taps ({ProfileJobs.Text(dialog, "_title")}; server collections {ServerCollections(state, account)}; client collections {Collections()})"
+                            : $"{dialogs}, then NextCollectionDialog ({ProfileJobs.Text(dialog, "_title")}, {dialog.GetComponentsInChildren<UI.Views.Lobby.Collections.Holders.CollectionRowHolder>().Length} item row)";
+                        Hands.WireChild(type, button, d => completed ? ((Assets.Scripts.UI.Dialogs.CollectionCompletedDialog)d).OnCollectButtonClicked : ((Assets.Scripts.UI.Dialogs.NextCollectionDialog)d).OnContinueButtonClicked);
+                        Hands.TapChild(type, button);
+                        report($"user: presses the {button} of {dialog.MapName}");
+                        after = completed ? 0 : taps;
+                        at = frame;
+                    }
+                    else if (TapChest(view, chestButton))
                     {
                         taps++;
                         pieces = Collections();
-                        User.Tap(chestButton);
                     }
-                    else if (!shown)
+                    else if (Screens.Current()?.Contains("ChestOpenActivity") != true)
                     {
                         report($"user: tapped the chest {taps} times, it closed");
                         opened = $"{opened}; client collections as it closed {pieces}";
                         at = frame; step = 4;
                     }
                 }
-                else if (step == 4 && !shown && frame - at > 60 && !Collections().Contains(" 0 pieces"))
+                else if (step == 4 && !shown && frame - at > 60 && Collections() == ServerCollections(state, account))
                 {
-                    report($"job chest done: {refused}; {received}; {opened}; client collections {Collections()}");
+                    var line = $"{received}; {opened}; client collections {Collections()}";
+                    if (first == null)
+                    {
+                        first = line;
+                        var chest = StandIns.GameServer.AddChest(account, "golden");
+                        report($"server: gives chest {chest.Id} ({chest.Alias})");
+                        chips = account.Chips;
+                        step = 2;
+                        return true;
+                    }
+                    report($"job chest done: {refused}; {first}; {line}; {dialogs}, then {taps - after - 1} more parts played; " +
+                           $"server chips {chips} -> {account.Chips}, client chips {EconomyJobs.Stored("Chips")}; server collections {ServerCollections(state, account)}");
                     if (!hat) return false;
                     cell = ProfileCell();
                     step = 5;
@@ -120,11 +175,24 @@ namespace Host
                     report($"job hat done: server hat {account.Hat}; client hat {EconomyJobs.Stored("SelectedHatId")}, hats available {AvailableHats()}");
                     return false;
                 }
-                if (frame < 2400)
+                if (frame < 2600)
                     return true;
                 report($"job {(hat ? "hat" : "chest")} failed at step {step}: chests {account.Chests.Count}, chest view {view?.ViewState}, client collections {Collections()}, server hat {account.Hat}");
                 return false;
             };
+        }
+
+        /// <summary>
+        /// Plays the chest's animations and taps the chest when it waits for the player (each tap brings the next piece, the
+        /// last one closes it); true when it tapped.
+        /// </summary>
+        internal static bool TapChest(UIView view, GameObject chestButton)
+        {
+            PlayChestAnimations(view);
+            if (view.ViewState != UIView.State.Shown || !(bool)view.GetType().GetField("_canClick", Members).GetValue(view) || (bool)view.GetType().GetField("_isAnimate", Members).GetValue(view))
+                return false;
+            User.Tap(chestButton);
+            return true;
         }
 
         private static readonly int OpenIdle = Animator.StringToHash("base.open_idle"), OpenFragment = Animator.StringToHash("base.open_fragment");
@@ -156,7 +224,7 @@ namespace Host
         }
 
         /// <summary>The chest the opening shows is a button whose click (set in the view's prefab) calls ChestClicked: the host adds that call to the shown view.</summary>
-        private static GameObject ChestButton(UIView view)
+        internal static GameObject ChestButton(UIView view)
         {
             var go = new GameObject("Chest", typeof(RectTransform), typeof(UnityEngine.UI.Image));
             go.transform.SetParent(view.transform, false);

@@ -83,7 +83,7 @@ namespace Host
                 TableScenes.RoleColors(),
                 TableInviteHolders(),
                 LobbyHolders(),
-                FriendHolders(), InviteHolders(), ChatHolders(), MessageHolders(), VkFriendHolders(),
+                FriendHolders(), InviteHolders(), ChatHolders(), MessageHolders(), VkFriendHolders(), CollectionHolderCategory(),
                 // The swipe hint the tutorial's swiping page shows over the demonstration table (its helper brings its animator).
                 Category("TablePrefabs", Holder("SwipingTutor", "Assets.Scripts.Extensions.AnimatorMonoBehaviourExtensions", null)),
                 FilterColors(),
