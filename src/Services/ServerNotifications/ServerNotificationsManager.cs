@@ -84,18 +84,14 @@ namespace Services.ServerNotifications
             OfferAll();
         }
 
+        /// <summary>
+        /// Each handler is offered the waiting notifications of its own type (its Validate).
+        /// </summary>
         private void OfferAll()
         {
-            foreach (ServerNotification notification in _waiting.OrderBy(n => n.Created).ToArray())
+            foreach (BaseNotification handler in _handlers.ToArray())
             {
-                foreach (BaseNotification handler in _handlers.ToArray())
-                {
-                    if (handler.OnNotificationRecived(notification))
-                    {
-                        Take(notification);
-                        break;
-                    }
-                }
+                handler.Validate(this);
             }
         }
 

@@ -40,8 +40,8 @@ namespace Assets.Scripts.UI.Views.Lobby.Referal
                 SceneSwitcher.IsCurrentScene(SceneSwitcher.Scene.Lobby), notification.Type ?? "empty");
             
             // Referral dialogs are only raised in the lobby, and not while a game is waiting to be
-            // continued; returning false leaves the notification (or one of another type) unhandled here.
-            if (!string.IsNullOrEmpty(PlayerDataStorage.ContinueGameId) || notification.Type != Key || !SceneSwitcher.IsCurrentScene(SceneSwitcher.Scene.Lobby))
+            // continued; returning false leaves the notification unhandled here.
+            if (!string.IsNullOrEmpty(PlayerDataStorage.ContinueGameId) || string.IsNullOrEmpty(notification.Type) || !SceneSwitcher.IsCurrentScene(SceneSwitcher.Scene.Lobby))
             {
                 return false;
             }
