@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.UI.Dialogs;
 using Assets.Scripts.UI.Views.Lobby.Collections;
 using Assets.Scripts.UI.Views.Lobby.Collections.Holders;
 using StandIns;
@@ -50,8 +51,9 @@ namespace Host
         /// The player presses the lobby's collections button (its prefab's call shows CollectionsActivity): the screen lists
         /// the collections with their items and pieces as the server holds them, the current one offering the store's
         /// chests. Buying one is refused unpaid (the billing stand-in): nothing is given. Then the server gives a chest,
-        /// which opens over the screen; once the player has tapped it open, the screen lists its pieces. The screen's close
-        /// button returns to the lobby.
+        /// which opens over the screen; once the player has tapped it open, the screen lists its pieces. The chest's help
+        /// button shows its help text (HelpDialog: a ContentDialog holding a LongTextView), which the dialog's close button
+        /// closes, back to the screen. The screen's close button returns to the lobby.
         /// </summary>
         private static List<Step> Collections(GameServerState state, Action<string> report)
         {
@@ -90,9 +92,23 @@ namespace Host
                 }),
                 new Step("the chest tapped open and closed", r => !ChestJobs.TapChest(chest, chestButton) && Screens.Current()?.Contains("ChestOpenActivity") != true, r => "user: tapped the chest until it closed"),
                 new Step("the screen lists the chest's pieces", r => IsShown(Hands.Find(Screen)) && Listing() != shown
-                    && Hands.WireChild(Screen, "CloseButton", v => ((CollectionsActivity)v).OnCloseButtonClicked), r =>
+                    // A chest's help button calls its ChestView's ShowHelp (the row prefab's call).
+                    && Hands.WireChild(typeof(ChestView).FullName, "HelpButton", v => ((ChestView)v).ShowHelp), r =>
                 {
                     listed = $"{listed}; {refused}; after the chest {Listing()} (server collections {ChestJobs.ServerCollections(state, me)})";
+                    return Hands.TapChild(typeof(ChestView).FullName, "HelpButton") ? "user: presses the help button of the chest row's first chest" : null;
+                }),
+                new Step("the chest's help shown", r => Hands.Find(typeof(LongTextView).FullName) != null && Screens.Current()?.StartsWith("HelpDialog") == true, r =>
+                {
+                    var text = Hands.Find(typeof(LongTextView).FullName);
+                    listed = $"{listed}; chest help showed \"{ProfileJobs.Text(text, "_textMessage")}\"";
+                    ProfileJobs.CloseDialog(text);
+                    return "user: closes the help";
+                }),
+                new Step("back on the collections screen", r => Screens.Current()?.StartsWith("CollectionsActivity") == true
+                    && Hands.WireChild(Screen, "CloseButton", v => ((CollectionsActivity)v).OnCloseButtonClicked), r =>
+                {
+                    listed = $"{listed}, closed to {Screens.Current()?.Split(' ')[0]}";
                     return Hands.TapChild(Screen, "CloseButton") ? "user: presses the collections screen's close button" : null;
                 }),
                 new Step("back in the lobby", r => Screens.Current()?.Contains("CollectionsActivity") == false, r =>

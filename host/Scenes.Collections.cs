@@ -39,7 +39,7 @@ namespace Host
         /// <summary>
         /// The collections list's row prefabs (CollectionsAdapter, NextCollectionDialog): a collection's title, its rows of
         /// three items (each item's pieces over its picture), its reward row, the glass over a collection not yet open,
-        /// the chests offered for the current collection (each with its buy button) and a space.
+        /// the chests offered for the current collection (each with its buy and help buttons) and a space.
         /// </summary>
         private static Zentenex.Helper.PrefabsManager.CategoryBase CollectionHolderCategory()
         {
@@ -51,7 +51,10 @@ namespace Host
                 Holder("DonateChest", CollectionScreenHolders + "DonateChestRowHolder", h =>
                 {
                     foreach (var chest in Items(h, "_items", 2, "_icon", "_title", "_description", "_price", "_canvasGroup"))
+                    {
                         Control<Button>(chest.gameObject, "BuyButton");
+                        Control<Button>(chest.gameObject, "HelpButton");
+                    }
                 }),
                 Holder("CollectionScreenBox", CollectionScreenHolders + "CollectionScreenBoxHolder", h => Placeholders.Fill(h, "_content", "_isGlassCanvasGroup",
                     "_lockedBlock", "_lockedCondition", "_glassBackground", "_glassBorder", "_glassSeparatorGlow", "_avaliableLabel")),

@@ -52,7 +52,8 @@ namespace Durak.Tests
         /// <summary>
         /// Job 20's collections screen: the lobby's button opens it; it lists the collections' items and pieces as the server
         /// holds them (the next collection under glass) and the store's chests for the current one; a chest bought is
-        /// refused unpaid; a chest given adds its pieces to the list; the close button returns to the lobby.
+        /// refused unpaid; a chest given adds its pieces to the list; the chest's help button shows its help text, which closes
+        /// back to the screen; the close button returns to the lobby.
         /// </summary>
         [Fact]
         public void Job20_TheCollectionsScreenListsThePiecesTheServerHolds()
@@ -62,7 +63,8 @@ namespace Durak.Tests
                          " (server collections winter: 0/2 items complete, 0 pieces, spring: 0/1 items complete, 0 pieces), the tutorial's collections page passed; " +
                          "chest purchase durak.chest2 started, answered unpaid: server chests 0, purchases 0, showing CollectionsActivity; " +
                          "after the chest winter: hat_winter complete smile_snowman 0/4, " + chests +
-                         " (server collections winter: 1/2 items complete, 4 pieces, spring: 0/1 items complete, 0 pieces); closed, showing AuthenticationActivity", RunJob("collections"));
+                         " (server collections winter: 1/2 items complete, 4 pieces, spring: 0/1 items complete, 0 pieces); " +
+                         "chest help showed \"Text\", closed to CollectionsActivity; closed, showing AuthenticationActivity", RunJob("collections"));
         }
 
         /// <summary>Job 20: the hat the chest completed is available in the collections; picking it in the profile puts it on.</summary>
