@@ -99,7 +99,7 @@ namespace Host
                 if (shown == null && (shown = DialogWithContent(version ? View : Message)) != null)
                 {
                     var content = Hands.Find(version ? View : Message);
-                    Func<string, string> text = field => ((UnityEngine.UI.Text)content.GetType().GetField(field, Members).GetValue(content)).text;
+                    Func<string, string> text = field => ((UnityEngine.UI.Text)Hands.Field(content, field)).text;
                     shown += version ? $" (text \"{text("_text")}\", button \"{text("_buttonText")}\")" : $" (\"{text("_text")}\")";
                     shownAt = frame;
                 }
@@ -110,7 +110,7 @@ namespace Host
                         report($"job maintenance done: {shown}; no client connected (server accounts {state.Accounts.Count})");
                         return false;
                     }
-                    Hands.WireChild(View, "ToStoreButton", view => (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, "OnToStoreButtonClicked"));
+                    Hands.WireChild(View, "ToStoreButton", "OnToStoreButtonClicked");
                     Application.logMessageReceived += onLog;
                     report("user: presses the store button in MinimumVersionDialog");
                     Hands.TapChild(View, "ToStoreButton");

@@ -75,11 +75,11 @@ namespace Host
                     // A chest's buy button calls its ChestView's Buy (the row prefab's call).
                     Hands.WireChild(typeof(ChestView).FullName, "BuyButton", v => ((ChestView)v).Buy);
                     if (!Hands.TapChild(typeof(ChestView).FullName, "BuyButton")) return null;
-                    bool started = (bool)typeof(IAPHelper).GetField("_isPurchaseInProgress", Members).GetValue(IAPHelper.Instance);
-                    bought = $"{Field<Product>(Hands.Find(typeof(ChestView).FullName), "_product").definition.id} {(started ? "started" : "not started")}";
+                    bool started = (bool)Hands.Field(IAPHelper.Instance, "_isPurchaseInProgress");
+                    bought = $"{Hands.Field<Product>(Hands.Find(typeof(ChestView).FullName), "_product").definition.id} {(started ? "started" : "not started")}";
                     return "user: presses the buy button of the chest row's first chest";
                 }),
-                new Step("the purchase answered", r => !(bool)typeof(IAPHelper).GetField("_isPurchaseInProgress", Members).GetValue(IAPHelper.Instance), r =>
+                new Step("the purchase answered", r => !(bool)Hands.Field(IAPHelper.Instance, "_isPurchaseInProgress"), r =>
                 {
                     refused = $"chest purchase {bought}, answered unpaid: server chests {me.Chests.Count}, purchases {me.Purchases.Count}, showing {Screens.Current()?.Split(' ')[0]}";
                     var given = GameServer.AddChest(me, "wooden");
@@ -136,31 +136,24 @@ namespace Host
                 switch (row)
                 {
                     case CollectionsTitleWithTipsHolder title:
-                        text.Append(text.Length == 0 ? string.Empty : "; ").Append(Field<TMPro.TMP_Text>(title, "_title", typeof(UI.Views.Holders.TitleWithTipsHolder)).text)
-                            .Append(Field<CanvasGroup>(title, "_isComplete").alpha > 0 ? " (complete)" : string.Empty).Append(':');
+                        text.Append(text.Length == 0 ? string.Empty : "; ").Append(Hands.Field<TMPro.TMP_Text>(title, "_title").text)
+                            .Append(Hands.Field<CanvasGroup>(title, "_isComplete").alpha > 0 ? " (complete)" : string.Empty).Append(':');
                         break;
                     case CollectionRowHolder items:
-                        foreach (var item in Field<CollectionItemView[]>(items, "_items").Where(i => Field<CanvasGroup>(i, "_canvasGroup").alpha > 0))
-                            text.Append(' ').Append(Field<TMPro.TMP_Text>(item, "_itemNameLabel").text).Append(' ')
-                                .Append(Field<UnityEngine.UI.Image>(item, "_isComplete").enabled ? "complete" : Field<TMPro.TMP_Text>(item, "_partCountLabel").text);
+                        foreach (var item in Hands.Field<CollectionItemView[]>(items, "_items").Where(i => Hands.Field<CanvasGroup>(i, "_canvasGroup").alpha > 0))
+                            text.Append(' ').Append(Hands.Field<TMPro.TMP_Text>(item, "_itemNameLabel").text).Append(' ')
+                                .Append(Hands.Field<UnityEngine.UI.Image>(item, "_isComplete").enabled ? "complete" : Hands.Field<TMPro.TMP_Text>(item, "_partCountLabel").text);
                         break;
-                    case CollectionScreenBoxHolder box when Field<CanvasGroup>(box, "_isGlassCanvasGroup").alpha > 0:
+                    case CollectionScreenBoxHolder box when Hands.Field<CanvasGroup>(box, "_isGlassCanvasGroup").alpha > 0:
                         text.Append(" (under glass)");
                         break;
                     case DonateChestRowHolder chests:
-                        text.Append(", chests ").Append(string.Join(", ", Field<ChestView[]>(chests, "_items").Where(c => Field<CanvasGroup>(c, "_canvasGroup").alpha > 0)
-                            .Select(c => Field<TMPro.TMP_Text>(c, "_title").text + " for " + Field<TMPro.TMP_Text>(c, "_price").text)));
+                        text.Append(", chests ").Append(string.Join(", ", Hands.Field<ChestView[]>(chests, "_items").Where(c => Hands.Field<CanvasGroup>(c, "_canvasGroup").alpha > 0)
+                            .Select(c => Hands.Field<TMPro.TMP_Text>(c, "_title").text + " for " + Hands.Field<TMPro.TMP_Text>(c, "_price").text)));
                         break;
                 }
             }
             return text.ToString();
-        }
-
-        private const System.Reflection.BindingFlags Members = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-
-        private static T Field<T>(object owner, string name, Type declaring = null)
-        {
-            return (T)(declaring ?? owner.GetType()).GetField(name, Members).GetValue(owner);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,7 +13,6 @@ namespace Host
     /// </summary>
     public static class CreateJobs
     {
-        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const string BeginGame = "Assets.Scripts.UI.Views.Lobby.CreateGame.BeginGameActivity", SelectTable = "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity";
         private static readonly Type ParameterButton = typeof(Assets.Multiplayer.MultiplayerController).Assembly.GetType("Assets.Scripts.UI.Views.Lobby.CreateGame.RoomParameterButtonView");
 
@@ -36,7 +34,7 @@ namespace Host
         internal static void WireNewGameScreen()
         {
             Hands.WireChild(SelectTable, "BodyPlayBtn", view => () => OnlineJobs.Lobby("ShowNewGameActivity"));
-            Hands.WireChild(BeginGame, "CreateGameButton", view => () => view.GetType().GetMethod("OnCreateGameButtonClick").Invoke(view, null));
+            Hands.WireChild(BeginGame, "CreateGameButton", "OnCreateGameButtonClick");
             var screen = Hands.Find(BeginGame);
             if (screen == null)
                 return;
@@ -115,8 +113,8 @@ namespace Host
         /// <summary>The value the group shows picked: its buttons whose background has the picked colour ("Colors": EnableFilterBackground).</summary>
         private static string Picked(string group)
         {
-            var container = (Component)Field(Hands.Find(BeginGame), group);
-            return string.Join("+", container.GetComponentsInChildren(ParameterButton).Where(b => b.GetComponent<Image>().color == Color.yellow).Select(b => Field(b, "_text")));
+            var container = (Component)Hands.Field(Hands.Find(BeginGame), group);
+            return string.Join("+", container.GetComponentsInChildren(ParameterButton).Where(b => b.GetComponent<Image>().color == Color.yellow).Select(b => Hands.Field(b, "_text")));
         }
 
         /// <summary>The three groups' picked values: "N players, N cards, VARIANT".</summary>
@@ -128,12 +126,8 @@ namespace Host
         /// <summary>The private table tumbler's toggle on the shown new game screen.</summary>
         private static Toggle Toggle()
         {
-            return (Toggle)Field(Field(Hands.Find(BeginGame), "_privateTableTumbler"), "_toggle");
+            return (Toggle)Hands.Field(Hands.Field(Hands.Find(BeginGame), "_privateTableTumbler"), "_toggle");
         }
 
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, Members).GetValue(owner);
-        }
     }
 }

@@ -49,7 +49,7 @@ namespace Host
             Func<Component> social = Social;
             Func<Component> friendsList = () => (Component)social().GetType().GetField("_friendsList", Members).GetValue(social());
             Func<Component> find = () => IsShown(Hands.Find(FindDialog)) ? Hands.Find(FindDialog) : null;
-            Func<string, object> result = name => Get(Get(find(), "_resultBlock"), name);
+            Func<string, object> result = name => Hands.Field(Hands.Field(find(), "_resultBlock"), name);
             Func<ServerAccount, Component> invite = a => Rows(Tabs + "InvitesTab.InvitesListItem", "_avatar").FirstOrDefault(r => Card(r, "_avatar").PlayerInfo.PlayerId == a.Id);
             return new List<Step>
             {
@@ -119,7 +119,7 @@ namespace Host
                 new Step("both requests reached the client", r => social() != null && SocialModel.Instance.InvitesIn.Count == 2 && Tab(social()) == "Friends", r =>
                 {
                     badge = "requests badge " + Badge(social());
-                    return Tap(Get(social(), "_tabsController") as Component, "_notificationsButton") ? "user: presses the requests tab" : null;
+                    return Tap(Hands.Field(social(), "_tabsController") as Component, "_notificationsButton") ? "user: presses the requests tab" : null;
                 }),
                 new Step("the requests tab lists Asker and Other", r => Tab(social()) == "Notifications" && invite(asker) != null && invite(other) != null && Button(invite(asker), "_acceptButton") != null, r =>
                 {
@@ -128,12 +128,12 @@ namespace Host
                 }),
                 new Step("Asker accepted", r => me.Friends.Contains(asker.Id) && Button(invite(other), "_declineButton") != null, r =>
                 {
-                    answered = $"Asker accepted (row shows accepted {((GameObject)Get(invite(asker), "_inviteAcceptedObj")).activeSelf})";
+                    answered = $"Asker accepted (row shows accepted {((GameObject)Hands.Field(invite(asker), "_inviteAcceptedObj")).activeSelf})";
                     return Tap(invite(other), "_declineButton") ? "user: declines Other's request on his row" : null;
                 }),
-                new Step("Other declined", r => !me.InvitesIn.Contains(other.Id) && ((GameObject)Get(invite(other), "_inviteDeclinedObj")).activeSelf, r =>
+                new Step("Other declined", r => !me.InvitesIn.Contains(other.Id) && ((GameObject)Hands.Field(invite(other), "_inviteDeclinedObj")).activeSelf, r =>
                 {
-                    answered += $", Other declined (row shows declined {((GameObject)Get(invite(other), "_inviteDeclinedObj")).activeSelf})";
+                    answered += $", Other declined (row shows declined {((GameObject)Hands.Field(invite(other), "_inviteDeclinedObj")).activeSelf})";
                     badge += ", then " + Badge(social());
                     Profile(mate);
                     return "user: opens Mate's profile (as a ladder row does)";
@@ -145,7 +145,7 @@ namespace Host
                 }),
                 new Step("the remove-friend dialog shown", r => IsShown(Hands.Find(RemoveDialog)) && Button(Hands.Find(RemoveDialog), "_yesButton") != null, r =>
                 {
-                    removed = $"Mate removed through the dialog (\"{((UnityEngine.UI.Text)Get(Hands.Find(RemoveDialog), "_questionLabel")).text}\")";
+                    removed = $"Mate removed through the dialog (\"{((UnityEngine.UI.Text)Hands.Field(Hands.Find(RemoveDialog), "_questionLabel")).text}\")";
                     return Tap(Hands.Find(RemoveDialog), "_yesButton") ? "user: presses yes" : null;
                 }),
                 new Step("Mate removed", r => !me.Friends.Contains(mate.Id) && SocialModel.Instance.GetFriendDataById(mate.Id) == null && Screens.Current().StartsWith("ProfileActivity"), r =>
@@ -153,8 +153,8 @@ namespace Host
                     ((ProfileActivity)UnityEngine.Object.FindObjectOfType(typeof(ProfileActivity))).OnCloseButtonClicked();
                     return "user: closes the profile";
                 }),
-                new Step("the social screen back", r => social() != null && Button(Get(social(), "_tabsController") as Component, "_friendsButton") != null,
-                    r => Tap(Get(social(), "_tabsController") as Component, "_friendsButton") ? "user: presses the friends tab" : null),
+                new Step("the social screen back", r => social() != null && Button(Hands.Field(social(), "_tabsController") as Component, "_friendsButton") != null,
+                    r => Tap(Hands.Field(social(), "_tabsController") as Component, "_friendsButton") ? "user: presses the friends tab" : null),
                 new Step("the friends tab lists Pal and Asker", r => Tab(social()) == "Friends" && Names(FriendRows()).SequenceEqual(new[] { "Asker", "Pal" }), r =>
                 {
                     Func<ServerAccount, string> name = a => a.Name ?? "the player";
@@ -168,29 +168,25 @@ namespace Host
             };
         }
 
-        private static object Get(object owner, string field)
-        {
-            return owner.GetType().GetField(field, Members).GetValue(owner);
-        }
 
         /// <summary>The number the requests tab's badge (InvitesCount) shows, or "hidden" while its root is off.</summary>
         private static string Badge(Component social)
         {
             var badge = social.GetComponentInChildren(typeof(SocialModel).Assembly.GetType(Tabs + "InvitesCount"), true);
-            var root = (GameObject)Get(badge, "_root");
-            return root.activeSelf ? ((UnityEngine.UI.Text)Get(badge, "_invitesCountLabel")).text : "hidden";
+            var root = (GameObject)Hands.Field(badge, "_root");
+            return root.activeSelf ? ((UnityEngine.UI.Text)Hands.Field(badge, "_invitesCountLabel")).text : "hidden";
         }
 
         /// <summary>Types into the find-friend dialog's field, as the keyboard leaves it.</summary>
         private static string Type(Component dialog, string code)
         {
-            ((UnityEngine.UI.InputField)Get(dialog, "_inputField")).text = code;
+            ((UnityEngine.UI.InputField)Hands.Field(dialog, "_inputField")).text = code;
             return $"user: types the code {code}";
         }
 
         private static SocialFriendAvatar Card(Component row, string field)
         {
-            return (SocialFriendAvatar)Get(row, field);
+            return (SocialFriendAvatar)Hands.Field(row, field);
         }
 
         /// <summary>The list's rows (of the class named) on screen: active, not faded out, showing a player.</summary>
@@ -202,12 +198,12 @@ namespace Host
 
         private static List<Component> FriendRows()
         {
-            return Rows(Tabs + "FriendsListItem", "_avatarInfo").Where(c => ((CanvasGroup)Get(c, "_canvasGroup")).alpha > 0f).ToList();
+            return Rows(Tabs + "FriendsListItem", "_avatarInfo").Where(c => ((CanvasGroup)Hands.Field(c, "_canvasGroup")).alpha > 0f).ToList();
         }
 
         private static List<string> Names(List<Component> rows, string card = "_avatarInfo")
         {
-            return rows.Select(r => ((TMPro.TMP_Text)Get(Card(r, card), "_nameLabel")).text).OrderBy(n => n).ToList();
+            return rows.Select(r => ((TMPro.TMP_Text)Hands.Field(Card(r, card), "_nameLabel")).text).OrderBy(n => n).ToList();
         }
 
         /// <summary>Opens the player's profile, as a ladder row or a table seat opens another player's (SetOponent).</summary>
@@ -220,8 +216,8 @@ namespace Host
         private static ReportPlayerViewHolder Panel(ServerAccount player)
         {
             var holder = Hands.Find(OpponentHolder);
-            var name = holder == null ? null : ((TMPro.TMP_Text)Get(holder, "_userName")).text;
-            return name == player.Name && holder.gameObject.activeInHierarchy ? (ReportPlayerViewHolder)Get(holder, "_reportPlayer") : null;
+            var name = holder == null ? null : ((TMPro.TMP_Text)Hands.Field(holder, "_userName")).text;
+            return name == player.Name && holder.gameObject.activeInHierarchy ? (ReportPlayerViewHolder)Hands.Field(holder, "_reportPlayer") : null;
         }
     }
 }

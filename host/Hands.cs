@@ -36,8 +36,7 @@ namespace Host
                 return false;
             if (!Wired.TryGetValue(button, out _))
             {
-                var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, method);
-                button.onClick.AddListener(call);
+                button.onClick.AddListener(Call(view, method));
                 Wired.Add(button, view);
             }
             User.Tap(button.gameObject);
@@ -48,6 +47,12 @@ namespace Host
         /// Adds, once, the call a prefab sets on the named child button of the shown view of the named class (no asset here
         /// holds it, and a view's copy keeps no call added at run time); false while no such view is shown.
         /// </summary>
+        public static bool WireChild(string typeName, string childName, string method)
+        {
+            return WireChild(typeName, childName, view => Call(view, method));
+        }
+
+        /// <inheritdoc cref="WireChild(string, string, string)"/>
         public static bool WireChild(string typeName, string childName, Func<Component, UnityEngine.Events.UnityAction> call)
         {
             var view = Find(typeName);
@@ -67,6 +72,23 @@ namespace Host
         {
             var type = typeof(Object).Assembly.GetType(typeName) ?? throw new ArgumentException("no class " + typeName);
             return Object.FindObjectOfType(type) as Component;
+        }
+
+        /// <summary>The value of the owner's field, declared by its class or a base class (private ones too).</summary>
+        public static object Field(object owner, string name)
+        {
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+                if (type.GetField(name, Members | BindingFlags.DeclaredOnly) is FieldInfo field)
+                    return field.GetValue(owner);
+            throw new MissingFieldException(owner.GetType().FullName, name);
+        }
+
+        public static T Field<T>(object owner, string name) => (T)Field(owner, name);
+
+        /// <summary>The view's method as a button's call.</summary>
+        private static UnityEngine.Events.UnityAction Call(Component view, string method)
+        {
+            return (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, method);
         }
 
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Button, Component> Wired = new System.Runtime.CompilerServices.ConditionalWeakTable<Button, Component>();

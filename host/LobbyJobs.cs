@@ -44,7 +44,7 @@ namespace Host
                     return "user: presses the back key";
                 }),
                 new Step("the exit dialog shown", r => top() == "ExitAppDialog" && IsShown(NavigationController.Instance.CurrentView)
-                    && Hands.WireChild(ExitView, "CancelButton", view => (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, "OnCancelButtonClicked")), r =>
+                    && Hands.WireChild(ExitView, "CancelButton", "OnCancelButtonClicked"), r =>
                 {
                     Input.SimulateKey(KeyCode.Escape, false);
                     var content = Hands.Find(ExitView);

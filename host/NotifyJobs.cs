@@ -105,7 +105,7 @@ namespace Host
                     {
                         listed = "rows " + count();
                         report("user: presses the play button");
-                        User.Tap(((UnityEngine.UI.Button)Field(Field(list.GetComponentInChildren(Game.GetType("Assets.Scripts.UI.Lobby.SelectTabelActivityV2.LobbyLeaguesHolderV2")), "_leagueController"), "_playButton")).gameObject);
+                        User.Tap(((UnityEngine.UI.Button)Hands.Field(Hands.Field(list.GetComponentInChildren(Game.GetType("Assets.Scripts.UI.Lobby.SelectTabelActivityV2.LobbyLeaguesHolderV2")), "_leagueController"), "_playButton")).gameObject);
                         step = 2;
                     }
                     else if (step == 2 && room.Seat(result.PlayerId) != null)
@@ -176,9 +176,9 @@ namespace Host
         /// <summary>The table's waiting panel (GameActivity's WaitingComponent): its header and whether its spinner turns.</summary>
         private static string Waiting()
         {
-            var waiting = Field(OnlineJobs.Shown(), "_waitingComponent");
-            var header = (UnityEngine.UI.Text)Field(waiting, "_header");
-            return $"\"{header.text}\"" + (((GameObject)Field(waiting, "_spinner")).activeInHierarchy ? " with its spinner" : "");
+            var waiting = Hands.Field(OnlineJobs.Shown(), "_waitingComponent");
+            var header = (UnityEngine.UI.Text)Hands.Field(waiting, "_header");
+            return $"\"{header.text}\"" + (((GameObject)Hands.Field(waiting, "_spinner")).activeInHierarchy ? " with its spinner" : "");
         }
 
         /// <summary>Another player's public room, still filling, of the quick game filter's seats and kind (the deck as given).</summary>
@@ -239,17 +239,13 @@ namespace Host
         private static string TapTable(Component list, StandIns.ServerRoom room)
         {
             var (holder, table) = TableOf(list, room).Value;
-            var view = (Component)Field(holder, table == 0 ? "_upperTableView" : "_lowerTableView");
+            var view = (Component)Hands.Field(holder, table == 0 ? "_upperTableView" : "_lowerTableView");
             var button = view.GetComponent<UnityEngine.UI.Button>();
             button.onClick.AddListener(() => holder.OnClick(table));
             User.Tap(button.gameObject);
             return $"user: taps the {(table == 0 ? "upper" : "lower")} table of its row, room {room.Id}";
         }
 
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, Members).GetValue(owner);
-        }
 
         /// <summary>Calls the lobby's method or property getter (LobbyManager is internal to the game's assembly).</summary>
         private static object LobbyCall(string method)

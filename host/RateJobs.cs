@@ -126,7 +126,7 @@ namespace Host
         private static IEnumerable<SocialJobs.Step> Answer(string button, string method, Func<string> closed)
         {
             yield return new SocialJobs.Step("the rate dialog's " + button, r => OnlineJobs.Shown("RateGameDialog") != null
-                && Hands.WireChild(Dialog, button, view => (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), view, method)), r =>
+                && Hands.WireChild(Dialog, button, method), r =>
             {
                 Hands.TapChild(Dialog, button);
                 return "user: taps the rate dialog's " + button;

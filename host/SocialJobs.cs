@@ -290,7 +290,7 @@ namespace Host
             string shown = null, refused = null, taken = null, notice = null, shared = null, error = null, group = null, listed = null;
             Func<string, string> field = name => (Hands.Find(VkSettings)?.GetType().GetField(name, Members).GetValue(Hands.Find(VkSettings)) as UnityEngine.UI.Text)?.text;
             Func<Assets.VkApiForMobile.Scripts.VkSocialPlatform> vk = () => Assets.Scripts.Social.SocialManager.UnsafeGetPlatform<Assets.VkApiForMobile.Scripts.VkSocialPlatform>("VkSocialPlatform");
-            Func<bool> inviteButton = () => Hands.WireChild(VkSettings, "InviteButton", view => () => view.GetType().GetMethod("OnInviteButtonClicked").Invoke(view, null));
+            Func<bool> inviteButton = () => Hands.WireChild(VkSettings, "InviteButton", "OnInviteButtonClicked");
             Func<JToken> mentorNotice = () => mentorClient.Received("PlayerNotifications").SelectMany(m => m["Notifications"]).FirstOrDefault(n => (string)n["type"] == GameServer.ReferralNotification);
             // The VK friends screen's cells on show (a row's unused cells are faded out).
             Func<List<Component>> vkFriends = () => Current("FriendsActivity") == null ? new List<Component>() : Current("FriendsActivity").GetComponentsInChildren(Game.GetType("Assets.Scripts.GameTableUI.Views.Views.Shared.VKFriendsList.FriendsListVKItem"))
@@ -318,7 +318,7 @@ namespace Host
                     return SendCode(CodeDialog, mentor.ReferralCode);
                 }),
                 new Step("the code taken, its notice's reward dialog shown and Mentor's notice heard",
-                    r => me.ReferralMaster != null && IsShown(Hands.Find(RewardView)) && Hands.WireChild(RewardView, "TakeButton", view => () => view.GetType().GetMethod("OnTakeClicked").Invoke(view, null)) && mentorNotice() != null, r =>
+                    r => me.ReferralMaster != null && IsShown(Hands.Find(RewardView)) && Hands.WireChild(RewardView, "TakeButton", "OnTakeClicked") && mentorNotice() != null, r =>
                 {
                     taken = $"code taken: referrer {state.Accounts[me.ReferralMaster].Name}, friends {me.Friends.Contains(mentor.Id)}, player chips {myChips} -> {me.Chips} (client {EconomyJobs.Stored("Chips")}), Mentor's {mentorChips} -> {mentor.Chips}";
                     var heard = mentorNotice()["data"];

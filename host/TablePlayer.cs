@@ -141,22 +141,22 @@ namespace Host
             var activity = UnityEngine.Object.FindObjectOfType(GameActivity) as Component;
             if (activity == null)
                 return;
-            var avatar = Field(activity, "_avatarView");
-            var ring = (Component)Field(avatar, "_roleIndicator");
-            var role = (string)Field(ring, "_lastRole");
+            var avatar = Hands.Field(activity, "_avatarView");
+            var ring = (Component)Hands.Field(avatar, "_roleIndicator");
+            var role = (string)Hands.Field(ring, "_lastRole");
             if (ring.gameObject.activeInHierarchy && role != null && !Roles.Contains(role))
                 Roles.Add(role);
-            var icon = (UnityEngine.UI.Image)typeof(Assets.Scripts.UI.Views.Lobby.Header.AvatarView).GetField("_avatarImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(avatar);
+            var icon = (UnityEngine.UI.Image)Hands.Field(avatar, "_avatarImage");
             _stub |= icon != null && icon.sprite != null && icon.sprite.name == "disconnected_avatar";
-            var timer = (Component)Field(avatar, "_timer");
-            if (timer.gameObject.activeInHierarchy && int.TryParse(((UnityEngine.UI.Text)Field(timer, "_timeLabel")).text, out var seconds))
+            var timer = (Component)Hands.Field(avatar, "_timer");
+            if (timer.gameObject.activeInHierarchy && int.TryParse(((UnityEngine.UI.Text)Hands.Field(timer, "_timeLabel")).text, out var seconds))
             {
                 _timerFrom = Math.Max(_timerFrom, seconds);
                 _timerTo = _timerTo < 0 ? seconds : Math.Min(_timerTo, seconds);
             }
             var hint = activity.GetComponentInChildren<Assets.Scripts.UI.Messages.SystemMessages.PlayerActionHint>();
             if (Hint == null && hint != null && hint.GetComponent<CanvasGroup>().alpha > 0)
-                Hint = ((TMPro.TMP_Text)Field(hint, "_stateText")).text;
+                Hint = ((TMPro.TMP_Text)Hands.Field(hint, "_stateText")).text;
         }
 
         /// <summary>The own seat as the table showed it: "ring ROLES, timer FROM to TO s, hint "TEXT"".</summary>
@@ -166,10 +166,6 @@ namespace Host
                    $"hint {(Hint == null ? "never shown" : "\"" + Hint + "\"")}" + (_stub ? ", disconnected stub shown" : "");
         }
 
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
-        }
 
         /// <summary>A touch on the card in the hand, held a frame, lifted over the zone's collider.</summary>
         private void Drop(int card, string zone)
