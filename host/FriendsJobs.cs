@@ -26,6 +26,9 @@ namespace Host
         private const string RemoveDialog = Tabs + "FriendsTab.RemoveFriendDialog";
         private const string OpponentHolder = "Assets.Scripts.UI.Views.Lobby.Profile.Holders.OponentProfileUserHolder";
         private const string ReportView = "Assets.Scripts.UI.Views.BadNickNameTiket.BadNicknameTiketView";
+        private const string VkBlock = "Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListVKHolder";
+        private const string VkScreen = "Assets.Scripts.UI.Views.Shared.EventSystem.FriendsListVKActivity";
+        private const string BindResult = "Assets.Scripts.Authentication.AccountBindResultDialog";
 
         /// <summary>
         /// Job 11. The player has two friends (Pal, Mate). The lobby's social button opens the social screen, whose friends
@@ -34,10 +37,16 @@ namespace Host
         /// sends him a request and reports his nickname. Two players (simulated clients) ask to be friends: the requests
         /// tab's badge (InvitesCount) counts them, the tab lists them, one is accepted and one declined on his row, and the
         /// badge hides. Mate's profile removes him through RemoveFriendDialog,
-        /// and the friends tab lists the player's friends again. (No screen offers the blacklist.)
+        /// and the friends tab lists the player's friends again. (No screen offers the blacklist.) Its last row, the VK block,
+        /// shows its sign-in label; its button binds VK to the account (AccountBindResultDialog, whose OK, with the sign-in
+        /// offer under it, leaves only the table list); the social screen, opened again, repaints the tab once the player
+        /// switches tabs: the block shows his VK friends (DURAK_VK_FRIENDS) and "watch all", and its button opens
+        /// FriendsListVKActivity listing them, whose close button returns to the social screen.
         /// </summary>
         internal static List<Step> Friends(GameServerState state, Action<string> report)
         {
+            if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
+                Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
             var pal = state.CreateAccount("Pal");
             var mate = state.CreateAccount("Mate");
             var found = state.CreateAccount("Found");
@@ -45,11 +54,17 @@ namespace Host
             var other = state.CreateAccount("Other");
             RemotePlayer askerClient = null, otherClient = null;
             ServerAccount me = null;
-            string listed = null, nobody = null, request = null, reported = null, badge = null, requests = null, answered = null, removed = null;
+            int resultShownFor = 0;
+            string listed = null, nobody = null, request = null, reported = null, badge = null, requests = null, answered = null, removed = null, then = null, vk = null;
             Func<Component> social = Social;
             Func<Component> friendsList = () => (Component)social().GetType().GetField("_friendsList", Members).GetValue(social());
+            Func<Component> tabs = () => Hands.Field(social(), "_tabsController") as Component;
             Func<Component> find = () => IsShown(Hands.Find(FindDialog)) ? Hands.Find(FindDialog) : null;
             Func<string, object> result = name => Hands.Field(Hands.Field(find(), "_resultBlock"), name);
+            // The friends tab's VK block (its last row), and the VK friend cells on show in it or in the VK friends screen.
+            Func<Component> vkBlock = () => UnityEngine.Object.FindObjectsOfType(typeof(SocialModel).Assembly.GetType(VkBlock)).Cast<Component>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+            Func<Component, List<Component>> vkCells = view => view == null ? new List<Component>() : view.GetComponentsInChildren<Component>()
+                .Where(c => (c.GetType().Name == "FriendsListItemVK" || c.GetType().Name == "FriendsListVKItem") && c.gameObject.activeInHierarchy && ((CanvasGroup)Hands.Field(c, "_canvasGroup")).alpha > 0f).ToList();
             Func<ServerAccount, Component> invite = a => Rows(Tabs + "InvitesTab.InvitesListItem", "_avatar").FirstOrDefault(r => Card(r, "_avatar").PlayerInfo.PlayerId == a.Id);
             return new List<Step>
             {
@@ -119,7 +134,7 @@ namespace Host
                 new Step("both requests reached the client", r => social() != null && SocialModel.Instance.InvitesIn.Count == 2 && Tab(social()) == "Friends", r =>
                 {
                     badge = "requests badge " + Badge(social());
-                    return Tap(Hands.Field(social(), "_tabsController") as Component, "_notificationsButton") ? "user: presses the requests tab" : null;
+                    return Tap(tabs(), "_notificationsButton") ? "user: presses the requests tab" : null;
                 }),
                 new Step("the requests tab lists Asker and Other", r => Tab(social()) == "Notifications" && invite(asker) != null && invite(other) != null && Button(invite(asker), "_acceptButton") != null, r =>
                 {
@@ -153,14 +168,53 @@ namespace Host
                     ((ProfileActivity)UnityEngine.Object.FindObjectOfType(typeof(ProfileActivity))).OnCloseButtonClicked();
                     return "user: closes the profile";
                 }),
-                new Step("the social screen back", r => social() != null && Button(Hands.Field(social(), "_tabsController") as Component, "_friendsButton") != null,
-                    r => Tap(Hands.Field(social(), "_tabsController") as Component, "_friendsButton") ? "user: presses the friends tab" : null),
-                new Step("the friends tab lists Pal and Asker", r => Tab(social()) == "Friends" && Names(FriendRows()).SequenceEqual(new[] { "Asker", "Pal" }), r =>
+                new Step("the social screen back", r => social() != null && Button(tabs(), "_friendsButton") != null,
+                    r => Tap(tabs(), "_friendsButton") ? "user: presses the friends tab" : null),
+                new Step("the friends tab lists Pal and Asker, its VK block signed out", r => Tab(social()) == "Friends" && Names(FriendRows()).SequenceEqual(new[] { "Asker", "Pal" })
+                    && Button(vkBlock(), "_button") != null, r =>
                 {
                     Func<ServerAccount, string> name = a => a.Name ?? "the player";
                     Func<ServerAccount, string> friendsOf = a => $"{name(a)} [{string.Join(", ", a.Friends.Select(id => name(state.Accounts[id])).OrderBy(n => n))}]";
-                    report($"job friends done: {listed}; {nobody}; {request}; {reported}; {badge}; {requests}; {answered}; {removed}; friends tab then showed {string.Join(", ", Names(FriendRows()))}; " +
-                           $"server friends: {string.Join(", ", new[] { me, pal, mate, found, asker, other }.Select(friendsOf))}");
+                    then = $"friends tab then showed {string.Join(", ", Names(FriendRows()))}; server friends: {string.Join(", ", new[] { me, pal, mate, found, asker, other }.Select(friendsOf))}";
+                    vk = $"VK block showed \"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\", not signed in mark {((GameObject)Hands.Field(vkBlock(), "_notAuthObj")).activeSelf}, {vkCells(vkBlock()).Count} friends";
+                    return Tap(vkBlock(), "_button") ? "user: presses the VK block's button" : null;
+                }),
+                // The player reads the dialog a second before pressing OK.
+                new Step("the bind's result shown", r => Current("AccountBindResultDialog") != null && ++resultShownFor > 60 && Button(Hands.Find(BindResult), "_okButton") != null, r =>
+                {
+                    vk += $"; its button bound VK (server VK id {me.VkId}): AccountBindResultDialog shown";
+                    return Tap(Hands.Find(BindResult), "_okButton") ? "user: presses OK in AccountBindResultDialog" : null;
+                }),
+                // With the sign-in offer under it, the dialog's OK closes every screen but the table list.
+                new Step("the lobby on top", r => Screens.Current() == "SelectTableActivity" && SocialButton(), r =>
+                {
+                    vk += $", its OK returned to {Screens.Current()}";
+                    return TapSocialButton();
+                }),
+                // The tab, only hidden with the screen, is shown as it was; showing it again repaints it.
+                new Step("the social screen back on its friends tab", r => social() != null && Tab(social()) == "Friends" && Button(tabs(), "_notificationsButton") != null, r =>
+                {
+                    vk += $"; the social button reopened the friends tab, its VK block still \"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\"";
+                    return Tap(tabs(), "_notificationsButton") ? "user: presses the requests tab" : null;
+                }),
+                new Step("the requests tab shown", r => Tab(social()) == "Notifications" && Button(tabs(), "_friendsButton") != null,
+                    r => Tap(tabs(), "_friendsButton") ? "user: presses the friends tab" : null),
+                new Step("the VK block shows the VK friends", r => social() != null && Button(vkBlock(), "_button") != null && vkCells(vkBlock()).Count > 0
+                    && ProfileJobs.Text(vkBlock(), "_buttonLabel") == "FRIENDS_VK_WATCH_ALL", r =>
+                {
+                    vk += $"; then, with the tabs switched, \"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\", not signed in mark {((GameObject)Hands.Field(vkBlock(), "_notAuthObj")).activeSelf}, " +
+                          "friends " + string.Join(", ", vkCells(vkBlock()).Select(c => ProfileJobs.Text(c, "_nameLabel")));
+                    return Tap(vkBlock(), "_button") ? "user: presses the VK block's button" : null;
+                }),
+                new Step("the VK friends screen lists them", r => Current("FriendsListVKActivity") != null && vkCells(Current("FriendsListVKActivity")).Count > 0
+                    && Hands.WireChild(VkScreen, "CloseButton", "OnCloseButtonClicked"), r =>
+                {
+                    vk += "; FriendsListVKActivity listed " + string.Join(", ", vkCells(Current("FriendsListVKActivity")).Select(c => ProfileJobs.Text(c, "_nameLabel")));
+                    return Hands.TapChild(VkScreen, "CloseButton") ? "user: presses the VK friends screen's close button" : null;
+                }),
+                new Step("the social screen back", r => social() != null && Current("SocialActivity") != null, r =>
+                {
+                    report($"job friends done: {listed}; {nobody}; {request}; {reported}; {badge}; {requests}; {answered}; {removed}; {then}; {vk}, its close button returned to {Screens.Current()}");
                     askerClient.Dispose();
                     otherClient.Dispose();
                     return null;

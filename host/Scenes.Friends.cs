@@ -11,7 +11,8 @@ namespace Host
         /// <summary>
         /// The friends tab's holder prefabs ("friend_holders", by the names FriendsScrollAdapter asks): a row of three
         /// friends, the first row (the invite-friends and enter-code buttons, two friends), the block's header and the
-        /// no-friends header (both FriendsBlockHeader) and the VK friends' block at the end (its heights list, by rows, one entry).
+        /// no-friends header (both FriendsBlockHeader) and the VK friends' block at the end (its nine VK friend cells, its heights
+        /// list, by rows, one entry).
         /// </summary>
         private static Zentenex.Helper.PrefabsManager.CategoryBase FriendHolders()
         {
@@ -27,7 +28,9 @@ namespace Host
                 Holder("NoFriendsHolder", SocialTab + "FriendsTab.FriendsBlockHeader", holder => Placeholders.Fill(holder, "_blockNameLabel")),
                 Holder("FriendsListVKHolder", "Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListVKHolder", holder =>
                 {
-                    Placeholders.Fill(holder, "_button", "_buttonLabel", "_notAuthObj", "_items");
+                    Placeholders.Fill(holder, "_button", "_buttonLabel", "_notAuthObj");
+                    RowItems(holder, 9, "Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListItemVK", item => Placeholders.Fill(item,
+                        "_canvasGroup", "_nameLabel", "_button", "_avatarRawImage", "_defaultAvatar", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj"));
                     Set(holder, "_heightsByAscending", new List<float> { 200f });
                 }));
         }

@@ -29,7 +29,8 @@ namespace Durak.Tests
         /// Job 11: from the lobby's social button, the friends tab lists the player's friends; the find-friend dialog finds no
         /// one by an unknown code and another player by his referral code, whose profile sends him a request and reports his
         /// nickname; the requests tab's badge counts two requests, on the requests tab one is accepted and one declined and the
-        /// badge hides; a friend is removed through the dialog.
+        /// badge hides; a friend is removed through the dialog; the tab's VK block binds VK, then shows the VK friends, and
+        /// its button opens their screen.
         /// </summary>
         [Fact]
         public void Job11_FriendsFoundRequestedAnsweredAndRemovedOnTheSocialScreen()
@@ -38,7 +39,10 @@ namespace Durak.Tests
             var m = Regex.Match(line, @"^job friends done: friends tab showed Mate, Pal; code NOBODY1 found no one \(no results shown\); code \S+ found Found, request sent: server holds it True; " +
                                       @"Found's nickname reported: server holds name True; requests badge 2, then hidden; requests tab showed Asker, Other; Asker accepted \(row shows accepted True\), Other declined \(row shows declined True\); " +
                                       @"Mate removed through the dialog \(""(.*)""\); friends tab then showed Asker, Pal; " +
-                                      @"server friends: the player \[Asker, Pal\], Pal \[the player\], Mate \[\], Found \[\], Asker \[the player\], Other \[\]$");
+                                      @"server friends: the player \[Asker, Pal\], Pal \[the player\], Mate \[\], Found \[\], Asker \[the player\], Other \[\]; " +
+                                      @"VK block showed ""FRIENDS_LOGIN_VK"", not signed in mark True, 0 friends; its button bound VK \(server VK id \S+\): AccountBindResultDialog shown, its OK returned to SelectTableActivity; " +
+                                      @"the social button reopened the friends tab, its VK block still ""FRIENDS_LOGIN_VK""; then, with the tabs switched, ""FRIENDS_VK_WATCH_ALL"", not signed in mark False, friends Vera, Ivan; " +
+                                      @"FriendsListVKActivity listed Vera, Ivan, its close button returned to SocialActivity over SelectTableActivity$");
             Assert.True(m.Success, line);
             Assert.NotEmpty(m.Groups[1].Value);
         }

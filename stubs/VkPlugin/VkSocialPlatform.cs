@@ -15,7 +15,7 @@ namespace Assets.VkApiForMobile.Scripts
     /// <summary>
     /// A component placed under the SocialManager. Sign-in goes to LocalVkPlatformAdapter (the
     /// local user of StandIns.LocalSignIn) instead of the VK app or OAuth page. VK API requests are
-    /// answered by the VK API stand-in (VkApi) on the next frame, as a network answer comes. The
+    /// answered by the VK API stand-in (VkApi) a quarter second later, as VK's answer over the network comes. The
     /// local user's VK friends are VkApi's; he has no achievements or leaderboards.
     /// </summary>
     public class VkSocialPlatform : MonoBehaviour, Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
@@ -25,7 +25,8 @@ namespace Assets.VkApiForMobile.Scripts
         [SerializeField] private VkSettings _settings = new VkSettings();
         private VkLocalUser _localUser;
         private IVkPlatformAdapter _adapter;
-        private readonly System.Collections.Generic.Queue<VkRequestModel> _requests = new System.Collections.Generic.Queue<VkRequestModel>();
+        private const float Latency = 0.25f;
+        private readonly System.Collections.Generic.Queue<(float, VkRequestModel)> _requests = new System.Collections.Generic.Queue<(float, VkRequestModel)>();
         private bool _isActive = true;
 
         public VkSettings Settings { get { return _settings; } }
@@ -64,7 +65,7 @@ namespace Assets.VkApiForMobile.Scripts
         public void BeginExecuteRequest(VkRequestModel model)
         {
             Init();
-            _requests.Enqueue(model);
+            _requests.Enqueue((Time.time + Latency, model));
         }
 
         /// <summary>Invites a friend to the game (apps.sendRequest of type invite).</summary>
@@ -84,12 +85,17 @@ namespace Assets.VkApiForMobile.Scripts
         public void Authenticate(ILocalUser user, Action<bool> callback) { ((VkLocalUser)user).Authenticate(callback); }
         public void Authenticate(ILocalUser user, Action<bool, string> callback) { ((VkLocalUser)user).Authenticate(callback); }
 
-        /// <summary>Signed in, the user's friends are VkApi's.</summary>
+        /// <summary>Asks the VK API for the user's friends (friends.get); answered, they are VkApi's.</summary>
         public void LoadFriends(ILocalUser user, Action<bool> callback)
         {
             var vkUser = (VkLocalUser)user;
-            if (vkUser.authenticated) vkUser.friends = VkApi.Friends;
-            if (callback != null) callback(vkUser.authenticated);
+            VkRequestModel request = Requests.Api.Friends.Get(vkUser.id, Requests.Api.Friends.Order.name, NameCase.nom);
+            request.OnCompleteRequest += r =>
+            {
+                if (r.IsSuccess) vkUser.friends = VkApi.Friends;
+                if (callback != null) callback(r.IsSuccess);
+            };
+            BeginExecuteRequest(request);
         }
 
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
@@ -113,10 +119,10 @@ namespace Assets.VkApiForMobile.Scripts
 
         private void Awake() { Init(); }
 
-        /// <summary>Answers the requests queued until the last frame.</summary>
+        /// <summary>Answers the requests whose answer is due.</summary>
         private void Update()
         {
-            for (int count = _requests.Count; count > 0; count--) VkApi.Execute(_requests.Dequeue(), LocalUser);
+            while (_requests.Count > 0 && _requests.Peek().Item1 <= Time.time) VkApi.Execute(_requests.Dequeue().Item2, LocalUser);
         }
 
         private void Init()

@@ -268,15 +268,15 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.Fr
 
         /// <summary>
         /// Registration runs through the models' Execute, so it waits until the models are
-        /// available.
+        /// available. The managers hold these keys too, so each callback is added as one of several.
         /// </summary>
         private void SubscribeOnServerEvents()
         {
             MultiplayerModel.Execute(() =>
             {
-                MultiplayerModel.Instance.AddCallback("Authorization", OnExtendedRegistrationCompleted);
-                MultiplayerModel.Instance.AddCallback("BindProvider", OnProviderBinded);
-                MultiplayerModel.Instance.AddCallback("SwitchAccount", OnAccountSwitched);
+                MultiplayerModel.Instance.AddCallback("Authorization", OnExtendedRegistrationCompleted, false);
+                MultiplayerModel.Instance.AddCallback("BindProvider", OnProviderBinded, false);
+                MultiplayerModel.Instance.AddCallback("SwitchAccount", OnAccountSwitched, false);
             });
 
             SocialModel.Execute(() =>
