@@ -45,8 +45,7 @@ namespace Host
         /// </summary>
         internal static List<Step> Friends(GameServerState state, Action<string> report)
         {
-            if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
-                Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
+            VkFriendsByDefault();
             var pal = state.CreateAccount("Pal");
             var mate = state.CreateAccount("Mate");
             var found = state.CreateAccount("Found");
@@ -65,6 +64,7 @@ namespace Host
             Func<Component> vkBlock = () => UnityEngine.Object.FindObjectsOfType(typeof(SocialModel).Assembly.GetType(VkBlock)).Cast<Component>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
             Func<Component, List<Component>> vkCells = view => view == null ? new List<Component>() : view.GetComponentsInChildren<Component>()
                 .Where(c => (c.GetType().Name == "FriendsListItemVK" || c.GetType().Name == "FriendsListVKItem") && c.gameObject.activeInHierarchy && ((CanvasGroup)Hands.Field(c, "_canvasGroup")).alpha > 0f).ToList();
+            Func<string> vkLabel = () => $"\"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\", not signed in mark {((GameObject)Hands.Field(vkBlock(), "_notAuthObj")).activeSelf}";
             Func<ServerAccount, Component> invite = a => Rows(Tabs + "InvitesTab.InvitesListItem", "_avatar").FirstOrDefault(r => Card(r, "_avatar").PlayerInfo.PlayerId == a.Id);
             return new List<Step>
             {
@@ -176,7 +176,7 @@ namespace Host
                     Func<ServerAccount, string> name = a => a.Name ?? "the player";
                     Func<ServerAccount, string> friendsOf = a => $"{name(a)} [{string.Join(", ", a.Friends.Select(id => name(state.Accounts[id])).OrderBy(n => n))}]";
                     then = $"friends tab then showed {string.Join(", ", Names(FriendRows()))}; server friends: {string.Join(", ", new[] { me, pal, mate, found, asker, other }.Select(friendsOf))}";
-                    vk = $"VK block showed \"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\", not signed in mark {((GameObject)Hands.Field(vkBlock(), "_notAuthObj")).activeSelf}, {vkCells(vkBlock()).Count} friends";
+                    vk = $"VK block showed {vkLabel()}, {vkCells(vkBlock()).Count} friends";
                     return Tap(vkBlock(), "_button") ? "user: presses the VK block's button" : null;
                 }),
                 // The player reads the dialog a second before pressing OK.
@@ -202,8 +202,7 @@ namespace Host
                 new Step("the VK block shows the VK friends", r => social() != null && Button(vkBlock(), "_button") != null && vkCells(vkBlock()).Count > 0
                     && ProfileJobs.Text(vkBlock(), "_buttonLabel") == "FRIENDS_VK_WATCH_ALL", r =>
                 {
-                    vk += $"; then, with the tabs switched, \"{ProfileJobs.Text(vkBlock(), "_buttonLabel")}\", not signed in mark {((GameObject)Hands.Field(vkBlock(), "_notAuthObj")).activeSelf}, " +
-                          "friends " + string.Join(", ", vkCells(vkBlock()).Select(c => ProfileJobs.Text(c, "_nameLabel")));
+                    vk += $"; then, with the tabs switched, {vkLabel()}, friends " + string.Join(", ", vkCells(vkBlock()).Select(c => ProfileJobs.Text(c, "_nameLabel")));
                     return Tap(vkBlock(), "_button") ? "user: presses the VK block's button" : null;
                 }),
                 new Step("the VK friends screen lists them", r => Current("FriendsListVKActivity") != null && vkCells(Current("FriendsListVKActivity")).Count > 0

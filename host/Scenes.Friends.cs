@@ -29,8 +29,7 @@ namespace Host
                 Holder("FriendsListVKHolder", "Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListVKHolder", holder =>
                 {
                     Placeholders.Fill(holder, "_button", "_buttonLabel", "_notAuthObj");
-                    RowItems(holder, 9, "Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.FriendsTab.FriendsListItemVK", item => Placeholders.Fill(item,
-                        "_canvasGroup", "_nameLabel", "_button", "_avatarRawImage", "_defaultAvatar", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj"));
+                    RowItems(holder, 9, item => Placeholders.Fill(item, "_canvasGroup", "_nameLabel", "_button", "_avatarRawImage", "_defaultAvatar", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj"));
                     Set(holder, "_heightsByAscending", new List<float> { 200f });
                 }));
         }
@@ -48,20 +47,22 @@ namespace Host
         /// <summary>A row's friend cells (FriendsListItem: fade, chat button, avatar), as many as the row's prefab holds.</summary>
         private static void FriendItems(Component row, int count)
         {
-            RowItems(row, count, SocialTab + "FriendsListItem", item =>
+            RowItems(row, count, item =>
             {
                 Placeholders.Fill(item, "_canvasGroup", "_chatButton");
                 FriendAvatar(item, "_avatarInfo");
             });
         }
 
-        /// <summary>A row's cells (its "_items" list) of the named class, as many as the row's prefab holds, each filled.</summary>
-        private static void RowItems(Component row, int count, string typeName, System.Action<Component> fill)
+        /// <summary>A row's cells (its "_items" list, of the list's class), as many as the row's prefab holds, each filled.</summary>
+        private static void RowItems(Component row, int count, System.Action<Component> fill)
         {
-            var items = (System.Collections.IList)System.Activator.CreateInstance(row.GetType().GetField("_items", Members).FieldType);
+            var listType = row.GetType().GetField("_items", Members).FieldType;
+            var itemType = listType.GetGenericArguments()[0];
+            var items = (System.Collections.IList)System.Activator.CreateInstance(listType);
             for (int i = 0; i < count; i++)
             {
-                var item = (Component)Placeholders.Make(Game(typeName), typeName.Substring(typeName.LastIndexOf('.') + 1) + i, row.transform);
+                var item = (Component)Placeholders.Make(itemType, itemType.Name + i, row.transform);
                 fill(item);
                 items.Add(item);
             }

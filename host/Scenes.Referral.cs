@@ -32,7 +32,7 @@ namespace Host
         /// <summary>The VK friends list's row prefab ("friend_vk_holders"/"FriendsListVKRow", by the names FriendsListVKScrollAdapter asks): three friend cells.</summary>
         private static Zentenex.Helper.PrefabsManager.CategoryBase VkFriendHolders()
         {
-            return Category("friend_vk_holders", Holder("FriendsListVKRow", VkFriendsList + "FriendsListVKRow", row => RowItems(row, 3, VkFriendsList + "FriendsListVKItem",
+            return Category("friend_vk_holders", Holder("FriendsListVKRow", VkFriendsList + "FriendsListVKRow", row => RowItems(row, 3,
                 item => Placeholders.Fill(item, "_canvasGroup", "_button", "_selectedIconObj", "_notSelectedIconObj", "_avatarFoggingObj", "_avatar", "_defaultAvatar", "_nameLabel"))));
         }
     }

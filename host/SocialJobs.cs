@@ -113,6 +113,13 @@ namespace Host
             }
         }
 
+        /// <summary>The VK user's friends for the VK API stand-in (DURAK_VK_FRIENDS), Vera and Ivan unless set.</summary>
+        internal static void VkFriendsByDefault()
+        {
+            if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
+                Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
+        }
+
         internal static ServerAccount Me(GameServerState state, BootResult result)
         {
             return result.PlayerId == null ? null : state.Accounts.TryGetValue(result.PlayerId, out var me) ? me : null;
@@ -281,8 +288,7 @@ namespace Host
             const string InviteDialog = "Assets.Scripts.UI.Views.Shared.SocialActivity.FriendsTab.InviteFriendsDialog";
             const string VkSettings = "Assets.Scripts.UI.Views.Lobby.VKSettings.VkSettingsActivity";
             const string MessageView = "Assets.Scripts.UI.Views.Lobby.Messages.CommonMessageView";
-            if (Environment.GetEnvironmentVariable("DURAK_VK_FRIENDS") == null)
-                Environment.SetEnvironmentVariable("DURAK_VK_FRIENDS", "7001:Vera,7002:Ivan");
+            VkFriendsByDefault();
             var mentor = state.CreateAccount("Mentor");
             long mentorChips = mentor.Chips, myChips = 0;
             ServerAccount me = null;
