@@ -19,6 +19,7 @@ namespace Host
         private const string BindResultDialog = "Assets.Scripts.Authentication.AccountBindResultDialog";
         private const string ConfirmDialog = "Assets.Scripts.Authentication.AccountChangeConfirmDialog";
         private const string FailedDialog = "Assets.Scripts.LobbyUI.Authentication.AuthenticationFailedDialog";
+        private const string AccountRowsHolder = "Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder";
 
         /// <summary>Sets the job's steps on the options; false for a job of another file.</summary>
         public static bool Select(string name, BootOptions options)
@@ -128,25 +129,31 @@ namespace Host
             };
         }
 
-        /// <summary>
-        /// The profile's account rows (ProfileAccountsViewHolder: Google and VK rows, the logout button), built as the
-        /// profile's list builds its holder from its prefab, and activated as the list activates it when it comes into view.
-        /// </summary>
-        private static Component AccountRows(Action<string> report)
+        /// <summary>Opens the player's own profile from the lobby, as the profile job does.</summary>
+        private static void OpenProfile(Action<string> report)
         {
-            var s = new SceneBuilder(line => report("profile: " + line));
-            var rows = s.Add("Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder").Fill("_googleView", "_vkView", "_logoutButton");
-            rows.GameObject.AddComponent<RectTransform>();
-            foreach (var row in new[] { "_googleView", "_vkView" })
-            {
-                rows.Fill(new[] { "_bindButton", "_unbindButton", "_bindedObj", "_unbindedObj", "_loadingObj" }.Select(f => row + "." + f).ToArray());
-                var view = rows.Component.GetType().GetField(row, Members).GetValue(rows.Component);
-                var provider = view.GetType().GetField("_provider", Members);
-                provider.SetValue(view, Enum.Parse(provider.FieldType, row == "_vkView" ? "VK" : "Google"));
-            }
-            s.Activate();
-            rows.Component.GetType().GetMethod("SetActive", Members).Invoke(rows.Component, new object[] { true });
-            return rows.Component;
+            report("user: opens the profile");
+            ProfileJobs.Call("Assets.Scripts.UI.Views.Shared.ShowViewHandler", "ShowOwnProfileActivity");
+        }
+
+        /// <summary>
+        /// The account rows (ProfileAccountsViewHolder: Google and VK rows, the logout button) that the own profile's list
+        /// (ProfileAdapter) shows, while the profile is shown; else null.
+        /// </summary>
+        private static Component ProfileAccountRows()
+        {
+            var rows = Hands.Find(AccountRowsHolder);
+            return rows != null && rows.gameObject.activeInHierarchy && (Screens.Current() ?? "").Contains("ProfileActivity") ? rows : null;
+        }
+
+        /// <summary>The row as it shows its provider ("bound", "unbound"), and whether its bind and unbind buttons are on.</summary>
+        private static string RowState(Component rows, string row)
+        {
+            var view = Hands.Field(rows, row);
+            Func<string, bool> shown = field => Hands.Field<GameObject>(view, field).activeSelf;
+            Func<string, bool> on = field => Hands.Field<UnityEngine.UI.Button>(view, field).interactable;
+            var state = shown("_bindedObj") == shown("_unbindedObj") ? "both marks " + shown("_bindedObj") : shown("_bindedObj") ? "bound" : "unbound";
+            return $"{state}, buttons {(on("_bindButton") && on("_unbindButton") ? "on" : "off")}";
         }
 
         /// <summary>Taps the button at the path in the object ("a.b" reaches into the object in a), if it is on and enabled.</summary>
@@ -269,10 +276,11 @@ namespace Host
         }
     
         /// <summary>
-        /// Job 3, removing a provider: the player binds VK from the lobby's sign-in activity (BindProvider), closes the bind
-        /// result, then presses
-        /// the VK row's unbind button in the profile's account rows (RemoveProvider), which the server answers with the
-        /// providers left (BindProvider).
+        /// Job 3, the profile's account rows: the player binds VK from the lobby's sign-in activity (BindProvider) and closes
+        /// the bind result; he opens his profile, whose list shows the account rows, and presses the VK row's unbind button
+        /// (RemoveProvider), which the server answers with the providers left (BindProvider): the row shows VK unbound and
+        /// AccountBindResultDialog shows, closed by its OK. He then binds Google from its row. The server is then given an
+        /// account for the VK user, so the VK row's bind is answered SwitchAccount: the rows show AccountSelectionDialog.
         /// </summary>
         private static Func<int, bool> RemoveProvider(StandIns.GameServerState state, Action<string> report)
         {
@@ -280,31 +288,76 @@ namespace Host
             state.DailyBonusChips = 0;
             int step = 0, stepAt = 0;
             var bindVk = BindVk(state, report);
-            Component rows = null;
-            string bound = null;
+            string bound = null, removed = null, google = null, closed = null;
             return frame =>
             {
-                var account = state.Accounts.Values.SingleOrDefault(a => a.IsOnline);
+                var account = state.Accounts.Values.Single(a => a.Name != "VkPlayer");
                 var vk = VkStatus();
+                var rows = ProfileAccountRows();
+                var result = DialogWithContent(BindResultDialog);
+                bool wait = frame - stepAt <= 30;
                 if (step == 0 && bindVk(frame))
                 {
                     bound = $"server VK id {account.VkId}, client VK {vk}";
-                    rows = AccountRows(report);
                     step = 1; stepAt = frame;
                 }
-                else if (step == 1 && frame - stepAt > 30 && Tap(rows, "_vkView._unbindButton"))
+                else if ((step == 1 || step == 4 || step == 7) && !wait && rows == null && result == null)
+                {
+                    OpenProfile(report);
+                    stepAt = frame;
+                }
+                else if (step == 1 && !wait && Tap(rows, "_vkView._unbindButton"))
                 {
                     report("user: presses the VK row's unbind button in the profile");
-                    step = 2;
+                    step = 2; stepAt = frame;
                 }
-                else if (step == 2 && account.VkId == null && !vk)
+                else if (step == 2 && account.VkId == null && !vk && result != null && rows != null)
                 {
-                    report($"job remove-provider done: bound ({bound}), then removed: server VK id {account.VkId ?? "none"}, client VK {vk}");
+                    removed = $"server VK id {account.VkId ?? "none"}, client VK {vk}; the VK row {RowState(rows, "_vkView")}; {result}";
+                    step = 3; stepAt = frame;
+                }
+                else if (step == 3 && !wait && Tap(Hands.Find(BindResultDialog), "_okButton"))
+                {
+                    report("user: presses OK in AccountBindResultDialog");
+                    step = 4; stepAt = frame;
+                }
+                else if (step == 4 && result == null && closed == null)
+                    closed = $"its OK closed it ({Screens.Current()})";
+                else if (step == 4 && !wait && Tap(rows, "_googleView._bindButton"))
+                {
+                    report("user: presses the Google row's bind button in the profile");
+                    step = 5; stepAt = frame;
+                }
+                else if (step == 5 && account.GoogleId != null && ProviderStatus("Google") && result != null && rows != null)
+                {
+                    google = $"server Google id {account.GoogleId}, client Google {ProviderStatus("Google")}; the Google row {RowState(rows, "_googleView")}; {result}";
+                    step = 6; stepAt = frame;
+                }
+                else if (step == 6 && !wait && Tap(Hands.Find(BindResultDialog), "_okButton"))
+                {
+                    report("user: presses OK in AccountBindResultDialog");
+                    var other = state.CreateAccount("VkPlayer");
+                    other.VkId = StandIns.LocalSignIn.Id;
+                    report($"server: the VK user {other.VkId} has an account of his own, {other.Id}");
+                    step = 7; stepAt = frame;
+                }
+                else if (step == 7 && !wait && Tap(rows, "_vkView._bindButton"))
+                {
+                    report("user: presses the VK row's bind button in the profile");
+                    step = 8; stepAt = frame;
+                }
+                else if (step == 8 && frame - stepAt > 120)
+                {
+                    var screens = Screens.Current() ?? "";
+                    var selections = screens.Split(' ').Count(name => name == "AccountSelectionDialog");
+                    report($"job remove-provider done: bound ({bound}), then removed: {removed}, {closed}; " +
+                           $"Google bound: {google}; the VK row's bind with the VK user's own account: AccountSelectionDialog shown {selections} time(s) ({screens}), " +
+                           $"the VK row {RowState(Hands.Find(AccountRowsHolder), "_vkView")}");
                     return false;
                 }
-                if (frame < 900)
+                if (frame < 1500)
                     return true;
-                report($"job remove-provider failed at step {step}: server VK id {account?.VkId ?? "none"}, client VK {vk}");
+                report($"job remove-provider failed at step {step}: server VK id {account?.VkId ?? "none"}, client VK {vk}, screen {Screens.Current()}");
                 return false;
             };
         }
@@ -332,12 +385,14 @@ namespace Host
             };
         }
 
-        /// <summary>Whether the client holds VK as bound to the signed-in account (PlayerDataStorage.AuthProvidersInfo).</summary>
-        private static bool VkStatus()
+        private static bool VkStatus() => ProviderStatus("VK");
+
+        /// <summary>Whether the client holds the provider as bound to the signed-in account (PlayerDataStorage.AuthProvidersInfo).</summary>
+        private static bool ProviderStatus(string provider)
         {
             var info = EconomyJobs.Stored("AuthProvidersInfo");
             var statuses = (System.Collections.IDictionary)info?.GetType().GetProperty("ProviderStatuses").GetValue(info);
-            var key = statuses == null ? null : Enum.Parse(statuses.GetType().GetGenericArguments()[0], "VK");
+            var key = statuses == null ? null : Enum.Parse(statuses.GetType().GetGenericArguments()[0], provider);
             return statuses != null && statuses.Contains(key) && (bool)statuses[key];
         }
     
@@ -402,7 +457,6 @@ namespace Host
         {
             const string Relogin = "Assets.Scripts.LobbyUI.Relogin.ReloginActivity";
             const string NewGame = "Assets.Scripts.LobbyUI.Authentication.NewGameDialog";
-            Component rows = null;
             bool pressed = false, wentOffline = false;
             string signedOut = null, newGame = null;
             int shownAt = 0;
@@ -410,8 +464,8 @@ namespace Host
             {
                 var account = state.Accounts.Values.Single();
                 if (frame == 60)
-                    rows = AccountRows(report);
-                else if (!pressed && frame > 62 && Tap(rows, "_logoutButton"))
+                    OpenProfile(report);
+                else if (!pressed && frame > 90 && Tap(ProfileAccountRows(), "_logoutButton"))
                 {
                     report("user: presses logout in the profile");
                     pressed = true;

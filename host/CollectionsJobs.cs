@@ -22,6 +22,9 @@ namespace Host
     {
         private const string Screen = "Assets.Scripts.UI.Views.Lobby.Collections.CollectionsActivity";
 
+        /// <summary>The item the server gives a piece of as the screen opens, unheard of by the client.</summary>
+        private const string NewPiece = "smile_snowman";
+
         /// <summary>The chests the store sells for the collections (CollectionsAdapter's chest row: ids ending chest2, chest3), with their parts and price.</summary>
         private static readonly (string Id, int Parts, decimal Price)[] Chests = { ("durak.chest2", 12, 149m), ("durak.chest3", 30, 299m) };
 
@@ -60,17 +63,24 @@ namespace Host
             ServerAccount me = null;
             UIView chest = null;
             GameObject chestButton = null;
-            string shown = null, listed = null, refused = null, bought = null;
+            string first = null, shown = null, listed = null, refused = null, bought = null;
             return new List<Step>
             {
                 new Step("the lobby's entry dialogs closed", r => (me = Me(state, r)) != null && BackToLobby()
                     && Hands.WireChild(Header, "CollectionsButton", v => () => Assets.Scripts.Helpers.UINavigationHelper.ShowUnique("CollectionsActivity")),
-                    r => Hands.TapChild(Header, "CollectionsButton") ? "user: presses the lobby's collections button" : null),
-                new Step("the collections listed", r => IsShown(Hands.Find(Screen)) && Listing().Contains("chests") && !Assets.Scripts.UI.Tutorial.TutorialController.Instance.IsShowing, r =>
+                    r =>
+                    {
+                        me.ItemParts[NewPiece] = new HashSet<int> { 0 };
+                        report($"server: holds a piece of {NewPiece} the client has not heard of");
+                        return Hands.TapChild(Header, "CollectionsButton") ? "user: presses the lobby's collections button" : null;
+                    }),
+                // The screen lists the client's copy as it opens, then repaints with the server's answer (GetProfileCollectionsInfo).
+                new Step("the collections listed", r => IsShown(Hands.Find(Screen)) && (first ??= Listing().Contains("chests") ? Listing() : null) != null
+                    && Listing() != first && !Assets.Scripts.UI.Tutorial.TutorialController.Instance.IsShowing, r =>
                 {
                     bool page = Zentenex.Helper.ClientOnlySaver.Instance.SmartHashtable.GetInt(Assets.Scripts.UI.Tutorial.TutorialController.TutorialPageType.CollectionsActivityPage.ToString(), 0) != 0;
                     shown = Listing();
-                    listed = $"{shown} (server collections {ChestJobs.ServerCollections(state, me)}), the tutorial's collections page {(page ? "passed" : "not shown")}";
+                    listed = $"{first}, then {shown} (server collections {ChestJobs.ServerCollections(state, me)}), the tutorial's collections page {(page ? "passed" : "not shown")}";
                     report("the collections screen lists " + listed);
                     // A chest's buy button calls its ChestView's Buy (the row prefab's call).
                     Hands.WireChild(typeof(ChestView).FullName, "BuyButton", v => ((ChestView)v).Buy);

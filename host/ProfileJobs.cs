@@ -44,7 +44,7 @@ namespace Host
             return result => step(frames++);
         }
 
-        private static object Call(string type, string method, params object[] args)
+        internal static object Call(string type, string method, params object[] args)
         {
             var t = Game.GetType(type);
             var m = t.GetMethods(Statics | Members).First(x => x.Name == method && x.GetParameters().Length == args.Length);

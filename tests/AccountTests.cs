@@ -62,13 +62,22 @@ namespace Durak.Tests
             Assert.NotEqual(m.Groups[1].Value, m.Groups[2].Value);
         }
 
-        /// <summary>Job 3: VK bound from the lobby, then removed by the profile's VK row, on the server and in the client.</summary>
+        /// <summary>
+        /// Job 3: VK bound from the lobby, then removed by the VK row of the profile's list, on the server and in the client:
+        /// the row shows it unbound and the bind result shows; the Google row binds Google; with the VK user holding an
+        /// account of his own, the VK row's bind offers the switch once.
+        /// </summary>
         [Fact]
         public void TheProfilesVkRowRemovesTheBoundProvider()
         {
             var line = Job("remove-provider");
 
-            Assert.Equal($"job remove-provider done: bound (server VK id {LocalSignIn.Id}, client VK True), then removed: server VK id none, client VK False", line);
+            const string result = "AccountBindResultDialog with its content AccountBindResultDialog";
+            Assert.Equal($"job remove-provider done: bound (server VK id {LocalSignIn.Id}, client VK True), then removed: server VK id none, client VK False; " +
+                         $"the VK row unbound, buttons on; {result}, its OK closed it (ProfileActivity over SelectTableActivity); " +
+                         $"Google bound: server Google id {LocalSignIn.Id}, client Google True; the Google row bound, buttons on; {result}; " +
+                         "the VK row's bind with the VK user's own account: AccountSelectionDialog shown 1 time(s) (AccountSelectionDialog over ProfileActivity over SelectTableActivity), " +
+                         "the VK row unbound, buttons on", line);
         }
 
         /// <summary>

@@ -50,8 +50,8 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 20's collections screen: the lobby's button opens it; it lists the collections' items and pieces as the server
-        /// holds them (the next collection under glass) and the store's chests for the current one; a chest bought is
+        /// Job 20's collections screen: the lobby's button opens it; it lists the client's copy of the collections, then the
+        /// items and pieces as the server holds them, with a piece the client had not heard of (the next collection under glass) and the store's chests for the current one; a chest bought is
         /// refused unpaid; a chest given adds its pieces to the list; the chest's help button shows its help text, which closes
         /// back to the screen; the close button returns to the lobby.
         /// </summary>
@@ -59,11 +59,11 @@ namespace Durak.Tests
         public void Job20_TheCollectionsScreenListsThePiecesTheServerHolds()
         {
             const string chests = "chests CHEST_TITLE_chest2 for 149.00 RUB, CHEST_TITLE_chest3 for 299.00 RUB; spring: hat_spring 0/4 (under glass)";
-            Assert.Equal("job collections done: lists winter: hat_winter 0/4 smile_snowman 0/4, " + chests +
-                         " (server collections winter: 0/2 items complete, 0 pieces, spring: 0/1 items complete, 0 pieces), the tutorial's collections page passed; " +
+            Assert.Equal("job collections done: lists winter: hat_winter 0/4 smile_snowman 0/4, " + chests + ", then winter: hat_winter 0/4 smile_snowman 1/4, " + chests +
+                         " (server collections winter: 0/2 items complete, 1 pieces, spring: 0/1 items complete, 0 pieces), the tutorial's collections page passed; " +
                          "chest purchase durak.chest2 started, answered unpaid: server chests 0, purchases 0, showing CollectionsActivity; " +
-                         "after the chest winter: hat_winter complete smile_snowman 0/4, " + chests +
-                         " (server collections winter: 1/2 items complete, 4 pieces, spring: 0/1 items complete, 0 pieces); " +
+                         "after the chest winter: hat_winter complete smile_snowman 1/4, " + chests +
+                         " (server collections winter: 1/2 items complete, 5 pieces, spring: 0/1 items complete, 0 pieces); " +
                          "chest help showed \"Text\", closed to CollectionsActivity; closed, showing AuthenticationActivity", RunJob("collections"));
         }
 

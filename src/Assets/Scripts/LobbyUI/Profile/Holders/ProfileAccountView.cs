@@ -99,9 +99,9 @@ namespace Assets.Scripts.LobbyUI.Profile.Holders
         {
             InstanceBase<MultiplayerModel>.Execute(() =>
             {
-                InstanceBase<MultiplayerModel>.Instance.AddCallback("Authorization", OnExtendedRegistrationCompleted);
-                InstanceBase<MultiplayerModel>.Instance.AddCallback("BindProvider", OnProviderBinded);
-                InstanceBase<MultiplayerModel>.Instance.AddCallback("SwitchAccount", OnAccountSwitched);
+                InstanceBase<MultiplayerModel>.Instance.AddCallback("Authorization", OnExtendedRegistrationCompleted, false);
+                InstanceBase<MultiplayerModel>.Instance.AddCallback("BindProvider", OnProviderBinded, false);
+                InstanceBase<MultiplayerModel>.Instance.AddCallback("SwitchAccount", OnAccountSwitched, false);
             });
 
             InstanceBase<AuthManager>.Execute(() =>

@@ -67,7 +67,7 @@ namespace Assets.Scripts.LobbyUI.Profile.Holders
         {
             InstanceBase<MultiplayerModel>.Execute(() =>
             {
-                InstanceBase<MultiplayerModel>.Instance.AddCallback("SwitchAccount", OnAccountSwitched);
+                InstanceBase<MultiplayerModel>.Instance.AddCallback("SwitchAccount", OnAccountSwitched, false);
             });
         }
 

@@ -77,7 +77,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Collections
                 // The request is sent before the callback is added; the reply arrives later and
                 // the first fill below uses the collections already held locally.
                 MultiplayerController.Instance.GetProfileCollectionsInfo();
-                MultiplayerModel.Instance.AddCallback("GetProfileCollectionsInfo", OnProfileCollectionsInfoUpdated);
+                MultiplayerModel.Instance.AddCallback("GetProfileCollectionsInfo", OnProfileCollectionsInfoUpdated, false);
                 foreach (var c in ItemsCollectionsManager.Instance.Collections)
                 {
                     if (c.Key.Equals("baseCollection"))
