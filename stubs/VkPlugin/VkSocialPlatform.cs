@@ -14,8 +14,8 @@ namespace Assets.VkApiForMobile.Scripts
 {
     /// <summary>
     /// A component placed under the SocialManager. Sign-in goes to LocalVkPlatformAdapter (the
-    /// local user of StandIns.LocalSignIn) instead of the VK app or OAuth page. VK API requests are
-    /// answered by the VK API stand-in (VkApi) a quarter second later, as VK's answer over the network comes. The
+    /// local user of StandIns.LocalSignIn) instead of the VK app or OAuth page, and VK API requests to the VK API stand-in
+    /// (VkApi); both answer a quarter second later, as the app and VK's answer over the network do. The
     /// local user's VK friends are VkApi's; he has no achievements or leaderboards.
     /// </summary>
     public class VkSocialPlatform : MonoBehaviour, Assets.Scripts.Social.SocialPlatforms.ISocialPlatform
@@ -26,7 +26,7 @@ namespace Assets.VkApiForMobile.Scripts
         private VkLocalUser _localUser;
         private IVkPlatformAdapter _adapter;
         private const float Latency = 0.25f;
-        private readonly System.Collections.Generic.Queue<(float, VkRequestModel)> _requests = new System.Collections.Generic.Queue<(float, VkRequestModel)>();
+        private readonly System.Collections.Generic.Queue<(float, Action)> _requests = new System.Collections.Generic.Queue<(float, Action)>();
         private bool _isActive = true;
 
         public VkSettings Settings { get { return _settings; } }
@@ -65,7 +65,13 @@ namespace Assets.VkApiForMobile.Scripts
         public void BeginExecuteRequest(VkRequestModel model)
         {
             Init();
-            _requests.Enqueue((Time.time + Latency, model));
+            Later(() => VkApi.Execute(model, LocalUser));
+        }
+
+        /// <summary>Runs the answer a quarter second from now, in a frame's Update.</summary>
+        internal void Later(Action answer)
+        {
+            _requests.Enqueue((Time.time + Latency, answer));
         }
 
         /// <summary>Invites a friend to the game (apps.sendRequest of type invite).</summary>
@@ -122,7 +128,7 @@ namespace Assets.VkApiForMobile.Scripts
         /// <summary>Answers the requests whose answer is due.</summary>
         private void Update()
         {
-            while (_requests.Count > 0 && _requests.Peek().Item1 <= Time.time) VkApi.Execute(_requests.Dequeue().Item2, LocalUser);
+            while (_requests.Count > 0 && _requests.Peek().Item1 <= Time.time) _requests.Dequeue().Item2();
         }
 
         private void Init()
@@ -135,7 +141,7 @@ namespace Assets.VkApiForMobile.Scripts
 
     /// <summary>
     /// Signs in the local user of StandIns.LocalSignIn (or refuses, as set there) in place of the VK
-    /// app or OAuth page, and answers through the same callbacks as the plugin's adapters.
+    /// app or OAuth page, and answers a quarter second later through the same callbacks as the plugin's adapters.
     /// </summary>
     public class LocalVkPlatformAdapter : IInternalVkPlatformAdapter
     {
@@ -145,8 +151,12 @@ namespace Assets.VkApiForMobile.Scripts
 
         public void Authentication()
         {
-            if (LocalSignIn.Refuse) OnFailedAuthenticated("access_denied", LocalSignIn.RefusalError);
-            else OnSuccessAuthenticated(LocalSignIn.Token, 0, LocalSignIn.Id);
+            bool refuse = LocalSignIn.Refuse;
+            _platform.Later(() =>
+            {
+                if (refuse) OnFailedAuthenticated("access_denied", LocalSignIn.RefusalError);
+                else OnSuccessAuthenticated(LocalSignIn.Token, 0, LocalSignIn.Id);
+            });
         }
 
         public void SingOut()
