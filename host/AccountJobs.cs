@@ -33,12 +33,14 @@ namespace Host
                 "sign-in-refused" => SignInRefused(state, options.Report),
                 _ => null
             };
-            var fromStart = name == "version" || name == "maintenance" ? PreloaderCheck(name == "version", state, options.Report) : null;
+            var fromStart = name == "version" || name == "maintenance" ? InLobby(PreloaderCheck(name == "version", state, options.Report))
+                : name == "sign-in" ? SignIn(state, options.Report) : null;
             if (step == null && fromStart == null)
                 return false;
             options.ServerState = state;
+            options.NewGame = name != "sign-in";
             if (fromStart != null)
-                options.FromStart = InLobby(fromStart);
+                options.FromStart = fromStart;
             else
                 options.AfterLobby = InLobby(step);
             return true;
@@ -175,6 +177,12 @@ namespace Host
             return top == "AuthenticationActivity" && Shown(Hands.Find(AuthenticationActivity));
         }
 
+        /// <summary>The sign-in buttons (AuthView: device, Google, VK) inside the screen, or null.</summary>
+        private static Component SignInButtons(Component screen)
+        {
+            return screen?.GetComponentInChildren(typeof(UnityEngine.Object).Assembly.GetType("Assets.Scripts.PreloaderUI.AuthView"));
+        }
+
         /// <summary>Half a second after the lobby's sign-in activity is on top, the player presses its VK button; true on the frame he does.</summary>
         private static Func<bool> PressVk(Action<string> report)
         {
@@ -218,6 +226,53 @@ namespace Host
                 if (frame < 900)
                     return true;
                 report($"job sign-in-refused failed at step {step}: screen {Screens.Current()}");
+                return false;
+            };
+        }
+
+        /// <summary>
+        /// Job 2's sign-in on the preloader's panel, from the start with fresh data: the server holds an account bound to the
+        /// VK user. The player presses VK in the panel's sign-in buttons (AuthView) while the sign-in stand-in refuses (its
+        /// Refuse, which DURAK_SIGNIN_REFUSE=1 sets): AuthenticationFailedDialog shows over the panel, whose OK he presses.
+        /// With VK accepting he presses it again and reaches the lobby as that account; no account is made.
+        /// </summary>
+        private static Func<BootResult, bool> SignIn(StandIns.GameServerState state, Action<string> report)
+        {
+            const string Panel = "Assets.Scripts.PreloaderUI.PreloaderAuthView";
+            var account = state.CreateAccount("VkPlayer");
+            account.VkId = StandIns.LocalSignIn.Id;
+            StandIns.LocalSignIn.Refuse = true;
+            int step = 0, stepAt = 0, frame = 0;
+            string refused = null, pressed = null;
+            return result =>
+            {
+                frame++;
+                var panel = Hands.Find(Panel);
+                var mark = panel == null ? null : Hands.Field<GameObject>(panel, "_loadingObj");
+                var onPanel = panel != null && (bool)panel.GetType().GetProperty("IsVisible").GetValue(panel) && DialogWithContent(FailedDialog) == null;
+                if ((step == 0 || step == 2) && !onPanel)
+                    stepAt = frame;
+                else if ((step == 0 || step == 2) && frame - stepAt > 30 && Tap(SignInButtons(panel), "_vkButton"))
+                {
+                    report($"user: presses _vkButton in the sign-in panel's AuthView{(step == 0 ? " (VK refuses)" : "")}");
+                    pressed = $"the loading mark {(mark.activeSelf ? "shows" : "stays hidden")}";
+                    step++;
+                }
+                else if (step == 1 && DialogWithContent(FailedDialog) is string shown && Tap(Hands.Find(FailedDialog), "_okButton"))
+                {
+                    refused = $"{pressed}, then {shown} over the panel with the mark {(mark.activeSelf ? "shown" : "hidden")}";
+                    report("user: presses OK in AuthenticationFailedDialog");
+                    StandIns.LocalSignIn.Refuse = false;
+                    step = 2;
+                }
+                else if (step == 3 && result.LobbyReached && result.PlayerId == account.Id && account.IsOnline)
+                {
+                    report($"job sign-in done: VK refusing, {refused}; VK accepting, {pressed}, then the lobby is reached as the VK user's account {account.Id}; server accounts {state.Accounts.Count}");
+                    return false;
+                }
+                if (frame < 1800)
+                    return true;
+                report($"job sign-in failed at step {step}: screen {Screens.Current()}, player {EconomyJobs.Stored("PlayerId")}, server accounts {state.Accounts.Count}");
                 return false;
             };
         }
@@ -394,9 +449,12 @@ namespace Host
         }
     
         /// <summary>
-        /// Job 8's relogin screen: the player presses logout in the profile's account rows, which clears the stored tokens,
-        /// signs out and reconnects (the server ends the session); the relogin screen (ReloginActivity) shows. Its new game
-        /// button shows NewGameDialog with its content, whose OK button quits the application (Application.Quit).
+        /// Job 8's relogin screen: the player binds VK (<see cref="BindVk"/>), then presses logout in the profile's account
+        /// rows, which clears the stored tokens, signs out and reconnects (the server ends the session); the relogin screen
+        /// (ReloginActivity) shows. Its new game button shows NewGameDialog with its content, whose OK button quits the
+        /// application (Application.Quit; the host goes on), and whose close button he presses. He then presses VK in the
+        /// screen's sign-in buttons (AuthView): the screen's loading mark shows, and he is signed in again as the same
+        /// account; the screen closes on the server's Authorize.
         /// </summary>
         private static Func<int, bool> Relogin(StandIns.GameServerState state, Action<string> report)
         {
@@ -404,14 +462,20 @@ namespace Host
             const string NewGame = "Assets.Scripts.LobbyUI.Authentication.NewGameDialog";
             Component rows = null;
             bool pressed = false, wentOffline = false;
-            string signedOut = null, newGame = null;
-            int shownAt = 0;
+            string signedOut = null, newGame = null, vk = null;
+            int shownAt = 0, boundAt = -1;
+            state.StartChips = state.LeagueBets[0];
+            state.DailyBonusChips = 0;
+            var bindVk = BindVk(state, report);
             return frame =>
             {
                 var account = state.Accounts.Values.Single();
-                if (frame == 60)
+                var relogin = Hands.Find(Relogin);
+                if (boundAt < 0 && bindVk(frame))
+                    boundAt = frame;
+                else if (boundAt >= 0 && frame == boundAt + 30)
                     rows = AccountRows(report);
-                else if (!pressed && frame > 62 && Tap(rows, "_logoutButton"))
+                else if (!pressed && boundAt >= 0 && frame > boundAt + 32 && Tap(rows, "_logoutButton"))
                 {
                     report("user: presses logout in the profile");
                     pressed = true;
@@ -421,23 +485,34 @@ namespace Host
                     var saver = Hands.Find("Zentenex.Helper.ClientOnlySaver");
                     var table = saver.GetType().GetProperty("SmartHashtable").GetValue(saver);
                     var access = (string)table.GetType().GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(table, new object[] { "access", "none" });
-                    signedOut = $"{Screens.Current().Split(' ')[0]} shown; player {account.Id} signed out (online {account.IsOnline}), stored token \"{access}\"";
+                    signedOut = $"{Screens.Current().Split(' ')[0]} shown; player {account.Id} (VK id {account.VkId}) signed out (online {account.IsOnline}), stored token \"{access}\"";
                     shownAt = frame;
                 }
-                else if (signedOut != null && newGame == null && frame - shownAt > 30 && Shown(Hands.Find(Relogin)) && Tap(Hands.Find(Relogin), "_newGameButton"))
+                else if (signedOut != null && newGame == null && frame - shownAt > 30 && Shown(relogin) && Tap(relogin, "_newGameButton"))
                 {
                     report("user: presses the new game button in ReloginActivity");
                     newGame = "";
                 }
                 else if (newGame == "" && DialogWithContent(NewGame) is string dialog && Tap(Hands.Find(NewGame), "_okButton"))
                 {
-                    report("user: presses OK in NewGameDialog");
-                    report($"job relogin done: {signedOut}; its new game button shows {dialog}, whose OK button quits (Application.Quit: quit requested {Application.quitRequested})");
+                    report("user: presses OK in NewGameDialog, then its close button");
+                    newGame = $"its new game button shows {dialog}, whose OK button quits (Application.Quit: quit requested {Application.quitRequested})";
+                    ProfileJobs.CloseDialog(Hands.Find(NewGame));
+                    shownAt = frame;
+                }
+                else if (newGame?.Length > 0 && vk == null && frame - shownAt > 30 && (Screens.Current() ?? "").StartsWith("ReloginActivity") && Tap(SignInButtons(relogin), "_vkButton"))
+                {
+                    report("user: presses _vkButton in ReloginActivity's AuthView");
+                    vk = $"its VK button (AuthView) shows the loading mark ({Hands.Field<GameObject>(relogin, "_loadingObj").activeSelf})";
+                }
+                else if (vk != null && account.IsOnline && (string)EconomyJobs.Stored("PlayerId") == account.Id && !(Screens.Current() ?? "").Contains("ReloginActivity"))
+                {
+                    report($"job relogin done: {signedOut}; {newGame}; {vk}, then signs in again as player {account.Id} (online {account.IsOnline}, server accounts {state.Accounts.Count}): ReloginActivity closed, {Screens.Current()?.Split(' ')[0]} on top");
                     return false;
                 }
                 if (frame < 900)
                     return true;
-                report($"job relogin failed: pressed {pressed}, shown {signedOut ?? "nothing"}, new game {newGame ?? "not pressed"}, screen {Screens.Current()}, online {account.IsOnline}");
+                report($"job relogin failed: bound {boundAt >= 0}, pressed {pressed}, shown {signedOut ?? "nothing"}, new game {newGame ?? "not pressed"}, VK {vk ?? "not pressed"}, screen {Screens.Current()}, online {account.IsOnline}");
                 return false;
             };
         }

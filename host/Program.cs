@@ -29,6 +29,9 @@ namespace Host
         /// <summary>The player's part from the first frame, for a job whose screens show before the lobby: called each frame; the start goes on while it returns true, and ends well once it returned false.</summary>
         public Func<BootResult, bool> FromStart;
 
+        /// <summary>Whether the player presses "new game" on the preloader's sign-in panel (<see cref="User"/>); false for a job that signs in there itself.</summary>
+        public bool NewGame = true;
+
         /// <summary>A job run from the lobby (<see cref="Jobs"/>): called each frame once the lobby is reached, true once it is done.</summary>
         public Func<bool> Job;
     }
@@ -94,7 +97,7 @@ namespace Host
                         options.DataDir = Path.GetFullPath(args[++i]);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|version|maintenance|sign-in-refused|exit|house-ad|create|rate|rate-like|collections]");
+                        Console.Error.WriteLine("usage: dotnet run --project host [-- --frames N] [--data DIR] [--job bots|demo|vk|google|daily-bonus|bankrupt|purchase|chest|hat|room-invite|referral|push|leagues|profile|shop|free-chips|increase-prize|offers|tutorial|record|switch-account|remove-provider|works-on-server|relogin|sign-in|online|reconnect|banner|local-notify|quick-join|join|friends|chat|replay|online-end|emote|version|maintenance|sign-in-refused|exit|house-ad|create|rate|rate-like|collections]");
                         return 2;
                 }
             }
@@ -136,7 +139,7 @@ namespace Host
             StandIns.GameServer.Start(StandIns.GameServer.DefaultPort, options.ServerState);
             try
             {
-                var user = new User(report);
+                var user = options.NewGame ? new User(report) : null;
                 var screens = new Screens(result, report);
                 SceneManager.LoadScene(Scenes.Boot);
                 var clock = Stopwatch.StartNew();
@@ -145,7 +148,7 @@ namespace Host
                 {
                     Engine.Step(FrameTime);
                     result.Frames = frame;
-                    user.Act();
+                    user?.Act();
 
                     string screen = Screens.Current();
                     if (screen != lastScreen)

@@ -100,6 +100,7 @@ namespace Host
                       "_authView._newGameButton", "_authView._playableDirector", "_authView._playableDirectorStateListener",
                       "_authView._authAppearTimelineAsset", "_authView._authDisappearTimelineAsset", "_authView._loadingObj", "_authView._states")
                 .Share("_authView._playableDirectorStateListener._playableDirector", "_authView._playableDirector");
+            SignInButtons(s, Field(preloader.Component, "_authView"));
 
             // The view templates the code asks the navigator data for by type.
             TutorialControls(preloader, LobbyControls(preloader.Template("_viewsHolder._views", "Assets.Scripts.UI.Views.Lobby.Body.SelectTableActivity")));

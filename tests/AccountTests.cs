@@ -85,16 +85,34 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 8's relogin screen: logging out in the profile signs the player out, clears the stored token and shows
-        /// ReloginActivity; its new game button shows NewGameDialog with its content, whose OK button quits.
+        /// Job 8's relogin screen: logging out in the profile, with VK bound, signs the player out, clears the stored token
+        /// and shows ReloginActivity; its new game button shows NewGameDialog with its content, whose OK button quits; its VK
+        /// button signs the same player in again and closes it.
         /// </summary>
         [Fact]
         public void LoggingOutShowsTheReloginScreen()
         {
             var line = Job("relogin");
 
-            Assert.Matches(@"^job relogin done: ReloginActivity shown; player \d+ signed out \(online False\), stored token """"; " +
-                           @"its new game button shows NewGameDialog with its content NewGameDialog, whose OK button quits \(Application.Quit: quit requested True\)$", line);
+            var m = Regex.Match(line, $@"^job relogin done: ReloginActivity shown; player (\d+) \(VK id {LocalSignIn.Id}\) signed out \(online False\), stored token """"; " +
+                                @"its new game button shows NewGameDialog with its content NewGameDialog, whose OK button quits \(Application.Quit: quit requested True\); " +
+                                @"its VK button \(AuthView\) shows the loading mark \(True\), then signs in again as player (\d+) \(online True, server accounts 1\): " +
+                                @"ReloginActivity closed, SelectTableActivity on top$");
+            Assert.True(m.Success, line);
+            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        /// <summary>
+        /// Job 2's sign-in on the preloader's panel, from the start: its VK button, refused, shows AuthenticationFailedDialog
+        /// over the panel with the loading mark hidden; accepted, it reaches the lobby as the VK user's account, making none.
+        /// </summary>
+        [Fact]
+        public void ThePanelsVkButtonSignsInToTheVkUsersAccount()
+        {
+            var line = Job("sign-in");
+
+            Assert.Matches(@"^job sign-in done: VK refusing, the loading mark shows, then AuthenticationFailedDialog with its content AuthenticationFailedDialog " +
+                           @"over the panel with the mark hidden; VK accepting, the loading mark shows, then the lobby is reached as the VK user's account \d+; server accounts 1$", line);
         }
 
         /// <summary>Job 2's refused sign-in: VK refuses, the sign-in activity shows AuthenticationFailedDialog with its content, its OK button closes it; nothing is bound.</summary>

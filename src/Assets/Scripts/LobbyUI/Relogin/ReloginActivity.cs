@@ -95,9 +95,9 @@ namespace Assets.Scripts.LobbyUI.Relogin
             // Registrations are deferred until the multiplayer model and auth manager exist.
             MultiplayerModel.Execute(() =>
             {
-                MultiplayerModel.Instance.AddCallback("AuthError", OnAuthErrorReceived);
-                MultiplayerModel.Instance.AddCallback("Authorize", OnAuthorized);
-                MultiplayerModel.Instance.AddCallback("UserNotExists", OnUserNotExist);
+                MultiplayerModel.Instance.AddCallback("AuthError", OnAuthErrorReceived, false);
+                MultiplayerModel.Instance.AddCallback("Authorize", OnAuthorized, false);
+                MultiplayerModel.Instance.AddCallback("UserNotExists", OnUserNotExist, false);
             });
 
             AuthManager.Execute(() =>
