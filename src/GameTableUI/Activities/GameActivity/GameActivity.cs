@@ -120,14 +120,14 @@ namespace GameTableUI.Activities.GameActivity
 		/// </summary>
 		private void SetupCallbacks()
 		{
-			GameLogicSelector.Model.AddCallback(model.CallbackType.GameEnded, OnGameEnded);
-			GameLogicSelector.Model.AddCallback(model.CallbackType.PlayerFinishedGame, OnPlayerFinishedGame);
+			GameLogicSelector.Model.AddCallback(model.CallbackType.GameEnded, OnGameEnded, false);
+			GameLogicSelector.Model.AddCallback(model.CallbackType.PlayerFinishedGame, OnPlayerFinishedGame, false);
 			GameLogicSelector.Model.AddCallback("KickedFromGame", OnKickedFromGame);
 			GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated, false);
-			GameLogicSelector.Model.AddCallback("NewPlayerAddedToRoom", OnPlayerAddedToRoom);
-			GameLogicSelector.Model.AddCallback("ExitRoom", OnPlayerExitFromRoom);
-			GameLogicSelector.Model.AddCallback("FinishedPlayerLeave", OnFinishedPlayerLeaveGame);
-			GameLogicSelector.Model.AddCallback(model.CallbackType.TableSetupFinished, OnTableSetupFinished);
+			GameLogicSelector.Model.AddCallback("NewPlayerAddedToRoom", OnPlayerAddedToRoom, false);
+			GameLogicSelector.Model.AddCallback("ExitRoom", OnPlayerExitFromRoom, false);
+			GameLogicSelector.Model.AddCallback("FinishedPlayerLeave", OnFinishedPlayerLeaveGame, false);
+			GameLogicSelector.Model.AddCallback(model.CallbackType.TableSetupFinished, OnTableSetupFinished, false);
 		}
 
 		private void RemoveCallbacks()

@@ -233,8 +233,8 @@ namespace Assets.Scripts.GameTableCore.Systems
                 return;
             }
             GameLogicSelector.Model.AddCallback(CallbackType.MessageSended, OnReceiveMessage);
-            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded);
-            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated);
+            GameLogicSelector.Model.AddCallback(CallbackType.GameEnded, OnGameEnded, false);
+            GameLogicSelector.Model.AddCallback(PlayerDataStorage.PlayerId + GameLogicSelector.Model.ActionDescriptionCallbackKey, OnActionsUpdated, false);
             GameLogicSelector.Model.AddCallback(CallbackType.ElementMoved, OnElementMoved);
             GameLogicSelector.Model.AddCallback("PlayerTimerStarted", OnPlayerTimerStarted);
         }
