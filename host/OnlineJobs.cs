@@ -5,10 +5,12 @@ using System.Reflection;
 using Assets.Multiplayer;
 using Assets.Multiplayer.Service;
 using Assets.Scripts.GameTableCore.Systems;
+using Assets.Scripts.UI.Messages.SystemMessages;
 using gameLogic.eventArgs;
 using GameTableCore.Inputs;
 using GameTableCore.Systems;
 using model;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,7 +43,8 @@ namespace Host
         /// Job 7: quick game from the lobby (bots take the free seats); at the table the player taps "ready" and plays his
         /// seat by touches (TablePlayer) until the server has taken <see cref="MovesBeforeSurrender"/> of his moves or the
         /// game ends; a game still running is surrendered through the back button's dialog; then the back button leaves
-        /// for the lobby.
+        /// for the lobby. Before he is ready, another player (Mate, a simulated client: <see cref="RemotePlayer"/>) sits down
+        /// at his table and leaves it again; the table shows each in a presence hint (SystemMessages) with his name.
         /// </summary>
         private sealed class Table
         {
@@ -58,6 +61,11 @@ namespace Host
             private string _cut;
             private int _continued;
             private string _bar, _overlay;
+            private RemotePlayer _mate;
+            private string _mateStep;
+            private int _mateAt;
+            private readonly List<string> _hints = new List<string>();
+            private readonly Dictionary<Component, string> _hinted = new Dictionary<Component, string>();
 
             public Table(StandIns.GameServerState state, Action<string> report, bool reconnect)
             {
@@ -72,15 +80,35 @@ namespace Host
                 _frame++;
                 var scene = SceneManager.GetActiveScene().name;
                 _player.Observe();
+                Hints();
                 switch (_step)
                 {
                     case "lobby" when _frame > 30:
-                        _chipsBefore = _state.Accounts.Values.Single().Chips;
-                        _report("user: presses quick game in the lobby");
+                        _chipsBefore = _state.Accounts[boot.PlayerId].Chips;
+                        if (!_reconnect)
+                            _mate = new RemotePlayer(_state.CreateAccount("Mate"), _state);
+                        _report("user: presses quick game in the lobby" + (_mate != null ? "; others: Mate comes online" : ""));
                         Lobby("BeginQuickGame");
                         _step = "ready";
                         break;
-                    case "ready" when TapReady(_wired):
+                    case "ready" when _mate != null && _mateStep == null && _state.Accounts[boot.PlayerId].Room is StandIns.ServerRoom room:
+                        _mate.Send("JoinRoom", new JObject { { "RoomId", room.Id } });
+                        _report("others: Mate sits down at the player's table");
+                        _mateStep = "seated";
+                        _mateAt = _frame;
+                        break;
+                    // He leaves once the table showed him (or a while after).
+                    case "ready" when _mateStep == "seated" && (_hints.Count(h => h.EndsWith(" Mate")) > 0 || _frame - _mateAt > 120):
+                        _mate.Send("ExitGame", new JObject());
+                        _report("others: Mate leaves the table");
+                        _mateStep = "leaving";
+                        _mateAt = _frame;
+                        break;
+                    case "ready" when _mateStep == "leaving" && (_hints.Count(h => h.EndsWith(" Mate")) > 1 || _frame - _mateAt > 120):
+                        _mate.Dispose();
+                        _mateStep = "left";
+                        break;
+                    case "ready" when (_mate == null || _mateStep == "left") && TapReady(_wired):
                         _report("user: presses ready");
                         Listen();
                         _step = "play";
@@ -132,19 +160,37 @@ namespace Host
                         _step = "left";
                         break;
                     case "left" when scene == "Lobby":
-                        var account = _state.Accounts.Values.Single();
+                        var account = _state.Accounts[boot.PlayerId];
                         if (_reconnect)
                             _report($"job reconnect done: connection cut during the game and back, game continued ({_continued} ContinueGame), {_moves} moves by the local seat after it, result {_result}, left; " +
                                     $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}; connection lost overlay {_overlay}; own seat: {_player.Seat()}");
                         else
                             _report($"job online done: ready, {_moves} moves by the local seat, {_rounds.Count} rounds, result {_result}, left; " +
-                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}; signal bar {_bar}; own seat: {_player.Seat()}");
+                                $"server chips {_chipsBefore} -> {account.Chips}, games {account.Games}, room {account.Room?.Id ?? "none"}; Mate sat down and left; hints {(_hints.Count == 0 ? "none" : string.Join(", ", _hints))}; signal bar {_bar}; own seat: {_player.Seat()}");
                         return false;
                 }
                 if (_frame < Limit - 60)
                     return true;
                 _report($"job online failed at step {_step}: {_moves} moves, {_rounds.Count} rounds, result {_result ?? "none"}, scene {scene}");
                 return false;
+            }
+
+            /// <summary>The presence hints the table's system messages show, each as it comes up: its action and the player's name.</summary>
+            private void Hints()
+            {
+                var messages = SystemMessages.Instance;
+                if (messages == null)
+                    return;
+                foreach (var hint in messages.GetComponentsInChildren<RoomUserPresenceHint>(true))
+                {
+                    var shown = hint.gameObject.activeInHierarchy ? $"\"{Hands.Field<TMPro.TMP_Text>(hint, "_action").text}\" {Hands.Field<TMPro.TMP_Text>(hint, "_nameUser").text}" : null;
+                    if (shown != null && (!_hinted.TryGetValue(hint, out var was) || was != shown))
+                    {
+                        _hints.Add(shown);
+                        _report("table: hint " + shown);
+                    }
+                    _hinted[hint] = shown;
+                }
             }
 
             /// <summary>The table's moves, rounds and the game's end as the model tells them (a move of the local seat once the server made it).</summary>

@@ -18,7 +18,8 @@ namespace Host
     /// <summary>
     /// Job 10 (`--job replay`): a game at an online table (the online job's steps) recorded by the recorder, the record
     /// written to a file and posted to the settings' GameRecordUri (a loopback listener here), then replayed at the table
-    /// from that file (GameRecorder.ReadyToTestGame) into the table's model; a last line "job replay done: ...".
+    /// from that file (GameRecorder.ReadyToTestGame) into the table's model; the report plays the table's record-sending
+    /// banner (SystemMessages). A last line "job replay done: ...".
     /// </summary>
     public static class RecorderJobs
     {
@@ -40,7 +41,7 @@ namespace Host
             private readonly Dictionary<string, int> _replayed = new Dictionary<string, int>();
             private LoopbackListener _posts;
             private int _frame, _at;
-            private string _step = "online", _file;
+            private string _step = "online", _file, _banner = "never shown";
             private JObject _record;
 
             public Replay(Func<BootResult, bool> online, Action<string> report)
@@ -52,6 +53,8 @@ namespace Host
             public bool Step(BootResult boot)
             {
                 _frame++;
+                if (_step != "online")
+                    Banner();
                 switch (_step)
                 {
                     case "online" when _posts == null:
@@ -95,7 +98,7 @@ namespace Host
                         break;
                     case "replay" when _frame - _at > 60 && !GameRecorder.IsPlayingRecordedGame:
                         var recorded = ((JArray)_record["Game"]).Select(m => (string)m["Response"]["MessageType"]).ToList();
-                        _report($"job replay done: record written to {_file}, {recorded.Count} messages, exceptions {Exceptions(_record)}; posted {string.Join(", ", _posts.Received)}; " +
+                        _report($"job replay done: record written to {_file}, {recorded.Count} messages, exceptions {Exceptions(_record)}; record-sending banner {_banner}; posted {string.Join(", ", _posts.Received)}; " +
                                 $"replayed into the table's model: {string.Join(", ", Listened.Select(t => $"{t} {(_replayed.TryGetValue(t, out var n) ? n : 0)} of {recorded.Count(m => m == t)}"))}");
                         _posts.Dispose();
                         return false;
@@ -105,6 +108,18 @@ namespace Host
                 _report($"job replay failed at step {_step}: file {_file ?? "none"}, posts {_posts?.Received.Count}, scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}, screen {Screens.Current()}");
                 _posts?.Dispose();
                 return false;
+            }
+
+            /// <summary>The table's record-sending banner (SystemMessages' fade) as the report plays it: shown, then hidden again.</summary>
+            private void Banner()
+            {
+                var messages = Assets.Scripts.UI.Messages.SystemMessages.SystemMessages.Instance;
+                var fade = messages == null ? null : Hands.Field<DG.Tweening.DOTweenAnimation>(messages, "_gameRecordMessagesAnimator");
+                var alpha = fade == null ? 0 : ((CanvasGroup)fade.target).alpha;
+                if (alpha >= 1 && _banner == "never shown")
+                    _banner = "shown";
+                else if (alpha <= 0 && _banner == "shown")
+                    _banner = "shown, then hidden";
             }
 
             /// <summary>The recorder's messages so far (of that type, or all).</summary>

@@ -47,7 +47,7 @@ namespace Host
             private readonly HashSet<Button> _wired = new HashSet<Button>();
             private readonly TablePlayer _player;
             private int _frame, _rounds, _setups;
-            private string _step = "lobby", _result, _shown, _firstGame, _room;
+            private string _step = "lobby", _result, _shown, _firstGame, _room, _atEnd;
             private long _chipsBefore, _chipsAfter;
             private bool _resultsInProcess;
 
@@ -105,7 +105,7 @@ namespace Host
                         break;
                     case "second" when _setups >= 2:
                         var second = account.Room?.Table;
-                        _report($"job online-end done: {_rounds} rounds, result {_result}; shown {_shown}; " +
+                        _report($"job online-end done: {_rounds} rounds, result {_result}; at its end {_atEnd}; shown {_shown}; " +
                                 $"server chips {_chipsBefore} -> {_chipsAfter}, client chips {EconomyJobs.Stored("Chips")}, games {account.Games}; repeat game readied, " +
                                 (second != null && second.GameId != _firstGame ? "second game started on the server" : "no second game") +
                                 (account.Room?.Id == _room ? " in the same room" : " in another room") + $", {_setups} table setups");
@@ -127,8 +127,21 @@ namespace Host
                 {
                     var ended = (GameEndedEventArgs)e;
                     _result = ended.Reason + ": " + string.Join(", ", ended.PlayersInfo.Select(p => p.Position + " " + p.Name + " " + p.Prize));
-                    _report("table: game ended, " + _result);
+                    _atEnd = AtEnd();
+                    _report("table: game ended, " + _result + "; " + _atEnd);
                 }, false);
+            }
+
+            /// <summary>What the table shows as the game ends: GameActivity's action button and the seats' action notes (MessageSystem's).</summary>
+            private static string AtEnd()
+            {
+                var button = (Assets.Scripts.UI.Views.Table.PlayerActionButton)Hands.Field(OnlineJobs.Shown(), "_actionButton");
+                var seats = (System.Collections.IDictionary)typeof(Assets.Scripts.GameTableCore.Systems.MessageSystem).GetField("MessageComponents", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                var notes = seats.Values.Cast<IEnumerable<Assets.Scripts.MessageComponents.IMessageComponent>>()
+                    .Select(list => list.Where(c => c.Type == Assets.Scripts.UI.Views.Table.Activity.SmaileActivity.TypeMessage.Action).ToList()).Where(list => list.Count > 0).ToList();
+                var shown = notes.Count(list => list.Any(c => c.IsActive));
+                return $"action button {(button.ActionType == null ? "hidden" : "shown (" + button.ActionType + ")")}, " +
+                       $"action notes {(shown == 0 ? "hidden" : "shown on " + shown)} of {notes.Count} seats";
             }
 
             /// <summary>What the results' rows show (place, name, prize) and the rank window, when shown.</summary>

@@ -51,7 +51,7 @@ namespace Host
 
 
         /// <summary>A canvas group on the object, hidden, and the tween its prefab plays to show it (forward) and hide it (backward).</summary>
-        private static DOTweenAnimation Fade(GameObject target)
+        internal static DOTweenAnimation Fade(GameObject target)
         {
             var group = target.AddComponent<CanvasGroup>();
             group.alpha = 0;

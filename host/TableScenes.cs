@@ -30,6 +30,7 @@ namespace Host
                     var ui = s.Add("Assets.Scripts.UI.UIScenes.SharedUIScene").With("GameTableUI.Systems.TableUISystem").Fill("_tutorialTransform");
                     Scenes.Layers(ui);
                     Scenes.TutorialPrefab(ui);
+                    SystemMessages(ui);
                     return true;
                 case "GameTable":
                     Table(s);
@@ -45,6 +46,7 @@ namespace Host
         /// <summary>The table's view templates, kept with the boot scene's others (the navigator asks for them by type).</summary>
         public static void Templates(SceneBuilder.Root preloader)
         {
+            Resources.AddPlaceholder("PrefabsData/system_messages", UserActionHints());
             var game = preloader.Template("_viewsHolder._views", "GameTableUI.Activities.GameActivity.GameActivity");
             game.GameObject?.AddComponent<RectTransform>();
             game.Fill("_tableHeader._cardsCountLabel", "_tableHeader._throwingGameKindImage", "_tableHeader._transferGameKindImage", "_tableHeader._betTextLabel",
@@ -227,6 +229,36 @@ namespace Host
 
             s.Add("Assets.Scripts.GameTableCore.Systems.InputReceiverSystem");
             s.Add("GameTableCore.Systems.ResetGameSystem");
+        }
+
+        /// <summary>
+        /// The table's system messages (SystemMessages, in its shared UI, which lives on across tables): the global message and
+        /// its tween, the error report's record-sending banner (a fade played forward, then back) and the content its pooled
+        /// presence hints go under ("UserActions").
+        /// </summary>
+        private static void SystemMessages(SceneBuilder.Root ui)
+        {
+            var messages = ui.Child("Assets.Scripts.UI.Messages.SystemMessages.SystemMessages").Fill("_globalMessage", "_globalMessageAnimation");
+            if (messages.GameObject == null)
+                return;
+            Named(messages.GameObject, "UserActions");
+            Set(messages.Component, "_gameRecordMessagesAnimator", Scenes.Fade(Named(messages.GameObject, "GameRecordMessages")));
+        }
+
+        /// <summary>The players' presence hint SystemMessages takes from "system_messages" ("UserAction"): a name, an action and a fade in and out.</summary>
+        private static Zentenex.Helper.PrefabsManager.CategoryBase UserActionHints()
+        {
+            var holder = ScriptableObject.CreateInstance<Holder>();
+            Placeholders.FillPrefab(holder, "Prefab");
+            var prefab = holder.Prefab;
+            prefab.name = "UserAction";
+            var hint = prefab.AddComponent(Game("Assets.Scripts.UI.Messages.SystemMessages.RoomUserPresenceHint"));
+            Placeholders.Fill(hint, "_nameUser", "_action");
+            Set(hint, "_animator", Scenes.Fade(prefab));
+            var category = ScriptableObject.CreateInstance<Zentenex.Helper.PrefabsManager.GameObjectCategory>();
+            category.name = "system_messages";
+            category.Dictionary[prefab.name] = prefab;
+            return category;
         }
 
         /// <summary>The card: a "Shadow" image under it, and a box collider the player's touch finds it by.</summary>

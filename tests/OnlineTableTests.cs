@@ -21,15 +21,18 @@ namespace Durak.Tests
 
         /// <summary>
         /// Job 7: quick game, ready at the table, the local seat's moves taken by the server, the game surrendered through
-        /// the back button's dialog (the bet lost on the server), back in the lobby with no room. The table showed the
-        /// signal bar (ConnectionSystem; the TCP client keeps no ping or pong times, so it falls to Bad) and the player's
-        /// own seat with his role on its ring and his turn timer counting down from the server's turn time (PlayerAvatarSystem).
+        /// the back button's dialog (the bet lost on the server), back in the lobby with no room. Before the player was ready,
+        /// Mate sat down at his table and left it: the table showed each in a presence hint with his name (SystemMessages),
+        /// then the bot sitting down. The table showed the signal bar (ConnectionSystem; the TCP client keeps no ping or pong
+        /// times, so it falls to Bad) and the player's own seat with his role on its ring and his turn timer counting down
+        /// from the server's turn time (PlayerAvatarSystem).
         /// </summary>
         [Fact]
         public void Job7_OnlineGameIsReadiedPlayedSurrenderedAndLeft()
         {
             var line = Jobs16To23Tests.RunJob(_output, "online", waitMs: 300000);
             var m = Regex.Match(line, @"^job online done: ready, (\d+) moves by the local seat, (\d+) rounds, result surrendered, left; server chips (\d+) -> (\d+), games 1, room none; " +
+                                      @"Mate sat down and left; hints ""PLAYER_ADD_TO_ROOM"" Mate, ""PLAYER_EXIT_ROOM"" Mate(?:, ""PLAYER_ADD_TO_ROOM"" Bot\d+)+; " +
                                       @"signal bar [1-4] of 4 bars, Bad; own seat: ring (Attacker|Defender|ThrowUp)( \w+)*, timer 30 to (\d+) s, hint (never shown|""STATE_\w+"")$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[1].Value) >= 3);

@@ -22,13 +22,14 @@ namespace Durak.Tests
 
         /// <summary>
         /// The game ends with the local seat's prize on the server and the client alike, the results show a row for each
-        /// seat and the rank window, and the repeat game starts in the same room.
+        /// seat and the rank window, and the repeat game starts in the same room. As the game ends the action button and every
+        /// seat's action note are hidden.
         /// </summary>
         [Fact]
         public void Job7_OnlineGameIsPlayedToItsEndItsResultsShownAndRepeated()
         {
             var line = Jobs16To23Tests.RunJob(_output, "online-end", waitMs: 120000);
-            var m = Regex.Match(line, @"^job online-end done: (\d+) rounds, result [^:]*: (.+); shown (1 \S+ [+-]?\d+, 2 \S+ [+-]?\d+); rank window shown; " +
+            var m = Regex.Match(line, @"^job online-end done: (\d+) rounds, result [^:]*: (.+); at its end action button hidden, action notes hidden of [2-6] seats; shown (1 \S+ [+-]?\d+, 2 \S+ [+-]?\d+); rank window shown; " +
                                       @"server chips (\d+) -> (\d+), client chips (\d+), games 1; repeat game readied, second game started on the server in the same room, 2 table setups$");
             Assert.True(m.Success, line);
             Assert.True(int.Parse(m.Groups[1].Value) >= 1);
