@@ -131,13 +131,6 @@ namespace Host
             };
         }
 
-        /// <summary>Opens the player's own profile from the lobby, as the profile job does.</summary>
-        private static void OpenProfile(Action<string> report)
-        {
-            report("user: opens the profile");
-            ProfileJobs.Call("Assets.Scripts.UI.Views.Shared.ShowViewHandler", "ShowOwnProfileActivity");
-        }
-
         /// <summary>
         /// The account rows (ProfileAccountsViewHolder: Google and VK rows, the logout button) that the own profile's list
         /// (ProfileAdapter) shows, while the profile is shown; else null.
@@ -356,9 +349,9 @@ namespace Host
                     bound = $"server VK id {account.VkId}, client VK {vk}";
                     step = 1; stepAt = frame;
                 }
-                else if ((step == 1 || step == 4 || step == 7) && !wait && rows == null && result == null)
+                else if (step == 1 && !wait && rows == null)
                 {
-                    OpenProfile(report);
+                    ProfileJobs.OpenProfile(report);
                     stepAt = frame;
                 }
                 else if (step == 1 && !wait && Tap(rows, "_vkView._unbindButton"))
@@ -528,7 +521,7 @@ namespace Host
                 if (boundAt < 0 && bindVk(frame))
                     boundAt = frame;
                 else if (boundAt >= 0 && frame == boundAt + 30)
-                    OpenProfile(report);
+                    ProfileJobs.OpenProfile(report);
                 else if (!pressed && boundAt >= 0 && frame > boundAt + 60 && Tap(ProfileAccountRows(), "_logoutButton"))
                 {
                     report("user: presses logout in the profile");

@@ -44,7 +44,7 @@ namespace Host
             return result => step(frames++);
         }
 
-        internal static object Call(string type, string method, params object[] args)
+        private static object Call(string type, string method, params object[] args)
         {
             var t = Game.GetType(type);
             var m = t.GetMethods(Statics | Members).First(x => x.Name == method && x.GetParameters().Length == args.Length);
@@ -53,6 +53,13 @@ namespace Host
         }
 
         private static Component Find(string type) { return Hands.Find(type); }
+
+        /// <summary>The player opens his own profile from the lobby (ShowViewHandler.ShowOwnProfileActivity).</summary>
+        internal static void OpenProfile(Action<string> report)
+        {
+            report("user: opens the profile");
+            Call("Assets.Scripts.UI.Views.Shared.ShowViewHandler", "ShowOwnProfileActivity");
+        }
 
         private static object Get(object owner, string field)
         {
@@ -98,8 +105,7 @@ namespace Host
                 bool wait = frame - at < 30;
                 if (step == 0 && frame > 60)
                 {
-                    report("user: opens the profile");
-                    Call("Assets.Scripts.UI.Views.Shared.ShowViewHandler", "ShowOwnProfileActivity");
+                    OpenProfile(report);
                     step = 1; at = frame;
                 }
                 else if (step == 1 && holder != null && Text(holder, "_nicknameText") != null && !wait)
