@@ -232,9 +232,9 @@ namespace Host
 
         /// <summary>
         /// Job 2's sign-in on the preloader's panel, from the start with fresh data: the server holds an account bound to the
-        /// VK user. The player presses VK in the panel's sign-in buttons (AuthView) while the sign-in stand-in refuses (its
+        /// VK user. The player presses Google in the panel's sign-in buttons (AuthView) while the sign-in stand-in refuses (its
         /// Refuse, which DURAK_SIGNIN_REFUSE=1 sets): AuthenticationFailedDialog shows over the panel, whose OK he presses.
-        /// With VK accepting he presses it again and reaches the lobby as that account; no account is made.
+        /// With the sign-in accepting he presses VK and reaches the lobby as that account; no account is made.
         /// </summary>
         private static Func<BootResult, bool> SignIn(StandIns.GameServerState state, Action<string> report)
         {
@@ -252,9 +252,9 @@ namespace Host
                 var onPanel = panel != null && (bool)panel.GetType().GetProperty("IsVisible").GetValue(panel) && DialogWithContent(FailedDialog) == null;
                 if ((step == 0 || step == 2) && !onPanel)
                     stepAt = frame;
-                else if ((step == 0 || step == 2) && frame - stepAt > 30 && Tap(SignInButtons(panel), "_vkButton"))
+                else if ((step == 0 || step == 2) && frame - stepAt > 30 && Tap(SignInButtons(panel), step == 0 ? "_googlePlayButton" : "_vkButton"))
                 {
-                    report($"user: presses _vkButton in the sign-in panel's AuthView{(step == 0 ? " (VK refuses)" : "")}");
+                    report($"user: presses {(step == 0 ? "_googlePlayButton in the sign-in panel's AuthView (Google refuses)" : "_vkButton in the sign-in panel's AuthView")}");
                     pressed = $"the loading mark {(mark.activeSelf ? "shows" : "stays hidden")}";
                     step++;
                 }
@@ -267,7 +267,7 @@ namespace Host
                 }
                 else if (step == 3 && result.LobbyReached && result.PlayerId == account.Id && account.IsOnline)
                 {
-                    report($"job sign-in done: VK refusing, {refused}; VK accepting, {pressed}, then the lobby is reached as the VK user's account {account.Id}; server accounts {state.Accounts.Count}");
+                    report($"job sign-in done: Google refusing, {refused}; VK accepting, {pressed}, then the lobby is reached as the VK user's account {account.Id}; server accounts {state.Accounts.Count}");
                     return false;
                 }
                 if (frame < 1800)

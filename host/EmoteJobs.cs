@@ -70,7 +70,7 @@ namespace Host
                     return "user: taps the smile " + SmileName;
                 }),
                 new SocialJobs.Step("the local model told the message", r => offline != null, r => Press("OnCloseButtonClicked", "the back button, leaving the game against bots")),
-                new SocialJobs.Step("the lobby again", r => SceneManager.GetActiveScene().name == "Lobby" && Lobby() != null && me.Room == null, r =>
+                new SocialJobs.Step("the lobby again", r => SceneManager.GetActiveScene().name == "Lobby" && Lobby() != null && me.Room == null && OnlineJobs.Shown("SelectTableActivity") != null, r =>
                 {
                     Lobby().GetType().GetMethod("BeginQuickGame", Type.EmptyTypes).Invoke(Lobby(), null);
                     return "user: presses quick game in the lobby";

@@ -112,15 +112,15 @@ namespace Durak.Tests
         }
 
         /// <summary>
-        /// Job 2's sign-in on the preloader's panel, from the start: its VK button, refused, shows AuthenticationFailedDialog
-        /// over the panel with the loading mark hidden; accepted, it reaches the lobby as the VK user's account, making none.
+        /// Job 2's sign-in on the preloader's panel, from the start: its Google button, refused, shows AuthenticationFailedDialog
+        /// over the panel with the loading mark hidden; its VK button, accepted, reaches the lobby as the VK user's account, making none.
         /// </summary>
         [Fact]
         public void ThePanelsVkButtonSignsInToTheVkUsersAccount()
         {
             var line = Job("sign-in");
 
-            Assert.Matches(@"^job sign-in done: VK refusing, the loading mark shows, then AuthenticationFailedDialog with its content AuthenticationFailedDialog " +
+            Assert.Matches(@"^job sign-in done: Google refusing, the loading mark shows, then AuthenticationFailedDialog with its content AuthenticationFailedDialog " +
                            @"over the panel with the mark hidden; VK accepting, the loading mark shows, then the lobby is reached as the VK user's account \d+; server accounts 1$", line);
         }
 

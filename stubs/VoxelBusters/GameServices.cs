@@ -1,12 +1,13 @@
-// Stand-in for VoxelBusters Cross Platform Native Plugins (VoxelBusters.NativePlugins): game services (Google Play Games) sign-in, as one local user.
+// Stand-in for VoxelBusters Cross Platform Native Plugins (VoxelBusters.NativePlugins): game services (Google Play Games) sign-in, as one local user, answered on a later frame as by Google Play Games.
 using System;
 using StandIns;
+using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
     /// <summary>
     /// Google Play Games is not reached: Authenticate signs in the local user of StandIns.LocalSignIn
-    /// (or fails if it refuses), and the server auth code handed out is that user's token.
+    /// (or fails if it refuses) on a later frame, and the server auth code handed out is that user's token.
     /// </summary>
     public class GameServices
     {
@@ -32,18 +33,23 @@ namespace VoxelBusters.NativePlugins
         public string Identifier { get; private set; }
         public string Name { get; private set; }
 
+        /// <summary>Answers on a later frame (the engine's main-thread queue), never inside the call.</summary>
         public void Authenticate(Action<bool, string> onCompletion)
         {
-            if (LocalSignIn.Refuse)
+            bool refuse = LocalSignIn.Refuse;
+            Engine.PostToMain(() =>
             {
-                IsAuthenticated = false;
-                if (onCompletion != null) onCompletion(false, LocalSignIn.RefusalError);
-                return;
-            }
-            Identifier = LocalSignIn.Id;
-            Name = LocalSignIn.Name;
-            IsAuthenticated = true;
-            if (onCompletion != null) onCompletion(true, null);
+                if (refuse)
+                {
+                    IsAuthenticated = false;
+                    if (onCompletion != null) onCompletion(false, LocalSignIn.RefusalError);
+                    return;
+                }
+                Identifier = LocalSignIn.Id;
+                Name = LocalSignIn.Name;
+                IsAuthenticated = true;
+                if (onCompletion != null) onCompletion(true, null);
+            });
         }
 
         public void SignOut(Action<bool, string> onCompletion)
