@@ -250,11 +250,12 @@ namespace Host
                 var panel = Hands.Find(Panel);
                 var mark = panel == null ? null : Hands.Field<GameObject>(panel, "_loadingObj");
                 var onPanel = panel != null && (bool)panel.GetType().GetProperty("IsVisible").GetValue(panel) && DialogWithContent(FailedDialog) == null;
+                var button = step == 0 ? "_googlePlayButton" : "_vkButton";
                 if ((step == 0 || step == 2) && !onPanel)
                     stepAt = frame;
-                else if ((step == 0 || step == 2) && frame - stepAt > 30 && Tap(SignInButtons(panel), step == 0 ? "_googlePlayButton" : "_vkButton"))
+                else if ((step == 0 || step == 2) && frame - stepAt > 30 && Tap(SignInButtons(panel), button))
                 {
-                    report($"user: presses {(step == 0 ? "_googlePlayButton in the sign-in panel's AuthView (Google refuses)" : "_vkButton in the sign-in panel's AuthView")}");
+                    report($"user: presses {button} in the sign-in panel's AuthView{(step == 0 ? " (Google refuses)" : "")}");
                     pressed = $"the loading mark {(mark.activeSelf ? "shows" : "stays hidden")}";
                     step++;
                 }
