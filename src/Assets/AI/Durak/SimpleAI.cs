@@ -217,7 +217,8 @@ namespace Assets.AI.Durak
             SyrinoLogger.Log(_playerAvatar.Name + " Move");
 
             // In Normal mode a non-defender's card goes to the first empty table slot. With no
-            // table or no empty slot, nothing is sent, and the bot waits for a new action list.
+            // table, nothing is sent, and the bot waits for a new action list. With no empty slot,
+            // nothing is sent, and the turn is retried on a later frame.
             if (!_playerAvatar.Roles.Contains(RoleType.Defender) && GameLogicSelector.GameMode == GameModeType.Normal)
             {
                 var table = GameLogicSelector.Model.GetZoneByName("Table");
@@ -232,6 +233,7 @@ namespace Assets.AI.Durak
                 }
                 else
                 {
+                    _actionIsNotCompleted = true;
                     return;
                 }
             }
