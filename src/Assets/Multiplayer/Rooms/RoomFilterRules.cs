@@ -269,7 +269,7 @@ namespace Assets.Multiplayer.Rooms
 
                 foreach (var pair in Data)
                 {
-                    hash ^= pair.Key.GetHashCode() + pair.Value.GetHashCode();
+                    hash ^= pair.Value ? pair.Key.GetHashCode() : 0;
                 }
 
                 return hash;
