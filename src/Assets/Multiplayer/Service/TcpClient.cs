@@ -333,6 +333,7 @@ namespace Assets.Multiplayer.Service
 
         IEnumerator Receive() {
             LogWithTime("Start receiving");
+            _canReceive = false;
             while (true)
             {
                 if (_client == null)
@@ -457,13 +458,12 @@ namespace Assets.Multiplayer.Service
         #region Send coroutines
 
         bool NeedToSendMessage() {
-            return _messagesQueue.Count > 0;
+            return _messagesQueue.Count > 0 && _client != null && _client.Connected;
         }
 
         IEnumerator Send() {
-            // The message is dequeued before waiting for a connection, so it is kept across
-            // reconnects while this coroutine runs, but it is lost if Destroy stops coroutines
-            // first.
+            // The message is dequeued only once a connection exists (see NeedToSendMessage), so
+            // during an outage it stays in the queue and survives Destroy.
             string message = _messagesQueue.Dequeue();
             while (_client == null || !_client.Connected)
             {
