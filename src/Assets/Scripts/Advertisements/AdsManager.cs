@@ -16,7 +16,7 @@ namespace Assets.Scripts.Advertisements
     {
         [SerializeField] private List<AdsMediator> _mediators = new List<AdsMediator>();
         
-        public static bool IsShowingAds => AdsMediator.CurrentUseMediator == null ||
+        public static bool IsShowingAds => AdsMediator.CurrentUseMediator != null &&
                                            AdsMediator.CurrentUseMediator.IsShowingAds;
 
  
