@@ -200,7 +200,7 @@ namespace Assets.Scripts.Collections
 
         public ProfileCollection GetCollection(string id)
         {
-            if (!_collections.ContainsKey(id))
+            if (id == null || !_collections.ContainsKey(id))
                 return null;
             return _collections[id];
         }
