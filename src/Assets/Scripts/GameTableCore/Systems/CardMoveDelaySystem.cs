@@ -101,7 +101,7 @@ namespace Assets.Scripts.GameTableCore.Systems
         {
             isCardAlreadyInMotion = false;
             // Cards created straight into the deck from no zone are never held back.
-            if (String.IsNullOrEmpty(origin) && destination.Equals(DurakZoneName.Deck))
+            if (String.IsNullOrEmpty(origin) && destination != null && destination.Equals(DurakZoneName.Deck))
             {
                 return true;
             }
