@@ -29,11 +29,7 @@ namespace Assets.Scripts.GameTableUI.Components
       else
       {
         // A new recording uncovers the button again so the next game can be reported.
-        GameRecorder.OnRecordStarted += () =>
-        {
-          _isReportAlreadySent = false;
-          _foreground.gameObject.SetActive(false);
-        };
+        GameRecorder.OnRecordStarted += HandleRecordStarted;
       }
     }
 
@@ -46,7 +42,18 @@ namespace Assets.Scripts.GameTableUI.Components
       }
     }
 
+    private void OnDestroy()
+    {
+      GameRecorder.OnRecordStarted -= HandleRecordStarted;
+    }
+
     #endregion
+
+    private void HandleRecordStarted()
+    {
+      _isReportAlreadySent = false;
+      _foreground.gameObject.SetActive(false);
+    }
 
     public void OnSendReport()
     {
