@@ -28,12 +28,15 @@ namespace Assets.Scripts.GameTableUI.Helpers
         return;
       }
 
-      // Reattaches on every change of the active state; removing first avoids duplicate
-      // subscriptions.
+      // On every change of the active state, detaches and reattaches only while active; removing
+      // first avoids duplicate subscriptions.
       if (TableUISystem.Instance.IsActive != _isInitialized)
       {
         _removeCallbacks();
-        _addCallbacks();
+        if (TableUISystem.Instance.IsActive)
+        {
+          _addCallbacks();
+        }
         _isInitialized = TableUISystem.Instance.IsActive;
       }
 
