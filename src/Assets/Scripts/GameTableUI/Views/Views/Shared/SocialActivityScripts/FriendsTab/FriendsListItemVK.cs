@@ -60,16 +60,18 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.Fr
         {
             _userId = data.id;
             _nameLabel.text = data.userName;
+            if (_loadTextureTask != null)
+            {
+                _loadTextureTask.Cancel(AvatarLoadedCallback);
+                _loadTextureTask = null;
+            }
             if (data.image != null)
             {
                 _avatarRawImage.texture = (data.image != null) ? data.image : _defaultAvatar;
             }
             else
             {
-                if (_loadTextureTask != null)
-                {
-                    _loadTextureTask.Cancel(AvatarLoadedCallback);
-                }
+                _avatarRawImage.texture = _defaultAvatar;
                 // Contacts without an image are expected to be VkUser. Any other IUserProfile
                 // makes this cast throw.
                 VkUser vkUser = (VkUser)data;
@@ -122,6 +124,7 @@ namespace Assets.Scripts.GameTableUI.Views.Views.Shared.SocialActivityScripts.Fr
             {
                 _avatarRawImage.texture = _loadTextureTask.Texture;
                 _loadTextureTask.Cancel(AvatarLoadedCallback);
+                _loadTextureTask = null;
             }
         }
     }
