@@ -121,9 +121,10 @@ namespace Assets.Scripts.Logs
             var appVersion = new AppVersion(Application.version);
             var persentAppVersion = new AppVersion(persentVersion);
 
-            // Only Minor and Maintenance are compared, and equal Maintenance counts as Greater.
+            // Major, Minor and Maintenance are compared in order, and an equal version counts as Greater.
             // Example: 1.4.2 against minimum 1.4.0 gives Greater, 1.3.9 gives Lower.
-            return (appVersion.Minor > persentAppVersion.Minor || (appVersion.Minor == persentAppVersion.Minor && appVersion.Maintenance >= persentAppVersion.Maintenance))
+            return (appVersion.Major > persentAppVersion.Major || (appVersion.Major == persentAppVersion.Major &&
+                    (appVersion.Minor > persentAppVersion.Minor || (appVersion.Minor == persentAppVersion.Minor && appVersion.Maintenance >= persentAppVersion.Maintenance))))
                 ? VersionStatus.Greater
                 : VersionStatus.Lower;
         }
