@@ -71,6 +71,15 @@ namespace Assets.Scripts.MessageComponents
             _messageSystem = messageSystem;
             
             base.Activate(messageSystem, message, round);
+            if (_clip != null)
+            {
+                if (SmiliesPool != null)
+                {
+                    SmiliesPool.Add(GetPoolId(_model), _clip.gameObject);
+                }
+                _clip.CompliteEvent = null;
+                _clip = null;
+            }
             var data = message.ToFastString();
             _model = CollectionsFacade.GetItemByName<AnimateSmileModel>(data);
 
