@@ -35,6 +35,7 @@ namespace Assets.Scripts.Services
             {
                 return moneyStr;
             }
+            moneyStr = moneyStr.PadRight(Math.Min(lenght, _maxTextSymbolCount), '0');
             int symbolLimit = _maxTextSymbolCount;
             int length = moneyStr.Length;
             int maxTextSymbolCount = (symbolLimit > length ? moneyStr.Length : _maxTextSymbolCount);
