@@ -237,9 +237,12 @@ namespace Assets.Scripts.Services
                     }
                 }
 
-                // Puts the live _players array into the room token rather than a copy. Push can
-                // keep changing that array after this point.
-                roomJToken["Players"] = _players;
+                // Puts a copy of _players into the room token, taken under the lock, so later
+                // changes made by Push do not reach the recorded room.
+                lock (_playersLock)
+                {
+                    roomJToken["Players"] = _players.DeepClone();
+                }
 
                 var roomUpdatedResponse = new JObject
                 {
