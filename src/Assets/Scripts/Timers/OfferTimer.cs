@@ -92,7 +92,7 @@ namespace Assets.Scripts.Timers
 
         private void UpdateFormattedTime()
         {
-            var time = DateConverter.FromUnixTimeMilliseconds(TimeLeft);
+            var time = DateConverter.FromUnixTimeMilliseconds(Math.Max(TimeLeft, 0));
             // Converts the remaining value to a date and back to a span, so it counts only up to
             // one month; day 1 means zero whole days.
             var timeSpan = new TimeSpan(time.Day - 1, time.Hour, time.Minute, time.Second);
