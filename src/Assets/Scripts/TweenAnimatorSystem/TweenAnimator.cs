@@ -54,12 +54,11 @@ namespace Assets.Scripts.TweenAnimatorSystem
         }
 
         /// <summary>
-        /// Jumps elapsed time to the end for forward play and to 0 for reverse. Because it sets 1
-        /// rather than _maxTime, it only reaches the true end when _maxTime is 1.
+        /// Jumps elapsed time to the end (_maxTime) for forward play and to 0 for reverse.
         /// </summary>
         internal void Comlete()
         {
-            _delta = _speed > .0f ? 1f : .0f;
+            _delta = _speed > .0f ? _maxTime : .0f;
         }
 
         public TweenAnimator()
@@ -494,7 +493,9 @@ namespace Assets.Scripts.TweenAnimatorSystem
             
             if (this._onComplite != null)
             {
-                _onComplite.Invoke();
+                var onComplite = _onComplite;
+                _onComplite = null;
+                onComplite.Invoke();
             }
             enabled = IsPlay = false;
         }
