@@ -35,9 +35,8 @@ namespace Assets.Scripts.UI.GrayscaleImageComponents {
         }
 
         /// <summary>
-        /// Seeds with the dimensions, then sets one bit per zero cell from bit 7 up; grids past 24
-        /// cells shift beyond 31 bits, where C# masks the shift count, so different grids can share
-        /// a hash.
+        /// Seeds with the dimensions, then folds every cell in order (zero cells add 1), so cell
+        /// positions past 24 still change the hash.
         /// </summary>
         private static int GetHash(int[,] maskGrid) {
             var hash = maskGrid.GetLength(1) + maskGrid.GetLength(0) * 10;
@@ -45,9 +44,7 @@ namespace Assets.Scripts.UI.GrayscaleImageComponents {
             var moveBits = 7;
             for (var y = 0; y < maskGrid.GetLength(1); y++) {
                 for (var x = 0; x < maskGrid.GetLength(0); x++, moveBits++) {
-                    if (maskGrid[x, y] == 0) {
-                        hash += 1 << moveBits;
-                    }
+                    hash = unchecked(hash * 31 + (maskGrid[x, y] == 0 ? 1 : 0));
                 }
             }
             return hash;
