@@ -483,7 +483,11 @@ namespace Assets.Scripts.UI
 
         private IEnumerator WaitForDisconnect()
         {
-            while (!InstanceBase<AuthManager>.IsInitialized || InstanceBase<AuthManager>.Instance.IsAuthorized)
+            // Started in the logout state, this waits for that state to end (a relogin); otherwise for
+            // the authorization to be lost.
+            bool isLogout = InstanceBase<AuthManager>.IsInitialized && InstanceBase<AuthManager>.Instance.IsLogoutState;
+            while (!InstanceBase<AuthManager>.IsInitialized ||
+                   (isLogout ? InstanceBase<AuthManager>.Instance.IsLogoutState : InstanceBase<AuthManager>.Instance.IsAuthorized))
                 yield return null;
 
             // Same one-frame handoff as in WaitForAuthorization, in the opposite direction.
