@@ -87,7 +87,10 @@ namespace Assets.Scripts.UI.Messages.SystemMessages
             {
                 _globalMessageState = GlobalMessageState.None;
                 if (_globalMessages.Count > 0)
-                    SendGlobalMessage(_globalMessages.Dequeue());
+                {
+                    _globalMessageState = GlobalMessageState.Show;
+                    _globalMessage.text = _globalMessages.Dequeue();
+                }
             }
             else
             {
