@@ -178,6 +178,7 @@ namespace Assets.Scripts.UI
 			_messagesStack.AddFirst(new MessageModel(text, onShownComplete));
 			UpdateValues();
 			SetActive(true);
+			enabled = true;
 		}
 
 		private void UpdateValues()
