@@ -147,6 +147,8 @@ namespace Assets.Scripts.UI.ProfileView.Holders
 
 		public void OnClick()
 		{
+			if (_playerInfo == null || _playerInfo.PlayerId != _playerId) return;
+
 			if (this._onClick != null)
 			{
 				this._onClick();
@@ -335,9 +337,10 @@ namespace Assets.Scripts.UI.ProfileView.Holders
 
 		private void GetPlayerInfoCallback(EventArgs obj)
 		{
-			// The player id is not checked here, so any info reply replaces _playerInfo.
+			// Only an info reply for the viewed player replaces _playerInfo.
 			var args = (SocialGetPlayerInfoEventArgs)obj;
 
+			if (args.PlayerInfo == null || args.PlayerInfo.PlayerId != _playerId) return;
 			_playerInfo = args.PlayerInfo;
 			_chatWithPlayer.enabled = true;
 		}
