@@ -100,7 +100,8 @@ namespace Assets.Scripts.UI.ScrollAdapter
 
                 // Stops three cells after that first offscreen one. Example: 44 px cells, 10
                 // spacing, 200 px viewport: cell 4 starts at 216, so creation stops at index 7.
-                if (startCoordinate > viewportSize && startIndex == _cellsInViewport + 3)
+                if (startCoordinate > viewportSize && startIndex == _cellsInViewport + 3 &&
+                    (_cellsInViewport != 0 || 0f > viewportSize))
                 {
                     IncreaseContentSize(startCoordinate - GetSpacing());
                     return;
