@@ -244,7 +244,8 @@ namespace Assets.Scripts.UI
 				}
 				_leagueName.text = _currentLeagueModel.LocalizeName;
 				SetBet(_currentLeagueModel.Bet);
-				// This handler is added on every jump. OnDestroy removes it once.
+				// This handler is re-added on every jump after dropping any earlier copy. OnDestroy removes it.
+				InstanceBase<LeaguesManager>.Instance.OnLeagueChange -= LeagueChangeInvoke;
 				InstanceBase<LeaguesManager>.Instance.OnLeagueChange += LeagueChangeInvoke;
 				SetStateToWaitNextMove();
 
@@ -623,8 +624,8 @@ namespace Assets.Scripts.UI
 			{
 				UpdateCurrentLeagueToNextLeague();
 				_normalizeMovePosition = 0;
-				_returnAutoMoving = false;
 			}
+			_returnAutoMoving = false;
 			DispouseAutoMove();
 			InstanceBase<LeaguesManager>.Instance.EndChangingLeague();
 		}
