@@ -113,9 +113,9 @@ namespace Assets.Scripts.UI.Tutorial.Pages
                 canvas = canvas.rootCanvas;
             }
 
-            // An overlay canvas uses pixel coordinates, so the world point is turned into a
-            // viewport fraction and scaled by the pixel rect.
-            if (canvas != null && this.transform.GetComponentInParent<Canvas>().renderMode == RenderMode.ScreenSpaceOverlay)
+            // An overlay canvas with a camera: the world point is turned into a viewport fraction
+            // and scaled by the pixel rect; without a camera the point is already in pixels.
+            if (canvas != null && canvas.worldCamera != null && this.transform.GetComponentInParent<Canvas>().renderMode == RenderMode.ScreenSpaceOverlay)
             {
                 pos = canvas.worldCamera.WorldToViewportPoint(pos);
                 var pixelRect = this.transform.GetComponentInParent<Canvas>().pixelRect;
