@@ -55,12 +55,12 @@ namespace Assets.Scripts.UI.Tutorial.Pages
 
             yield return PageView.StartAppearAnimation();
 
-            // In the main menu the page hides itself and hands control back at once, then still
-            // goes on to the tap wait below.
+            // In the main menu the page hides itself and hands control back at once, then ends.
             if (SceneSwitcher.Instance.CurrentScene == SceneType.MainMenu)
             {
                 yield return PageView.StartDisappearAnimation();
                 yield return callback(this);
+                yield break;
             }
 
             // Blocks until the object at the mask path is tapped.
