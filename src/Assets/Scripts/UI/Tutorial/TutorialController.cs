@@ -123,7 +123,10 @@ namespace Assets.Scripts.UI.Tutorial
 					{
 						IsShowing = true;
 						InstanceBase<AnalyticsManager>.Instance.SendTutorialInfo(page.TutorialType);
-						_currentTutorialPage = page.TutorialType;
+						if (_allChainPages.ContainsKey(page.TutorialType))
+						{
+							_currentTutorialPage = page.TutorialType;
+						}
 						// Turns polling off and locks the back button until the page action calls
 						// back.
 						SetTutorialActive(true);
