@@ -111,8 +111,9 @@ namespace Assets.Scripts.UI.Tutorial
 
 		private void Update()
 		{
-			// Keeps the material tint in step with the image colour every frame.
-			if (_image.material != null)
+			// Keeps a custom material's tint in step with the image colour every frame; the shared
+			// default material is left alone.
+			if (_image.material != null && _image.material != _image.defaultMaterial)
 			{
 				_image.material.color = _image.color;
 			}
