@@ -100,7 +100,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Body.LobbyTablesScroll.InfiniteScroll
                     items = -1;
                 }
 
-                targetIndex += items; //-1 т.к вправо отрицательные значения индексов
+                targetIndex += items > 0 ? items - 1 : items; //-1 т.к вправо отрицательные значения индексов
                 if (targetIndex > PositionsElementsCenter.Length - 1)
                 {
                     targetIndex = PositionsElementsCenter.Length - 1; //Если влзанием за границу
