@@ -53,14 +53,16 @@ namespace Assets.Scripts.UI.Views.Lobby.Collections.Holders
         {
             InstanceBase<AnalyticsManager>.Instance.SendPurchaseEvent(AnalyticsManager.PurchaseEvent.PurchaseClick, _product.definition.id);
             IAPHelper iAPHelper = InstanceBase<IAPHelper>.Instance;
-            // Handler removes itself on the first ProductBought event, whichever product that
-            // event is for.
+            // Handler removes itself on the ProductBought event for this chest's product.
+            iAPHelper.ProductBought -= OnChestBought;
             iAPHelper.ProductBought += OnChestBought;
             iAPHelper.StartPurchase(_product);
         }
 
         void OnChestBought(Product product)
         {
+            if (product == null || _product == null || product.definition.id != _product.definition.id)
+                return;
             InstanceBase<IAPHelper>.Instance.ProductBought -= OnChestBought;
             // Closes the current view once the purchase completes.
             UINavigator.Core.NavigationController.Instance.Hide(UINavigator.Core.NavigationController.Instance.CurrentView.MapName);
