@@ -181,6 +181,8 @@ namespace Assets.Scripts.UI.Views.Lobby.Header
 
         public void LoadAvatar(string url)
         {
+            CancelLoad();
+
             // A null or empty url shows the null avatar.
             if(string.IsNullOrEmpty(url))
             {
@@ -200,6 +202,8 @@ namespace Assets.Scripts.UI.Views.Lobby.Header
             if (_taskLoadTexture.IsTextureLoaded)
             {
                 SetAvatar(_taskLoadTexture.Sprite);
+                // No listener was added, so there is nothing for CancelLoad to cancel.
+                _taskLoadTexture = null;
             }
             else
             {
@@ -259,6 +263,8 @@ namespace Assets.Scripts.UI.Views.Lobby.Header
         {
             if (this.IsDestroy())
                 return;
+
+            CancelLoad();
 
             // Null resets to the null avatar and also clears the stored real avatar.
             SetAvatar(null);
