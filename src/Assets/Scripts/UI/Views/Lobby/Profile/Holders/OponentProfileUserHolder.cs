@@ -84,12 +84,12 @@ namespace Assets.Scripts.UI.Views.Lobby.Profile.Holders
 		}
 
 		/// <summary>
-		/// Events arrive for every player, and playerId is not compared, so any change reapplies
-		/// this row's filter to the current opponent.
+		/// Events arrive for every player; only a change whose playerId matches the current
+		/// opponent reapplies this row's filter.
 		/// </summary>
 		private void OnAbusedChanged(string playerId, AbusedManager.Abused abused)
 		{
-			if (_opponent == null)
+			if (_opponent == null || _opponent.PlayerId != playerId)
 			{
 				return;
 			}
