@@ -97,8 +97,9 @@ namespace Assets.Scripts.UI.Views.Lobby.Referal
                 case ReferralNofitications.SlaveAddedKey:
                     textKey = "REFERRAL_REWARD_VIEW_SLAVE_ADDED";
                     var slaves = data["slaves"];
-                    // The server-sent count of invited players overwrites the stored one.
-                    PlayerDataStorage.Referal.Slaves = slaves.ToInt();
+                    // A server-sent count of invited players overwrites the stored one; without one
+                    // the stored count stays.
+                    PlayerDataStorage.Referal.Slaves = slaves?.ToInt() ?? PlayerDataStorage.Referal.Slaves;
                     _rewardsTaked.text = slaves != null ? string.Format(ResourcesService.Translate("REFERRAL_PLAYERS_JOIN_LABEL"), PlayerDataStorage.Referal.Slaves, MaxRewards) : string.Empty;
                     break;
                 default:
