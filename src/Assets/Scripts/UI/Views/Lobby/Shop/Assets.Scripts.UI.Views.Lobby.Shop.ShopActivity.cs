@@ -194,17 +194,19 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 				if (ShopActivity._shopModel == null)
 				{
 					Product[] products = IAPHelper.Instance.GetProducts();
-					// Sorting is by ascending price, but GetProductsByFilter sorts again by id.
-					// Chip labels and the sale baseline therefore rely on the ids sorting in price
-					// order.
+					// Sorting is by ascending price, and GetProductsByFilter keeps that price order,
+					// which chip labels and the sale baseline rely on.
 					Array.Sort<Product>(products, (Product p1, Product p2) => p1.metadata.localizedPrice.CompareTo(p2.metadata.localizedPrice));
 					Product[] productsByFilter = ShopActivity.GetProductsByFilter(products, this._shopKey);
 					ChipsPurchaseItemsModel item = new ChipsPurchaseItemsModel("ФИШКИ", this.GenerateChipsItems(productsByFilter));
 					Product[] productsByFilter2 = ShopActivity.GetProductsByFilter(products, this._chestShopKey);
 					ChestPurchaseItemsModel item2 = new ChestPurchaseItemsModel("СУНДУКИ", this.GenerateChestItems(productsByFilter2));
 					ShopActivity._shopModel = new ShopModel(item, item2);
-					// When the model is already static, a new instance takes the other branch and
-					// creates no adapter of its own, so SetTab then returns early.
+				}
+				// A new instance with an already built static model still creates its own
+				// adapter here, so SetTab works for it.
+				if (this._adapter == null)
+				{
 					this._adapter = new ShopScrollAdapter(this._scroll, new Func<ElementCategory, GameObject>(ResourcesSystem.GetPrefab), ShopActivity._shopModel);
 					this._scroll.SetAdapter(this._adapter);
 				}
@@ -310,7 +312,11 @@ namespace Assets.Scripts.UI.Views.Lobby.Shop
 					list.Add(product);
 				}
 			}
-			list.Sort((Product product, Product product1) => string.Compare(product.definition.id, product1.definition.id, StringComparison.Ordinal));
+			list.Sort(delegate(Product product, Product product1)
+			{
+				int byPrice = product.metadata.localizedPrice.CompareTo(product1.metadata.localizedPrice);
+				return (byPrice != 0) ? byPrice : string.Compare(product.definition.id, product1.definition.id, StringComparison.Ordinal);
+			});
 			Product[] result = list.ToArray();
 			list.Clear();
 			return result;
