@@ -223,9 +223,9 @@ namespace Assets.Scripts.UI.Views.Preloader
         {
             AppVersion userVersion = new AppVersion(UnityEngine.Application.version);
             AppVersion serverMinVersion = new AppVersion(ConfigManager.Instance.LocalConfigs.MinimumVersion);
-            // Only Minor and Maintenance are compared; the major part is ignored, so 2.1.0 counts
-            // as older than 1.2.0.
-            return userVersion.Minor < serverMinVersion.Minor || (userVersion.Minor == serverMinVersion.Minor && userVersion.Maintenance < serverMinVersion.Maintenance);
+            // Major, then Minor, then Maintenance are compared, so 2.1.0 counts as newer than 1.2.0.
+            return userVersion.Major < serverMinVersion.Major || (userVersion.Major == serverMinVersion.Major &&
+                (userVersion.Minor < serverMinVersion.Minor || (userVersion.Minor == serverMinVersion.Minor && userVersion.Maintenance < serverMinVersion.Maintenance)));
         }
 
         private void ShowMinimumVersionDialog()
