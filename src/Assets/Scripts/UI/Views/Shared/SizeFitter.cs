@@ -53,7 +53,10 @@ namespace Assets.Scripts.UI.Views.Shared
 
 			_content.sizeDelta = _initialSize;
 
-			_heightValues = new Queue<float>();
+			if (_heightValues == null)
+			{
+				_heightValues = new Queue<float>();
+			}
 			_widthValues = new Queue<float>();
 			
 			_isInitialized = true;
@@ -109,7 +112,11 @@ namespace Assets.Scripts.UI.Views.Shared
 				return;
 			}
 
-			// Calling this before Start runs would hit a null queue.
+			// Values queued before Start runs are kept and applied once it has.
+			if (_heightValues == null)
+			{
+				_heightValues = new Queue<float>();
+			}
 			_heightValues.Enqueue(value);
 		}
 
