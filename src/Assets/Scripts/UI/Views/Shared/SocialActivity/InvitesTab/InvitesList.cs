@@ -84,6 +84,15 @@ namespace Assets.Scripts.UI.Views.Shared.SocialActivity.InvitesTab
 		private void OnDestroy()
 		{
 			ClearEvents();
+
+			if (SocialModel.IsInitialized)
+			{
+				SocialModel.Instance.RemoveCallback("EvtInvite", ReceiveInviteCallback);
+				SocialModel.Instance.RemoveCallback("EvtAcceptInvite", InviteAcceptedCallback);
+				SocialModel.Instance.RemoveCallback("GetSocialInfo", GetSocialInfoCallback);
+				SocialModel.Instance.RemoveCallback("AcceptInviteBatch", AcceptInviteBatchCallback);
+				SocialModel.Instance.RemoveCallback("DeclineInviteBatch", DeclineInviteBatchCallback);
+			}
 		}
 		
 		private void ClearEvents()
