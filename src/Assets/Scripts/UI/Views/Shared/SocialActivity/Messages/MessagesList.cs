@@ -286,6 +286,11 @@ namespace Assets.Scripts.UI.Views.Shared.SocialActivity.Messages
                     ShowLoading(false);
                 }
             }
+            else if (_areWaitingMessagesPage)
+            {
+                _areWaitingMessagesPage = false;
+                ShowLoading(false);
+            }
         }
         private void ShowLoading(bool state) => _loadingObj.SetActive(state);
     }
