@@ -27,7 +27,7 @@ namespace Assets.Scripts.UI.Views.Table.Activity.Smiles.Emoji
         {
             int id = go.GetInstanceID();
             if (!_cacheCanvasGroups.ContainsKey(id))
-                _cacheCanvasGroups[id] = go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
+                _cacheCanvasGroups[id] = go.GetComponent<CanvasGroup>() != null ? go.GetComponent<CanvasGroup>() : go.AddComponent<CanvasGroup>();
             return _cacheCanvasGroups[id];
         }
 
