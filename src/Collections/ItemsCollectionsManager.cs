@@ -144,9 +144,8 @@ namespace Collections
             var collectionList = new List<JProperty>(collections.Properties());
 
             // Reorders the config properties so they follow CollectionOrder. Each time the
-            // expected name is found it is bubbled one place forward and the same index is checked
-            // again; e.g. order [b,a] on properties [a,b] ends as [b,a]. A name that is last in
-            // the list stops the bubbling early.
+            // expected name is found it is swapped into its order position and the search goes on
+            // from the next position; e.g. order [b,a] on properties [a,b] ends as [b,a].
             int collectionIndex = 0;
             string currentConstCollectionName = _collections[collectionIndex];
             for (int index = 0, count = collectionList.Count; index < count; index++)
@@ -154,19 +153,14 @@ namespace Collections
                 JProperty jProperty = collectionList[index];
                 if (jProperty.Name == currentConstCollectionName)
                 {
-                    if (index + 1 < count)
-                    {
-                        collectionList[index] = collectionList[index + 1];
-                        collectionList[index + 1] = jProperty;
-                        index--;
+                    collectionList[index] = collectionList[collectionIndex];
+                    collectionList[collectionIndex] = jProperty;
+                    index = collectionIndex;
 
-                        if (_collections.Count == ++collectionIndex)
-                            break;
-
-                        currentConstCollectionName = _collections[collectionIndex];
-                    }
-                    else
+                    if (_collections.Count == ++collectionIndex)
                         break;
+
+                    currentConstCollectionName = _collections[collectionIndex];
                 }
             }
 
