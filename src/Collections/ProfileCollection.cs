@@ -54,8 +54,8 @@ namespace Collections
 
 
         /// <summary>
-        /// A duplicate part is ignored. The first part of a new item never checks completion, so an
-        /// item needing one part stays incomplete.
+        /// A duplicate part is ignored. Completion is checked after every new part, including the
+        /// first part of a new item.
         /// </summary>
         public void AddPart(CollectionItem item, int part)
         {
@@ -63,7 +63,10 @@ namespace Collections
             {
                 if (!Items.ContainsKey(item.Key))
                 {
-                    Items[item.Key] = new ProfileCollectionItem(item.Key, new[] {part}, false);
+                    var firstPiece = new ProfileCollectionItem(item.Key, new[] {part}, ItemsCollectionsManager.Instance.GetLevelInfo(item.Rank).Parts == 1);
+                    Items[item.Key] = firstPiece;
+                    if (firstPiece.IsComplete && !IsComplete)
+                        ValidateComplete();
                 }
                 else
                 {
