@@ -42,7 +42,8 @@ public class DebugCategoryModule : DebugCategoryElement
 
         public bool isValid()
         {
-            return _parant != null && _action != null;
+            return _parant != null && !(_parant is UnityEngine.Object unityParant && unityParant == null)
+                && _element != null && _action != null;
         }
 
         public void Invoke()
