@@ -69,6 +69,7 @@ public class DebugConsoleCategory : MonoBehaviour
     private bool _isActiveCategory;
     private void Update()
     {
+        if (_consolePanel == null) return;
         // Reacts only to a change in visibility, so the queue is flushed once per time the tab is
         // opened.
         if (_consolePanel.gameObject.activeInHierarchy != _isActiveCategory)
