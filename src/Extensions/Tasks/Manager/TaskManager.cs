@@ -218,6 +218,8 @@ namespace Extensions.Tasks.Manager
 					_subTasks = null;
 				}
 
+				_nativeInstructionType = NativeInstructionType.None;
+				_nativeInstruction = null;
 				_id = -1;
 			}
 		}
@@ -339,52 +341,58 @@ namespace Extensions.Tasks.Manager
 		/// </summary>
 		private void OnUpdate(TypeUpdate typeUpdate)
 		{
-			var node = WorkCorutines.First;
-
-			while (node != null)
+			lock (GlobalLock)
 			{
-				var next = node.Next;
-				var index = node.Value.Index;
-				var status = false;
+				var node = WorkCorutines.First;
 
-				switch (typeUpdate)
+				while (node != null)
 				{
-					case TypeUpdate.OnUpdate:
-						status = _corutines[index].Execute();
-						break;
-					case TypeUpdate.OnEndFrame:
-						status = _corutines[index].OnEndFrame();
-						break;
-					case TypeUpdate.OnFixedUpdate:
-						status = _corutines[index].OnFixedUpdate();
-						break;
-				}
+					var next = node.Next;
+					var index = node.Value.Index;
+					var status = false;
 
-				if (status)
-				{
-					WorkCorutines.Remove(node);
-					_freeCorutines.Push(index);
-				}
+					switch (typeUpdate)
+					{
+						case TypeUpdate.OnUpdate:
+							status = _corutines[index].Execute();
+							break;
+						case TypeUpdate.OnEndFrame:
+							status = _corutines[index].OnEndFrame();
+							break;
+						case TypeUpdate.OnFixedUpdate:
+							status = _corutines[index].OnFixedUpdate();
+							break;
+					}
 
-				node = next;
+					if (status)
+					{
+						WorkCorutines.Remove(node);
+						_freeCorutines.Push(index);
+					}
+
+					node = next;
+				}
 			}
 		}
 
 		private static bool Unsubscribe(int id)
 		{
-			var node = WorkCorutines.First;
-			while (node != null)
+			lock (GlobalLock)
 			{
-				var corutine = node.Value;
-
-				if (corutine.Id == id)
+				var node = WorkCorutines.First;
+				while (node != null)
 				{
-					WorkCorutines.Remove(node);	
-					_freeCorutines.Push(corutine.Index);
-					_corutines[corutine.Index].Dispose();		
-					return true;
+					var corutine = node.Value;
+
+					if (corutine.Id == id)
+					{
+						WorkCorutines.Remove(node);	
+						_freeCorutines.Push(corutine.Index);
+						_corutines[corutine.Index].Dispose();		
+						return true;
+					}
+					node = node.Next;
 				}
-				node = node.Next;
 			}
 
 			return false;
@@ -399,18 +407,20 @@ namespace Extensions.Tasks.Manager
 			int id;
 			
 			lock (GlobalLock)
+			{
 				id = _globalIndex++;
 			
-			var corutine = GetFreeCorutine(id, co, out var link);
-			if (corutine == null)
-				return -1;
+				var corutine = GetFreeCorutine(id, co, out var link);
+				if (corutine == null)
+					return -1;
 
-			// A routine that finishes in its first step is never queued; off the main thread it is
-			// always queued and first runs on the next Update.
-			if (tryExecuteNow == false || Thread.CurrentThread != _mainThread || corutine.Execute() == false)
-				WorkCorutines.AddLast(link);
+				// A routine that finishes in its first step is never queued; off the main thread it is
+				// always queued and first runs on the next Update.
+				if (tryExecuteNow == false || Thread.CurrentThread != _mainThread || corutine.Execute() == false)
+					WorkCorutines.AddLast(link);
 
-			return corutine.Id;
+				return corutine.Id;
+			}
 		}
 	}
 }
