@@ -224,9 +224,12 @@ namespace GameTableCore.Components
             }
             else
             {
-                // An index outside the card slots also indexes _animatorsTargetPlace, so it must
-                // still be within that array's bounds.
-                _animatorsTargetPlace[mergeData.CardIndex] = null;
+                // An index outside the card slots clears _animatorsTargetPlace only when it is
+                // within that array's bounds.
+                if (mergeData.CardIndex >= 0 && mergeData.CardIndex < _animatorsTargetPlace.Length)
+                {
+                    _animatorsTargetPlace[mergeData.CardIndex] = null;
+                }
                 return true;
             }
 
