@@ -295,7 +295,7 @@ namespace GameTableCore.Components
             {
                 for (i = 0; i < currentCardsPositions.Length; i++)
                 {
-                    if (_allZoneController.Count < i)
+                    if (_allZoneController.Count <= i)
                     {
                         break;
                     }
