@@ -137,8 +137,8 @@ namespace GameTableCore.Components
             _allHighlight[index].SetActive(isHighlighted);
 
             // Only ever set here; ClearZonesEffects does nothing until some slot has been shown as
-            // a transfer.
-            _isActiveTransferZone |= isTransfer;
+            // a transfer or highlighted.
+            _isActiveTransferZone |= isTransfer || isHighlighted;
 
             viewSubzones[0].OneCardIndex = (short) cards[0];
             viewSubzones[1].OneCardIndex = (short) cards[1];
@@ -180,7 +180,7 @@ namespace GameTableCore.Components
             // Random.Range is used.
             viewSubzones[1].Position = CreatePositionOffset(SubzonePositionMin, SubzonePositionMin, data.Position);
             viewSubzones[1].Rotation =
-                CreateRotationOffset(SubzoneRotationMin, SubzoneRotationMin, Quaternion.Euler(CurrentCardRotation));
+                CreateRotationOffset(SubzoneRotationMin, SubzoneRotationMin, Quaternion.Euler(currentCardRotation));
             return updatindComplited;
         }
 
@@ -220,7 +220,8 @@ namespace GameTableCore.Components
                 }
 
                 _currentAnimationCount = newSlotCount;
-                _states.SetActiveState(_currentAnimationCount);
+                var indexState = _states.GetStateIndexByName("zonecount" + newSlotCount);
+                _states.SetActiveState(indexState < 0 ? 0 : indexState);
             }
         }
 
