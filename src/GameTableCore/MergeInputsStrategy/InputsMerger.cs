@@ -55,10 +55,13 @@ namespace GameTableCore.MergeInputsStrategy
             MergeServerData();
             
             // Rebuilt each frame from scratch: number of cards per zone name. A null entry, for a
-            // card with no place, would throw on the dictionary lookup.
+            // card with no place, is skipped and not counted.
             GameTableSystem.Instance.CardsCountInPlaces.Clear();
             foreach (var zoneName in GameTableSystem.Instance.CardsToPlaces)
             {
+                if (zoneName == null)
+                    continue;
+
                 if (!GameTableSystem.Instance.CardsCountInPlaces.ContainsKey(zoneName))
                 {
                     GameTableSystem.Instance.CardsCountInPlaces[zoneName] = 1;
