@@ -66,6 +66,7 @@ namespace GameTableCore.MergeInputsStrategy {
                 if (pair.Value == "Table" || pair.Value == "NoMoveZone") {
                     var name = GameTableSystem.Instance.PlayerHandZoneName;
                     var index = -1;
+                    ReleaseSlot(pair.Key);
                     
                     foreach (var node in GameTableSystem.Instance.TableSubzonesCache) {
                         if (node.Value[0] == -1) {
@@ -92,6 +93,7 @@ namespace GameTableCore.MergeInputsStrategy {
                 // Subzone names are matched by substring; the indexer throws if the name is not a
                 // key of TableSubzonesCache.
                 if (pair.Value.Contains("TableSubzone")) {
+                    ReleaseSlot(pair.Key);
                     if (GameTableSystem.Instance.TableSubzonesCache[pair.Value][0] == -1) {
                         GameTableSystem.Instance.CardsToPlaces[pair.Key] = pair.Value;
                         GameTableSystem.Instance.TableSubzonesCache[pair.Value][0] = pair.Key;
@@ -119,6 +121,13 @@ namespace GameTableCore.MergeInputsStrategy {
 
         public void ResetData() {
             
+        }
+
+        private static void ReleaseSlot(int card) {
+            foreach (var slots in GameTableSystem.Instance.TableSubzonesCache.Values) {
+                if (slots[0] == card) slots[0] = -1;
+                if (slots[1] == card) slots[1] = -1;
+            }
         }
     }
 }
