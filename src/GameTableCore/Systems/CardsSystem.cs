@@ -377,6 +377,7 @@ namespace GameTableCore.Systems
             }
 
             _initialCardsToName = new bool[gameState.Length];
+            Array.Resize(ref _shadowsEnable, gameState.Length);
             _cardsToName = new model.Element[gameState.Length];
 
             foreach (var cardState in cardsState)
