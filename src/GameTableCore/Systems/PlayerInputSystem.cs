@@ -195,8 +195,8 @@ namespace GameTableCore.Systems
 
 			if (touches != null && touches.Length > 0)
 			{
-				// Moves, stationary touches and releases return false, so InvokeTouch runs only on
-				// Began and Stationary frames.
+				// Releases return false, so InvokeTouch runs only on Began, Moved and Stationary
+				// frames.
 				if (SetTouchState(touches[0]))
 				{
 					InvokeTouch(touches[0]);
@@ -279,7 +279,7 @@ namespace GameTableCore.Systems
 		}
 
 		/// <summary>
-		/// Returns false on release and move so InvokeTouch is skipped; a release writes the card's
+		/// Returns false on release so InvokeTouch is skipped; a release writes the card's
 		/// target zone into PlayerDropData.
 		/// </summary>
 		private bool SetTouchState(Touch touch)
@@ -324,7 +324,7 @@ namespace GameTableCore.Systems
 					var touchDistance = Mathf.Sqrt(offset.x * offset.x + offset.y * offset.y);
 					var touchDuration = DateTime.Now - _touchBeganTime;
 					var anchorPosition = Camera.main.WorldToScreenPoint(_cardDirectionAnchor.position);
-					var delta2 = new Vector2(anchorPosition.x, anchorPosition.y) - Invert(_touchPositionBegan);
+					var delta2 = Invert(new Vector2(anchorPosition.x, anchorPosition.y)) - Invert(_touchPositionBegan);
 
 					var delta1 = Invert(_touchPositionEnded) - Invert(_touchPositionBegan);
 					var angle = AngleBetweenVector2(delta2, delta1);
@@ -390,7 +390,7 @@ namespace GameTableCore.Systems
 						// Sets LastCanDropZoneName to null when this card has no hover target.
 						PlayerCanDropData.TryGetValue(oldSelectedSubzoneCardIndex, out LastCanDropZoneName);
 					}
-					return false;
+					break;
 				case TouchPhase.Stationary:
 					if (_touchIdToSunzoneIndex.ContainsKey(touch.fingerId))
 					{
