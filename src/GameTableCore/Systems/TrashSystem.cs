@@ -69,7 +69,10 @@ namespace GameTableCore.Systems
                         // once CardsSystem's visual placement also reaches this zone, which hides
                         // the card and shows the slot.
                         _subzones[_nextIndex].CardsIndex[i] = true;
-                        TryGetNextZone(1);
+                        if (_subzones[_nextIndex].CardsIndex.Count == 1)
+                        {
+                            TryGetNextZone(1);
+                        }
                     }
                     else
                     {
