@@ -49,9 +49,9 @@ namespace Helper.UIPartycles
         }
 
         protected override void OnPopulateMesh(VertexHelper vh) {
-            // Leaving the mesh untouched here means nothing from the buffer is drawn until it has
-            // initialized.
+            // Clearing the mesh here means nothing is drawn until the buffer has initialized.
             if (_buffer == null || !_buffer.IsInitialize) {
+                vh.Clear();
                 return;
             }
 
