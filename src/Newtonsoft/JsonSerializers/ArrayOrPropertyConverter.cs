@@ -42,8 +42,8 @@ namespace Newtonsoft.JsonSerializers
 
         public override bool CanConvert(Type objectType)
         {
-            // Also claims plain T, yet ReadJson always returns T[].
-            return typeof(T[]).IsAssignableFrom(objectType) || typeof(T).IsAssignableFrom(objectType);
+            // Only claims T[], since ReadJson always returns T[].
+            return typeof(T[]).IsAssignableFrom(objectType);
         }
     }
 }
