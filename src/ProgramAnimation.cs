@@ -161,7 +161,7 @@ public class ProgramAnimation : ScriptableObject {
     /// </summary>
     public int SetNewLodValue(int index, float newDictance) {
         if (Mathf.Abs(newDictance - LodDistances[index]) < float.Epsilon) return index;
-        var newIndex = index;
+        var newIndex = -1;
         for (int i = 0; i < LodDistances.Length; i++) {
             if (i == index) continue;
             // Ends at the last other LOD closer than the new distance, e.g. distances 10, 20, 30
@@ -264,14 +264,13 @@ public class ProgramAnimation : ScriptableObject {
             var curve = RotationCurves[lod];
             float extremeFirst, normalizedTime;
             if (dynamicCurve) {
-                extremeFirst = DynamicRotationExtreme.Length > lod ? DynamicRotationExtremeFirst[lod] : 0f;
-                float extremeLast = DynamicRotationExtreme.Length > lod ? DynamicRotationExtremeLast[lod] : 0f;
+                extremeFirst = DynamicRotationExtremeFirst.Length > lod ? DynamicRotationExtremeFirst[lod] : 0f;
+                float extremeLast = DynamicRotationExtremeLast.Length > lod ? DynamicRotationExtremeLast[lod] : 0f;
                 //Дополнительные стадии перехода
                 var normalizedSpeed = (1f + extremeLast + extremeFirst) / (1f);
                 normalizedTime = time * normalizedSpeed;
-                // Compares unscaled time with extremeFirst while the blend uses scaled time, so
-                // the ratio can exceed 1 and Quaternion.Lerp clamps it.
-                if (time < extremeFirst) {
+                // Compares scaled time with extremeFirst, the same time the blend ratio uses.
+                if (normalizedTime < extremeFirst) {
                     var firstValue = Quaternion.Euler(GetVectorByCurve(curve, true));
                     return Quaternion.Lerp(start, firstValue, normalizedTime / extremeFirst);
                 } //Стартовая точка анимации
