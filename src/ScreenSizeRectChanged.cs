@@ -33,7 +33,7 @@ public class ScreenSizeRectChanged : MonoBehaviour
 
         // Width is the camera's visible horizontal span at this depth, converted to local units by
         // the lossy scale, minus the chosen offset.
-        rect.sizeDelta = new Vector2((left.x - right.x) / transform.lossyScale.x - newSize, rect.sizeDelta.y);
+        rect.sizeDelta = new Vector2((right.x - left.x) / transform.lossyScale.x - newSize, rect.sizeDelta.y);
 
     }
 
