@@ -27,6 +27,8 @@ namespace SelsaVel.RectNinePoint
         public RectNinePoint(Rect rect)
         {
             _rect = rect;
+            _height = rect.height;
+            _width = rect.width;
             this[0] = rect.position;
             this[1] = new Vector2(rect.x, rect.center.y);
             this[2] = new Vector2(rect.x, rect.yMax);
