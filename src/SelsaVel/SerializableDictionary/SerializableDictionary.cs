@@ -203,8 +203,7 @@ namespace SelsaVel.SerializableDictionary
 
         public void Clear()
         {
-            if (_internalDictionary != null)
-                _internalDictionary.Clear();
+            AsDictionary.Clear();
             _haveChange = true;
         }
 
