@@ -60,6 +60,7 @@ namespace Services.Ladder
             if (_getLadderLeaderboardTask != null)
             {
                 _getLadderLeaderboardTask.Stop();
+                _getLadderLeaderboardTask = null;
             }
 
             if (MultiplayerModel.IsInitialized)
@@ -334,7 +335,7 @@ namespace Services.Ladder
             }
 
             var dic = _leagueIcons.Dictionary;
-            if (dic.ContainsKey(league))
+            if (league != null && dic.ContainsKey(league))
             {
                 component.sprite = dic[league];
             }
