@@ -69,9 +69,8 @@ namespace Tasks.TestProfile
             {
                 if (_waitComplete)
                 {
-                    // Prints only the first ten results, so a test count under ten makes this
-                    // index go past the end of the array.
-                    for (int i = 0; i < 10; i++)
+                    // Prints only the first ten results, or fewer when the test count is under ten.
+                    for (int i = 0; i < Math.Min(10, _results.Length); i++)
                     {
                         Debug.Log("RESULT: " + _results[i]);
                     }
