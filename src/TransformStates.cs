@@ -279,7 +279,7 @@ public class TransformStates : MonoBehaviour
             Names = new[] { "default" };
         }
         
-        if (StatesDeep == null)
+        if (StatesDeep == null || StatesDeep.Length == 0)
         {
             StatesDeep = new TransformStateDeep[1];
         }
