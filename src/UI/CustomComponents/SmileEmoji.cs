@@ -53,6 +53,7 @@ namespace UI.CustomComponents {
         }
 
         private void StopLogic() {
+            _animator.SetBool("Play", false);
             _isRun = false;
         }
 
