@@ -61,11 +61,11 @@ namespace UI.Extension.ImageGlow
                 return;
             }
             // Moving the glow to the same parent gives it the same coordinate space. Inserting it
-            // one index earlier puts it before the image, so it draws behind it. For example, with
-            // the image at index 3 the glow goes to 2 and the image shifts to 4.
+            // at the image's index puts it directly before the image, so it draws behind it. For example, with
+            // the image at index 3 the glow goes to 3 and the image shifts to 4.
             _image.transform.SetParent(transform.parent, false);
             var im = transform.GetSiblingIndex();
-            if (im != 0)
+            if (_image.transform.GetSiblingIndex() < im)
             {
                 im--;
             }
