@@ -44,7 +44,7 @@ namespace UI.Extensions.UIAnimateEffects.Effects
 		    // timeLength must be above zero. E.g. 0.5 gives speed 2; at 60 fps alpha moves about
 		    // 0.067 per frame, so a fade takes about 15 frames.
 		    _speed = 1.0f / timeLength;
-		    _time = _canvasGroup.alpha * _speed;
+		    _time = _canvasGroup.alpha * _timeLength;
 
 		    _isShow = _time > _timeLength / 2.0f;
 	    }
@@ -88,9 +88,9 @@ namespace UI.Extensions.UIAnimateEffects.Effects
 	    {
 		    if (canvasGroup == null)
 		    {
-			    canvasGroup =
-				    rectTransform.GetComponent<CanvasGroup>() ??
-				    rectTransform.gameObject.AddComponent<CanvasGroup>();
+			    canvasGroup = rectTransform.GetComponent<CanvasGroup>();
+			    if (canvasGroup == null)
+				    canvasGroup = rectTransform.gameObject.AddComponent<CanvasGroup>();
 		    }
 
 		    var visibleController = new VisibleController(canvasGroup, time);
@@ -113,9 +113,9 @@ namespace UI.Extensions.UIAnimateEffects.Effects
 	    {
 		    if (canvasGroup == null)
 		    {
-			    canvasGroup =
-				    content.GetComponent<CanvasGroup>() ??
-				    content.AddComponent<CanvasGroup>();
+			    canvasGroup = content.GetComponent<CanvasGroup>();
+			    if (canvasGroup == null)
+				    canvasGroup = content.AddComponent<CanvasGroup>();
 		    }
 
 		    var visibleController = new VisibleController(canvasGroup, time);
