@@ -8,7 +8,9 @@ namespace UI.Extensions.UIAnimateEffects
 		public static void AddEffect(this GameObject go, BaseEffect effect)
 		{
 			// Reuses the GameObject's EffectsBehaviour, adding one only for the first effect.
-			var behaviour = go.GetComponent<EffectsBehaviour>() ?? go.AddComponent<EffectsBehaviour>();
+			var behaviour = go.GetComponent<EffectsBehaviour>();
+			if (behaviour == null)
+				behaviour = go.AddComponent<EffectsBehaviour>();
 
 			behaviour.AddEffect(effect);
 		}
