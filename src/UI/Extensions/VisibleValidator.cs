@@ -56,8 +56,8 @@ namespace UI.Extensions {
                     return;
                 }
                 RectTransform.GetWorldCorners(TmpCorrners);
-                var pMin = _camera.WorldToScreenPoint(TmpCorrners[0]);
-                var pMax = _camera.WorldToScreenPoint(TmpCorrners[2]);
+                var pMin = RectTransformUtility.WorldToScreenPoint(_camera, TmpCorrners[0]);
+                var pMax = RectTransformUtility.WorldToScreenPoint(_camera, TmpCorrners[2]);
                 bool visible = (pMin.x < Screen.width) && (pMax.x > 0) && (pMin.y < Screen.height) && (pMax.y > 0);
                 // Alpha is written only on change, unless forced, to avoid touching the
                 // CanvasGroup every frame.
