@@ -42,8 +42,8 @@ namespace UI.Helper
                 return baseMaterial;
             }
 
-            // A new material is built on every call; the previous one is only dropped, never
-            // destroyed.
+            // A new material is built on every call; the previous one is destroyed first.
+            ClearCachedMaterial();
             m_RenderMaterial = new Material(baseMaterial)
             {
                 name = string.Format("Gradient  ({0})", baseMaterial.name),
@@ -193,6 +193,17 @@ namespace UI.Helper
 
         void ClearCachedMaterial()
         {
+            if (m_RenderMaterial != null)
+            {
+                if (Application.isPlaying)
+                {
+                    Destroy(m_RenderMaterial);
+                }
+                else
+                {
+                    DestroyImmediate(m_RenderMaterial);
+                }
+            }
             m_RenderMaterial = null;
         }
     }
