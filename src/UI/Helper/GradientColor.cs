@@ -117,6 +117,7 @@ namespace UI.Helper
 
             // Built from the shader, then given the base material's properties, so stencil and
             // mask settings from the UI still apply.
+            ClearCachedMaterial();
             m_RenderMaterial = new Material(ShaderInstance)
             {
                 name = string.Format("Gradient  ({0})", baseMaterial.name),
@@ -199,6 +200,17 @@ namespace UI.Helper
 
         void ClearCachedMaterial()
         {
+            if (m_RenderMaterial != null)
+            {
+                if (Application.isPlaying)
+                {
+                    Destroy(m_RenderMaterial);
+                }
+                else
+                {
+                    DestroyImmediate(m_RenderMaterial);
+                }
+            }
             m_RenderMaterial = null;
         }
     }
