@@ -48,6 +48,11 @@ namespace UI.ImageEffects
 
             // Copying the base material keeps its stencil and mask settings, with only the shader
             // swapped. A new material is created on every rebuild.
+            if (m_RenderMaterial != null)
+            {
+                if (Application.isPlaying) Destroy(m_RenderMaterial);
+                else DestroyImmediate(m_RenderMaterial);
+            }
             m_RenderMaterial = new Material(baseMaterial)
             {
                 name = "GrayscaleModificator",
