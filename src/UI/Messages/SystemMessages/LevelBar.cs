@@ -71,7 +71,7 @@ namespace UI.Messages.SystemMessages
             UserBetViewBox component = Instantiate(_moveExp, contentTransform).GetComponent<UserBetViewBox>();
             component.SetValue(_moveTo.ToString("F0"));
             // Centre target in screen space; the flying XP label starts 200 units below it.
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(contentTransform, Vector2.one / 2f, Camera.current, out Vector3 position);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(contentTransform, new Vector2(Screen.width, Screen.height) / 2f, Camera.current, out Vector3 position);
             position.y -= 200;
             component.Init(400, () =>
             {
