@@ -101,7 +101,7 @@ namespace UI
                     // Cells fill a row left to right while another full cell still fits before
                     // u=1, then wrap one row down. Example: begin x 0, cell width 0.25 gives
                     // columns 0, 0.25, 0.5, 0.75.
-                    if (position.x + _sizeCell.x * 2f < 1f)
+                    if (position.x + _sizeCell.x * 2f <= 1f)
                     {
                         position.x += _sizeCell.x;
                         continue;
