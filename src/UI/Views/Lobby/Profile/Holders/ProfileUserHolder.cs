@@ -292,6 +292,7 @@ namespace UI.Views.Lobby.Profile.Holders
                         // A custom or unmatched avatar leaves no stock avatar selected.
                         toggleGroup.SetAllTogglesOff(); 
                     }else{
+                        curToggle.SetIsOnWithoutNotify(true);
                         toggleGroup.NotifyToggleOn(curToggle);
                     }
                 }
