@@ -270,7 +270,7 @@ namespace UI.Views.Lobby.Profile
                 case "ProfileColletionRow":
                     // Collection rows are bound by casting to ProfileCollectionItemsRowHolder, so
                     // the type given here has to be castable to it.
-                    return typeof(VersionFieldViewHolder);
+                    return typeof(ProfileCollectionItemsRowHolder);
                 case "ProfileAccountsViewHolder":
                     return typeof(Assets.Scripts.LobbyUI.Profile.Holders.ProfileAccountsViewHolder);
                 default:
