@@ -146,8 +146,11 @@ namespace UI.Views.Lobby.Profile
                 _preview = GetPreview(_itemType);
             }
             
-            // GetPreview returns null for a type with no prefab, and this call then throws.
-            _preview.SetData(_itemId);
+            // GetPreview returns null for a type with no prefab, so the data call is skipped then.
+            if (_preview != null)
+            {
+                _preview.SetData(_itemId);
+            }
         }
 
         private void ChangeSelectableVisualization(bool isSelectable)
