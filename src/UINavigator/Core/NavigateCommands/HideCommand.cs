@@ -146,9 +146,9 @@ namespace UINavigator.Core.NavigateCommands
 
                         StartCoroutine(stackView.Show());
 
-                        // This tests the view being hidden, which is always unique in this branch,
-                        // so the flag never becomes true here.
-                        if(View.UIViewType == UIViewType.Template)
+                        // This tests the view being re-shown, so only the first template view
+                        // below is shown.
+                        if(stackView.UIViewType == UIViewType.Template)
                         {
                             isTemplateViewShown = true;
                         }
