@@ -104,6 +104,8 @@ namespace UnityEngine.UI.Extensions
                     break;
                 }
                 min = centerY;
+                if (i == _positions.Count - 1)
+                    NewPosition(i);
             }
 
             OnFindNewCenter();
