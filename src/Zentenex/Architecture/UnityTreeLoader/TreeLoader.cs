@@ -152,7 +152,7 @@ namespace Zentenex.Architecture.UnityTreeLoader
             // never reaches zero and the loading stalls.
             yield return parent.StartCoroutine(coroutine);
             _runners[groupName]--;
-            if (_runners[groupName] <= 0)
+            if (_runners.Values.All(x => x <= 0))
             {
                 StartNextGroup();
             }
