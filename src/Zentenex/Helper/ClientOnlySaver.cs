@@ -16,7 +16,7 @@ namespace Zentenex.Helper
         /// </summary>
         private static ISmartHashtable _saveHashtable;
         /// <summary>
-        /// Relative path until the store is created; RemoveSave before then checks this path.
+        /// Relative path until the store is created or RemoveSave is called.
         /// </summary>
         private static string _pathToSave = "/ClientSave.data";
         private bool _saveAvaible;
@@ -68,6 +68,7 @@ namespace Zentenex.Helper
         public void RemoveSave()
         {
             _saveAvaible = false;
+            _pathToSave = Application.persistentDataPath + "/ClientSave.data";
             if(File.Exists(_pathToSave))
                 File.Delete(_pathToSave);
         }
