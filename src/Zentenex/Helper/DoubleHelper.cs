@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Zentenex.Helper
 {
@@ -16,7 +17,7 @@ namespace Zentenex.Helper
             {
                 str = str.Replace(',', '.');
             }
-            if (!double.TryParse(str, out result))
+            if (!double.TryParse(str, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
             {
                 str = str.Replace('.', ',');
                 // A failed parse leaves 0, so bad input cannot be told apart from zero.
@@ -31,10 +32,10 @@ namespace Zentenex.Helper
         {
             bool isSuccess=true;
             result = 0;
-            if (!double.TryParse(str, out result))
+            if (!double.TryParse(str, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
             {
                 str = str.Replace('.', ',');
-                if (!double.TryParse(str, out result))
+                if (!double.TryParse(str, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
                 {
                     str = str.Replace(',', '.');
                     if (!double.TryParse(str, out result))
