@@ -51,7 +51,7 @@ namespace Zentenex.Helper
         private void Init()
         {
             // Guard against a second spawn; with ResourceId a load started before Clone is set can
-            // still be started again.
+            // still be started again, and Reload keeps only the first copy.
             if (Clone == null)
             {
                 if (string.IsNullOrEmpty(ResourceId))
@@ -77,6 +77,11 @@ namespace Zentenex.Helper
 
         private void Reload(object obj)
         {
+            // A load that ends after the clone exists spawns no second copy.
+            if (Clone != null)
+            {
+                return;
+            }
             this.Prefab = obj as GameObject;
             GameObject go = GameObject.Instantiate(Prefab);
             go.name = Prefab.name;
