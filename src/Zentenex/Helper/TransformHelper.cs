@@ -52,7 +52,7 @@ namespace Zentenex.Helper
                 transform.GetWorldCorners(_corners);
             }
 
-            // TopLeft, TopRight and Center are not handled and fall through to Vector2.zero. World
+            // Every direction is handled; unknown values fall through to Vector2.zero. World
             // corners run bottom-left, top-left, top-right, bottom-right.
             switch (dir)
             {
@@ -79,6 +79,18 @@ namespace Zentenex.Helper
                 case Direction.BottomRight:
                     {
                         return _corners[3];
+                    }
+                case Direction.TopLeft:
+                    {
+                        return _corners[1];
+                    }
+                case Direction.TopRight:
+                    {
+                        return _corners[2];
+                    }
+                case Direction.Center:
+                    {
+                        return new Vector2((_corners[0].x + _corners[3].x) / 2.0f, (_corners[0].y + _corners[1].y) / 2.0f);
                     }
             }
 
