@@ -228,6 +228,7 @@ namespace Zentenex.Helper.UI
         protected override void OnDisable()
         {
             isInit = false;
+            StopUpdate = false;
             m_Velocity = Vector2.zero;
 
             m_inLimitedZone = InLimitedZone.None;
@@ -258,7 +259,11 @@ namespace Zentenex.Helper.UI
             // A ContentSizeFitter is added if Content has none, so Content must be assigned before
             // the first call.
             if (ContentSizeFitter == null)
-                ContentSizeFitter = Content.GetComponent<ContentSizeFitter>() ?? Content.gameObject.AddComponent(typeof(ContentSizeFitter)) as ContentSizeFitter;
+            {
+                ContentSizeFitter = Content.GetComponent<ContentSizeFitter>();
+                if (ContentSizeFitter == null)
+                    ContentSizeFitter = Content.gameObject.AddComponent(typeof(ContentSizeFitter)) as ContentSizeFitter;
+            }
 
             if (IsVertical && ContentSizeFitter.verticalFit != _fitMode)
                 ContentSizeFitter.verticalFit = _fitMode;
@@ -527,7 +532,7 @@ namespace Zentenex.Helper.UI
                     OnScrollInertiaChanged.Invoke(inertialVelocity);
             }
 
-            if (isDragging && IsInertia)
+            if (isDragging && IsInertia && deltaTime > 0f)
             {
                 // While dragging, speed is estimated from frame-to-frame movement and smoothed so
                 // the release carries on with inertia.
@@ -653,14 +658,14 @@ namespace Zentenex.Helper.UI
                 scale = Content.lossyScale.y;
                 _padding[0].y = m_BoundsViewRectArray[1].y + ScrollContentPadding.x * scale;
                 _padding[1].y = m_BoundsViewRectArray[0].y + ContentSize - ScrollContentPadding.y * scale;
-                _center = new Vector2(0, _padding[1].y - _padding[0].y);
+                _center = new Vector2(0, (_padding[0].y + _padding[1].y) * 0.5f);
             }
             else if (IsHorizontal)
             {
                 scale = Content.lossyScale.x;
                 _padding[0].x = m_BoundsViewRectArray[2].x + ScrollContentPadding.x * scale;
                 _padding[1].x = m_BoundsViewRectArray[1].x + ContentSize + ScrollContentPadding.y * scale;
-                _center = new Vector2(_padding[0].x - _padding[1].x, 0);
+                _center = new Vector2((_padding[0].x + _padding[1].x) * 0.5f, 0);
             }
 
             if (IsElasticity)
