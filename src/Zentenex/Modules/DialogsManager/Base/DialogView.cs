@@ -141,6 +141,8 @@ namespace Zentenex.Modules.DialogsManager.Base
         {
             // Copied so the listener closure keeps this call's id.
             string messageID = messageId;
+            int resultIndex = CallBackList.Count;
+            CallBackList.Add(messageID);
             // The text is placed on the button only when isLocalize is true.
             if (isLocalize)
             {
@@ -155,6 +157,7 @@ namespace Zentenex.Modules.DialogsManager.Base
                 Action<string> clickActionLocal = clickAction;
                 button.onClick.AddListener(() =>
                 {
+                    ResultIndex = resultIndex;
                     if (clickActionLocal != null)
                     {
                         clickActionLocal(messageID);
@@ -164,7 +167,11 @@ namespace Zentenex.Modules.DialogsManager.Base
             }
             else
             {
-                button.onClick.AddListener(Close);
+                button.onClick.AddListener(() =>
+                {
+                    ResultIndex = resultIndex;
+                    Close();
+                });
             }
         }
         
