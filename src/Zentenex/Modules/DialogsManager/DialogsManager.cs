@@ -45,7 +45,7 @@ namespace Zentenex.Modules.DialogsManager
         {
             if (ActivesDialog.ContainsKey(dialog.LayerCanvas))
             {
-                ActivesDialog[dialog.LayerCanvas].RemoveLast();
+                ActivesDialog[dialog.LayerCanvas].Remove(dialog);
 
                 // Re-enables input on the dialog now on top, which Create disabled when the closed
                 // one opened.
@@ -211,8 +211,8 @@ namespace Zentenex.Modules.DialogsManager
             {
                 var node = dialogActiveList.Last;
                 // Pops trailing destroyed entries until a live one or an empty list remains;
-                // Unity's overloaded null check catches destroyed objects.
-                while (dialogActiveList.Count > 0 && (node == null || node.Value == null))
+                // IsDestroy catches destroyed objects.
+                while (dialogActiveList.Count > 0 && (node == null || IsDestroy(node.Value)))
                 {
                     dialogActiveList.RemoveLast();
                     if (dialogActiveList.Count > 0)
@@ -221,7 +221,7 @@ namespace Zentenex.Modules.DialogsManager
                     }
                 }
 
-                if (node != null && node.Value != null)
+                if (node != null && !IsDestroy(node.Value))
                 {
                     var raycaster = node.Value.GraphicRaycaster;
                     if (raycaster != null)
