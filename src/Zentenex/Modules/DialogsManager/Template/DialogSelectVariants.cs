@@ -16,9 +16,8 @@ namespace Zentenex.Modules.DialogsManager.Template
 
         protected void ActiveInput(bool value)
         {
-            // ActiveToggles returns only toggles that are on, so the others keep their
-            // interactable state.
-            foreach (var toggle in _group.ActiveToggles())
+            // Every variant toggle under the group, on or off, follows the input state.
+            foreach (var toggle in _group.GetComponentsInChildren<Toggle>(true))
             {
                 toggle.interactable = value;
             }
