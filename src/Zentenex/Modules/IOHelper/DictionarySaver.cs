@@ -230,7 +230,7 @@ namespace Zentenex.Modules.IOHelper
                 foreach (var v in _stringDict.Keys)
                 {
                     fs.WriteLine(v);
-                    fs.WriteLine(_stringDict[v]);
+                    fs.WriteLine(_stringDict[v]?.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' '));
                 }
 
                 fs.WriteLine(_intDict.Keys.Count);
