@@ -128,15 +128,15 @@ namespace Zentenex.Modules.InfiniteScroll
 
 		/// <summary>
 		/// Maps the content position between PositionMinMax.x and .y onto 0..1. Returns 0 when the
-		/// range is empty or inverted. In horizontal mode the range is reversed (y &lt; x), so the
-		/// size is negative and this reads 0.
+		/// range is empty. In horizontal mode the range is reversed (y &lt; x), so the size is
+		/// negative and the mapping still holds.
 		/// </summary>
 		public float Normalize
 		{
 			get
 			{
 				var size = PositionMinMax.y - PositionMinMax.x;
-				if (size < 0 || Mathf.Approximately(size, 0))
+				if (Mathf.Approximately(size, 0))
 					return 0f;
 
 				return (_content.position[MoveAxis] - PositionMinMax.x) / size;
@@ -313,25 +313,33 @@ namespace Zentenex.Modules.InfiniteScroll
 				_poolElements.Put(holder.CurrentType, holder);
 			foreach (var holder in _itemsHandlers)
 				_poolElements.Put(holder.CurrentType, holder);
+			if (_freeElement != null)
+				_poolElements.Put(_freeElement.Value.Key, _freeElement.Value.Value);
 			
 			_left.Clear();
 			_right.Clear();
 			_itemsHandlers.Clear();
 
 			// In ContentPool mode, every child left under the content object is destroyed, not
-			// only the holders.
+			// only the holders, except holders parked in _redrawPool for reuse by BeginDraw.
 			if (_typePool == TypePool.ContentPool)
 			{
 				var content = Content.RectTransform;
 				for (var i = 0; i < content.childCount; i++)
 				{
 					var child = content.GetChild(i);
-					if (child != null)
+					if (child != null && !IsParkedForRedraw(child))
 						Destroy(child.gameObject);
 				}
 			}
 
 			_freeElement = null;
+		}
+
+		private bool IsParkedForRedraw(Transform child)
+		{
+			var holder = child.GetComponent<ViewHolder>();
+			return holder != null && _redrawPool.Values.Any(stack => stack.Contains(holder));
 		}
 
 		protected override void Awake()
@@ -418,9 +426,10 @@ namespace Zentenex.Modules.InfiniteScroll
 
 			for (var i = 0; i < count - 1; i++)
 			{
-				currentElementPosition -= scale * (firstChild.IsVariableSize
-					                       ? firstChild.GetSize(Adapter.GetValue(i + 1), ViewRectTransform, moveAxis)
-					                       : firstChild.rectTransform.rect.size[moveAxis]);
+				var holderInfo = Adapter.GetViewHolderInfo(i + 1);
+				currentElementPosition -= scale * (holderInfo.IsVariableSize
+					                       ? holderInfo.GetSize(Adapter.GetValue(i + 1), ViewRectTransform, moveAxis)
+					                       : holderInfo.rectTransform.rect.size[moveAxis]);
 				
 				positionsCenter[i] = currentElementPosition;
 
@@ -948,7 +957,7 @@ namespace Zentenex.Modules.InfiniteScroll
 					break;
 				case BoundariesProcessingVariants.Elastic:
 					var offset = CalculateOffset(position, false);
-					position[moveAxis] = position[moveAxis] - RubberDelta(offset[moveAxis], _elasticSize);
+					position[moveAxis] = position[moveAxis] + offset[moveAxis] + RubberDelta(offset[moveAxis], _elasticSize);
 					
 					break;
 			}
@@ -959,8 +968,8 @@ namespace Zentenex.Modules.InfiniteScroll
 		/// <summary>
 		/// Rubber-band damping: the displayed overshoot grows more slowly than the drag and
 		/// approaches viewSize. With an overshoot of 10, a drag factor of 1 and a viewSize of 10,
-		/// delta = (1 - 1/2) * 10 = 5. The sign is flipped so that delta pulls back toward the
-		/// range.
+		/// delta = (1 - 1/2) * 10 = 5. The sign is flipped so that, added at the boundary, delta
+		/// points out of the range.
 		/// </summary>
 		private float RubberDelta(float overStretching, float viewSize)
 		{
@@ -1092,15 +1101,15 @@ namespace Zentenex.Modules.InfiniteScroll
 				var endOfScroll = tagretDistance / this.transform.lossyScale[axis];
 				if (endOfScroll > 60)
 				{
-					if (dirIsLeft && index1 < Adapter.ItemCount - 1)
+					if (dirIsLeft && index1 < PositionsElementsCenter.Length - 1)
 						index1 += 1;
 					else if (!dirIsLeft && index1 > 1)
 						index1 -= 1;
 				}
 			}
 			
-			// PositionsElementsCenter holds ItemCount - 1 entries, so index1 + 1 can reach one
-			// past the end only if the step-forward branch runs on the last entry.
+			// PositionsElementsCenter holds ItemCount - 1 entries, so the step-forward branch
+			// stops at its last entry.
 			StartCoroutine(MoveCentring(PositionsElementsCenter[index1], velocity));
 		}
 
