@@ -54,6 +54,7 @@ namespace Zentenex.Modules.PoolManger.Containers
             {
                 // SetParent keeps the world position here, unlike in the component container.
                 value.transform.SetParent(_content);
+                base.OnPuted(value);
             }
             else
             {
@@ -68,6 +69,7 @@ namespace Zentenex.Modules.PoolManger.Containers
             if (HaveTakeContent)
             {
                 value.transform.SetParent(_takeContent);
+                base.OnTaked(value);
             }
             else
             {
