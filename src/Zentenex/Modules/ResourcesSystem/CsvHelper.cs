@@ -40,9 +40,8 @@ namespace Zentenex.Modules.ResourcesSystem
                 {
                     foreach (JArray item2 in resultData)
                     {
-                        // JToken == compares references, not values, so this match holds only when
-                        // both rows share the same token instance.
-                        if (item[0] == item2[0])
+                        // Rows match when their first cells hold equal values.
+                        if (JToken.DeepEquals(item[0], item2[0]))
                         {
                             // Runs over the target row's length, so a patch row shorter than the
                             // target throws on item[i].
