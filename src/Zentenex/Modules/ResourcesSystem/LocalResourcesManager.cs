@@ -133,7 +133,7 @@ namespace Zentenex.Modules.ResourcesSystem
                 FindElementsIndex(category);
 
                 // Completes only when the count reaches exactly the element count; an element
-                // already found at creation and notified again throws on the duplicate Add.
+                // already found at creation and notified again is overwritten, not added twice.
                 if (_dicElements.Count == _elements.Length)
                 {
                     Complete();
@@ -153,7 +153,7 @@ namespace Zentenex.Modules.ResourcesSystem
                 // Elements are matched by the lower-cased category that ElementCategory stores.
                 foreach (var element in _elements.Where(element => element.Category == category))
                 {
-                    _dicElements.Add(element, LocalResourcesManager.Instance.GetObject(element));
+                    _dicElements[element] = LocalResourcesManager.Instance.GetObject(element);
                 }
             }
         }
