@@ -85,22 +85,14 @@ namespace Zentenex.Modules.ResourcesSystem
             if (names.Length == 0)
                 return true;
 
-            int count = 0;
             foreach (BundleInfo el in _allBundles)
             {
-                if (count != names.Length)
-                {
-                    // Moves to the next name when the current bundle starts with it; the second
-                    // test is true whenever the array has a name at index count, so a match
-                    // advances for any bundle.
-                    if (el.Name.StartsWith(names[count]) || names.Any(x => x.StartsWith(names[count]))) count++;
-                }
-
                 // Every known bundle must be in Unity's cache at its current version, not only the
                 // ones named.
                 if (!Caching.IsVersionCached(el.Url, el.GetCurrentVersionInt())) return false;
             }
-            return count == names.Length;
+            // Each name must start the name of some bundle, in any order.
+            return names.All(name => _allBundles.Any(el => el.Name.StartsWith(name)));
         }
 
         public static bool isAllBundleCorrectVersion(string[] names)
@@ -412,6 +404,7 @@ namespace Zentenex.Modules.ResourcesSystem
                         catch (Exception e)
                         {
                         }
+                        downloadTask = null;
                         yield return null;
                     }
 
