@@ -362,10 +362,15 @@ namespace Zentenex.Modules.ResourcesUI
         }
 
         /// <summary>
-        /// Unlike up and click, any mouse button sets the pressed flag here.
+        /// Like up and click, only the left mouse button sets the pressed flag here.
         /// </summary>
         public void OnPointerDown(PointerEventData eventData)
         {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+
             _pointerDown = true;
         }
 
