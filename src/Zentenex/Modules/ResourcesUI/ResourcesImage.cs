@@ -29,6 +29,7 @@ namespace Zentenex.Modules.ResourcesUI
             if (element.Category.ToLower() != _categoryResources)
             {
                 _categoryResources = element.Category.ToLower();
+                _currentImageId = null;
             }
 
             // Only stores the id; the sprite changes on the next Reload or UpdateValue.
