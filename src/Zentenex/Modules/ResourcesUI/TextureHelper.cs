@@ -80,7 +80,7 @@ namespace Zentenex.Modules.ResourcesUI
         public static Texture2D Resize(Texture2D source, int newWidth, int newHeight, FilterMode filterMode = FilterMode.Point)
         {
             source.filterMode = filterMode;
-            // The temporary render texture is not released here, and RenderTexture.active is reset
+            // The temporary render texture is released at the end, and RenderTexture.active is reset
             // only after reading pixels.
             RenderTexture rt = RenderTexture.GetTemporary(newWidth, newHeight);
             rt.filterMode = filterMode;
@@ -90,6 +90,7 @@ namespace Zentenex.Modules.ResourcesUI
             nTex.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
             nTex.Apply();
             RenderTexture.active = null;
+            RenderTexture.ReleaseTemporary(rt);
             return nTex;
         }
 
