@@ -84,10 +84,9 @@ namespace Zentenex.Server {
                 return _pingRequester.isDone || Time.unscaledTime >= timeOut;
             });
 
-            if (OnComplitePing != null) {
-                // True only when the response arrived before the deadline.
-                OnComplitePing(_pingRequester.isDone && Time.unscaledTime < timeOut);
-            }
+            // True only when the response arrived before the deadline.
+            var pingResult = _pingRequester.isDone && Time.unscaledTime < timeOut;
+            var completedCallbacks = OnComplitePing;
 
             try {
                 // A late but successful response still sets the server time; the JSON field is
@@ -100,6 +99,9 @@ namespace Zentenex.Server {
                 OnComplitePing = null;
                 _pingRequester.Dispose();
                 _pingRequester = null;
+                if (completedCallbacks != null) {
+                    completedCallbacks(pingResult);
+                }
             }
         }
 
