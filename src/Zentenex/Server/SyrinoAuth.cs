@@ -209,8 +209,9 @@ namespace Zentenex.Server
         }
 
         /// <summary>
-        /// Only one reconnect runs at a time. The lock is released only by CompliteConnect: on a
-        /// successful device sign-in, or when the web view closes or fails. If the default
+        /// Only one reconnect runs at a time. The lock is released by CompliteConnect: on a
+        /// successful device sign-in, or when the web view closes or fails. A failed fallback
+        /// device sign-in also releases it. If the default
         /// reconnect never reaches CompliteConnect, later calls are ignored.
         /// </summary>
         public void ReConnect(bool defaultRecontect = true, Action onFaled = null)
@@ -228,7 +229,11 @@ namespace Zentenex.Server
             }
             else
             {
-                AuthUdid(DeviceInfo.Guid, DeviceInfo.Idfa, null, onFaled);
+                AuthUdid(DeviceInfo.Guid, DeviceInfo.Idfa, null, () =>
+                {
+                    _reConnectLock = false;
+                    onFaled?.Invoke();
+                });
             }
         }
 
@@ -366,11 +371,10 @@ namespace Zentenex.Server
                     break;
             }
             
-            // Callbacks are fired but kept, because isRemoveEvents is false. _requestCreated also
-            // stays true, so the next social login of this service attaches to a finished request
-            // and opens no web view.
+            // Callbacks are fired, then cleared with _requestCreated, so the next social login of
+            // this service opens a new web view.
             _requestEvents[updateServerID].Success(_json);
-            CloseWebView(updateServerID, false);
+            CloseWebView(updateServerID);
         }
 
         private void CloseWebView(ID_Requsts id, bool isRemoveEvents = true)
@@ -437,10 +441,9 @@ namespace Zentenex.Server
             postDatas.Add("names", needbundleNames);
             postDatas.Add("fix", "true");
 
-            // Reuses the AuthUdid slot, so it shares the in-flight flag and callbacks with
-            // device-id sign-in. While one is pending, the other's callbacks attach to it and no
-            // new request is sent.
-            CallRequest(ID_Requsts.AuthUdid, fullPath, false, false, TypeRequest.POST, postDatas, onSuccess, onFailed);
+            // Uses its own GetBundles slot, so it does not share the in-flight flag and callbacks
+            // with device-id sign-in.
+            CallRequest(ID_Requsts.GetBundles, fullPath, false, false, TypeRequest.POST, postDatas, onSuccess, onFailed);
         }
         
         
@@ -867,13 +870,12 @@ namespace Zentenex.Server
                 try
                 {
                     // If the flag says in flight but no queued Request has this ID, First throws.
-                    // The whole queue is then reset without failure callbacks to resync the flags.
-                    // The new caller's callbacks stay registered but no request is sent for them.
+                    // The request is then created for the flag that is already set.
                     _requests.First(request => request.ID == id).UpdateParam(testConnectInternet);
                 }
                 catch(Exception)
                 {
-                    ClearRequest(false);
+                    _requests.AddLast(new Request(id, url, postData, canPause, testConnectInternet, type));
                 }
                 
                 return;
@@ -933,8 +935,8 @@ namespace Zentenex.Server
             if (_requests != null)
             {
                 // Iterates over a copy, because Failed handlers may issue new requests into
-                // _requests. Clear then also drops any request added during these callbacks, but
-                // their _requestCreated flags stay true.
+                // _requests. Only the copied requests are removed, so requests added during these
+                // callbacks stay queued.
                 LinkedList<Request> temp = new LinkedList<Request>(_requests);
                 
                 foreach (Request r in temp)
@@ -944,6 +946,14 @@ namespace Zentenex.Server
                         continue;
                     }
                     
+                    r.Dispose();
+                    _requests.Remove(r);
+
+                    if (_requestCreated.ContainsKey(r.ID))
+                    {
+                        _requestCreated[r.ID] = false;
+                    }
+
                     // Failed is fired on the shared per-ID event but it is never disposed here.
                     // Handlers added earlier for that ID stay attached and fire again with the
                     // next request of the same ID.
@@ -951,16 +961,7 @@ namespace Zentenex.Server
                     {
                         _requestEvents[r.ID].Failed();
                     }
-                    
-                    r.Dispose();
-
-                    if (_requestCreated.ContainsKey(r.ID))
-                    {
-                        _requestCreated[r.ID] = false;
-                    }
                 }
-
-                _requests.Clear();
             }
         }
 
@@ -975,9 +976,8 @@ namespace Zentenex.Server
                 return;
             }
             
-            // The flag is cleared before the DisableInternet check. TestOnTimeOut therefore only
-            // runs on frames where some request actually completed and was removed. A stalled
-            // queue with no completions is never swept here.
+            // The flag is cleared before the DisableInternet check. TestOnTimeOut therefore runs
+            // on frames where no request was removed, so a stalled queue is still swept.
             _IsFrameRequestDeleted = false;
             
             if(DisableInternet)
@@ -989,7 +989,7 @@ namespace Zentenex.Server
             // current node. The Request is removed from the LinkedList by value, which detaches
             // that node. Handlers must not remove any node other than the one being processed.
             // Removals are only flagged in _IsFrameRequestDeleted, and the timeout sweep runs once
-            // after the loop.
+            // after the loop when nothing was removed.
             for (var node = _requests.First; node != null; node = node.Next)
             {
                 Request request = node.Value;
@@ -1009,7 +1009,7 @@ namespace Zentenex.Server
                 }
             }
 
-            if(_IsFrameRequestDeleted)
+            if(!_IsFrameRequestDeleted)
             {
                 TestOnTimeOut();
             }
@@ -1160,7 +1160,7 @@ namespace Zentenex.Server
                     
                     // The token is cleared before ReConnect, so the reconnect signs in again
                     // rather than reusing it. ReConnect is skipped while _reConnectLock is set,
-                    // and that lock is only released by CompliteConnect.
+                    // and that lock is released by CompliteConnect or a failed fallback sign-in.
                     ReConnect(false);
                     
                     // autoReCall recreates the request at once through SetWork(true), even though
