@@ -317,11 +317,15 @@ namespace gameLogic.durak
 				}
 			}
 			
-			// If the player is not in the list, no further step runs and the deferred is never
-			// resolved here.
+			// If the player is not in the list, no further step runs and the deferred is resolved
+			// here.
 			if (currentPlayer[0] != default(global::model.Player))
 			{
 				this._gthis.GetZoneAsync("Table").then<object>(((haxe.lang.Function) (new global::gameLogic.durak.DurakFacade_PlayerTurnTimeLeftAsync_645__Fun(((global::logic.List<global::model.Player>) (players) ), this.playerId, this.isSurrender, this.deferred, currentPlayer, ((global::logic.Deferred<bool>) (this.completedActionDeferred) ), this._gthis)) ));
+			}
+			else
+			{
+				this.deferred.resolve(true);
 			}
 			
 			return default(object);
