@@ -23,10 +23,15 @@ namespace gameLogic.durak {
 			while (to.hasNext()) {
 				Player p = to.next();
 				// No break, so if several players share the id the last match wins. If none
-				// matches, player stays null and the next line fails.
+				// matches, player stays null and the deferred is resolved with false.
 				if (string.Equals(p.Id, this.action.PlayerId)) {
 					player = p;
 				}
+			}
+
+			if (player == null) {
+				this.deferred.resolve(false);
+				return null;
 			}
 
 			this._gthis._model.GetZoneByNameAsync(player.Zones.Get("Hand"), this._gthis._gameId).then<object>(new DurakFacade_CompleteActionAsync_1113__Fun(this.resetTurnsMissed, player, this.deferred, this.action, this._gthis));
