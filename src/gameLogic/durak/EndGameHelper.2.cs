@@ -27,9 +27,9 @@ namespace gameLogic.durak
             var deferred = new Deferred<bool>();
 
             var players = _main.Players;
-            // Compared below with "Deuce" (no exclamation mark), so the deuce flag passed to prize
-            // calculation is always false.
-            var reason = "Deuce!";
+            // Stays "Deuce" unless a player leaves; compared below to set the deuce flag passed to
+            // prize calculation.
+            var reason = "Deuce";
 
             _model.GetGameDataAsync("Bet", _main.GameId).then<object>(bet =>
             {
