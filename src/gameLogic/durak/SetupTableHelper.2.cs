@@ -76,23 +76,26 @@ namespace gameLogic.durak
 							{
 								// The next hand is dealt only after this hand is stored, which
 								// keeps deck order and seat order together.
-								findPlayerAsync(ii, ii.next(), countCards, result);
+								findPlayerAsync(ii, ii.hasNext() ? ii.next() : players.Get(0), countCards, result);
 								return o2;
 							});
 						};
 						// If the first player's turn state is Complete, dealing begins with the
-						// player after them instead of the first player.
+						// player after them, and they are dealt last.
 						if (players.Count > 0 && players.Get(0).Status == MatchTurnState.Complete)
 						{
 							var nextPlayer = _main.GetNextPlayer(players.Get(0), players);
-							findPlayerAsync(players.iterator(), nextPlayer, 0, () =>
+							while (i.hasNext() && i.next().Id != nextPlayer.Id)
+							{
+							}
+							findPlayerAsync(i, nextPlayer, 0, () =>
 							{
 								deferred.resolve(true);
 							});
 						}
 						else
 						{
-							findPlayerAsync(players.iterator(), i.next(), 0, () =>
+							findPlayerAsync(i, i.next(), 0, () =>
 							{
 								deferred.resolve(true);
 							});
