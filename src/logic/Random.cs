@@ -7,6 +7,8 @@ namespace logic
 	/// </summary>
 	class Random
 	{
+		private static System.Random r;
+
 		public Random()
 		{
 
@@ -14,10 +16,11 @@ namespace logic
 
 		public static int Next(int from, int to)
 		{
-			// The seed comes from the low 16 bits of the clock, so calls made within the same tick
-			// return the same number.
+			// The seed comes from the low 16 bits of the clock; the generator is seeded once
+			// and reused by later calls.
 			int value = (int) DateTime.Now.Ticks & 0x0000FFFF;
-			System.Random r = new System.Random(value);
+			if (r == null)
+				r = new System.Random(value);
 			return r.Next(from, to);
 		}
 	}
