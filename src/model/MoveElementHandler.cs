@@ -146,7 +146,18 @@ namespace model{
                     // promise carried.
                     global::model.MoveCardInfo moveInfo = this._cardsQueue.Dequeue();
                     #line 46 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
-                    ((global::logic.Promise<bool>) (moveInfo.Callback.__hx_invoke1_o(((double) (0) ), moveInfo)) ).then<bool>(((global::haxe.lang.Function) (new global::model.MoveElementHandler_MoveCardTimerCallback_60__Fun(moveInfo, _gthis)) ));
+                    global::logic.Promise<bool> movePromise;
+                    try {
+                        movePromise = ((global::logic.Promise<bool>) (moveInfo.Callback.__hx_invoke1_o(((double) (0) ), moveInfo)) );
+                    }
+                    catch (global::System.Exception) {
+                        // A move that throws settles false and reopens the gate, so later queued
+                        // moves still run; the error goes on to the tick's caller.
+                        this._canMoveNextCard = true;
+                        moveInfo.Deferred.resolve(false);
+                        throw;
+                    }
+                    movePromise.then<bool>(((global::haxe.lang.Function) (new global::model.MoveElementHandler_MoveCardTimerCallback_60__Fun(moveInfo, _gthis)) ));
                 }
             }
         }
@@ -344,7 +355,7 @@ namespace model{
                     }
                 }
                 #line 163 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
-                global::logic.Logger.WriteLine(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat("MoveElement: ", moveCardInfo.Element.ToString()), ((string) (" { ZoneFrom: ") )), moveCardInfo.ZoneFrom.Name), ((string) ("; Elements: ") )), zoneFromElementsText), ((string) ("}; { ZoneTo: ") )), moveCardInfo.ZoneTo.Name), ((string) ("; Elements: ") )), zoneToElementsText), ((string) (" }") )));
+                global::logic.Logger.WriteLine(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat("MoveElement: ", global::haxe.lang.Runtime.toString(moveCardInfo.Element)), ((string) (" { ZoneFrom: ") )), moveCardInfo.ZoneFrom.Name), ((string) ("; Elements: ") )), zoneFromElementsText), ((string) ("}; { ZoneTo: ") )), moveCardInfo.ZoneTo.Name), ((string) ("; Elements: ") )), zoneToElementsText), ((string) (" }") )));
                 #line 166 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
                 // This check comes before any change. When the element is missing, neither zone is
                 // modified or saved, and the listener is not told.
