@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.GameMode;
 using Assets.Multiplayer;
+using Assets.Scripts.UI.Views.Table.Activity.SmaileActivity.SystemMessages;
 using gameLogic.eventArgs;
 using Newtonsoft.Json.Linq;
 using StandIns;
@@ -57,7 +58,9 @@ namespace Host
                     GameLogicSelector.Model.AddCallback(model.CallbackType.MessageSended, e =>
                     {
                         var sent = (SendMessageEventArgs)e;
-                        offline = $"{sent.Player.Id} {(string)JObject.Parse(sent.Message)["MESSAGE"]}";
+                        // The table also sends the hint that hides the player's message on each new action.
+                        if (!sent.Message.Contains(HideMessageByPlayer.NAME))
+                            offline = $"{sent.Player.Id} {(string)JObject.Parse(sent.Message)["MESSAGE"]}";
                     }, false);
                     mateClient = new RemotePlayer(mate, state);
                     return "user: starts a game against bots; others: Mate comes online";
