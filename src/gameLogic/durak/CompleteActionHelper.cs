@@ -726,9 +726,8 @@ namespace gameLogic.durak {
 					global::logic.ListIterator<global::model.Element> elementIterator = zoneIterator.next().Elements.iterator();
 					while (elementIterator.hasNext()) {
 						global::model.Element element = elementIterator.next();
-						// The moved card itself is skipped. The first other card sets the flag
-						// only when it shares the moved card's value; any card after that always
-						// sets it true.
+						// The moved card itself is skipped. The flag is set once another card
+						// shares the moved card's value, as every throw-in does, and stays set.
 						if (element.Equals(this.actionDescription.ElementToMove)) {
 						}
 						else if ( !differentCardAppeared ) {
