@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
 using StandIns;
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -59,6 +61,34 @@ namespace Durak.Tests
 
             Assert.Matches(@"^job version done: MinimumVersionDialog with its content MinimumVersionView \(text ""MESSAGE_MINIMUM_VERSION_TEXT"", button ""MESSAGE_MINIMUM_VERSION_BUTTON_TEXT""\); " +
                            @"the store button opens nothing \(no Application.OpenURL\), the dialog stays \(MinimumVersionDialog\); no client connected \(server accounts 0\)$", line);
+        }
+
+        /// <summary>Job 1's version check compares the major version first: an app 2.1.0 against a configured minimum 1.2.0 (major above, minor below) starts past it to the lobby, MinimumVersionDialog never shown.</summary>
+        [Fact]
+        public void AnAppWhoseMajorIsAboveTheMinimumsStartsPastTheVersionCheck()
+        {
+            // The settings asset and the app version as PreloaderCheck sets them, put back for the other starts of this process.
+            var settings = Resources.Load<TextAsset>("Config/ConnectSettings");
+            var raised = Newtonsoft.Json.Linq.JObject.Parse(settings.text);
+            foreach (Newtonsoft.Json.Linq.JObject server in raised.PropertyValues())
+                server["MinimumVersion"] = "1.2.0";
+            var appVersion = Environment.GetEnvironmentVariable("DURAK_APP_VERSION");
+            Resources.AddPlaceholder("Config/ConnectSettings", new TextAsset(raised.ToString()));
+            Environment.SetEnvironmentVariable("DURAK_APP_VERSION", "2.1.0");
+            var lines = new List<string>();
+            try
+            {
+                BootResult result = Program.Boot(new BootOptions { Frames = 1800, Report = lines.Add });
+                lines.ForEach(_output.WriteLine);
+
+                Assert.True(result.LobbyReached, "lobby not reached; scene " + result.Scene + ", screen " + result.Screen);
+                Assert.DoesNotContain(lines, l => l.Contains("MinimumVersionDialog"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DURAK_APP_VERSION", appVersion);
+                Resources.AddPlaceholder("Config/ConnectSettings", settings);
+            }
         }
 
         /// <summary>Job 1's maintenance flag: settings with IsWorkOnServer stop the start at WorksOnServerDialog with its message.</summary>
