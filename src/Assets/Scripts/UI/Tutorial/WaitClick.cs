@@ -29,7 +29,11 @@ namespace Assets.Scripts.UI.Tutorial
 					obj = button.gameObject;
 				}
 			}
-			_listener = obj.GetComponent<PointerClickListener>() ?? obj.AddComponent<PointerClickListener>();
+			_listener = obj.GetComponent<PointerClickListener>();
+			if (_listener == null)
+			{
+				_listener = obj.AddComponent<PointerClickListener>();
+			}
 			_listener.Init();
 			_listener.Clicked += OnClicked;
 		}
