@@ -36,7 +36,12 @@ namespace Assets.Scripts.UI.Tutorial
 						target = button.gameObject;
 					}
 				}
-				_listeners.Add(target.GetComponent<PointerClickListener>() ?? target.AddComponent<PointerClickListener>());
+				PointerClickListener listener = target.GetComponent<PointerClickListener>();
+				if (listener == null)
+				{
+					listener = target.AddComponent<PointerClickListener>();
+				}
+				_listeners.Add(listener);
 				_listeners[i].Init();
 				_listeners[i].Clicked += OnClicked;
 				_isClickedCollection.Add(false);
