@@ -136,8 +136,16 @@ namespace UI.Extension.ImageGlow
                     maskGameObject = subGameObject.gameObject;
                 }
                 
-                _image = maskGameObject.GetComponent<Image>() ?? maskGameObject.AddComponent<Image>();
-                _outline = maskGameObject.GetComponent<BoxOutline>() ?? maskGameObject.AddComponent<BoxOutline>();
+                _image = maskGameObject.GetComponent<Image>();
+                if (_image == null)
+                {
+                    _image = maskGameObject.AddComponent<Image>();
+                }
+                _outline = maskGameObject.GetComponent<BoxOutline>();
+                if (_outline == null)
+                {
+                    _outline = maskGameObject.AddComponent<BoxOutline>();
+                }
             }
 
             OnEnable();
