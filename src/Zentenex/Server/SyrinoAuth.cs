@@ -395,7 +395,11 @@ namespace Zentenex.Server
         private void CreateWebView(string url)
         {
             var obj = UnityEngine.GameObject.Find("WebView") ?? new GameObject("WebView");
-            _webView = obj.GetComponent<UniWebView>() ?? obj.AddComponent<UniWebView>();
+            _webView = obj.GetComponent<UniWebView>();
+            if (_webView == null)
+            {
+                _webView = obj.AddComponent<UniWebView>();
+            }
             _webView.toolBarShow = true;
             
             UniWebView.SetUserAgent("Mozilla/5.0 (Linux; U; Android 4.0.3; ko-kr; LG-L160L Build/IML74K) AppleWebkit/534.30 (KHTML, like Gecko) Version/4.0 Mobile Safari/534.30");
