@@ -20,6 +20,7 @@ using UnityEngine.UI;
 using TMPro;
 using UI.Extensions;
 using Assets.Multiplayer.Service;
+using System;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.UI.Lobby.SelectTabelActivityV2
@@ -83,7 +84,7 @@ namespace Assets.Scripts.UI.Lobby.SelectTabelActivityV2
                 return;
             }
             var timeLeft = InstanceBase<TimersManager>.Instance.GetTimerTimeLeft(timerKey);
-            var span = DateConverter.FromUnixTimeMilliseconds(timeLeft);
+            var span = DateConverter.FromUnixTimeMilliseconds(Math.Max(timeLeft, 0));
 
             // timeLeft is read as a date from the Unix epoch, so the day of month minus one gives
             // the whole days; this holds only for spans under a month.
