@@ -92,7 +92,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Ladder
         public void OfferTimerElapsed(TimerType timerKey, string time)
         {
             long timerTimeLeft = TimersManager.Instance.GetTimerTimeLeft(timerKey);
-            DateTime dateTime = DateConverter.FromUnixTimeMilliseconds(timerTimeLeft);
+            DateTime dateTime = DateConverter.FromUnixTimeMilliseconds(Math.Max(timerTimeLeft, 0));
 
             // Time left is read as a date from the epoch, so day of month minus one gives whole
             // days; this holds only under one month.
