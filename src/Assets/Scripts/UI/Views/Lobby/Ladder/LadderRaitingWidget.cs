@@ -157,7 +157,7 @@ namespace Assets.Scripts.UI.Views.Lobby.Ladder
             var timeLeft = TimersManager.Instance.GetTimerTimeLeft(timerKey);
             // The remaining milliseconds are read as a date so its parts act as a duration; day of
             // month is one-based, hence Day - 1.
-            var date = DateConverter.FromUnixTimeMilliseconds(timeLeft);
+            var date = DateConverter.FromUnixTimeMilliseconds(Math.Max(timeLeft, 0));
 
             // Only durations under a month are shown right, since months and years are dropped.
             var timeSpan = new TimeSpan(date.Day - 1, date.Hour, date.Minute, date.Second);
