@@ -34,17 +34,21 @@ namespace UI.Views.Table.Chest
 		{
 			AnalyticsManager.Instance.SendPurchaseEvent(AnalyticsManager.PurchaseEvent.PurchaseClick, this._data.Product.definition.id, null);
 			IAPHelper instance = IAPHelper.Instance;
-			// The subscription is added on every Buy tap and removed only when a purchase
-			// completes. After several taps, one completed purchase runs this handler once per
-			// subscription.
+			// The subscription is replaced on every Buy tap, so it is held once, and removed when
+			// this chest's purchase completes.
+			instance.ProductBought -= this.OnChestBought;
 			instance.ProductBought += this.OnChestBought;
 			instance.StartPurchase(this._data.Product);
 		}
 
 		private void OnChestBought(Product obj)
 		{
-			// The handler leaves before doing anything only if the helper has not started. Any
-			// completed purchase event, even for another product, closes the current view.
+			// A completed purchase of another product is ignored; this chest's purchase removes
+			// the handler, if the helper has started, and closes the current view.
+			if (obj == null || obj.definition.id != this._data.Product.definition.id)
+			{
+				return;
+			}
 			if (IAPHelper.IsInitialized)
 			{
 				IAPHelper.Instance.ProductBought -= this.OnChestBought;
