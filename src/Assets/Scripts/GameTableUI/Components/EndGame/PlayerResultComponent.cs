@@ -75,6 +75,12 @@ namespace Assets.Scripts.GameTableUI.Components.EndGame
 
         private void SetAvatar(Player playerData)
         {
+            if (_taskLoadTexture != null)
+            {
+                _taskLoadTexture.Cancel(UpdateAvatar);
+                _taskLoadTexture = null;
+            }
+
             playerData.Avatars.TryGetValue("256x256", out var avatarUrl);
 
             // The avatar URL may be replaced per player by AbusedManager before it is used.
@@ -105,7 +111,10 @@ namespace Assets.Scripts.GameTableUI.Components.EndGame
             if (!_taskLoadTexture.IsTextureLoaded)
                 _taskLoadTexture.AddListener(UpdateAvatar);
             else
+            {
                 UpdateAvatar(_taskLoadTexture.Sprite);
+                _taskLoadTexture = null;
+            }
         }
 
         private void UpdateAvatar(Sprite sprite)
