@@ -419,6 +419,7 @@ namespace Assets.Scripts.GameTableCore.Components
             if (_taskLoadTexture != null)
             {
                 _taskLoadTexture.Cancel(UpdateAvatar);
+                _taskLoadTexture = null;
             }
 
             if (string.IsNullOrEmpty(url))
@@ -448,6 +449,7 @@ namespace Assets.Scripts.GameTableCore.Components
                     else
                     {
                         UpdateAvatar(_taskLoadTexture.Sprite);
+                        _taskLoadTexture = null;
                     }
                 }
             }
