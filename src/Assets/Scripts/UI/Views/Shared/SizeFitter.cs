@@ -57,7 +57,10 @@ namespace Assets.Scripts.UI.Views.Shared
 			{
 				_heightValues = new Queue<float>();
 			}
-			_widthValues = new Queue<float>();
+			if (_widthValues == null)
+			{
+				_widthValues = new Queue<float>();
+			}
 			
 			_isInitialized = true;
 		}
@@ -127,6 +130,10 @@ namespace Assets.Scripts.UI.Views.Shared
 				return;
 			}
 
+			if (_widthValues == null)
+			{
+				_widthValues = new Queue<float>();
+			}
 			_widthValues.Enqueue(value);
 		}
 	}
