@@ -164,7 +164,7 @@ namespace GameTableCore.Systems
         public bool IsHandEmpty()
         {
             // True when no card's place equals the player's hand zone name.
-            return !CardsToPlaces.Any(cp => cp.Equals(_tableData.PlayerHandZoneName));
+            return !CardsToPlaces.Any(cp => cp == _tableData.PlayerHandZoneName);
         }
 
         public bool HaveTransfer()
