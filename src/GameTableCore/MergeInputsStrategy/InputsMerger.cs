@@ -619,7 +619,7 @@ namespace GameTableCore.MergeInputsStrategy
 
         private void RemoveCardFromSubzonesCache(string zone, int cardIndex)
         {
-            if (GameTableSystem.Instance.TableSubzonesCache.ContainsKey(zone))
+            if (zone != null && GameTableSystem.Instance.TableSubzonesCache.ContainsKey(zone))
             {
                 for (int i = 0; i < GameTableSystem.Instance.TableSubzonesCache[zone].Length; i++)
                 {
