@@ -214,7 +214,7 @@ namespace GameTableCore.Components
                     for (int i = 0; i < _zoneData.ViewSubzones.Count; i++)
                     {
                         if (!curentCardsInHand.ContainsKey(_zoneData.ViewSubzones[i].OneCardIndex) 
-                            || currentCardsPositions.Length < i)
+                            || currentCardsPositions.Length <= i)
                         {
                             continue;
                         }
