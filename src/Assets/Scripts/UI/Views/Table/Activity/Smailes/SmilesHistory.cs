@@ -158,7 +158,7 @@ namespace Assets.Scripts.UI.Views.Table.Activity.Smailes
 		{
 			// A comma is read as a decimal point, so "0,75" and "0.75" both give 0.75; on a failed
 			// parse the cooldown is left as it was.
-			if (float.TryParse(s.Trim().Replace(',', '.'), out var smileCooldown))
+			if (float.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var smileCooldown))
 				SmileCooldown = smileCooldown;
 
 			DebugPanel.Instance.GetCategory("Смайлы").GetElement<DebugElementInputField>("KD Smile")
