@@ -179,6 +179,8 @@ namespace Zentenex.Modules.DialogsManager.Base
             Action<string> clickAction = null, bool isLocalize = true)
         {
             string messageID = messageId;
+            int resultIndex = CallBackList.Count;
+            CallBackList.Add(messageID);
             if (isLocalize)
             {
                 var textLayout = button.GetComponentInChildren<Text>();
@@ -192,6 +194,7 @@ namespace Zentenex.Modules.DialogsManager.Base
                 Action<string> clickActionLocal = clickAction;
                 button.onClick.AddListener(() =>
                 {
+                    ResultIndex = resultIndex;
                     if (clickActionLocal != null)
                     {
                         clickActionLocal(messageID);
@@ -201,7 +204,11 @@ namespace Zentenex.Modules.DialogsManager.Base
             }
             else
             {
-                button.onClick.AddListener(Close);
+                button.onClick.AddListener(() =>
+                {
+                    ResultIndex = resultIndex;
+                    Close();
+                });
             }
         }
         
