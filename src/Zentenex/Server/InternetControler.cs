@@ -62,13 +62,16 @@ namespace Zentenex.Server {
                 StartCoroutine(PingAsync());
             }
             catch {
-                if (OnComplitePing != null) {
-                    OnComplitePing(false);
-                }
+                var completedCallbacks = OnComplitePing;
+                OnComplitePing = null;
 
                 if (_pingRequester != null) {
                     _pingRequester.Dispose();
                     _pingRequester = null;
+                }
+
+                if (completedCallbacks != null) {
+                    completedCallbacks(false);
                 }
             }
         }
