@@ -246,7 +246,7 @@ namespace GameTableCore.Systems
 				_anchorLineTexture.Apply(false);
 			}
 
-			DrawLine(Invert(_touchPositionBegan), anchorPosition, _anchorLineTexture, 2f);	
+			DrawLine(Invert(_touchPositionBegan), Invert(new Vector2(anchorPosition.x, anchorPosition.y)), _anchorLineTexture, 2f);	
 		}
 
 		private void DrawLine(Vector2 start, Vector2 end, Texture2D texture, float width)
