@@ -40,8 +40,11 @@ namespace Assets.Scripts.UI.Tutorial
 				Canvas canvas = GetComponentInParent<Canvas>();
 				_camera = canvas.worldCamera;
 			}
-			float distance = transform.position.z - _camera.transform.position.z;
-			mousePos = _camera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, distance));
+			if (_camera != null)
+			{
+				float distance = transform.position.z - _camera.transform.position.z;
+				mousePos = _camera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, distance));
+			}
 			// WaitClick targets run first and may be delayed by PreclickAction; CanClick targets
 			// are always forwarded at once.
 			TryClick(TutorialController.ClickMaskTag, true, mousePos, eventData, type);
