@@ -41,9 +41,8 @@ namespace Assets.Scripts.UI.GrayscaleImageComponents {
         private static int GetHash(int[,] maskGrid) {
             var hash = maskGrid.GetLength(1) + maskGrid.GetLength(0) * 10;
 
-            var moveBits = 7;
             for (var y = 0; y < maskGrid.GetLength(1); y++) {
-                for (var x = 0; x < maskGrid.GetLength(0); x++, moveBits++) {
+                for (var x = 0; x < maskGrid.GetLength(0); x++) {
                     hash = unchecked(hash * 31 + (maskGrid[x, y] == 0 ? 1 : 0));
                 }
             }
