@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UINavigator.Core.UIViewComponents;
 
@@ -503,20 +504,42 @@ namespace Host
         /// (ReloginActivity) shows. Its new game button shows NewGameDialog with its content, whose OK button quits the
         /// application (Application.Quit; the host goes on), and whose close button he presses. He then presses VK in the
         /// screen's sign-in buttons (AuthView): the screen's loading mark shows, and he is signed in again as the same
-        /// account; the screen closes on the server's Authorize.
+        /// account; the screen closes on the server's Authorize. The server's log counts the GetChips requests while he is
+        /// signed out (from the logout to the VK press; the lobby inits once, not every frame), and, after the relogin's
+        /// Authorization, the lobby asks for its rooms again (GetRooms) within 120 frames.
         /// </summary>
         private static Func<int, bool> Relogin(StandIns.GameServerState state, Action<string> report)
         {
             const string Relogin = "Assets.Scripts.LobbyUI.Relogin.ReloginActivity";
             const string NewGame = "Assets.Scripts.LobbyUI.Authentication.NewGameDialog";
             bool pressed = false, wentOffline = false;
-            string signedOut = null, newGame = null, vk = null;
-            int shownAt = 0, boundAt = -1;
+            string signedOut = null, newGame = null, vk = null, closed = null;
+            int shownAt = 0, boundAt = -1, closedAt = 0;
+            // The server's log, on its threads: phase 1 counts GetChips (signed out), 2 waits for the relogin's
+            // Authorization, 3 counts GetRooms.
+            int phase = 0, chipsAsked = 0, roomsAsked = 0;
             state.StartChips = state.LeagueBets[0];
             state.DailyBonusChips = 0;
             var bindVk = BindVk(state, report);
             return frame =>
             {
+                if (frame == 0)
+                {
+                    var log = StandIns.GameServer.Log;
+                    StandIns.GameServer.Log = line =>
+                    {
+                        log?.Invoke(line);
+                        var words = line.Split(' ');
+                        if (words.Length < 3)
+                            return;
+                        if (Volatile.Read(ref phase) == 1 && words[1] == "<-" && words[2] == "GetChips")
+                            Interlocked.Increment(ref chipsAsked);
+                        else if (words[1] == "->" && words[2] == "Authorization")
+                            Interlocked.CompareExchange(ref phase, 3, 2);
+                        else if (Volatile.Read(ref phase) == 3 && words[1] == "<-" && words[2] == "GetRooms")
+                            Interlocked.Increment(ref roomsAsked);
+                    };
+                }
                 var account = state.Accounts.Values.Single();
                 var relogin = Hands.Find(Relogin);
                 if (boundAt < 0 && bindVk(frame))
@@ -527,6 +550,7 @@ namespace Host
                 {
                     report("user: presses logout in the profile");
                     pressed = true;
+                    Volatile.Write(ref phase, 1);
                 }
                 else if (signedOut == null && pressed && (wentOffline |= !account.IsOnline) && (Screens.Current() ?? "").StartsWith("ReloginActivity"))
                 {
@@ -551,16 +575,24 @@ namespace Host
                 else if (newGame?.Length > 0 && vk == null && frame - shownAt > 30 && (Screens.Current() ?? "").StartsWith("ReloginActivity") && Tap(SignInButtons(relogin), "_vkButton"))
                 {
                     report("user: presses _vkButton in ReloginActivity's AuthView");
+                    Volatile.Write(ref phase, 2);
+                    signedOut += $", chips asked {Volatile.Read(ref chipsAsked)} times while signed out";
                     vk = $"its VK button (AuthView) shows the loading mark ({Hands.Field<GameObject>(relogin, "_loadingObj").activeSelf})";
                 }
-                else if (vk != null && account.IsOnline && (string)EconomyJobs.Stored("PlayerId") == account.Id && !(Screens.Current() ?? "").Contains("ReloginActivity"))
+                else if (vk != null && closed == null && account.IsOnline && (string)EconomyJobs.Stored("PlayerId") == account.Id && !(Screens.Current() ?? "").Contains("ReloginActivity"))
                 {
-                    report($"job relogin done: {signedOut}; {newGame}; {vk}, then signs in again as player {account.Id} (online {account.IsOnline}, server accounts {state.Accounts.Count}): ReloginActivity closed, the lobby's {Screens.Current()} on top");
+                    closed = $"then signs in again as player {account.Id} (online {account.IsOnline}, server accounts {state.Accounts.Count}): ReloginActivity closed, the lobby's {Screens.Current()} on top";
+                    closedAt = frame;
+                }
+                else if (closed != null && Volatile.Read(ref roomsAsked) > 0)
+                {
+                    report($"job relogin done: {signedOut}; {newGame}; {vk}, {closed}, then the lobby asks for its rooms again");
                     return false;
                 }
-                if (frame < 900)
+                if (frame < 900 && (closed == null || frame - closedAt < 120))
                     return true;
-                report($"job relogin failed: bound {boundAt >= 0}, pressed {pressed}, shown {signedOut ?? "nothing"}, new game {newGame ?? "not pressed"}, VK {vk ?? "not pressed"}, screen {Screens.Current()}, online {account.IsOnline}");
+                report($"job relogin failed: bound {boundAt >= 0}, pressed {pressed}, shown {signedOut ?? "nothing"}, new game {newGame ?? "not pressed"}, VK {vk ?? "not pressed"}, " +
+                       $"{closed ?? "not signed in again"}, rooms asked {Volatile.Read(ref roomsAsked)} times after it, screen {Screens.Current()}, online {account.IsOnline}");
                 return false;
             };
         }

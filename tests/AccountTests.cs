@@ -96,19 +96,21 @@ namespace Durak.Tests
         /// <summary>
         /// Job 8's relogin screen: logging out in the profile, with VK bound, signs the player out, clears the stored token
         /// and shows ReloginActivity; its new game button shows NewGameDialog with its content, whose OK button quits; its VK
-        /// button signs the same player in again and closes it.
+        /// button signs the same player in again and closes it. While he is signed out the lobby asks for his chips once at
+        /// most (not every frame), and after the relogin it asks for its rooms again.
         /// </summary>
         [Fact]
         public void LoggingOutShowsTheReloginScreen()
         {
             var line = Job("relogin");
 
-            var m = Regex.Match(line, $@"^job relogin done: ReloginActivity shown; player (\d+) \(VK id {LocalSignIn.Id}\) signed out \(online False\), stored token """"; " +
+            var m = Regex.Match(line, $@"^job relogin done: ReloginActivity shown; player (\d+) \(VK id {LocalSignIn.Id}\) signed out \(online False\), stored token """", chips asked (\d+) times while signed out; " +
                                 @"its new game button shows NewGameDialog with its content NewGameDialog, whose OK button quits \(Application.Quit: quit requested True\); " +
                                 @"its VK button \(AuthView\) shows the loading mark \(True\), then signs in again as player (\d+) \(online True, server accounts 1\): " +
-                                @"ReloginActivity closed, the lobby's ProfileActivity over SelectTableActivity on top$");
+                                @"ReloginActivity closed, the lobby's ProfileActivity over SelectTableActivity on top, then the lobby asks for its rooms again$");
             Assert.True(m.Success, line);
-            Assert.Equal(m.Groups[1].Value, m.Groups[2].Value);
+            Assert.Equal(m.Groups[1].Value, m.Groups[3].Value);
+            Assert.InRange(int.Parse(m.Groups[2].Value), 0, 1);
         }
 
         /// <summary>
