@@ -20,8 +20,9 @@ namespace Assets.Scripts.UI.Views.Shared
 		private Vector2 _widthMinMax;
 
 		private RectTransform _content;
-		private Queue<float> _heightValues;
-		private Queue<float> _widthValues;
+		// Created with the component, so values queued before Start are kept and applied once it has run.
+		private Queue<float> _heightValues = new Queue<float>();
+		private Queue<float> _widthValues = new Queue<float>();
 
 		private bool _isInitialized;
 
@@ -52,15 +53,6 @@ namespace Assets.Scripts.UI.Views.Shared
 			}
 
 			_content.sizeDelta = _initialSize;
-
-			if (_heightValues == null)
-			{
-				_heightValues = new Queue<float>();
-			}
-			if (_widthValues == null)
-			{
-				_widthValues = new Queue<float>();
-			}
 			
 			_isInitialized = true;
 		}
@@ -115,11 +107,6 @@ namespace Assets.Scripts.UI.Views.Shared
 				return;
 			}
 
-			// Values queued before Start runs are kept and applied once it has.
-			if (_heightValues == null)
-			{
-				_heightValues = new Queue<float>();
-			}
 			_heightValues.Enqueue(value);
 		}
 
@@ -130,10 +117,6 @@ namespace Assets.Scripts.UI.Views.Shared
 				return;
 			}
 
-			if (_widthValues == null)
-			{
-				_widthValues = new Queue<float>();
-			}
 			_widthValues.Enqueue(value);
 		}
 	}
