@@ -23,6 +23,7 @@ namespace Assets.GameMode
     {
         private System.Timers.Timer _turnTimer;
         private Model _model;
+        private readonly Dictionary<(string, Action<System.EventArgs>), logic.Action1<logic.EventArgs>> _callbackWrappers = new Dictionary<(string, Action<System.EventArgs>), logic.Action1<logic.EventArgs>>();
 
         public Model Model { get { return _model; } }
         public string Trump { get { return GetGameData("Trump"); } }
@@ -55,15 +56,21 @@ namespace Assets.GameMode
         public void AddCallback(string key, Action<System.EventArgs> callback, bool isSingle = true)
         {
             // Each callback is run through a resolved promise, and isSingle is passed on to the
-            // model.
-            Model.AddCallback(key, (args) => logic.Promise<logic.EventArgs>.resolve(args).then(new CallbackListener<System.EventArgs>(callback)), isSingle);
+            // model. The wrapper is kept so that RemoveCallback can find it again.
+            logic.Action1<logic.EventArgs> wrapper = (args) => logic.Promise<logic.EventArgs>.resolve(args).then(new CallbackListener<System.EventArgs>(callback));
+            _callbackWrappers[(key, callback)] = wrapper;
+            Model.AddCallback(key, wrapper, isSingle);
         }
 
         public void RemoveCallback(string key, Action<System.EventArgs> callback = null)
         {
+            logic.Action1<logic.EventArgs> wrapper;
             if (callback != null)
             {
-                Model.RemoveCallback(key, (args) => logic.Promise<logic.EventArgs>.resolve(args).then(new CallbackListener<System.EventArgs>(callback)));
+                if (_callbackWrappers.Remove((key, callback), out wrapper))
+                {
+                    Model.RemoveCallback(key, wrapper);
+                }
             }
             else
             {
