@@ -142,8 +142,7 @@ namespace model{
                     #line 45 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
                     // Callback is the Inner* method chosen by the public entry point. It is called
                     // with the entry itself as its only argument. The continuation closes the gate
-                    // cycle and resolves the caller's Deferred with true, whatever the inner
-                    // promise carried.
+                    // cycle and resolves the caller's Deferred with what the inner promise carried.
                     global::model.MoveCardInfo moveInfo = this._cardsQueue.Dequeue();
                     #line 46 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
                     global::logic.Promise<bool> movePromise;
@@ -833,8 +832,8 @@ namespace model{
 namespace model {
     /// <summary>
     /// Continuation of a queued move. Once the move's promise settles, it stops the timer if
-    /// nothing else is queued, reopens the gate and resolves the caller's Deferred with true. The
-    /// settled value is read but not passed on.
+    /// nothing else is queued, reopens the gate and resolves the caller's Deferred with the
+    /// settled value.
     /// </summary>
     public class MoveElementHandler_MoveCardTimerCallback_60__Fun : global::haxe.lang.Function {
         
@@ -867,8 +866,8 @@ namespace model {
                 #line 53 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
                 _gthis._canMoveNextCard = true;
                 #line 55 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
-                // The caller's promise resolves true here even when the inner move resolved false.
-                this.moveInfo.Deferred.resolve(true);
+                // The caller's promise resolves with what the inner move resolved.
+                this.moveInfo.Deferred.resolve(__temp_canMove1_resolve_bool);
                 #line 56 "D:/Unity Projects/JALRIVIADurakIncorrect/JALRIVIADurak/GameLogic/model/MoveElementHandler.hx"
                 return true;
             }
