@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using Assets.GameMode;
+using Assets.Multiplayer.Rooms;
 using Assets.Scripts;
 using gameLogic.durak;
 using gameLogic.eventArgs;
@@ -154,6 +156,57 @@ namespace Durak.Tests
             Assert.Same(strong, subzone.Elements.Get(1));
             Assert.DoesNotContain(strong, table.Hand(defender).Elements);
             Assert.Single(table.Returned);
+        }
+
+        [Fact]
+        public void AMoveOfACardThatIsNotInItsZoneSettlesFalse()
+        {
+            var table = new Table(2);
+            table.Start();
+            table.RunUntil(() => table.Started, t => { }, "the first deal");
+
+            Zone hand = table.Hand(table.Players.Get(0));
+            Element card = hand.Elements.Get(0);
+            bool? moved = null;
+            table.Model.MoveElementAsync(table.Zone("Deck"), table.Zone("Trump"), card, "Game", "rules-test").then<bool>(result =>
+            {
+                moved = result;
+                return result;
+            });
+            table.RunUntil(() => moved != null, t => { }, "the queued move's answer");
+
+            Assert.False(moved.Value);
+            Assert.Contains(card, hand.Elements);
+        }
+
+        /// <summary>
+        /// The single-player table reaches the model through GameLogicSelector's ModelAdapter, whose callbacks its
+        /// systems remove again when they stop listening.
+        /// </summary>
+        [Fact]
+        public void ACallbackRemovedThroughTheTablesModelIsNotCalledAgain()
+        {
+            // The adapter builds its model from the room of PlayerDataStorage; both are internal to the program.
+            System.Reflection.Assembly program = typeof(GameLogicSelector).Assembly;
+            program.GetType("Assets.Scripts.PlayerData.PlayerDataStorage").GetProperty("CurrentRoom")
+                .SetValue(null, new Room("offline") { GameKind = "Throwing", CardsCount = 36, PlayersExpected = 2, Bet = 100 });
+            GameLogicSelector.GameMode = GameModeType.Singleplayer;
+            Type adapterType = program.GetType("Assets.GameMode.ModelAdapter");
+            Component adapter = new GameObject("ModelAdapter").AddComponent(adapterType);
+            adapterType.GetMethod("InitModel").Invoke(adapter, null);
+            var model = (Model)adapterType.GetProperty("Model").GetValue(adapter);
+
+            int calls = 0;
+            Action<System.EventArgs> count = e => calls++;
+            GameLogicSelector.Model.AddCallback("PlayerContinueGame", count, false);
+            model.Callback("PlayerContinueGame", new EventArgs());
+            Engine.RunFrames(3);
+            Assert.Equal(1, calls);
+
+            GameLogicSelector.Model.RemoveCallback("PlayerContinueGame", count);
+            model.Callback("PlayerContinueGame", new EventArgs());
+            Engine.RunFrames(3);
+            Assert.Equal(1, calls);
         }
 
         /// <summary>
