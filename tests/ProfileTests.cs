@@ -1,6 +1,10 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
+using Assets.Scripts.UI.Views.BadNicknameTiket;
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using Zentenex.Helper;
 
 namespace Durak.Tests
 {
@@ -71,6 +75,34 @@ namespace Durak.Tests
                                       @"statistics shown: games 4, wins 25%; Bob's profile: name Bob, games 10; " +
                                       @"reported: server name True, avatar False; Bob's profile now shows DEFAULT_PLAYER_NAME$");
             Assert.True(m.Success, line);
+        }
+
+        /// <summary>
+        /// Job 22's reports are kept in the client save with the day they end on, written as dd.MM.yy: one whose day
+        /// has passed is dropped whatever the device's culture, and the save no longer holds it, so it doesn't load again.
+        /// </summary>
+        [Fact]
+        public void Job22_AReportPastItsDayIsDroppedFromTheClientSaveWhateverTheCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            Engine.Reset();
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                var saver = new GameObject("ClientOnlySaver").AddComponent<ClientOnlySaver>();
+                saver.SmartHashtable.SetString("Abuseds", "{\"rude\":{\"bad_nickname\":\"Rude\",\"bad_avatar\":null,\"remove_date\":\"25.12.20\"}}");
+                new GameObject("AbusedManager").AddComponent<AbusedManager>();
+                Engine.RunFrames(3);
+                Assert.Equal("Rude", AbusedManager.Instance.GetAbused("rude").BadNickname);
+
+                saver.Save();
+                Assert.Equal(string.Empty, saver.SmartHashtable.GetString("Abuseds", null));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                Engine.Reset();
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Multiplayer.Service;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -34,7 +35,7 @@ namespace Assets.Scripts.UI.Views.BadNicknameTiket {
                 BadNickname = nicknameToken.SelfToString();
                 BadAvatarURL = avatarToken.SelfToString();
                 string removeDate = save["remove_date"].SelfToString();
-                _hasRemoveDate = DateTime.TryParse(removeDate, out _removeDate);
+                _hasRemoveDate = DateTime.TryParseExact(removeDate, "dd.MM.yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _removeDate);
             }
 
             public bool IsNicknameBad(string nickName) {
@@ -168,9 +169,9 @@ namespace Assets.Scripts.UI.Views.BadNicknameTiket {
 
                 if (_hasRemoveDate) {
                     // Only the day is written, as two-digit day, month and year, so after a reload
-                    // the expiry falls at midnight of that day. Load reads it back with
-                    // DateTime.TryParse, which depends on the current culture.
-                    save["remove_date"] = (JToken)_removeDate.ToString("dd.MM.yy");
+                    // the expiry falls at midnight of that day. Load reads it back in the same
+                    // format, whatever the device's culture.
+                    save["remove_date"] = (JToken)_removeDate.ToString("dd.MM.yy", CultureInfo.InvariantCulture);
                 }
 
                 return save;
@@ -199,8 +200,7 @@ namespace Assets.Scripts.UI.Views.BadNicknameTiket {
         }
 
         /// <summary>
-        /// Writes nothing when every entry is empty or expired; in that case the previously saved
-        /// value is not overwritten.
+        /// Writes an empty value when every entry is empty or expired, so they don't load again.
         /// </summary>
         private void Save(ISmartHashtable smartHashtable) {
             if (Abuseds.Count == 0) {
@@ -220,9 +220,7 @@ namespace Assets.Scripts.UI.Views.BadNicknameTiket {
                 obj[abused.Key] = (JToken)jObject;
             }
 
-            if (num > 0) {
-                smartHashtable.SetString("Abuseds", ((JToken)obj).ToString(Formatting.None));
-            }
+            smartHashtable.SetString("Abuseds", num > 0 ? ((JToken)obj).ToString(Formatting.None) : string.Empty);
         }
 
         private static void Load() {
