@@ -34,7 +34,7 @@ namespace Assets.Scripts.UI.Extensions
         {
             _layoutGroup = GetComponent<LayoutGroup>();
             _rectTransform = (RectTransform)transform;
-            _typeLayout = _layoutGroup.GetType();
+            _typeLayout = _layoutGroup != null ? _layoutGroup.GetType() : null;
             CreateChilds();
             isInit = true;
         }
@@ -125,17 +125,20 @@ namespace Assets.Scripts.UI.Extensions
                 }
                 else if (_typeLayout == typeof(GridLayoutGroup))
                 {
-                    // Measures the box from the lowest corner of the first child to the highest
-                    // corner of the last. World units are divided by lossyScale to get local
+                    // Measures the box that holds both the first and the last child, whichever
+                    // way the grid fills. World units are divided by lossyScale to get local
                     // units: a 200-unit span at scale 2 gives 100.
                     RectTransform fistRectTransform = GetFistRectTransform(0);
                     RectTransform lastRectTransform = GetLastRectTransform(_rectTransform.childCount - 1);
                     
                     fistRectTransform.GetWorldCorners(_tmpCorrner);
                     var p1 = new Vector2(_tmpCorrner.Select(pos => pos.x).Min(), _tmpCorrner.Select(pos => pos.y).Min());
+                    var firstMax = new Vector2(_tmpCorrner.Select(pos => pos.x).Max(), _tmpCorrner.Select(pos => pos.y).Max());
                     
                     lastRectTransform.GetWorldCorners(_tmpCorrner);
                     var p2 = new Vector2(_tmpCorrner.Select(pos => pos.x).Max(), _tmpCorrner.Select(pos => pos.y).Max());
+                    p1 = Vector2.Min(p1, new Vector2(_tmpCorrner.Select(pos => pos.x).Min(), _tmpCorrner.Select(pos => pos.y).Min()));
+                    p2 = Vector2.Max(p2, firstMax);
 
                     var dif = p2 - p1;
                     
@@ -231,8 +234,8 @@ namespace Assets.Scripts.UI.Extensions
         }
 
         /// <summary>
-        /// Uses the child's LayoutElement preferred size, or sizeDelta when there is none or it
-        /// ignores layout.
+        /// Uses the child's LayoutElement preferred size, or sizeDelta when there is none, it
+        /// ignores layout, or an axis has no preferred size.
         /// </summary>
         private Vector2 GetSize(RectTransform element)
         {
@@ -243,7 +246,8 @@ namespace Assets.Scripts.UI.Extensions
                 return element.sizeDelta;
             }
 
-            return new Vector2(layoutElement.preferredWidth, layoutElement.preferredHeight);
+            // An unset preferred size (-1) falls back to sizeDelta on that axis.
+            return new Vector2(layoutElement.preferredWidth >= 0 ? layoutElement.preferredWidth : element.sizeDelta.x, layoutElement.preferredHeight >= 0 ? layoutElement.preferredHeight : element.sizeDelta.y);
         }
 
         /// <summary>
