@@ -18,7 +18,7 @@ public abstract class DebugCategoryElement : MonoBehaviour, IPoolObject
 
     Transform IPoolObject.transform => transform;
 
-    private void Init(DebugCategoryModule owner)
+    internal void Init(DebugCategoryModule owner)
     {
         _owner = owner;
     }

@@ -118,6 +118,7 @@ public class DebugCategoryModule : DebugCategoryElement
             go.transform.SetParent(Content, false);
             _elements.Add(nameField, go.GetComponent<T>());
             _elements[nameField].SetName(nameField);
+            _elements[nameField].Init(this);
           
         }
 
