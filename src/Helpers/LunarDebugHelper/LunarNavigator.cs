@@ -117,12 +117,12 @@ namespace Helpers.LunarDebugHelper
 
         public static void ChangeMenu(LunarMenu menu)
         {
-            ChangeMenu(menu, false);
+            ChangeMenu(menu, true);
         }
 
         /// <summary>
-        /// History is pushed whenever another menu was open, whatever pushHistory says; opening the
-        /// main menu clears the history.
+        /// With pushHistory, the menu that was open is pushed to the history; opening the main menu
+        /// clears the history.
         /// </summary>
         public static void ChangeMenu(LunarMenu menu, bool pushHistory)
         {
@@ -130,7 +130,7 @@ namespace Helpers.LunarDebugHelper
             {
                 _history.Clear();
             }
-            else if (CurrentMenu != null)
+            else if (pushHistory && CurrentMenu != null)
             {
                 _history.Push(CurrentMenu.Id);
             }
@@ -153,9 +153,8 @@ namespace Helpers.LunarDebugHelper
                 string prevMenu = _history.Pop();
                 if (_lunarMenus.ContainsKey(prevMenu))
                 {
-                    // This call pushes the menu being left, so pressing Back repeatedly moves
-                    // between two menus instead of further back.
-                    ChangeMenu(_lunarMenus[prevMenu]);
+                    // The menu being left is not pushed, so pressing Back again goes further back.
+                    ChangeMenu(_lunarMenus[prevMenu], false);
                     return;
                 }
             }
