@@ -70,16 +70,15 @@ namespace Zentenex.Architecture.MVVM
 
         private void InitModelView(Type type)
         {
+            // Runs before the model's Init, so a model created here shares the view's Events.
+            if (Events == null) Events = new EventsMVVM();
+
             if (_modelView == null)
             {
                 // Created only once; a model set earlier through the modelView getter is kept.
                 _modelView = (TModel) GetModelView(type, typeof(TModel), gameObject);
                 _modelView.Init(gameObject, Events);
             }
-
-            // Runs after the model's Init, so a model created here receives the Events value as it
-            // was before this line.
-            if (Events == null) Events = new EventsMVVM();
         }
 
         /// <summary>
