@@ -86,10 +86,8 @@ namespace Zentenex.Modules.InfiniteScroll
             DataSet.Clear();
             DataSet.AddRange(_tmpList);
         
-            // A Redraw is sent only when at least one item is left. If every item matched, the
-            // list becomes empty and no Redraw is sent.
-            if(_tmpList.Count > 0)
-                Notify(BaseScrollNotify.Redraw, typeof (BaseScrollNotify));
+            // A Redraw is sent even when every item matched, so the emptied list is shown.
+            Notify(BaseScrollNotify.Redraw, typeof (BaseScrollNotify));
         
             // The scratch list is kept between calls to avoid allocating a new one each time, and
             // is cleared here so it holds no references to the items.
