@@ -20,20 +20,21 @@ namespace Zentenex.Modules.ResourcesSystem
         static StringBuilder tmpSB;
 
         /// <summary>
-        /// Reads text with the given prefix key: the "_t" entry replaces the base one when it has
+        /// Reads the config files named by the given key: the "_t" entry replaces the base one when it has
         /// any rows, then "_td" rows patch matching rows by their first cell. A "?" cell in a patch
         /// row keeps the value already there.
         /// </summary>
         public static JArray LoadTest(string path)
         {
             string path_t = path + "_t";
-            var resultData = LoadData(path_t);
+            int version;
+            var resultData = LoadData(LocalConfigManager.GetFileByVersion(path_t, out version));
 
             if (resultData.Count <= 0)
-                resultData = LoadData(path);
+                resultData = LoadData(LocalConfigManager.GetFileByVersion(path, out version));
 
             var path_td = path + "_td";
-            var dopData = LoadData(path_td);
+            var dopData = LoadData(LocalConfigManager.GetFileByVersion(path_td, out version));
             if (dopData.Count > 0)
             {
                 foreach (JArray item in dopData)
