@@ -61,6 +61,15 @@ namespace Assets.Scripts.UI.Views.Lobby.Ladder
             TimersManager.Instance.AddSubscribtion(TimerType.LadderFinish, this);
         }
 
+        void OnDestroy()
+        {
+            // Released with the object; during shutdown the manager is not recreated for this.
+            if (TimersManager.IsInitialized)
+            {
+                TimersManager.Instance.RemoveSubscription(TimerType.LadderFinish, this);
+            }
+        }
+
         void OnEnable()
         {
             // Deferred until LadderManager exists; the current state is applied right away so the
