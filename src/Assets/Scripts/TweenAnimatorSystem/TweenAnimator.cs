@@ -547,7 +547,7 @@ namespace Assets.Scripts.TweenAnimatorSystem
             public bool UseAngle;
             public bool UseModRotate;
 
-            public Vector3 EndAngleVector { get; private set; }
+            public Vector3 EndAngleVector { get; set; }
             public Transform EndAngleTarget;
         }
     }
