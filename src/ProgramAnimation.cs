@@ -79,8 +79,8 @@ public class ProgramAnimation : ScriptableObject {
         isSpeedController.Insert(0, false);
         speedCurve.Insert(0, AnimationCurve.Constant(0f, 1f, 1f));
         timeController.Insert(0, 1);
-        // The new LOD has no spline, so position lookups for it throw until one is assigned.
-        movedSplines.Insert(0, null);
+        // The new LOD gets an empty spline, which stays at the origin until its points are set.
+        movedSplines.Insert(0, new Bezier());
         rotationCurves.Insert(0, new Vector3Curves(0, 1, 0));
         // Scale defaults to a constant 1 over time 0 to 1; rotation defaults to constant 0.
         scaledCurves.Insert(0, new Vector3Curves(0, 1, 1));
