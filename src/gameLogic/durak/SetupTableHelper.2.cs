@@ -242,10 +242,10 @@ namespace gameLogic.durak
 		/// </summary>
 		private void FindPlayerWithTheLessTrumpAsync(Deferred<Player> deferred)
 		{
-			_model.GetZoneByNameAsync("Trump", _main.GameId).then((trumpZone) =>
+			// The trump suit is read from the game data, which SetupTrumpAsync writes whether
+			// the trump came from the deck or from a hand.
+			_model.GetGameDataAsync("Trump", _main.GameId).then((trumpSuit) =>
 			{
-				// The trump suit is read from the last card in the Trump zone.
-				String trumpSuit = (string)trumpZone.Elements.Get(trumpZone.Elements.Count - 1).Parameters.Get("Suit");
 				var foundPlayer = new Player[]{ null };
 				var lowestCard = new Element[] { null };
 				var players  = this._main.GetAllPlayers();
