@@ -1415,8 +1415,8 @@ namespace Zentenex.Modules.InfiniteScroll
 		}
 
 		/// <summary>
-		/// Returns the offset of item position from ContentSize.y, adding padding, item sizes and
-		/// spacing before it. The index is capped at ItemCount.
+		/// Returns the offset of item position from ContentSize's position on the scroll axis,
+		/// adding padding, item sizes and spacing before it. The index is capped at ItemCount.
 		/// </summary>
 		public float GetContentPositionAt(int position)
 		{
@@ -1424,7 +1424,7 @@ namespace Zentenex.Modules.InfiniteScroll
 			var scale = Content.RectTransform.lossyScale[axis];
 			var adapterCount = Adapter.ItemCount;
 			var index = Math.Min(position, adapterCount);
-			var originalPosition = ContentSize.y + LayoutGroup.spacing * scale * Math.Max(0, index - 1);
+			var originalPosition = ContentSize.position[axis] + LayoutGroup.spacing * scale * Math.Max(0, index - 1);
 
 			switch (DirectionScroll)
 			{
