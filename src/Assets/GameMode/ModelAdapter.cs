@@ -49,6 +49,8 @@ namespace Assets.GameMode
             };
 
             _model = new Model(gameParameters);
+            // The new model holds none of the old model's wrappers.
+            _callbackWrappers.Clear();
         }
 
         public string ActionDescriptionCallbackKey { get { return Model.ActionDescriptionCallbackKey; } }
@@ -64,10 +66,9 @@ namespace Assets.GameMode
 
         public void RemoveCallback(string key, Action<System.EventArgs> callback = null)
         {
-            logic.Action1<logic.EventArgs> wrapper;
             if (callback != null)
             {
-                if (_callbackWrappers.Remove((key, callback), out wrapper))
+                if (_callbackWrappers.Remove((key, callback), out logic.Action1<logic.EventArgs> wrapper))
                 {
                     Model.RemoveCallback(key, wrapper);
                 }

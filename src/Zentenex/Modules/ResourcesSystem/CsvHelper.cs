@@ -20,21 +20,20 @@ namespace Zentenex.Modules.ResourcesSystem
         static StringBuilder tmpSB;
 
         /// <summary>
-        /// Reads the config files named by the given key: the "_t" entry replaces the base one when it has
-        /// any rows, then "_td" rows patch matching rows by their first cell. A "?" cell in a patch
-        /// row keeps the value already there.
+        /// Reads the config files named by the given key: the "_t" entry replaces the base one when
+        /// it has any rows, then "_td" rows patch matching rows by their first cell. A "?" cell in a
+        /// patch row keeps the value already there.
         /// </summary>
         public static JArray LoadTest(string path)
         {
             string path_t = path + "_t";
-            int version;
-            var resultData = LoadData(LocalConfigManager.GetFileByVersion(path_t, out version));
+            var resultData = LoadData(LocalConfigManager.GetFileByVersion(path_t, out _));
 
             if (resultData.Count <= 0)
-                resultData = LoadData(LocalConfigManager.GetFileByVersion(path, out version));
+                resultData = LoadData(LocalConfigManager.GetFileByVersion(path, out _));
 
             var path_td = path + "_td";
-            var dopData = LoadData(LocalConfigManager.GetFileByVersion(path_td, out version));
+            var dopData = LoadData(LocalConfigManager.GetFileByVersion(path_td, out _));
             if (dopData.Count > 0)
             {
                 foreach (JArray item in dopData)
